@@ -1,0 +1,115 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Plays digit-encoded sounds and reports the end of an animation through an optional callback.
+/// </summary>
+public class AnimatorController : MonoBehaviour
+{
+  private Action m_Callback = (Action) null;
+  [SerializeField]
+  private int firstSoundId = -1;
+  private bool m_isPlaySound = true;
+
+  public bool m_isPlaying { get; private set; }
+
+  private void OnDisable() => this.m_isPlaying = false;
+
+  private void OnEnable()
+  {
+    // A negative firstSoundId means no sound on enable. In QuestMenu the sound waits until
+    // QuestMain.Task is 4 or more.
+    if (this.firstSoundId >= 0)
+    {
+      SceneManager.eScreenState currentScreenNo = (SceneManager.eScreenState) SceneManager.Instance.m_CurrentScene.GetCurrentScreenNo();
+      if (currentScreenNo != SceneManager.eScreenState.QuestMenu)
+        this.PlyEffectSound(this.firstSoundId);
+      else if ((int) SingletonMonoBehaviour<QuestMain>.Instance.Task >= 4)
+        this.PlyEffectSound(this.firstSoundId);
+    }
+    this.m_isPlaying = true;
+  }
+
+  public void SetCallback(Action _callback) => this.m_Callback = _callback;
+
+  public void EndAnimation()
+  {
+    // Cleared before the callback so the handler already sees the animation as stopped.
+    this.m_isPlaying = false;
+    if (this.m_Callback == null)
+      return;
+    this.m_Callback();
+  }
+
+  /// <summary>
+  /// The first decimal digit picks the kind (2 = BGM, 1 = one-shot SE, any other plays nothing).
+  /// The rest is parsed as the enum value. Example: 1305 plays eSeId 305, 2012 plays eBgmId 12.
+  /// </summary>
+  public void PlyEffectSound(int typeAndSoundId)
+  {
+    string s1 = string.Empty;
+    string str = string.Empty;
+    string s2 = typeAndSoundId.ToString();
+    for (int index = 0; index < s2.Length; ++index)
+    {
+      if (index == 0)
+        s1 = s2[index].ToString();
+      else
+        str += s2[index].ToString();
+    }
+    if (int.Parse(s1) == 2)
+    {
+      eBgmId eBgmId = (eBgmId) Enum.Parse(typeof (eBgmId), str);
+      OokamiSoundManager.PlayBGM(eBgmId, 0.0f, 0.0f);
+    }
+    else
+    {
+      if (int.Parse(s1) != 1)
+        return;
+      eSeId eSeId = (eSeId) Enum.Parse(typeof (eSeId), str);
+      OokamiSoundManager.PlaySeOneShot(eSeId, 0.0f, 0.0f);
+    }
+  }
+
+  /// <summary>
+  /// Decodes and plays exactly like PlyEffectSound, including a one-shot SE for kind 1.
+  /// </summary>
+  public void PlyEffectSoundLoop(int typeAndSoundId)
+  {
+    string s1 = string.Empty;
+    string str = string.Empty;
+    string s2 = typeAndSoundId.ToString();
+    for (int index = 0; index < s2.Length; ++index)
+    {
+      if (index == 0)
+        s1 = s2[index].ToString();
+      else
+        str += s2[index].ToString();
+    }
+    if (int.Parse(s1) == 2)
+    {
+      eBgmId eBgmId = (eBgmId) Enum.Parse(typeof (eBgmId), str);
+      OokamiSoundManager.PlayBGM(eBgmId, 0.0f, 0.0f);
+    }
+    else
+    {
+      if (int.Parse(s1) != 1)
+        return;
+      eSeId eSeId = (eSeId) Enum.Parse(typeof (eSeId), str);
+      OokamiSoundManager.PlaySeOneShot(eSeId, 0.0f, 0.0f);
+    }
+  }
+
+  private void PlayEffectSE(string strSeId)
+  {
+    // Only this path honours SetIsPlaySound; PlyEffectSound plays regardless.
+    if (!this.m_isPlaySound)
+      return;
+    eSeId eSeId = (eSeId) Enum.Parse(typeof (eSeId), strSeId);
+    OokamiSoundManager.PlaySeOneShot(eSeId, 0.0f, 0.0f);
+  }
+
+  public void SetIsPlaySound(bool isPlay) => this.m_isPlaySound = isPlay;
+
+  public bool GetIsPlaySound() => this.m_isPlaySound;
+}

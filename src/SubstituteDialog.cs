@@ -1,0 +1,132 @@
+using System.Collections;
+using UnityEngine;
+
+public class SubstituteDialog : SubDialog
+{
+	private enum eLabelKind
+	{
+		TopAleart,
+		Build,
+		PrincessCoin,
+		Aleart,
+		Num
+	}
+
+	private const int CONST_DEFAULT_WINDOW_HEIGHT = 460;
+
+	private const int CONST_SUBSTITUTE_POSSIBLE_WINDOW_HEIGHT = 490;
+
+	[SerializeField]
+	private GameObject m_rootMoveLabels;
+
+	[SerializeField]
+	private DecorationUI m_decWindow;
+
+	[SerializeField]
+	private UILabel[] m_Lables = new UILabel[4];
+
+	public override void Init(BaseDialog.stDialogEntity param)
+	{
+		Hashtable hashtable = param.exParam as Hashtable;
+		string subMessage = (string)hashtable["SubMessage"];
+		int num = (int)hashtable["Build"];
+		int num2 = (int)hashtable["PrincessCoin"];
+		bool flag = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetBp() >= num;
+		bool flag2 = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetPrincessCoin() >= num2;
+		SetLabels(subMessage, num, num2, flag, flag2);
+		// Both Build (read from GetBp) and PrincessCoin must cover their costs. Then the dialog
+		// offers Yes/No; otherwise it only shows Ok plus the shortage warning.
+		if (flag && flag2)
+		{
+			SetBtnType(BaseDialog.eBtnType.OkNg);
+			m_decWindow.height = 490;
+			GetLabel(eLabelKind.TopAleart).gameObject.SetActive(value: false);
+			GetLabel(eLabelKind.Aleart).gameObject.SetActive(!string.IsNullOrEmpty(subMessage));
+			// With TopAleart hidden, the label group moves 46 units to fill its space.
+			m_rootMoveLabels.transform.SetPosY(m_rootMoveLabels.transform.GetPosY() + 46f);
+			// A zero cost hides that currency's row. For Build, the PrincessCoin row moves up 37
+			// into its place, and each hidden row takes 37 off the window height.
+			if (num == 0)
+			{
+				GetLabel(eLabelKind.Build).gameObject.SetActive(value: false);
+				GetLabel(eLabelKind.PrincessCoin).transform.SetPosY(GetLabel(eLabelKind.PrincessCoin).transform.GetPosY() + 37f);
+				m_decWindow.height -= 37;
+			}
+			if (num2 == 0)
+			{
+				GetLabel(eLabelKind.PrincessCoin).gameObject.SetActive(value: false);
+				m_decWindow.height -= 37;
+			}
+			// With no sub message, 80 more comes off, e.g. both costs set and no message: 490 - 80
+			// = 410.
+			if (!GetLabel(eLabelKind.Aleart).gameObject.activeSelf)
+			{
+				m_decWindow.height -= 80;
+			}
+		}
+		else
+		{
+			SetBtnType(BaseDialog.eBtnType.OnlyOk);
+			m_decWindow.height = 460;
+			GetLabel(eLabelKind.TopAleart).gameObject.SetActive(value: true);
+			GetLabel(eLabelKind.Aleart).gameObject.SetActive(value: false);
+			if (num == 0)
+			{
+				GetLabel(eLabelKind.Build).gameObject.SetActive(value: false);
+				GetLabel(eLabelKind.PrincessCoin).transform.SetPosY(GetLabel(eLabelKind.PrincessCoin).transform.GetPosY() + 37f);
+				m_decWindow.height -= 37;
+			}
+			if (num2 == 0)
+			{
+				GetLabel(eLabelKind.PrincessCoin).gameObject.SetActive(value: false);
+				m_decWindow.height -= 37;
+			}
+		}
+		OnSetup(param);
+		// Rebuilding runs last so that every height change above is applied in one pass.
+		m_decWindow.Rebuilding();
+	}
+
+	private UILabel GetLabel(eLabelKind kind)
+	{
+		return m_Lables[(int)kind];
+	}
+
+	private void SetLabels(string substring, int build, int princess_coin, bool is_build, bool is_princess_coin)
+	{
+		OokamiUtil.SetLabelSForDialog(GetLabel(eLabelKind.TopAleart), TextGetter.Get("Shortage_SubstituteDialog_Message"), UtilColor.EnhancedRedFont);
+		OokamiUtil.SetLabelSForDialog(GetLabel(eLabelKind.Aleart), substring, UtilColor.EnhancedRedFont);
+		// The balance shown in parentheses turns red when it falls short of the cost.
+		string text = "(" + SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetBp() + ")";
+		if (!is_build)
+		{
+			text = NGUIColorFormatUtil.ChangeColorToString(text, UtilColor.EnhancedRedFont);
+		}
+		string text2 = "(" + SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetPrincessCoin() + ")";
+		if (!is_princess_coin)
+		{
+			text2 = NGUIColorFormatUtil.ChangeColorToString(text2, UtilColor.EnhancedRedFont);
+		}
+		OokamiUtil.SetLabelSForDialog(GetLabel(eLabelKind.Build), string.Format(TextGetter.Get("SubstituteDialog_Build_Count"), TradeInDialog.LeadingZeroToClearColor(build, 9), text));
+		OokamiUtil.SetLabelSForDialog(GetLabel(eLabelKind.PrincessCoin), string.Format(TextGetter.Get("SubstituteDialog_PrincessCoin_Count"), TradeInDialog.LeadingZeroToClearColor(princess_coin, 9), text2));
+	}
+
+	public void OnClickYes()
+	{
+		OokamiSoundManager.PlaySeOk(0f);
+		OnClick(0);
+	}
+
+	public void OnClickNo()
+	{
+		OokamiSoundManager.PlaySeCancel(0f);
+		OnClick(1);
+	}
+
+	public void OnClickOk()
+	{
+		OokamiSoundManager.PlaySeCancel(0f);
+		// Ok only appears when the payment cannot be made, so it plays the cancel sound.
+		OnClick(2);
+	}
+}
