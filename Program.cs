@@ -7,6 +7,7 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		UnityEngine.EngineHost.RunFrames(3);
 		return 0;
 	}
 }

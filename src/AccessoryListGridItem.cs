@@ -41,7 +41,7 @@ public class AccessoryListGridItem : BaseGridItem
 		// The param must be a UserAccessoryData, or the cast throws InvalidCastException. m_Labels
 		// is indexed in eLabelKind order: 0 name, 1-4 stats, 5 skill, 6 button label.
 		m_param = (UserAccessoryData)param;
-		m_LoadIcon.SetIconSprite(LoadIcon.eType.Accessory, (uint)m_param.m_Mastar.resource_id, m_param.m_Mastar.atlas_name, m_param.m_Mastar.sprite_name);
+		m_LoadIcon.SetIconSprite((int)OokamiConst.ePresentCd.Accessory, (uint)m_param.m_Mastar.resource_id, m_param.m_Mastar.atlas_name, m_param.m_Mastar.sprite_name);
 		MasterAccessory.MasterAccessoryData mastar = m_param.m_Mastar;
 		MasterPrincessSkill.MasterPrincessSkillData masterPrincessSkillData = MasterPrincessSkill.Get(mastar.mst_princess_skill_id.ToString());
 		OokamiUtil.SetLabelM(m_Labels[0], mastar.name, UtilColor.CoconutsBrown);

@@ -79,6 +79,18 @@ public class BaseDialog : BasePopup
     }
 
     /// <summary>
+    /// OnClick でコールバックへ渡すボタン番号（ボタンの並び 0:左 1:真ん中 2:右 に合わせる）
+    /// </summary>
+    public enum BTN
+    {
+        LEFT = 0,       // 左
+        CENTER,         // 真ん中
+        RIGHT,          // 右
+        CLOSE = CENTER, // 閉じる（真ん中）
+        OK = RIGHT,     // 決定（右）
+    }
+
+    /// <summary>
     /// テキストのアンカー（位置）
     /// </summary>
     public enum eTextAnchor
@@ -113,6 +125,14 @@ public class BaseDialog : BasePopup
     public virtual void SetAnchor( eTextAnchor anchor )
     {
         m_anchor = anchor;
+    }
+
+    /// <summary>
+    /// 開くアニメーションを始めるまでの時間
+    /// </summary>
+    public void SetDelay( float delay )
+    {
+        this.delay = delay;
     }
 
     /// <summary>

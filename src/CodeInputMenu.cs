@@ -25,8 +25,8 @@ public class CodeInputMenu : OokamiBaseMenu
 		m_PreLoadList.Add(m_ScreenNo);
 		//マップイート:2600,RewardCodeMenu画面のみにシーン内で利用するUIParts：2612
 		//入力して送信後、成功したらRewardCodeMenu画面へシーン遷移するため、RewardCodeMenu画面を先読みしておく
-		m_PreLoadList.Add((int)eDialogListNo.e2600_SendPostCode);
-		m_PreLoadList.Add((int)eDialogListNo.e2612_RewardCode);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.OtherMenu);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.OtherEtcMenu);
 	}
 
 	void Start()

@@ -45,6 +45,9 @@ public class CoreListGridItem : BaseGridItem
 
 	private string sortId;
 
+	// 一覧で選択中か（売却選択用）
+	public bool IsSelected { get; set; }
+
 	#endregion
 
 	#region プロパティ

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Mst;
 
 /// <summary>
 /// 名前入力ダイアログ

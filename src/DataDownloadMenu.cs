@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using OokamiNetwork;
-using UI.Dialog;
 
 
 /// <summary>
@@ -227,7 +225,7 @@ public class DataDownloadMenu : OokamiBaseMenu
 		
 		if ( m_ImageDict.ContainsKey(ResourceDetail.GetUnitResourceKey(tips.unitId) ) == false ) {
 			// ディテールのイメージ素材を読み込む
-			ResourceDetail.SetResourceRequest (ref requests, (int)ResourceDetail.eImageType.Texture, tips.unitId, string.Format( TextGetter.Get( "Format_UnitDetailTextureName" ), tips.unitId ), 0 );
+			ResourceDetail.SetResourceRequest (ref requests, (int)OokamiConst.eItemCategory.UNIT, tips.unitId, string.Format( TextGetter.Get( "Format_UnitDetailTextureName" ), tips.unitId ), 0 );
 			// A null entry marks the unit as loading so a repeat pick does not load it twice; the
 			// load callback fills or removes it.
 			m_ImageDict.Add(ResourceDetail.GetUnitResourceKey(tips.unitId), null);

@@ -95,7 +95,7 @@ public class DebugLeaderSkillEffect : MonoBehaviour
 		bool isWait = true;
 		// アセットバンドルのロード
         var requests = new List<ResourceRequestData>();
-        ResourceModel.SetResourceRequest(ref requests, ResourceData.eKind.Effect, 100, data.aseet_name);
+        ResourceModel.SetResourceRequest(ref requests, (int)ResourceManager.eSubGroupId.QuestSkillEffect, 100, data.aseet_name);
 
         ResourceModel.Load(requests,
 			delegate (List<ResourceObj> res_list) 

@@ -378,7 +378,7 @@ public class DepotCoreCreateMenu : OokamiBaseMenu
     private void InitCoreParam(MasterCore.Data core)
     {
         OokamiUtil.SetLabelM(m_lblCoreName, core.name, UtilColor.YellowFont);
-        m_liCoreIcon.SetIconSprite(OokamiConst.eIconOutput.Core, (uint)core.resource_id, core.atlas_name, core.GetSpriteName(0),0);
+        m_liCoreIcon.SetIconSprite((int)OokamiConst.ePresentCd.Core, (uint)core.resource_id, core.atlas_name, core.GetSpriteName(0),0);
         //レアリティによる背景装飾の変更
         m_liCoreIcon.ChangeCoreFrame((byte)0,MasterCore.Get(core.mst_id.ToString()).rarity);
         // Both sides read from the base unit's passive skill level.

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Bucketscript;
 using UnityEngine;
 
 public class DepotMaterialDetailMenu : OokamiBaseMenu

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Bucketscript;
 using UnityEngine;
 
 public class DepotMaterialListMenu : OokamiBaseMenu

@@ -11,7 +11,7 @@ public class EnhancementListGridItem : BaseGridItem
 	{
 		m_param = (UserFoodData)param;
 		// Expects param to be a UserFoodData; other types throw on the cast.
-		m_LoadIcon.SetIconSprite((int)LoadIcon.eType.ItemIcon, (uint)m_param.MasterData.resource_id, m_param.MasterData.atlas_name, m_param.MasterData.sprite_name);
+		m_LoadIcon.SetIconSprite((int)OokamiConst.ePresentCd.Food, (uint)m_param.MasterData.resource_id, m_param.MasterData.atlas_name, m_param.MasterData.sprite_name);
 	}
 
 	public override void InitDefault()

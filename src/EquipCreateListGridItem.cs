@@ -108,7 +108,7 @@ public class EquipCreateListGridItem : BaseGridItem
 		OokamiUtil.SetLabelS(m_Labels[6], string.Format(TextGetter.Get("Format_ParamPlus"), accessoryData.accessory_def), UtilColor.White);
 		OokamiUtil.SetLabelS(m_Labels[7], string.Format(TextGetter.Get("Format_ParamPlus"), accessoryData.accessory_cure), UtilColor.White);
 		OokamiUtil.SetLabelM(m_Labels[8], string.Format(masterPrincessSkillData.princess_skill_name), UtilColor.White);
-		m_LoadIcon.SetIconSprite(LoadIcon.eType.Accessory, (uint)accessoryData.resource_id, accessoryData.atlas_name, accessoryData.sprite_name);
+		m_LoadIcon.SetIconSprite((int)OokamiConst.ePresentCd.Accessory, (uint)accessoryData.resource_id, accessoryData.atlas_name, accessoryData.sprite_name);
 		m_Rarity.InitRarity(accessoryData.rarity);
 	}
 
@@ -124,7 +124,7 @@ public class EquipCreateListGridItem : BaseGridItem
 		}
 		OokamiUtil.SetLabelM(m_Labels[3], TextGetter.Get("GardenAccessoryCreateMenu_CreateEnable"), UtilColor.White);
 		OokamiUtil.SetLabelS(m_Labels[9], itemData.description, UtilColor.White);
-		m_LoadIcon.SetIconSprite(LoadIcon.eType.Item, (uint)itemData.resource_id, itemData.atlas_name, itemData.sprite_name);
+		m_LoadIcon.SetIconSprite((int)OokamiConst.ePresentCd.Item, (uint)itemData.resource_id, itemData.atlas_name, itemData.sprite_name);
 	}
 
 	private void InitMaterialType(MasterMaterial.MasterMaterialData materialData)
@@ -139,6 +139,6 @@ public class EquipCreateListGridItem : BaseGridItem
 		}
 		OokamiUtil.SetLabelM(m_Labels[3], TextGetter.Get("GardenAccessoryCreateMenu_CreateEnable"), UtilColor.White);
 		OokamiUtil.SetLabelS(m_Labels[9], materialData.description, UtilColor.White);
-		m_LoadIcon.SetIconSprite(LoadIcon.eType.Material, (uint)materialData.resource_id, materialData.atlas_name, materialData.sprite_name);
+		m_LoadIcon.SetIconSprite((int)OokamiConst.ePresentCd.Material, (uint)materialData.resource_id, materialData.atlas_name, materialData.sprite_name);
 	}
 }

@@ -27,7 +27,7 @@ public class EquipListGridItem : BaseGridItem
 	public override void Init(int index, object param, bool reinit = false)
 	{
 		m_param = (UserAccessoryData)param;
-		m_LoadIcon.SetIconSprite(LoadIcon.eType.Accessory, (uint)m_param.m_Mastar.resource_id, m_param.m_Mastar.atlas_name, m_param.m_Mastar.sprite_name);
+		m_LoadIcon.SetIconSprite((int)OokamiConst.ePresentCd.Accessory, (uint)m_param.m_Mastar.resource_id, m_param.m_Mastar.atlas_name, m_param.m_Mastar.sprite_name);
 		// Equipped accessories are greyed out and cannot be tapped. All others stay full colour
 		// and tappable.
 		if (m_param.m_IsEquip)

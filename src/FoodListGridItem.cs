@@ -103,7 +103,7 @@ public class FoodListGridItem : BaseGridItem
 		if(m_param != null) m_food_id = m_param.MstFoodId;
 
 		m_LoadIcon.SetIconSprite(
-			OokamiConst.eIconType.Food,
+			(int)OokamiConst.ePresentCd.Food,
 			m_param.MasterData.mst_id
 		);
 		SetBaseUnit();

@@ -136,7 +136,7 @@ public class FrontLineAreaMenu : OokamiBaseMenu
     void Awake(){
 		SetScreenNo(SceneManager.eScreenState.QuestFrontLineAreaMenu);
 		m_PreLoadList.Add(m_ScreenNo);
-		m_PreLoadList.Add ((int)SceneManager.eScreenState.QuestFrontLineMatchingMenu);
+		m_PreLoadList.Add ((int)SceneManager.eScreenState.SingleBattlePartnerSelectMenu);
         m_PreLoadList.Add ((int)SceneManager.eScreenState.QuestMenu);
     }
 
@@ -192,10 +192,10 @@ public class FrontLineAreaMenu : OokamiBaseMenu
 		SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData ("World", m_world);
 		m_creator.gameObject.SetActive(true);
 
-		// Coming back from MatchingMenu or SupportUnitMenu reopens the team-setup dialog, so the
+		// Coming back from the preset or partner selection reopens the team-setup dialog, so the
 		// player lands where they left off.
-		if(SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.MatchingMenu
-			|| SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.SupportUnitMenu)
+		if(SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.SingleBattlePresetSelectMenu
+			|| SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.SingleBattlePartnerSelectMenu)
 		{
 			SingletonMonoBehaviour<MenuManager>.Instance.ShowSingleGuildBattleUnitSettingDialog ("test", OnCallbackScreenAnimFlag);
 		}
@@ -368,7 +368,7 @@ public class FrontLineAreaMenu : OokamiBaseMenu
         // チュートリアル絡み.
         var workList = new List<FrontLineAreaData>(this.eventList);
 
-        if (SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.ResultMenu)
+        if (SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.SingleBattleMenu)
         {
             m_creator.SetSetupAnim(false, true);
         }
@@ -403,7 +403,7 @@ public class FrontLineAreaMenu : OokamiBaseMenu
             }
             // 通常時.
             else{
-                this.CreateList(workList, (int)CreatorPartsSetting.eType.Normal_Type1, OnClickList);
+                this.CreateList(workList, 1, OnClickList);
             }
         }
         
@@ -514,7 +514,7 @@ public class FrontLineAreaMenu : OokamiBaseMenu
 			yield return null;
 		}
 		m_isInit = true;
-		this.CreateList(list, (int)CreatorPartsSetting.eType.Normal_Type1, OnClickList);
+		this.CreateList(list, 1, OnClickList);
 	}
 
     public void GoToTutorial()
@@ -626,9 +626,9 @@ public class FrontLineAreaMenu : OokamiBaseMenu
     protected override void PreActions()
     {
         m_isEvent = 1;
-        // Coming from ResultMenu or MatchingMenu, the screen-in slide is skipped.
-        if (SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == (int)SceneManager.eScreenState.ResultMenu ||
-            SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == (int)SceneManager.eScreenState.MatchingMenu)
+        // Coming from the single battle or the preset selection, the screen-in slide is skipped.
+        if (SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == (int)SceneManager.eScreenState.SingleBattleMenu ||
+            SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == (int)SceneManager.eScreenState.SingleBattlePresetSelectMenu)
         {
             m_isScreenAnim = false;
         }
@@ -722,7 +722,7 @@ public class FrontLineAreaMenu : OokamiBaseMenu
             return;
         }
         var appLayer = new ApplicationLayerObject(applicationStr);
-        if (appLayer.ScreenState == ApplicationLayerObject.eScreenState.None)
+        if (appLayer.ScreenState == SceneManager.eScreenState.None)
         {
             return;
         }

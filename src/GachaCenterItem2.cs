@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using IxberelPathMaker;
+using static OokamiPathMaker;
 
 /// <summary>
 /// Carousel entry for one lottery; Init must run before the click handlers, since they read
@@ -200,8 +200,8 @@ public class GachaCenterItem2 : ICenterItem
 			m_CurrencyGourp.transform.AddPosY( currencyMove );
 		}
 
-		IxberelUtil.SetLabelL( m_GachaNaem, m_param.m_Name );
-		IxberelUtil.SetLabelS( m_LehtBtnDesc, TextGetter.Get( "Gacha_Count" ) );
+		OokamiUtil.SetLabelL( m_GachaNaem, m_param.m_Name );
+		OokamiUtil.SetLabelS( m_LehtBtnDesc, TextGetter.Get( "Gacha_Count" ) );
 		// May hide the currency group and move the buttons again, so it must follow the layout
 		// shift above.
 		SetHavingCurrency( m_param.m_CurrencyCd, m_param.m_CurrencyId );
@@ -282,10 +282,10 @@ public class GachaCenterItem2 : ICenterItem
 	/////////////////////////////////
 	public void OnClickInfo()
 	{
-		IxberelSoundManager.PlaySeOk( 0.0f );
+		OokamiSoundManager.PlaySeOk( 0.0f );
 
 		var detailUrl = WebViewWindow.GetUrlWithParameter(
-			IxberelPathMaker.eWebViewType.GachaInfo
+			OokamiPathMaker.eWebViewType.GachaInfo
 			, new string[] { m_param.m_MstGachaId.ToString() } );
 
 		ApplicationLayerManager.OpenUrlFullWithCloseBar(
@@ -297,7 +297,7 @@ public class GachaCenterItem2 : ICenterItem
 	{
 		if( message.path == "/gacha_close" )
 		{
-			IxberelSoundManager.PlaySeOk( 0.0f );
+			OokamiSoundManager.PlaySeOk( 0.0f );
 			SingletonMonoBehaviour<MenuManager>.Instance.CloseWeb();
 		}
 	}
@@ -445,10 +445,10 @@ public class GachaCenterItem2 : ICenterItem
 
 		// Only item and premium-ticket currencies show a balance; others hide the group and move
 		// the buttons.
-		switch( ( IxberelConst.eCurrencyCd )currencyCd )
+		switch( ( OokamiConst.eCurrencyCd )currencyCd )
 		{
-			case IxberelConst.eCurrencyCd.Item:
-			case IxberelConst.eCurrencyCd.PreTicket:
+			case OokamiConst.eCurrencyCd.Item:
+			case OokamiConst.eCurrencyCd.PreTicket:
 				// itemData and nameData are the same lookup; a missing master row or user item
 				// throws at the name or count read.
 				MasterItem.MasterItemData itemData
@@ -509,8 +509,8 @@ public class GachaCenterItem2 : ICenterItem
 			m_CurrencyGourp.gameObject.SetActive( false );
 			return;
 		}
-		IxberelUtil.SetLabelS( m_HavingCurrency, getCount.ToString() );
-		IxberelUtil.SetLabelS( m_CurrencyPt, string.Format( TextGetter.Get( "Format_HavingCurrency" ), currencyName ), UtilColor.YellowFont );
+		OokamiUtil.SetLabelS( m_HavingCurrency, getCount.ToString() );
+		OokamiUtil.SetLabelS( m_CurrencyPt, string.Format( TextGetter.Get( "Format_HavingCurrency" ), currencyName ), UtilColor.YellowFont );
 	}
 
 	private IEnumerator GetDownloadAtlas( MasterItem.MasterItemData item )

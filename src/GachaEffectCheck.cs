@@ -1,5 +1,4 @@
 using UnityEngine;
-using TaskManager;
 
 /// <summary>
 /// Debug behaviour with only a parent reference; no checks are run yet.

@@ -87,7 +87,7 @@ public class GachaExecBtn2 : MonoBehaviour
 		if (btnData.m_GachaCountN > 1)		{ m_ContinuityFlag = (int)eGachaContinuityFlag.Continuity;	}
 		else								{ m_ContinuityFlag = (int)eGachaContinuityFlag.One;			}
 
-		IxberelConst.eCurrencyCd cd = (IxberelConst.eCurrencyCd)currency_cd;
+		OokamiConst.eCurrencyCd cd = (OokamiConst.eCurrencyCd)currency_cd;
 		if (currency_cd == 2)
 		{
 			// The id is replaced only after the master lookup above, and IsEnableBuy,
@@ -97,7 +97,7 @@ public class GachaExecBtn2 : MonoBehaviour
 
 		// Taken from the code as passed in, before IsEnableBuy may rewrite cd, so a button created
 		// as Orb keeps the two-icon Orb-and-Moon layout even if cd changes.
-		isOrbAndMoon = cd == IxberelConst.eCurrencyCd.Orb;
+		isOrbAndMoon = cd == OokamiConst.eCurrencyCd.Orb;
 
 		//所持と必要量をチェック
 		btnData.m_enable = PlayerManager.IsEnableBuy(ref btnData.m_CurrencyCount, ref cd, btnData.m_CurrencyId);
@@ -107,33 +107,33 @@ public class GachaExecBtn2 : MonoBehaviour
 
 		switch (cd)
 		{
-		case IxberelConst.eCurrencyCd.Moon:
+		case OokamiConst.eCurrencyCd.Moon:
 			m_Currency = TextGetter.Get("Currency_Moon");
 			break;
 
-		case IxberelConst.eCurrencyCd.PreTicket:
-		case IxberelConst.eCurrencyCd.Item:
+		case OokamiConst.eCurrencyCd.PreTicket:
+		case OokamiConst.eCurrencyCd.Item:
 			m_Currency = master.name;
 			break;
 
-		case IxberelConst.eCurrencyCd.Free:
+		case OokamiConst.eCurrencyCd.Free:
 			m_BtnSprite.gameObject.SetActive(false);
 			break;
 
-		case IxberelConst.eCurrencyCd.Orb:
+		case OokamiConst.eCurrencyCd.Orb:
 			m_Currency = TextGetter.Get("Currency_Orb");
 			m_BtnSprite2.gameObject.SetActive(true);
 			break;
 
-		case IxberelConst.eCurrencyCd.Coin:
+		case OokamiConst.eCurrencyCd.Coin:
 			m_Currency = TextGetter.Get("Currency_Coin");
 			break;
 
-		case IxberelConst.eCurrencyCd.PrincessCoin:
+		case OokamiConst.eCurrencyCd.PrincessCoin:
 			m_Currency = TextGetter.Get("Currency_PrincessCoin");
 			break;
 
-		case IxberelConst.eCurrencyCd.OrbAndMoon:
+		case OokamiConst.eCurrencyCd.OrbAndMoon:
 			m_Currency = TextGetter.Get("Currency_Orb");
 			m_BtnSprite.gameObject.SetActive(true);
 			m_BtnSprite2.gameObject.SetActive(true);
@@ -160,7 +160,7 @@ public class GachaExecBtn2 : MonoBehaviour
 		if (btnData.m_CurrencyCount >= 1)
 		{
 			label = string.Format(CurrencyFormat(cd), " ", btnData.m_CurrencyCount);
-			IxberelUtil.SetLabelS(m_BtnLbl, label, UtilColor.White);
+			OokamiUtil.SetLabelS(m_BtnLbl, label, UtilColor.White);
 			SetCurrencySprite(m_BtnLbl.width / 2, cd, btnData.m_CurrencyId);
 			// Label and icon both move right by half the icon width, so the pair stays centred.
 			// For example, an icon 40 wide moves each 20 to the right.
@@ -170,7 +170,7 @@ public class GachaExecBtn2 : MonoBehaviour
 		else
 		{
 			label = string.Empty;
-			IxberelUtil.SetLabelS(m_BtnLbl, label, UtilColor.White);
+			OokamiUtil.SetLabelS(m_BtnLbl, label, UtilColor.White);
 			m_BtnSprite.pivot = UIWidget.Pivot.Center;
 			m_BtnSprite.spriteName = "gacha_other_tadagacha01";
 			ClassExtension.SetPosX(m_BtnSprite.transform, 0f);
@@ -186,7 +186,7 @@ public class GachaExecBtn2 : MonoBehaviour
 
 		// The second icon takes the first icon's place and the first moves one icon width to the
 		// left, so the two sit side by side.
-		if (cd == IxberelConst.eCurrencyCd.Orb || cd == IxberelConst.eCurrencyCd.OrbAndMoon || isOrbAndMoon)
+		if (cd == OokamiConst.eCurrencyCd.Orb || cd == OokamiConst.eCurrencyCd.OrbAndMoon || isOrbAndMoon)
 		{
 			m_BtnSprite2.transform.position = m_BtnSprite.transform.position;
 			ClassExtension.SetPosX(m_BtnSprite.transform, ClassExtension.GetPosX(m_BtnSprite.transform) - m_BtnSprite2.width);
@@ -221,11 +221,11 @@ public class GachaExecBtn2 : MonoBehaviour
 	/// <summary>
 	/// 通貨の表記変更用チケットだったら記号を付けない
 	/// </summary>
-	string CurrencyFormat(IxberelConst.eCurrencyCd cd)
+	string CurrencyFormat(OokamiConst.eCurrencyCd cd)
 	{
 		// Coin and PrincessCoin use their own format text; every other code uses the common
 		// currency format.
-		if (cd == IxberelConst.eCurrencyCd.PrincessCoin || cd == IxberelConst.eCurrencyCd.Coin)
+		if (cd == OokamiConst.eCurrencyCd.PrincessCoin || cd == OokamiConst.eCurrencyCd.Coin)
 		{
 			return TextGetter.Get("Gacha_CurrencyTicket");
 		}
@@ -235,14 +235,14 @@ public class GachaExecBtn2 : MonoBehaviour
 	/// <summary>
 	/// 通貨アイコンの設定
 	/// </summary>
-	void SetCurrencySprite(int width, IxberelConst.eCurrencyCd cd, int id)
+	void SetCurrencySprite(int width, OokamiConst.eCurrencyCd cd, int id)
 	{
 		m_BtnSprite.atlas = m_defaultAtlas;
 
 		switch (cd)
 		{
-		case IxberelConst.eCurrencyCd.PreTicket:
-		case IxberelConst.eCurrencyCd.Item:
+		case OokamiConst.eCurrencyCd.PreTicket:
+		case OokamiConst.eCurrencyCd.Item:
 			switch (id)
 			{
 			case 101:
@@ -269,24 +269,24 @@ public class GachaExecBtn2 : MonoBehaviour
 			}
 			break;
 
-		case IxberelConst.eCurrencyCd.Moon:
+		case OokamiConst.eCurrencyCd.Moon:
 			m_BtnSprite.spriteName = "common_other_item01";
 			break;
 
-		case IxberelConst.eCurrencyCd.Orb:
+		case OokamiConst.eCurrencyCd.Orb:
 			m_BtnSprite.spriteName = "common_other_item02";
 			m_BtnSprite2.spriteName = "common_other_item01";
 			break;
 
-		case IxberelConst.eCurrencyCd.PrincessCoin:
+		case OokamiConst.eCurrencyCd.PrincessCoin:
 			m_BtnSprite.spriteName = "common_other_item03";
 			break;
 
-		case IxberelConst.eCurrencyCd.Coin:
+		case OokamiConst.eCurrencyCd.Coin:
 			m_BtnSprite.spriteName = "common_other_item04";
 			break;
 
-		case IxberelConst.eCurrencyCd.OrbAndMoon:
+		case OokamiConst.eCurrencyCd.OrbAndMoon:
 			m_BtnSprite.spriteName = "common_other_item02";
 			m_BtnSprite2.spriteName = "common_other_item01";
 			break;
@@ -314,7 +314,7 @@ public class GachaExecBtn2 : MonoBehaviour
 	/// </summary>
 	public void OnClickGachaStart()
 	{
-		IxberelSoundManager.PlaySeOk();
+		OokamiSoundManager.PlaySeOk();
 		CheckUserMony();
 	}
 
@@ -327,7 +327,7 @@ public class GachaExecBtn2 : MonoBehaviour
 		//所持通貨が足りない
 		if (!btnData.m_enable)
 		{
-			if (btnData.m_CurrencyCd == (int)IxberelConst.eCurrencyCd.Moon)
+			if (btnData.m_CurrencyCd == (int)OokamiConst.eCurrencyCd.Moon)
 			{
 				error_text = string.Format(TextGetter.Get("Gacha_ErrorShop"), m_Currency);
 
@@ -345,12 +345,12 @@ public class GachaExecBtn2 : MonoBehaviour
 		int gachaCount = btnData.m_GachaCountN;
 
 		MyUserData data = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData();
-		m_BeforeCurrency = data.GetCurrencyNum((IxberelConst.eCurrencyCd)btnData.m_CurrencyCd, btnData.m_CurrencyId);
+		m_BeforeCurrency = data.GetCurrencyNum((OokamiConst.eCurrencyCd)btnData.m_CurrencyCd, btnData.m_CurrencyId);
 		int after = m_BeforeCurrency - btnData.m_CurrencyCount;
 
 		// OrbAndMoon is left out here because it is paid from two balances, and its Moon part is
 		// checked on its own below.
-		if (after < 0 && btnData.m_CurrencyCd != (int)IxberelConst.eCurrencyCd.OrbAndMoon)
+		if (after < 0 && btnData.m_CurrencyCd != (int)OokamiConst.eCurrencyCd.OrbAndMoon)
 		{
 			//---- 所持オーブ計算 ----
 			error_text = string.Format(TextGetter.Get("Gacha_Error"), m_Currency);
@@ -360,11 +360,11 @@ public class GachaExecBtn2 : MonoBehaviour
 		}
 
 		string gachaCheck;
-		if (btnData.m_CurrencyCd == (int)IxberelConst.eCurrencyCd.Free)
+		if (btnData.m_CurrencyCd == (int)OokamiConst.eCurrencyCd.Free)
 		{
 			gachaCheck = string.Format(TextGetter.Get("Gacha_ExecFree"), btnData.m_Name);
 		}
-		else if (btnData.m_CurrencyCd == (int)IxberelConst.eCurrencyCd.OrbAndMoon)
+		else if (btnData.m_CurrencyCd == (int)OokamiConst.eCurrencyCd.OrbAndMoon)
 		{
 			// GetConsumCnt splits the count, with [0] as the Orb part and [1] as the Moon part.
 			// Only the Moon part is checked against the balance here.
@@ -389,12 +389,12 @@ public class GachaExecBtn2 : MonoBehaviour
 										, (SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetMoon() - PlayerManager.GetConsumCnt(btnData.m_CurrencyCount)[1]).LeadingZeroToClearColor(9));
 			}
 		}
-		else if (btnData.m_CurrencyCd == (int)IxberelConst.eCurrencyCd.Orb || btnData.m_CurrencyCd == (int)IxberelConst.eCurrencyCd.Moon)
+		else if (btnData.m_CurrencyCd == (int)OokamiConst.eCurrencyCd.Orb || btnData.m_CurrencyCd == (int)OokamiConst.eCurrencyCd.Moon)
 		{
 			string currencyText;
 			int currencyValue;
 			int currencyLeftValue;
-			if (btnData.m_CurrencyCd == (int)IxberelConst.eCurrencyCd.Orb)
+			if (btnData.m_CurrencyCd == (int)OokamiConst.eCurrencyCd.Orb)
 			{
 				currencyText	= TextGetter.Get("Currency_Orb");
 				currencyValue   = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetOrb();
@@ -482,12 +482,12 @@ public class GachaExecBtn2 : MonoBehaviour
 	void OnSuccessGachaExec(NetworkAPI_Base api)
 	{
 		//Sound
-		HANDLE gachaSeHandle = IxberelSoundManager.PlaySe(eSeId.MyPage_Gacha_Play,0.2f,0.2f,true);
+		HANDLE gachaSeHandle = OokamiSoundManager.PlaySe(eSeId.MyPage_Gacha_Play,0.2f,0.2f,true);
 		// The looping draw sound is handed on through the scene so whatever plays next can stop
 		// it.
 		SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("GachaSeHandle", gachaSeHandle);
 
-		IxberelSoundManager.StopBGM(0.2f);
+		OokamiSoundManager.StopBGM(0.2f);
 
 		//演出が終わるまで閉じられないようにボタンを消す
 		for (int i = 0; i < m_Btns.Length; i++)
@@ -516,7 +516,7 @@ public class GachaExecBtn2 : MonoBehaviour
 		}
 
 		//エフェクトのロードが完了するのを待ってからエフェクトを始める
-		SingletonMonoBehaviour<IxberelManager>.Instance.StartCoroutine(StartEffect());
+		SingletonMonoBehaviour<OokamiManager>.Instance.StartCoroutine(StartEffect());
     }
 
 	IEnumerator StartEffect()
@@ -636,7 +636,7 @@ public static class GachaManager
 		VoiceManager.AllReleaseResource();
 		SoundManager.AllRemoveSe();
 
-		VoiceManager.LoadResource(IxberelConst.CONST_MYPAGE_COMMON_VOICE_BUNDLENAME);
+		VoiceManager.LoadResource(OokamiConst.CONST_MYPAGE_COMMON_VOICE_BUNDLENAME);
 		for (int i = 0; i < m_GachaData.m_userUnitData.Count; ++i)
 		{
 			if (m_GachaData.m_userUnitData[i].MasterData.is_other_voice)

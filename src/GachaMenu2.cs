@@ -392,7 +392,7 @@ public class GachaMenu2 : OokamiBaseMenu
         // 説明文を設定
         OokamiUtil.SetLabelSForDialog(m_CenterDescLabel, gachaList[0].m_Desc);
 
-        m_Root.Init(children);
+        m_Root.Init(children, true, false, 5);
 
         if (m_isPageView)
         {
@@ -402,7 +402,7 @@ public class GachaMenu2 : OokamiBaseMenu
         }
         else
         {
-            m_TumbnailRoot.Init(thumbChildren);
+            m_TumbnailRoot.Init(thumbChildren, true, false, 5);
         }
         yield return null;
     }

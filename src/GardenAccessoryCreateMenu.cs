@@ -32,7 +32,7 @@ public class GardenAccessoryCreateMenu : OokamiBaseMenu
 	{
 		SetScreenNo(SceneManager.eScreenState.DepotAccessoryCreateMenu);
 		m_PreLoadList.Add(m_ScreenNo);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.DepotPartsCreateConfirmMenu);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.DepotOtherCreateConfirmMenu);
 	}
 	
 	// アクティブになる度に通る
@@ -80,7 +80,7 @@ public class GardenAccessoryCreateMenu : OokamiBaseMenu
 
 			for(int i = 0 ; i < userCreatePlanList.Count ; i ++){
 				if(userCreatePlanList[i].m_IsCreateEnable
-				   && userCreatePlanList[i].m_Mastar.create_type == (int)AccessoryCreateType.ACCESSORY
+				   && userCreatePlanList[i].m_Mastar.create_type == (int)OokamiConst.ePresentCd.Accessory
 				   && (SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetCoin() >= userCreatePlanList[i].m_Mastar.need_coin)
 				   ){
 					tutoList.Add(userCreatePlanList[i]);
@@ -145,11 +145,11 @@ public class GardenAccessoryCreateMenu : OokamiBaseMenu
 		// moves on.
 		switch ( m_TutorialCreateAccessoryData.m_Mastar.create_type )
 		{
-		case (int)AccessoryCreateType.ACCESSORY:	//武器
+		case (int)OokamiConst.ePresentCd.Accessory:	//武器
 			ScreenTransitions(SceneManager.eScreenState.DepotAccessoryCreateConfirmMenu);
 			break;
-		case (int)AccessoryCreateType.UNLOCK_CAGE://解放装備製作
-		case (int)AccessoryCreateType.SELL_UP_ERASE:	//売却アップ/スロット削除
+		case (int)OokamiConst.ePresentCd.Item:		//アイテム製作
+		case (int)OokamiConst.ePresentCd.Material:	//素材製作
 			break;
 		}
 	}
@@ -212,13 +212,13 @@ public class GardenAccessoryCreateMenu : OokamiBaseMenu
 		
 		switch ( data.m_Mastar.create_type )
 		{
-		case (int)AccessoryCreateType.ACCESSORY:	//武器
+		case (int)OokamiConst.ePresentCd.Accessory:	//武器
 			ScreenTransitions(SceneManager.eScreenState.DepotAccessoryCreateConfirmMenu);
 			break;
 		// Both of these types share the other-create confirm screen. Any unlisted type stays on
 		// this screen.
-		case (int)AccessoryCreateType.UNLOCK_CAGE://解放装備製作
-		case (int)AccessoryCreateType.SELL_UP_ERASE:	//売却アップ/スロット削除
+		case (int)OokamiConst.ePresentCd.Item:		//アイテム製作
+		case (int)OokamiConst.ePresentCd.Material:	//素材製作
 			ScreenTransitions(SceneManager.eScreenState.DepotOtherCreateConfirmMenu);
 			break;
 		}

@@ -43,7 +43,7 @@ public class GardenAccessoryListMenu : OokamiBaseMenu
 		m_PreLoadList.Add(m_ScreenNo);
         m_PreLoadList.Add((int)SceneManager.eScreenState.GardenAccessoryDetailMenu);
         m_PreLoadList.Add((int)SceneManager.eScreenState.GardenWarehouseMenu);
-        m_PreLoadList.Add((int)SceneManager.eScreenState.GardenAccessoryPossessionMenu);
+        m_PreLoadList.Add((int)SceneManager.eScreenState.GardenAccessorySellListMenu);
 	}
 
 	//======================================================================

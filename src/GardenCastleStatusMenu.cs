@@ -37,7 +37,7 @@ public class GardenCastleStatusMenu : OokamiBaseMenu
 	{
 		SetScreenNo(SceneManager.eScreenState.GardenGuildBaseMenu);
 		m_PreLoadList.Add(m_ScreenNo);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.DepotPartsCreateConfirmMenu);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.GardenUnitDetailMenu);
 	}
 	
 	// アクティブになる度に通る

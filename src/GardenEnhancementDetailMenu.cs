@@ -19,7 +19,7 @@ public class GardenEnhancementDetailMenu : OokamiBaseMenu
 	{
 		SetScreenNo(SceneManager.eScreenState.GardenEnhancementDetailMenu);
 		m_PreLoadList.Add(m_ScreenNo);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.DepotPartsCreateConfirmMenu);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.GardenEnhancementListMenu);
 
 		// EnhancementDtail作成
 		if ( m_EnhancementDetail == null )
@@ -72,7 +72,7 @@ public class GardenEnhancementDetailMenu : OokamiBaseMenu
 	public void OnClickReturn()
 	{
 		//戻り先のシーンが指定されていなければ農場へ戻る//
-		if(m_OldSceenNo == (int) SceneManager.eScreenState.NON){
+		if(m_OldSceenNo == (int) SceneManager.eScreenState.None){
 			ScreenTransitions(SceneManager.eScreenState.GardenEnhancementListMenu);
 		} else {
 			ScreenTransitions((SceneManager.eScreenState)m_OldSceenNo);

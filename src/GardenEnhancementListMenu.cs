@@ -31,8 +31,8 @@ public class GardenEnhancementListMenu : OokamiBaseMenu
 	{
 		SetScreenNo(SceneManager.eScreenState.GardenEnhancementListMenu);
 		m_PreLoadList.Add(m_ScreenNo);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.DepotPartsCreateConfirmMenu);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.DepotAccessorySellMenu);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.GardenEnhancementDetailMenu);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.GardenEnhancementSellListMenu);
 
 		// The menu footer's y is pinned to the w component of the display area, once per instance.
 		Vector4 dispArea = SingletonMonoBehaviour<SceneManager>.Instance.GetDispArea(m_PrefabAnchor);
@@ -50,7 +50,7 @@ public class GardenEnhancementListMenu : OokamiBaseMenu
 		SetupTitleBar(OnClickReturn);
 
 		//-- ソート変更してきたら途中で返す//
-		if(SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.GardenEnhancementSortMenu)
+		if(SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.GardenEnhancementDetailMenu)
 		{return;}
 
 		UpdateSelectLabels();

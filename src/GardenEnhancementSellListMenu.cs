@@ -44,8 +44,8 @@ public class GardenEnhancementSellListMenu : OokamiBaseMenu
 	{
 		SetScreenNo(SceneManager.eScreenState.GardenEnhancementSellListMenu);
 		m_PreLoadList.Add(m_ScreenNo);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.GardenBase);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.ConsumeConfirm2);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.GardenMenu);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.GardenWarehouseMenu);
 		
 		// Sets the footer's local y to the w component of the display area for m_PrefabAnchor.
 		Vector4 footerArea = SingletonMonoBehaviour<SceneManager>.Instance.GetDispArea (m_PrefabAnchor);
@@ -61,7 +61,7 @@ public class GardenEnhancementSellListMenu : OokamiBaseMenu
 
         // Returning from the consume result popup skips the reset below, so the selection, totals
         // and scroll position are kept.
-        if ((int)SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.PopupConsumeResult)
+        if ((int)SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.GardenEnhancementDetailMenu)
         {
             return;
         }
@@ -229,10 +229,10 @@ public class GardenEnhancementSellListMenu : OokamiBaseMenu
 			haveSum += userEnhancement.FoodCount;			
 		}
 
-		SetHaveCount(m_Labels[(int)eLabelKind.HaveEnhancementCafe]   , haveCount[(int)EnhancementDataBase.ePropertyType.Cafe]);
-		SetHaveCount(m_Labels[(int)eLabelKind.HaveEnhancementFactory], haveCount[(int)EnhancementDataBase.ePropertyType.Factory]);
-		SetHaveCount(m_Labels[(int)eLabelKind.HaveEnhancementFarm]   , haveCount[(int)EnhancementDataBase.ePropertyType.Farm]);
-		SetHaveCount(m_Labels[(int)eLabelKind.HaveEnhancementGod]    , haveCount[(int)EnhancementDataBase.ePropertyType.God]);
+		SetHaveCount(m_Labels[(int)eLabelKind.HaveEnhancementCafe]   , haveCount[(int)UserFoodData.eFoodType.Cafe]);
+		SetHaveCount(m_Labels[(int)eLabelKind.HaveEnhancementFactory], haveCount[(int)UserFoodData.eFoodType.Factory]);
+		SetHaveCount(m_Labels[(int)eLabelKind.HaveEnhancementFarm]   , haveCount[(int)UserFoodData.eFoodType.Farm]);
+		SetHaveCount(m_Labels[(int)eLabelKind.HaveEnhancementGod]    , haveCount[(int)UserFoodData.eFoodType.FarmGod]);
 
 		OokamiUtil.SetLabelS( m_Labels[(int)eLabelKind.HaveNum], haveSum.ToString(), UtilColor.White);
 		OokamiUtil.SetLabelS( m_Labels[(int)eLabelKind.HaveMax],  MyData.GetEnhancementMax().ToString(), UtilColor.White);

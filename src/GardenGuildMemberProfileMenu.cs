@@ -137,7 +137,7 @@ public class GardenGuildMemberProfileMenu : OokamiBaseMenu
 	{
 		SetScreenNo(SceneManager.eScreenState.GardenGuildMemberProfileMenu);
 		m_PreLoadList.Add(m_ScreenNo);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.GardenBase);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.GardenMenu);
 		m_PreLoadList.Add((int)SceneManager.eScreenState.GardenGuildBaseMenu);
 	}
 	

@@ -20,7 +20,7 @@ public class GardenMaterialDetailMenu : OokamiBaseMenu
 		SetScreenNo(SceneManager.eScreenState.GardenMaterialDetailMenu);
 		m_PreLoadList.Add (m_ScreenNo);
 		
-		m_PreLoadList.Add((int)SceneManager.eScreenState.GardenBase);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.GardenMenu);
 
 		m_PreLoadList.Add((int)SceneManager.eScreenState.GardenMaterialListMenu);
 
@@ -73,8 +73,8 @@ public class GardenMaterialDetailMenu : OokamiBaseMenu
 	
 	public void OnClickReturn()
 	{
-		// Invalid falls back to the material list.
-		if(m_OldSceenNo == (int)SceneManager.eScreenState.Invalid)
+		// No return screen (None) falls back to the material list.
+		if(m_OldSceenNo == (int)SceneManager.eScreenState.None)
 		{
 			ScreenTransitions(SceneManager.eScreenState.GardenMaterialListMenu);
 			

@@ -16,9 +16,9 @@ public class GardenMaterialListMenu : OokamiBaseMenu
 	{
 		SetScreenNo(SceneManager.eScreenState.GardenMaterialListMenu);
 		m_PreLoadList.Add(m_ScreenNo);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.PopupMaterialDetail);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.GardenBase);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.ConsumeConfirm2);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.GardenMaterialDetailMenu);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.GardenMenu);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.GardenWarehouseMenu);
 	}
 
 	void OnEnable()
@@ -28,7 +28,7 @@ public class GardenMaterialListMenu : OokamiBaseMenu
 
 		// Returning from the material detail popup skips the rebuild, which keeps the list and its
 		// scroll position.
-		if(  SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.PopupMaterialDetail )
+		if(  SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.GardenMaterialDetailMenu )
 		{
 			return ;
 		}

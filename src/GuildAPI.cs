@@ -105,8 +105,8 @@ public class NetworkAPI_GuildGetChat : NetworkAPI_Base
 		newParam["last_guild_chat_id"] = last_guild_chat_id.ToString();
 
 		// 軍団戦用
-		if (SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == (int)SceneDefine.eScreenNo.GuildBattleInfo
-			|| SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == (int)SceneDefine.eScreenNo.GuildBattleAttention)
+		if (SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == (int)SceneManager.eScreenState.GuildBattleMenu
+			|| SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == (int)SceneManager.eScreenState.GuildBattleLogMenu)
 		{
 			newParam["trn_guild_id"] = SingletonMonoBehaviour<GuildBattleManager>.Instance.GetMyGuildId();
 			newParam["trn_guild_id_2"] = SingletonMonoBehaviour<GuildBattleManager>.Instance.GetEnemyGuildId();
@@ -223,8 +223,8 @@ public class NetworkAPI_GuildInvalidChat : NetworkAPI_Base
 		newParam["trn_guild_chat_id"] = trn_guild_chat_id.ToString();
 
 		// 軍団戦用
-		if (SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == (int)SceneDefine.eScreenNo.GuildBattleInfo
-			|| SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == (int)SceneDefine.eScreenNo.GuildBattleAttention)
+		if (SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == (int)SceneManager.eScreenState.GuildBattleMenu
+			|| SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == (int)SceneManager.eScreenState.GuildBattleLogMenu)
 		{
 			newParam["trn_guild_id"] = SingletonMonoBehaviour<GuildBattleManager>.Instance.GetMyGuildId();
 			newParam["trn_guild_id_2"] = SingletonMonoBehaviour<GuildBattleManager>.Instance.GetEnemyGuildId();

@@ -1,4 +1,3 @@
-using ValraLix;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

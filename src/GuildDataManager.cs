@@ -83,6 +83,7 @@ public static class GuildDataManager
 	public static void UpdateSettingArcanaUnitIds(int[] set_arcana_unit_ids) { s_GuildCorpsData.UpdateSettingArcanaUnitIds(set_arcana_unit_ids); }
 	public static void UpdateSettingRegularArcanaUnitIds(int[] set_arcana_unit_ids) { s_GuildCorpsData.UpdateSettingRegularArcanaUnitIds(set_arcana_unit_ids); }
 	public static void UpdateSettingSupportArcanaUnitIds(int[] set_arcana_unit_ids) { s_GuildCorpsData.UpdateSettingSupportArcanaUnitIds(set_arcana_unit_ids); }
+	public static void UpdateRegularFlag(string regular_flag_csv) { s_GuildCorpsData.UpdateRegularFlag(regular_flag_csv); }
 
 	/// <summary>
 	/// リーダー
@@ -1694,7 +1695,7 @@ public static class GuildDataManager
 	/// </summary>
 	public static OokamiConst.eUnitType GetCorpsSettingInfo(ref int[] attribute_counts)
 	{
-		attribute_counts = new int[(int)OokamiConst.eUnitType.Max];
+		attribute_counts = new int[(int)OokamiConst.eUnitType.Num];
 
 		for (int type = 0; type < 3; type++)
 		{
@@ -1715,7 +1716,7 @@ public static class GuildDataManager
 			}
 		}
 
-		for (int idx = 0; idx < (int)OokamiConst.eUnitType.Max; idx++)
+		for (int idx = 0; idx < (int)OokamiConst.eUnitType.Num; idx++)
 		{
 			if (attribute_counts[idx] > attribute_counts[0])
 			{
@@ -1726,7 +1727,7 @@ public static class GuildDataManager
 		// Scanning starts at 1. When a second type matches the maximum, max_type is reset to 0 and
 		// the scan stops.
 		int max_type = 0;
-		for (int after_index = (max_type + 1); after_index < (int)OokamiConst.eUnitType.Max; after_index++)//１っから判定開始
+		for (int after_index = (max_type + 1); after_index < (int)OokamiConst.eUnitType.Num; after_index++)//１っから判定開始
 		{
 			int max_ = attribute_counts[0];
 			if (max_type != 0 && max_ == attribute_counts[after_index])

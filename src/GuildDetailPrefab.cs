@@ -143,7 +143,7 @@ public class GuildDetailPrefab : MonoBehaviour
 
 		// Kept so GetUnitIconId can report the shown leader after the refresh.
 		m_nMasterLeaderUnitId = data.m_nMasterLeaderUnitId;
-		m_sprLeaderUnitIcon.SetIconSprite(LoadIcon.eTYPE.Unit, m_nMasterLeaderUnitId);
+		m_sprLeaderUnitIcon.SetIconSprite((int)OokamiConst.ePresentCd.Unit, m_nMasterLeaderUnitId);
 
 		// Set here rather than in Start, so the icon has no tap handler until OnRefresh has run.
 		m_TapCtrl.SetCallback(CallbackIconLongTap, null);

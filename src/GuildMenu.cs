@@ -416,7 +416,7 @@ public class GuildMenu : OokamiBaseMenu
 
 		// The guild state is read after any guild info fetch, so a fresh join state decides
 		// whether members are loaded.
-		if(GuildDataManager.GetGuildState() == GuildApiConst.eState.Joined)
+		if(!GuildDataManager.IsNonMember())
 		{
 			bool is_wait = true;
 			NetworkAPI_GuildMemberList api = new NetworkAPI_GuildMemberList();

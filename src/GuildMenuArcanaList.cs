@@ -36,7 +36,7 @@ public class GuildMenuArcanaList : OokamiBaseMenu
         this.SetupTitleBar(new TitleBarPrefab.OnClickCallback(this.OnClickReturn), (TitleBarPrefab.OnClickCallback) null, 0.0f);
         // When coming back from a details screen, the labels and list are left as they were and
         // not rebuilt.
-        if (this.IsPreviousScreenDetails(0))
+        if (this.IsPreviousScreenDetails(null))
             return;
         this.m_lblArcanaTitleInfo.text = TextGetter.Get("GUild_Menu_Arcana_List_Description");
         this.m_lblArcanaUseGame.text = TextGetter.Get("Guild_Menu_Arcana_List_Use_Game");
@@ -59,7 +59,7 @@ public class GuildMenuArcanaList : OokamiBaseMenu
 
     private IEnumerator CreateList()
     {
-        this.CreateList<GuildMenuGuildBattlePositionActivityGridItem.InitData>(this.CreateListData(), 1, new Action<object>(this.OnCallbackGridItem), (List<GameObject>) null);
+        this.CreateList<GuildMenuGuildBattlePositionActivityGridItem.InitData>(this.CreateListData(), 1, new Action<object>(this.OnCallbackGridItem), (Action<object>) null);
         this.ChkNoItems(this.m_creator, (GameObject)null);
         // Waits until the creator reports that init has finished before turning on the setup
         // animation.
@@ -149,7 +149,7 @@ public class GuildMenuArcanaList : OokamiBaseMenu
                     MenuManager instance = SingletonMonoBehaviour<MenuManager>.Instance;
                     int mstArcanaId = arcanaData.mst_arcana_id;
                     OokamiConst.eUnitType unitType = corpsSettingInfo;
-                    instance.ShowArcanaDetailDialog(mstArcanaId, ArcanaDetailDialog.eLayout.Detail, (List<MasterArcana.Data>) null, -1, unitType);
+                    instance.ShowArcanaDetailDialog(mstArcanaId, ArcanaDetailDialog.eLayout.Detail, (DialogCallback) null, -1, unitType);
                     break;
                 }
                 else
@@ -189,7 +189,7 @@ public class GuildMenuArcanaList : OokamiBaseMenu
             // On error the list is left as it was and no confirmation is shown.
             if (result.IsError())
                 return;
-            SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane(TextGetter.Get("Guild_Menu_Arcana_ResetDialogTitle"), TextGetter.Get("Guild_Menu_Arcana_ResetDialogEndText"), (System.Action) null, null, BaseDialog.eTextAnchor.Center, false);
+            SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane(TextGetter.Get("Guild_Menu_Arcana_ResetDialogTitle"), TextGetter.Get("Guild_Menu_Arcana_ResetDialogEndText"), (Func<bool>) null, null, BaseDialog.eTextAnchor.Center, false);
             // Rebuilds the list only after a successful reply, so the empty slots match the new
             // server state.
             this.StartCoroutine(this.CreateList());

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using UnityEngine;
 using System.Collections;
-using Earth;
 public class GuildMenuArcanaSetting
 	: OokamiBaseMenu
 {

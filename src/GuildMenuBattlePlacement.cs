@@ -1,5 +1,4 @@
 using UnityEngine;
-using MiniJSON;
 using BattleManager = GuildBattleManager;
 
 public class GuildMenuBattlePlacement : OokamiBaseMenu
@@ -83,7 +82,7 @@ public class GuildMenuBattlePlacement : OokamiBaseMenu
 	{
 	}
 
-	private void AttachMapChip(GuildBattleUnitList.eObjectCd object_cd, int nChipNo, UISprite sprite)
+	private void AttachMapChip(GuildBattleConst.eObjectCd object_cd, int nChipNo, UISprite sprite)
 	{
 		// An out-of-range chip number leaves the sprite where it was.
 		if (nChipNo < 0 || nChipNo >= m_MapChips.Length)
@@ -95,7 +94,7 @@ public class GuildMenuBattlePlacement : OokamiBaseMenu
 		// The position is in the map root's space: the chip's local position plus its parent's.
 		Vector3 pos = chip.transform.localPosition + chip.transform.parent.transform.localPosition;
 
-		if (object_cd == GuildBattleUnitList.eObjectCd.Foothold)
+		if (object_cd == GuildBattleConst.eObjectCd.Foothold)
 		{
 			// The foothold is moved half a cell right and down. Example: a cell size of 64 shifts
 			// it by 32.
@@ -130,12 +129,12 @@ public class GuildMenuBattlePlacement : OokamiBaseMenu
 
 
 		// 拠点
-		AttachMapChip(GuildBattleUnitList.eObjectCd.Foothold, data.m_nCastleThipNo, m_sprFoothold);
+		AttachMapChip(GuildBattleConst.eObjectCd.Foothold, data.m_nCastleThipNo, m_sprFoothold);
 
 		// コープス
 		{
 			GuildCorpsData corps_data = GuildDataManager.GetGuildCorpsData();
-			AttachMapChip(GuildBattleUnitList.eObjectCd.UserCorps, corps_data.m_ThipNo, m_sprCoprs);
+			AttachMapChip(GuildBattleConst.eObjectCd.Corps, corps_data.m_ThipNo, m_sprCoprs);
 		}
 	}
 

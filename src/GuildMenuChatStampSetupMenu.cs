@@ -217,7 +217,7 @@ public class GuildMenuChatStampSetupMenu : OokamiBaseMenu
         // 登録情報からセットする
         InitFaboriteList();
 
-        m_creator.SetSetupAnim();
+        m_creator.SetSetupAnim(true);
     }
 
     /// <summary>
@@ -369,7 +369,7 @@ public class GuildMenuChatStampSetupMenu : OokamiBaseMenu
             m_faboriteStampItems[i].m_isSmall = true;
             m_faboriteStampItems[i].m_isOn = true;
             m_faboriteStampItems[i].SetActiveSmallStamp(true);
-            m_faboriteStampItems[i].SetTapAction(OnClickSelectedSmallFaboriteStamp);
+            m_faboriteStampItems[i].SetTapAction(OnClickSelectedSmallFaboriteStamp, null);
         }
     }
 

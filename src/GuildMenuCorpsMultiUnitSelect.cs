@@ -72,12 +72,12 @@ public class GuildMenuCorpsMultiUnitSelect : OokamiBaseMenu
 	/// Per-corps totals at snapshot time, indexed by eCorpsType. UpdateInfo and the completion
 	/// dialog show them as the "before" value.
 	/// </summary>
-	private int[] m_nTmpParamter = new int[(int)GuildDataManager.eCorpsType.Max];
+	private int[] m_nTmpParamter = new int[(int)GuildDataManager.eCorpsType.Num];
 	/// <summary>
 	/// Snapshot of every corps slot. It is taken on entry (but not when returning from unit detail)
 	/// and after a successful save, and OnTransitions restores it on leaving.
 	/// </summary>
-	private int[,] m_TmpUserUnitIds = new int[(int)GuildDataManager.eCorpsType.Max, GuildDataManager.GetCorpsReleaseMax()];
+	private int[,] m_TmpUserUnitIds = new int[(int)GuildDataManager.eCorpsType.Num, GuildDataManager.GetCorpsReleaseMax()];
 	/// <summary>
 	/// Per-slot ids are re-read on every OnEnable, including the return from unit detail. OnClickOk
 	/// compares against them to decide whether the server needs a request.
@@ -438,7 +438,7 @@ public class GuildMenuCorpsMultiUnitSelect : OokamiBaseMenu
 	private void OnUpdateTmpUserUnitIds()
 	{
 		int[] userUnitIds = new int[GuildDataManager.GetCorpsReleaseMax()];
-		for (int index = 0; index < (int)GuildDataManager.eCorpsType.Max; index++)
+		for (int index = 0; index < (int)GuildDataManager.eCorpsType.Num; index++)
 		{
 			userUnitIds = GuildDataManager.GetUserUnitIdToCorps((GuildDataManager.eCorpsType)index);
 			for (int num = 0; num < GuildDataManager.GetCorpsReleaseMax(); num++)
@@ -486,7 +486,7 @@ public class GuildMenuCorpsMultiUnitSelect : OokamiBaseMenu
 
 	public virtual bool FilterDialogDelegate(int i, bool isSave = true, bool isResetPos = true)
 	{
-		if (i == (int)BaseDialog.ButtonActionType.Filter)
+		if (i == 29)
 		{
 			bool[] filterIndexArray = null;
 			// Copy of the current list, put back if the new filter matches no unit.
@@ -642,7 +642,7 @@ public class GuildMenuCorpsMultiUnitSelect : OokamiBaseMenu
 	private void OnTransitions(SceneManager.eScreenState newScene, bool isHidden = true)
 	{
 		// 戻るを選択したときは前回の編成情報に差し替える
-		for (int i = 0; i < (int)GuildDataManager.eCorpsType.Max; i++)
+		for (int i = 0; i < (int)GuildDataManager.eCorpsType.Num; i++)
 		{
 			for (int j = 0; j < GuildDataManager.GetCorpsReleaseMax(); j++)
 			{
@@ -842,8 +842,8 @@ public class GuildMenuCorpsMultiUnitSelect : OokamiBaseMenu
 
 		// 文字列作成
 		string strText = TextGetter.Get("Guild_CorpsOrganization_Btn_Label_PluralSelect") + TextGetter.Get("Guild_Corps_UnitSetting_Completion");
-		string[] textArray = new string[(int)GuildDataManager.eCorpsType.Max] { "Guild_Corps_UnitSetting_Hp", "Guild_Corps_UnitSetting_Atk", "Guild_Corps_UnitSetting_Def" };
-		for (int num = 0; num < (int)GuildDataManager.eCorpsType.Max; ++num)
+		string[] textArray = new string[(int)GuildDataManager.eCorpsType.Num] { "Guild_Corps_UnitSetting_Hp", "Guild_Corps_UnitSetting_Atk", "Guild_Corps_UnitSetting_Def" };
+		for (int num = 0; num < (int)GuildDataManager.eCorpsType.Num; ++num)
 		{
 			UnityEngine.Color color = (afterParameterArray[num] - parameterArray[num]) < 0 ? UtilColor.Red : UtilColor.OrangeFont;
 			color = (afterParameterArray[num] - parameterArray[num]) == 0 ? UtilColor.White : color;
@@ -852,7 +852,7 @@ public class GuildMenuCorpsMultiUnitSelect : OokamiBaseMenu
 			strText += string.Format(TextGetter.Get(textArray[num]), parameterArray[num]);
 			strText += NGUIColorFormatUtil.ChangeColorToString(afterParameterArray[num].ToString(), color);
 			// Newline between entries, none after the last.
-			strText += (num < (int)GuildDataManager.eCorpsType.Max - 1) ? "\n" : string.Empty;
+			strText += (num < (int)GuildDataManager.eCorpsType.Num - 1) ? "\n" : string.Empty;
 		}
 		SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane(TextGetter.Get("Guild_Corps_UnitSetting_CollectiveSetting"), strText,
 			delegate

@@ -816,14 +816,12 @@ public class GuildMenuCorpsOrganization : OokamiBaseMenu
         // 一フレーム待機（アセットロードを待機するため）
         yield return null;
 
-        // On return from multi select, unit detail, arcana detail or battle character info, the
+        // On return from multi select, unit detail or the arcana list, the
         // list is rebuilt with the saved sort index. isSave is false, so the preference is not
         // written. Otherwise the list is rebuilt only when IsReCreateList says so.
         if (SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.GuildMenuCorpsMultiUnitSelect ||
-            SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.UnitDetail ||
-            SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.UnitDetailStatus ||
-            SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.GuildMenuArcanaDetail ||
-            SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.BattleInfoCharacter)
+            SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.UnitDetailMenu ||
+            SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.GuildMenuArcanaList)
         {
             m_initOldScreen = (SceneManager.eScreenState)SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo;
             SortInit(SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetSortIndex(m_ScreenNo), false);
@@ -1698,7 +1696,7 @@ public class GuildMenuCorpsOrganization : OokamiBaseMenu
     public bool FilterDialogDelegate(int i, bool isSave = true, bool isResetPos = true)
     {
         // 決定ボタンを押された時
-        if (i == (int)OokamiConst.eFilterSortIndex.FIX)
+        if (i == 29)
         {
             bool[] filterIndexArry = null;
 

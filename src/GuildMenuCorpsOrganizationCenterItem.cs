@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UnitAndItemConsts = OokamiConst.UnitAndItemConsts;
 
 /// <summary>
 /// Fixed grid of placement slots for one squad; every slot index passed in is checked against

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using DeriveString = GuildDefine.DeriveString;
-using UnitAndItemConsts = OokamiConst.UnitAndItemConsts;
 
 /// <summary>
 /// Scrolling squad row built as rows of UNIT_LIST_ITEM_NUM slots. m_iconLists stays null until the

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Network;
 
 /// <summary>
 /// メニュー一覧
@@ -26,8 +25,7 @@ public class GuildMenuCorpsPreset : OokamiBaseMenu
         // is read on the next line.
         SetScreenNo(SceneManager.eScreenState.GuildMenuCorpsPreset);
         m_PreLoadList.Add(m_ScreenNo);
-        m_PreLoadList.Add(SceneManager.eScreenState.CorpsDamageMerit);
-        m_PreLoadList.Add(SceneManager.eScreenState.GuildMenuCorpsOrganization);
+        m_PreLoadList.Add((int)SceneManager.eScreenState.GuildMenuCorpsOrganization);
     }
 
     void Start()
@@ -43,16 +41,16 @@ public class GuildMenuCorpsPreset : OokamiBaseMenu
 		// Returning from the unit detail screen reopens the preset detail dialog at the preset and
 		// scroll position saved in DialogCallback. Both transfer values are fetched with the
 		// remove flag set, so they are consumed here and cannot reopen the dialog a second time.
-		if ( SingletonMonoBehaviour< SceneManager >.Instance.m_OldScreenNo == SceneManager.eScreenState.UnitList  ) {
+		if ( SingletonMonoBehaviour< SceneManager >.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.UnitDetailMenu  ) {
 			// The cast to int throws if "ReturnPresetIndex" was never set, so every path into
-			// UnitList from this screen must store both keys first.
+			// the unit detail from this screen must store both keys first.
 			int nPresetIndex = ( int )SingletonMonoBehaviour< SceneManager >.Instance.GetTransferData( "ReturnPresetIndex" , true ) ;
 			float fScrollPosY= ( float )SingletonMonoBehaviour< SceneManager >.Instance.GetTransferData( "ReturnScrollBarPoint" , true ) ;
 			tapCorpsDetail( nPresetIndex , fScrollPosY ) ;
 		}
 
 		// 編成変更からの戻りは、常に通常布陣へ
-		if( SingletonMonoBehaviour< SceneManager >.Instance.m_OldScreenNo == SceneManager.eScreenState.GuildMenuCorpsOrganization 
+		if( SingletonMonoBehaviour< SceneManager >.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.GuildMenuCorpsOrganization 
 			&& SingletonMonoBehaviour< SceneManager >.Instance.IsTransferDataEnabled( "IsCorpsChangePreset") == true )
 		{
 			// The flag is read only to consume the transfer data stored by tapChangeCorps; its

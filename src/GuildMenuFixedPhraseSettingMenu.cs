@@ -33,7 +33,7 @@ public class GuildMenuFixedPhraseSettingMenu : OokamiBaseMenu
 		// here.
 		m_PreLoadList.Add( 2601 );
 		m_PreLoadList.Add( 2600 );
-		m_PreLoadList.Add( (int)MenuIllustData.eTexture.Window2_base_2806 );
+		m_PreLoadList.Add( (int)SceneManager.eScreenState.GuildMenuChat );
 		// Drops the footer by the clipping height minus its w component, so it sits over the 2802
 		// window base.
 		m_bottomLayout.transform.localPosition = new Vector3(0, -(SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetClippingSize().y - SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetClippingSize().w), 0);	//フッターの高さ分の位置にする。ウィンドウ2802と重ねる

@@ -36,7 +36,7 @@ public class GuildMenuGardenAskPresent : OokamiBaseMenu
         //画面セット
         SetScreenNo(SceneManager.eScreenState.GuildMenuGardenAskPresent);
         m_PreLoadList.Add(m_ScreenNo);
-        m_PreLoadList.Add((int)MenuIllustData.eTexture.Window2_base_2803);
+        m_PreLoadList.Add((int)SceneManager.eScreenState.GuildMenuGardenSupport);
     }
 
 	void Start()

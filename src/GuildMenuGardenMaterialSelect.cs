@@ -17,7 +17,6 @@ public class GuildMenuGardenMaterialSelect : OokamiBaseMenu
         // Set state for scene!
         SetScreenNo(SceneManager.eScreenState.GuildMenuGardenMaterialSelect);
         m_PreLoadList.Add(m_ScreenNo);
-        m_PreLoadList.Add(SceneManager.eScreenState.Modal);
     }
 
     // Use this for initialization

@@ -347,7 +347,7 @@ public class GuildMenuGardenPresent : OokamiBaseMenu
 				// Every member's icon shows the centred want item, not that member's own want.
 				var want_data = MasterWantCd.Get(this.GetSelectWantCd().ToString());
 				var base_item = SingletonMonoBehaviour<PlayerManager>.Instance.GetItemToPresent(want_data.present_cd, want_data.present_id);
-				grid_item.SetChangeIcon((int)LoadIcon.IconType.Present, base_item);
+				grid_item.SetChangeIcon(want_data.present_cd, base_item);
 			}
 		}
 		yield return null;

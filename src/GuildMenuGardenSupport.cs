@@ -297,7 +297,7 @@ public class GuildMenuGardenSupport : OokamiBaseMenu
 								return true;
 							},
 					null,
-					eTextAnchor: BaseDialog.eTextAnchor.Center
+					anchor: BaseDialog.eTextAnchor.Center
 					);
 			}
 			else
@@ -477,7 +477,7 @@ public class GuildMenuGardenSupport : OokamiBaseMenu
 			TextGetter.Get("Guild_PresentAllGetCheckTitle"),
 			TextGetter.Get("Guild_PresentAllGetCheckText"),
 			CallbackAllGet,
-			eTextAnchor: BaseDialog.eTextAnchor.Center
+			anchor: BaseDialog.eTextAnchor.Center
 		);
 	}
 

@@ -128,7 +128,7 @@ public class GuildMenuGuildActivityList : OokamiBaseMenu
     private IEnumerator CreateListCoroutine()
     {
         // Rebuilds the whole list from every page fetched so far.
-        CreateList<GuildActivityData>(m_GuildActivityDataList);
+        CreateList<GuildActivityData>(m_GuildActivityDataList, 1);
 
         while (m_creator.initFinish == false)
         {

@@ -122,7 +122,7 @@ public class GuildMenuGuildInfoPrefab : MonoBehaviour
 			GetButton(eButtonKind.MembershipBid).gameObject.SetActive(true);
 		}
 
-		m_sprLeaderUnitIcon.SetIconSprite(LoadIcon.eTYPE.Unit, data.m_nMasterLeaderUnitId);
+		m_sprLeaderUnitIcon.SetIconSprite((int)OokamiConst.ePresentCd.Unit, data.m_nMasterLeaderUnitId);
 	}
 
 	void OnTapIcon(object obj)

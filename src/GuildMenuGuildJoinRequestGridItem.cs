@@ -58,8 +58,12 @@ public class GuildMenuGuildJoinRequestGridItem : BaseGridItem{
 		}
 
         // 表示の更新
-        m_Info.Refresh ( guild_data,true);
+        m_Info.Refresh ( guild_data,IsCancelJoin(guild_data));
 	}
+
+	//------------------------------------------------------------
+	// 加入申請取消ボタンを出すか (申請一覧は常に出す)
+	protected virtual bool IsCancelJoin( GuildData guild_data ){ return true; }
 
     //------------------------------------------------------------
     // アイコンタップされた時

@@ -226,7 +226,7 @@ public class GuildMenuGuildManager : OokamiBaseMenu
 				reception_text = data.m_strName;
 
 				// A name change is also written into the player's own data.
-				PlayerData my_data = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData();
+				MyUserData my_data = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData();
 				my_data.SetGuildName(data.m_strName, true);
 			}
 			break;

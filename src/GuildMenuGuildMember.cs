@@ -26,7 +26,7 @@ public class GuildMenuGuildMember : OokamiBaseMenu
 		SetScreenNo( SceneManager.eScreenState.GuildMenuGuildMember );
 		m_PreLoadList.Add( m_ScreenNo );
 		m_PreLoadList.Add( (int)SceneManager.eScreenState.GuildMenu );
-		m_PreLoadList.Add( (int)SceneManager.eScreenState.GuildMenuGuildMemberStatus );
+		m_PreLoadList.Add( (int)SceneManager.eScreenState.GuildMenuProfile );
 	}
 	private void Start()
 	{

@@ -121,7 +121,7 @@ public class GuildMenuGuildProfile : OokamiBaseMenu
     {
         // Returning from a detail or profile confirm screen reuses the list without reading
         // TransferData again, so m_nPreLoadScreenState keeps its earlier value.
-        if (IsPreviousScreenDetails() || SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.GuildMenuProfileConfirm)
+        if (IsPreviousScreenDetails() || SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.GuildMenuProfile)
         {
             // 過去の表示を再利用する。
             m_PreActionCallback(true);

@@ -28,7 +28,7 @@ public class GuildMenuGuildRecommend : GuildMenuSearchGuildResult
 	{
 		SetScreenNo(SceneManager.eScreenState.GuildMenuGuildRecommend);
 		m_PreLoadList.Add(m_ScreenNo);
-		m_PreLoadList.Add(SceneManager.eScreenState.GuildMenuSearchGuildResult);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.GuildMenuSearchGuildResult);
 	}
 
 	void OnEnable()
@@ -72,7 +72,7 @@ public class GuildMenuGuildRecommend : GuildMenuSearchGuildResult
 			m_PreActionCallback(true);
 			return;
 		}
-		SceneManager.eScreenState nowScene = SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo();
+		SceneManager.eScreenState nowScene = (SceneManager.eScreenState)SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo();
 		m_NetworkGuildRecommend.Run((base_api) =>
 		{
 			if (base_api.IsError())
@@ -105,7 +105,7 @@ public class GuildMenuGuildRecommend : GuildMenuSearchGuildResult
 		// The indicator stays up until the list creator reports initFinish.
 		SingletonMonoBehaviour<MenuManager>.Instance.ShowIndicator(false);
 		m_GuildDataList = data;
-		CreateList(data, LIST_TYPE.GRID_01, tapCallback, iconLongTap);
+		CreateList(data, 1, tapCallback, iconLongTap);
 
 		while (!m_creator.initFinish)
 		{

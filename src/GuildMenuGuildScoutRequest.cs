@@ -29,8 +29,8 @@ public class GuildMenuGuildScoutRequest : OokamiBaseMenu
         // footer it depends on.
         m_PreLoadList.Add(m_ScreenNo);
 
-        m_PreLoadList.Add((int)SceneManager.eScreenState.Particular_Guild_Header);
-        m_PreLoadList.Add((int)SceneManager.eScreenState.Common_Footer);
+        m_PreLoadList.Add((int)SceneManager.eScreenState.MainMenuHeaderMenu);
+        m_PreLoadList.Add((int)SceneManager.eScreenState.MainMenuFooterMenu);
 
         // Records this screen as the "ReturnBack" target so a later screen can transition back
         // here.

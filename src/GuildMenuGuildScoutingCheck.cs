@@ -27,8 +27,7 @@ public class GuildMenuGuildScoutingCheck : OokamiBaseMenu
         SetScreenNo(SceneManager.eScreenState.GuildMenuGuildScoutingCheck);
 
         m_PreLoadList.Add(m_ScreenNo);
-        m_PreLoadList.Add((int)SceneManager.eScreenState.DefiniteHeader);
-        m_PreLoadList.Add((int)SceneManager.eScreenState.Particular_Guild_Header_KIND2);
+        m_PreLoadList.Add((int)SceneManager.eScreenState.MainMenuHeaderMenu);
     }
 
     void Start()
@@ -81,8 +80,8 @@ public class GuildMenuGuildScoutingCheck : OokamiBaseMenu
 
         NetworkAPI_GuildRequestList api = new NetworkAPI_GuildRequestList();
 
-        // Only requests still in the REQUEST_YET state are listed.
-        api.Run(NetworkAPI_GuildRequestList.eType.REQUEST_YET, (base_api) =>
+        // Only requests currently sent (guild_join_request_cd 1) are listed.
+        api.Run(1, (base_api) =>
         {
             m_RequestDataList = api.GetData();
 
@@ -224,19 +223,19 @@ public class GuildMenuGuildScoutingCheck : OokamiBaseMenu
 			{
 				switch( friendCd )
 				{
-				case OokamiGame.COMMON_MARK_CATEGORY.NONE:
+				case (int)MyUserData.FriendType.None:
 					guilditem.m_sprFriendStatus.spriteName = string.Empty;
 					guilditem.m_sprFriendStatus.gameObject.SetActive( false );
 					break;
-				case OokamiGame.COMMON_MARK_CATEGORY.FRIEND:
+				case (int)MyUserData.FriendType.Friend:
 					guilditem.m_sprFriendStatus.spriteName = CONST_TEX_NAME_FRIEND;
 					guilditem.m_sprFriendStatus.gameObject.SetActive( true );
 					break;
-				case OokamiGame.COMMON_MARK_CATEGORY.FOLLOW:
+				case (int)MyUserData.FriendType.Follow:
 					guilditem.m_sprFriendStatus.spriteName = CONST_TEX_NAME_FOLLOW;
 					guilditem.m_sprFriendStatus.gameObject.SetActive( true );
 					break;
-				case OokamiGame.COMMON_MARK_CATEGORY.FOLLOWER:
+				case (int)MyUserData.FriendType.Follower:
 					guilditem.m_sprFriendStatus.spriteName = CONST_TEX_NAME_FOLLOWER;
 					guilditem.m_sprFriendStatus.gameObject.SetActive( true );
 					break;

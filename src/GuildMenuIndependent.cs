@@ -54,7 +54,6 @@ public class GuildMenuIndependent : OokamiBaseMenu
 	{
 		SetScreenNo(SceneManager.eScreenState.GuildMenuIndependent);
 		m_PreLoadList.Add(m_ScreenNo);
-		m_PreLoadList.Add(SceneManager.eScreenState.FriendBox);
 		
 		m_lblTitle.text = TextGetter.Get("Guild_Menu_Independent_Title");
 	}

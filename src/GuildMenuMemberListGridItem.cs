@@ -117,7 +117,7 @@ public class GuildMenuMemberListGridItem : BaseGridItem
 		{
 			SingletonMonoBehaviour<MenuManager>.Instance.ShowSendMessageEdit( m_Param.m_strUserName, delegate(string message) {
 				NetworkAPI_MessageSend messageSendApi = new NetworkAPI_MessageSend();
-				messageSendApi.Run(m_Param.m_nUsrUserId, message);
+				messageSendApi.Run(m_Param.m_nUsrUserId, message, null);
 				return true;
 			});
 		}

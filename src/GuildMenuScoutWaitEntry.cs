@@ -213,11 +213,11 @@ public class GuildMenuScoutWaitEntry : OokamiBaseMenu
 		if( GetText(eLabelKind.CommentConfig) != TextGetter.Get(TextGetter.eTag.Common_InputTapHere)){
 			var api = new NetworkAPI_UserScoutProfileUpdate();
 			string scout_comment_config = GetText(eLabelKind.CommentConfig);
-			m_scoutProfileStatus = (int)PlayerProfileData.eScoutProfileStatus.Entry;
+			m_scoutProfileStatus = (int)UserDetailData.eScoutProfileStatus.REGISTERED;
 
 			api.Run(scout_comment_config, m_nHopePolicyCd, m_scoutProfileStatus, onCallbackApiUserScoutProfileUpdate);
 		}else{
-			m_scoutProfileStatus = (int)PlayerProfileData.eScoutProfileStatus.Entry;
+			m_scoutProfileStatus = (int)UserDetailData.eScoutProfileStatus.REGISTERED;
 			var api = new NetworkAPI_UserScoutProfileUpdate();
 			api.Run(string.Empty, m_nHopePolicyCd, m_scoutProfileStatus, onCallbackApiUserScoutProfileUpdate);
 		}
@@ -226,10 +226,10 @@ public class GuildMenuScoutWaitEntry : OokamiBaseMenu
 	public void OnClickBlock()
 	{
 		// ブロックに変更かブロック解除に変更
-		if( m_scoutProfileStatus == (int)PlayerProfileData.eScoutProfileStatus.Block){
-			m_scoutProfileStatus = (int)PlayerProfileData.eScoutProfileStatus.UnRegistered;
+		if( m_scoutProfileStatus == (int)UserDetailData.eScoutProfileStatus.BLOCK){
+			m_scoutProfileStatus = (int)UserDetailData.eScoutProfileStatus.UNREGISTERED;
 		}else{
-			m_scoutProfileStatus = (int)PlayerProfileData.eScoutProfileStatus.Block;
+			m_scoutProfileStatus = (int)UserDetailData.eScoutProfileStatus.BLOCK;
 		}
 
 		var api = new NetworkAPI_UserScoutProfileUpdate();
@@ -244,19 +244,19 @@ public class GuildMenuScoutWaitEntry : OokamiBaseMenu
 
 		// The popup message uses the status that was requested, not one read back from the
 		// response.
-		var res_status = (PlayerProfileData.eScoutProfileStatus)m_scoutProfileStatus;
+		var res_status = (UserDetailData.eScoutProfileStatus)m_scoutProfileStatus;
 
 		string message = string.Empty;
-		if( res_status == PlayerProfileData.eScoutProfileStatus.UnRegistered ){
+		if( res_status == UserDetailData.eScoutProfileStatus.UNREGISTERED ){
 			// スカウト待ち登録解除
 			message = TextGetter.Get("Guild_Menu_ScoutWaitEntry_EntryBlockUnLock_Popup_Message");
-		}else if( res_status == PlayerProfileData.eScoutProfileStatus.Entry ){
+		}else if( res_status == UserDetailData.eScoutProfileStatus.REGISTERED ){
 			// スカウト待ち登録のみ成功
 			message = TextGetter.Get("Guild_Menu_ScoutWaitEntry_Entry_Popup_Message");
-		}else if (res_status == PlayerProfileData.eScoutProfileStatus.Block){
+		}else if (res_status == UserDetailData.eScoutProfileStatus.BLOCK){
 			// ブロック
 			message = TextGetter.Get("Guild_Menu_ScoutWaitEntry_EntryBlock_Popup_Message");
-		}else if (res_status == PlayerProfileData.eScoutProfileStatus.ExportationDate){
+		}else if (res_status == UserDetailData.eScoutProfileStatus.EXPIRED){
 			// 期限切れ
 			message = "スカウト待ち登録が期限切れです。";
 		}
@@ -270,7 +270,7 @@ public class GuildMenuScoutWaitEntry : OokamiBaseMenu
     //ボタンコントローラ
     private void SettingLabelsAndButtons()
     {
-    	if( m_scoutProfileStatus == (int)PlayerProfileData.eScoutProfileStatus.UnRegistered){
+    	if( m_scoutProfileStatus == (int)UserDetailData.eScoutProfileStatus.UNREGISTERED){
 	    	//スカウト待ち登録ステータス
     		m_btnScoutBlock.isEnabled = true;
 	    	//コメント設定
@@ -281,7 +281,7 @@ public class GuildMenuScoutWaitEntry : OokamiBaseMenu
 	    	//エントリー
 	    	GetLabel(eLabelKind.BtnLblScoutEntry).text  = TextGetter.Get("Guild_Menu_ScoutWaitEntry_Button_Label_Entry");
 	    	GetLabel(eLabelKind.BtnLblScoutBlock).text  = TextGetter.Get("Guild_Menu_ScoutWaitEntry_Button_Label_ScoutBlock_Block");
-        }else if( m_scoutProfileStatus == (int)PlayerProfileData.eScoutProfileStatus.Entry){
+        }else if( m_scoutProfileStatus == (int)UserDetailData.eScoutProfileStatus.REGISTERED){
         	//登録済み
 	    	m_btnScoutBlock.isEnabled = true;
 	    	//コメント設定
@@ -291,7 +291,7 @@ public class GuildMenuScoutWaitEntry : OokamiBaseMenu
 	    	//再登録
 	    	GetLabel(eLabelKind.BtnLblScoutEntry).text  = TextGetter.Get("Guild_Menu_ScoutWaitEntry_Button_Label_ReEntry");
 	    	GetLabel(eLabelKind.BtnLblScoutBlock).text  = TextGetter.Get("Guild_Menu_ScoutWaitEntry_Button_Label_ScoutBlock_Block");
-	    }else if (m_scoutProfileStatus == (int)PlayerProfileData.eScoutProfileStatus.Block){
+	    }else if (m_scoutProfileStatus == (int)UserDetailData.eScoutProfileStatus.BLOCK){
         	//スカウト待ち拒否中
         	m_btnScoutBlock.isEnabled = true;
 	    	//コメント設定
@@ -301,7 +301,7 @@ public class GuildMenuScoutWaitEntry : OokamiBaseMenu
 	    	//登録
 	    	GetLabel(eLabelKind.BtnLblScoutEntry).text  = TextGetter.Get("Guild_Menu_ScoutWaitEntry_Button_Label_Entry");
 	    	GetLabel(eLabelKind.BtnLblScoutBlock).text  = TextGetter.Get("Guild_Menu_ScoutWaitEntry_Button_Label_ScoutBlock_UnLock");
-        }else if (m_scoutProfileStatus == (int)PlayerProfileData.eScoutProfileStatus.ExportationDate){
+        }else if (m_scoutProfileStatus == (int)UserDetailData.eScoutProfileStatus.EXPIRED){
         	//期限切れ
         	m_btnScoutBlock.isEnabled = true;
 	    	//コメント設定

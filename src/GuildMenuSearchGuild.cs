@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class GuildMenuSearchGuild : IxberelBaseMenu
+public class GuildMenuSearchGuild : OokamiBaseMenu
 {
 	/// <summary>
 	/// Each value indexes both label arrays, so Num must stay last and the inspector arrays must
@@ -135,7 +135,7 @@ public class GuildMenuSearchGuild : IxberelBaseMenu
 			SetGuildLvLimit( 0 );
 		}
 		
-		IxberelUtil.SetInputLabel( GetLabel( eLabelKind.GuildName ), guildName );
+		OokamiUtil.SetInputLabel( GetLabel( eLabelKind.GuildName ), guildName );
 	}
 
 	//================================================================================
@@ -327,7 +327,7 @@ public class GuildMenuSearchGuild : IxberelBaseMenu
 			m_nLvLimitCd,
 			m_nPolicyCd,
 			m_nJoinProcessCd,
-			IxberelUtil.GetInputLabel( GetLabel( eLabelKind.GuildName ) ),
+			OokamiUtil.GetInputLabel( GetLabel( eLabelKind.GuildName ) ),
 			recvApi.GetData() );
 		
 		GuildMenuSearchGuildResult.SetTransferData( resultData );
@@ -360,13 +360,13 @@ public class GuildMenuSearchGuild : IxberelBaseMenu
 	public void OnClickGuildName()
 	{
 		// 決定音
-		 IxberelSoundManager.PlaySeOk();
+		 OokamiSoundManager.PlaySeOk();
 		 
 		 SingletonMonoBehaviour<MenuManager>.Instance.ShowGuildNameEdit(
-				IxberelUtil.GetInputLabel( GetLabel(eLabelKind.GuildName) ),
+				OokamiUtil.GetInputLabel( GetLabel(eLabelKind.GuildName) ),
 				(string text) =>
 					{
-						IxberelUtil.SetInputLabel( GetLabel(eLabelKind.GuildName), text );
+						OokamiUtil.SetInputLabel( GetLabel(eLabelKind.GuildName), text );
 						return true;
 					});
 	}
@@ -399,7 +399,7 @@ public class GuildMenuSearchGuild : IxberelBaseMenu
 	public void OnClickGuildPolicy()
 	{
 		// 決定音
-		 IxberelSoundManager.PlaySeOk();
+		 OokamiSoundManager.PlaySeOk();
 
 		 SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupButtonListDialog(
 		      TextGetter.Get("Guild_Policy"),
@@ -419,7 +419,7 @@ public class GuildMenuSearchGuild : IxberelBaseMenu
 	public void OnClickLvLimit()
 	{
 		// 決定音
-		 IxberelSoundManager.PlaySeOk();
+		 OokamiSoundManager.PlaySeOk();
 		 
 		 SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupButtonListDialog(
 		      TextGetter.Get("Guild_LvLimit") + TextGetter.Get("Guild_Setting"), 
@@ -438,7 +438,7 @@ public class GuildMenuSearchGuild : IxberelBaseMenu
 	public void OnClickJoinProcess()
 	{
 		// 決定音
-		 IxberelSoundManager.PlaySeOk();
+		 OokamiSoundManager.PlaySeOk();
 
 		 SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupButtonListDialog(
 		      TextGetter.Get("Guild_Approval") + TextGetter.Get("Guild_Setting"),
@@ -459,7 +459,7 @@ public class GuildMenuSearchGuild : IxberelBaseMenu
 	{
 		NetworkAPI_GuildSearch api = new NetworkAPI_GuildSearch();
 		api.Run(
-			IxberelUtil.GetInputLabel( GetLabel(eLabelKind.GuildName) ),
+			OokamiUtil.GetInputLabel( GetLabel(eLabelKind.GuildName) ),
 			m_nLvLimitCd,
 			m_nPolicyCd,
 			m_nJoinProcessCd,
@@ -467,7 +467,7 @@ public class GuildMenuSearchGuild : IxberelBaseMenu
 			OnCallbackApiSearch );
 
 		// 決定音
-		IxberelSoundManager.PlaySeOk();
+		OokamiSoundManager.PlaySeOk();
 	}
 
 	//================================================================================

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Network;
 
 /// <summary>
 /// Guild search result screen. The first page comes from transfer data, and further pages are

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Network;
 
 /// <summary>
 /// Lists guilds that have invited the player.

@@ -150,8 +150,6 @@ public class GuildMenuTournamentTable : OokamiBaseMenu
 		SetScreenNo( SceneManager.eScreenState.GuildMenuTournamentTable );
 
 		m_PreLoadList.Add( m_ScreenNo );
-
-		m_PreLoadList.Add( (int)SceneManager.eScreenState.Common4 );
 	}
 
 	protected override void PreActions() 
@@ -169,7 +167,7 @@ public class GuildMenuTournamentTable : OokamiBaseMenu
 		}
 		InitSetLines();
 
-		if(SceneManager.Instance.m_OldScreenNo != (int)SceneManager.eScreenState.GuildMenuTournamentGuildProfile)
+		if(SceneManager.Instance.m_OldScreenNo != (int)SceneManager.eScreenState.GuildMenuGuildProfile)
 		{
 			SceneManager.Instance.GetTransferData("TournamentCurrentGroup",true);
 		}

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using NetworkAPIDefine;
 
 /// <summary>
 /// ヘッダー.
@@ -191,7 +190,7 @@ public class HeaderView : OokamiBaseMenu
 	/// <param name="rank"></param>
 	public void UpdateExp(int currentExpSub, int nextExp, int rank)
     {
-        m_expGage.Initialize(currentExpSub, nextExp);
+        m_expGage.Initialize(currentExpSub, nextExp, null);
 		
 		// 経験値ポーション使用中は表示色を変えるため追加
 		m_myData = PlayerManager.Instance.GetMyData();
@@ -930,7 +929,7 @@ public class HeaderView : OokamiBaseMenu
 			// フッターポップアップを非表示にする
 			SceneManager.Instance.m_CurrentScene.GetFooter().HidePopup();
 			// ショップ内の場合はトータルで２つ以上は同じページにいるので飛ばす
-			SceneManager.Instance.ScreenTransitions(SceneManager.Instance.m_CurrentScene.GetCurrentScreenNo(), (int)SceneManager.eScreenState.ShopItemWithAdvertisementMenu);
+			SceneManager.Instance.ScreenTransitions(SceneManager.Instance.m_CurrentScene.GetCurrentScreenNo(), (int)SceneManager.eScreenState.ShopItemMenu);
 
 		}else{
 			// ショップ処理
@@ -947,7 +946,7 @@ public class HeaderView : OokamiBaseMenu
 						SceneManager.Instance.SetTransferData("IsGardenItemBoostTransition", 1);
 						ShopListData shopData = cnd;
 						ShopMenuItem.Prepare(shopData);
-						SceneManager.Instance.ScreenTransitions(SceneManager.Instance.m_CurrentScene.GetCurrentScreenNo(), (int)SceneManager.eScreenState.ShopItemWithAdvertisementMenu);
+						SceneManager.Instance.ScreenTransitions(SceneManager.Instance.m_CurrentScene.GetCurrentScreenNo(), (int)SceneManager.eScreenState.ShopItemMenu);
 						break;
 					}
 				}

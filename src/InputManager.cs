@@ -98,17 +98,17 @@ public class InputManager : SingletonMonoBehaviour<InputManager>
         SingletonMonoBehaviour<InputManager>.Instance.isOpenKeyboard = false;
     }
 
-    public static bool IsTouch(int nIdx)
+    public static bool IsTouch(int nIdx = 0)
     {
         return nIdx >= 0 && nIdx < 4 && SingletonMonoBehaviour<InputManager>.Instance.touchInputs[nIdx].IsTrigger();
     }
 
-    public static bool IsTouchDown(int nIdx)
+    public static bool IsTouchDown(int nIdx = 0)
     {
         return nIdx >= 0 && nIdx < 4 && SingletonMonoBehaviour<InputManager>.Instance.touchInputs[nIdx].IsDown();
     }
 
-    public static bool IsTouchUp(int nIdx)
+    public static bool IsTouchUp(int nIdx = 0)
     {
         return nIdx >= 0 && nIdx < 4 && SingletonMonoBehaviour<InputManager>.Instance.touchInputs[nIdx].IsRelease();
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using char_param = BattleParam.CharParam;
 
 /// <summary>
 /// Popup for entering a transfer code and a password. exParam must be a Hashtable, and its

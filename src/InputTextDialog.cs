@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using BattleParam.CharParam;
 
 
 public class InputTextDialog : SubDialog

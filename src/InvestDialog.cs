@@ -1,5 +1,4 @@
 using UnityEngine;
-using PlayerParam;
 
 /// <summary>
 /// Slider dialog for investing points in a garden object. exParam must be a GardenObjectData, and

@@ -71,7 +71,7 @@ public class ItemPopup : SubDialog
         OokamiUtil.SetLabelM(m_lbItemConfirmText, TextGetter.Get("OtherItem_ItemUseComfirmText"), UtilColor.White);
         // Button indexes sent to this callback: 0 for left (cancel), 1 for center (use).
         callback = param.btnFunc;
-        m_ItemIcon.SetIconSprite(LoadIcon.eIconType.ITEM, mastArroworUserItemData.mst_id);
+        m_ItemIcon.SetIconSprite((int)OokamiConst.ePresentCd.Item, mastArroworUserItemData.mst_id);
     }
     public void OnClickLeft()
     {

@@ -63,7 +63,7 @@ public class MasterAchievement : MasterBase<MasterAchievement , MasterAchievemen
 	*/
 	protected override string makeFullPath( string fileName ) {
 		// Plain concatenation, with no separator added between directory and file name.
-		return IxberelPathMaker.GetMasterDataPath() + fileName;
+		return OokamiPathMaker.GetMasterDataPath() + fileName;
 	}
 
     /**

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using MiniJSON;
-using IxberelGames.Common;
 
 /*==============================================================*/
 // @brief		アルカナマスタ管理クラス.
@@ -85,7 +84,7 @@ public class MasterArcana : MasterBase<MasterArcana, MasterArcana.Data>
 	* @brief マスタデータのファイルフルパスを返す(一部オーバーライド)
 	*/
 	protected override string makeFullPath( string fileName ) {
-		return IxberelPathMaker.GetMasterDataPath() + fileName;
+		return OokamiPathMaker.GetMasterDataPath() + fileName;
 	}
 
     /*==============================================================*/
@@ -329,12 +328,12 @@ public class MasterArcana : MasterBase<MasterArcana, MasterArcana.Data>
             if (dic.ContainsKey("effect_period_cd")) { this.effect_period_cd = DataGetter.GetDictDataIntZ(dic, "effect_period_cd"); }
 
 			// 攻撃距離
-			this.unit_shot_type_cd = ( IxberelConst.eUnitType )DataGetter.GetDictData<int>( dic, "unit_shot_type_cd" , false);
+			this.unit_shot_type_cd = ( OokamiConst.eUnitType )DataGetter.GetDictData<int>( dic, "unit_shot_type_cd" , false);
 			// Defaults to None when the master row has no sub type.
-			this.sub_unit_shot_type_cd = IxberelConst.eUnitType.None;
+			this.sub_unit_shot_type_cd = OokamiConst.eUnitType.None;
 			if(dic.ContainsKey("sub_unit_shot_type_cd"))
 			{
-				this.sub_unit_shot_type_cd = ( IxberelConst.eUnitType )DataGetter.GetDictData<int>( dic, "sub_unit_shot_type_cd" , false);
+				this.sub_unit_shot_type_cd = ( OokamiConst.eUnitType )DataGetter.GetDictData<int>( dic, "sub_unit_shot_type_cd" , false);
 			}
 				
 			// 適用対象等
@@ -354,9 +353,9 @@ public class MasterArcana : MasterBase<MasterArcana, MasterArcana.Data>
         
         // 攻撃距離
         // メインタイプ
-        public IxberelConst.eUnitType unit_shot_type_cd { get; private set; }
+        public OokamiConst.eUnitType unit_shot_type_cd { get; private set; }
 		// サブタイプ
-		public IxberelConst.eUnitType sub_unit_shot_type_cd { get; private set; }
+		public OokamiConst.eUnitType sub_unit_shot_type_cd { get; private set; }
 
 		// 番号
 		public int      mst_arcana_id { get; private set; }
@@ -499,12 +498,12 @@ public class MasterArcana : MasterBase<MasterArcana, MasterArcana.Data>
          * @retval	消費GPをcost(ref)、使用消費GPから半減なら true、フラグなしなら false
          */
         /*==============================================================*/
-        public bool GetUseGpCost(IxberelConst.eUnitType unitType, ref int cost)
+        public bool GetUseGpCost(OokamiConst.eUnitType unitType, ref int cost)
         {
             // The sub type only counts for a non-None unit, because a missing
             // sub_unit_shot_type_cd is left as None and must not halve the cost for a None unit.
             if ((unitType == unit_shot_type_cd) ||
-                (unitType != IxberelConst.eUnitType.None && unitType == sub_unit_shot_type_cd))
+                (unitType != OokamiConst.eUnitType.None && unitType == sub_unit_shot_type_cd))
             {
                
                 // Halving rounds down with Math.Floor, so use_gp 7 costs 3 and use_gp -5 gives -3.
@@ -522,7 +521,7 @@ public class MasterArcana : MasterBase<MasterArcana, MasterArcana.Data>
          * @retval		消費GP値だが、特別効果がある場合色指定を入れ込んだ文字列で返す
          */
         /*==============================================================*/
-        public string GetUseGpCostText(IxberelConst.eUnitType unitType)
+        public string GetUseGpCostText(OokamiConst.eUnitType unitType)
         {
             int cost = 0;
             if (GetUseGpCost(unitType, ref cost))

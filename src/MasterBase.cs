@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FileIO;
+using static FileIO;
 
 /// <summary>
 /// One shared instance per concrete T, built through new T(); T must derive from this base with U

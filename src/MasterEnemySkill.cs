@@ -202,7 +202,7 @@ public class MasterEnemySkill : MasterBase<MasterEnemySkill, MasterEnemySkill.Ma
 
     protected override string makeFullPath(string fileName)
     {
-        return IxberelPathMaker.GetMasterDataPath() + fileName;
+        return OokamiPathMaker.GetMasterDataPath() + fileName;
     }
 
     /// <summary>

@@ -10,6 +10,15 @@ using System.Linq;
 /// to PlayerPrefs.
 /// </summary>
 public class MyUserData : UserData {
+	// 相手との関係 (friend_type の値)
+	public enum FriendType
+	{
+		None		= 0,	// なし
+		Friend		= 1,	// 友達
+		Follow		= 2,	// 自分がフォロー
+		Follower	= 3,	// 相手がフォロー
+	}
+
 	public enum eUnitSortIndex
 	{
 		Favorite,
@@ -3694,6 +3703,9 @@ public class MyUserData : UserData {
 		
 	}
 	
+	/// <summary>ロールメニューID（MainMenuData.id）</summary>
+	public enum eMainMenu { Quest = 0, Guild, Garden, Frontline }
+
 	private List< MainMenuData > m_MainMenuDataList = new List<MainMenuData>();
 	public class MainMenuData
 	{

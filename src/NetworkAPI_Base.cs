@@ -286,6 +286,14 @@ public abstract class NetworkAPI_Base{
     }
 
     /// <summary>
+    /// 実行（インジケータ指定、成功時のみコールバック）
+    /// </summary>
+    public void Run(System.Collections.Hashtable parameter, bool showIndicator, Action<NetworkAPI_Base> onSuccess)
+    {
+        Run(parameter, false, onSuccess, null, showIndicator);
+    }
+
+    /// <summary>
     /// 接続先URLを取得
     /// </summary>
     protected abstract string GetURL();
@@ -490,7 +498,7 @@ public abstract class NetworkAPI_Base{
         {
             OokamiSoundManager.PlaySeOneShot(eSeId.Common2_Pop_Up_Error, 0, 0);
             var url = resData.GetResult()["market_url"] as string;
-            m_errorPopupIndex = SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane(GetErrorTitle(resData.m_resCode), resData.m_resCodeMsg, () => { App.OpenURL(url); return false;}, null, BaseDialog.eTextAnchor.Center, false);
+            m_errorPopupIndex = SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane(GetErrorTitle(resData.m_resCode), resData.m_resCodeMsg, () => { Application.OpenURL(url); return false;}, null, BaseDialog.eTextAnchor.Center, false);
             return;
         }
 

@@ -60,8 +60,8 @@ public class NetworkAPI_GuildSendChat : NetworkAPI_Base
 		param["shout_flag"] = (shout_flag ? 1 : 0);
 		// On the two guild warfare screens the guild ids come from GuildBattleManager, so chat
 		// there goes to the current battle.
-		if( SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == ScreenType.SCREEN_GUILD_WARFARE_BATTLE            // ギルド総力戦 - 戦闘画面.
-		 || SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == ScreenType.SCREEN_GUILD_WARFARE_BATTLE_TOP            // ギルド総力戦 - TOP画面.
+		if( SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == (int)SceneManager.eScreenState.GuildBattleMenu            // ギルド総力戦 - 戦闘画面.
+		 || SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == (int)SceneManager.eScreenState.GuildBattleLogMenu            // ギルド総力戦 - ログ画面.
 		) {
 			param[ "trn_guild_id"] = SingletonMonoBehaviour<GuildBattleManager>.Instance.GetMyGuildId();
 			// Only when the battle code is 11 or 7 is the enemy guild id sent as the second guild;

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using UnityEngine;
-using GameDefine;
-using ServerDataDefine;
 using CDict = System.Collections.Generic.Dictionary<string, object>;
 
 /// <summary>

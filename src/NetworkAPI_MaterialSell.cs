@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GameDefine;
-using ServerDataDefine;
 
 /// <summary>
 /// 素材売却

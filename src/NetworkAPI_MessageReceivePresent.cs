@@ -1,5 +1,4 @@
 using System.Collections;
-using ServerDataDefine;
 
 // メッセージプレゼント一括受け取り
 public class NetworkAPI_MessageReceivePresent : NetworkAPI_Base

@@ -1,5 +1,4 @@
 using System.Collections;
-using ServerDataDefine;
 
 
 // メッセージ送信

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using WebAPIRequest;
 
 /// <summary>
 /// プッシュ設定取得

@@ -1,5 +1,4 @@
 using System.Collections;
-using WebAPIRequest;
 
 /// <summary>
 /// プッシュ通知トークン登録

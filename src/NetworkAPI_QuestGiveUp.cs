@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using WebAPIRequest;
 
 /// <summary>
 /// リザルト(クエスト失敗時) (ギブアップ)

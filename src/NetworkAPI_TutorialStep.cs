@@ -49,10 +49,11 @@ public class NetworkAPI_TutorialStep : NetworkAPI_Base
 		hash["device_cd"]          = Util.GetOSType();
 
 		this.Run(
-			param : hash,
-			onSuccessCallback : successCallback,
-			onFailedCallback  : failedCallback,
-			showPopup: false
+			parameter : hash,
+			retry : false,
+			onSuccess : successCallback,
+			onError  : failedCallback,
+			showIndicator: false
 		);
 	}
 

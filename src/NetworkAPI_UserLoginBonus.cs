@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine.UI;
 using System;
 
 /// <summary>
@@ -34,7 +33,7 @@ public class NetworkAPI_UserLoginBonus : NetworkAPI_Base
 				false
 				);
 	}
-	protected override void OnSuccess(MyClasses.ResponseData resData)					//OKの時に特殊処理を書く場合は実装
+	protected override void OnSuccess(ResponseData resData)					//OKの時に特殊処理を書く場合は実装
 	{
 		MyUserData userData = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData();
 		Dictionary<string, object> resultDic = resData.GetResult();
@@ -81,7 +80,7 @@ public class NetworkAPI_UserLoginBonus : NetworkAPI_Base
 			userData.SetMessageCount( DataGetter.GetDictDataIntZ(resultDic, "message_count") );
 		}
 	}
-	protected override void OnError(MyClasses.ResponseData resData)					//OKの時に特殊処理を書く場合は実装
+	protected override void OnError(ResponseData resData)					//OKの時に特殊処理を書く場合は実装
 	{
 		base.OnError(resData);
 	}

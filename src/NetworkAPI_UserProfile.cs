@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine.UI;
 using System;
 
 /// <summary>
@@ -34,10 +33,10 @@ public class NetworkAPI_UserProfile : NetworkAPI_Base
 				false
 				);
 	}
-	protected override void OnSuccess(MyClasses.ResponseData resData)					//OKの時に特殊処理を書く場合は実装
+	protected override void OnSuccess(ResponseData resData)					//OKの時に特殊処理を書く場合は実装
 	{
 	}
-	protected override void OnError(MyClasses.ResponseData resData)					//OKの時に特殊処理を書く場合は実装
+	protected override void OnError(ResponseData resData)					//OKの時に特殊処理を書く場合は実装
 	{
 		base.OnError(resData);
 	}

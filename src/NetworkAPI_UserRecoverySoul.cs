@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine.UI;
 using System;
 
 /// <summary>
@@ -60,7 +59,7 @@ public class NetworkAPI_UserRecoverySoul : NetworkAPI_Base
 				);
 	}
 
-	protected override void OnSuccess(MyClasses.ResponseData resData)					//OKの時に特殊処理を書く場合は実装
+	protected override void OnSuccess(ResponseData resData)					//OKの時に特殊処理を書く場合は実装
 	{
 		SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane(
 			string.Empty,
@@ -82,11 +81,11 @@ public class NetworkAPI_UserRecoverySoul : NetworkAPI_Base
 			int currencyCd = DataGetter.GetDictData<int>(dic, TagName.PLA_CURRENCY_CD);
 			switch (currencyCd)
 			{
-				case (int)GlobalDefine.ePaymentType.ORB:
+				case (int)OokamiConst.eCurrencyCd.Orb:
 					// The count is negated, so a count of 50 lowers the balance by 50.
 					myData.UpdateOrb(-DataGetter.GetDictData<int>(dic, TagName.PLA_CURRENCY_COUNT));
 					break;
-				case (int)GlobalDefine.ePaymentType.MOON:
+				case (int)OokamiConst.eCurrencyCd.Moon:
 					myData.UpdateMoon(-DataGetter.GetDictData<int>(dic, TagName.PLA_CURRENCY_COUNT));
 					break;
 			}
@@ -98,7 +97,7 @@ public class NetworkAPI_UserRecoverySoul : NetworkAPI_Base
 		}
 		SingletonMonoBehaviour<MenuManager>.Instance.UpdateHeaderView();
 	}
-	protected override void OnError(MyClasses.ResponseData resData)					//OKの時に特殊処理を書く場合は実装
+	protected override void OnError(ResponseData resData)					//OKの時に特殊処理を書く場合は実装
 	{
 		base.OnError(resData);
 	}

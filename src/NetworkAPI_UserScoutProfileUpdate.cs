@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UnityEngine.UI;
 using System;
 
 /// <summary>
@@ -15,10 +14,10 @@ public class NetworkAPI_UserScoutProfileUpdate : NetworkAPI_Base
 	{
 		return	SystemManager.GetApiUrl("user/scoutProfileUpdate");
 	}
-	protected override void OnSuccess(MyClasses.ResponseData resData)					//OKの時に特殊処理を書く場合は実装
+	protected override void OnSuccess(ResponseData resData)					//OKの時に特殊処理を書く場合は実装
 	{
 	}
-	protected override void OnError(MyClasses.ResponseData resData)					//OKの時に特殊処理を書く場合は実装
+	protected override void OnError(ResponseData resData)					//OKの時に特殊処理を書く場合は実装
 	{
 		base.OnError(resData);
 	}

@@ -466,7 +466,7 @@ public class OokamiBaseMenu : BaseMenu
         return false;
     }
 
-	public bool OnTransitionsGuildMenuGuildProfile(long trn_guild_id, GuildBattleConst.eBattleKind battle_kind = GuildBattleConst.eBattleKind.KIND_NONE)
+	public bool OnTransitionsGuildMenuGuildProfile(long trn_guild_id, GuildBattleConst.eBattleKind battle_kind = GuildBattleConst.eBattleKind.None)
     {
         GuildMenuGuildProfile.SetTransferData(new GuildMenuGuildProfile.TransferData(m_ScreenNo, trn_guild_id, battle_kind));
 

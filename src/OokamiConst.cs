@@ -59,6 +59,23 @@ public static class OokamiConst
 		Announcement				= 990,		//アナウスメント
 	}
 
+	public enum eItemType					//アイテムID/100
+	{
+		ItemGacha					= 0,	//回復アイテム（ID 80～99）
+	}
+
+	public enum eItemCategory				//リソース読み込み用の分類（大項目と同じ値）、回復アイテムはアイテムID/10
+	{
+		UNIT						= (int)ePresentCd.Unit,
+		ENHANCEMENT					= (int)ePresentCd.Food,
+		MATERIAL					= (int)ePresentCd.Material,
+		ACCESSORY					= (int)ePresentCd.Accessory,
+		CORE						= (int)ePresentCd.Core,
+		GIMMICK						= (int)ePresentCd.Gimmick,
+		eItemCategory_8_Recover		= 8,		//回復アイテム（ID 80～89）
+		eItemCategory_9_Recover		= 9,		//回復アイテム（ID 90～99）
+	}
+
 
 	//ENEMY_CD
 	public enum eEnemyCd
@@ -172,6 +189,14 @@ public static class OokamiConst
 		FootholdRange		= 93,		//足場：レンジ
 		FootholdHeal		= 94,		//足場：ヒール
 		NotShow			= 99,		//足場：強制表示が必要ない
+	};
+
+	//アルカナ枠の種類 (ギルド軍団)
+	public enum eArcanaType
+	{
+		Common			= 0,		//汎用
+		Regular			= 1,		//布陣
+		Support			= 2,		//援護
 	};
  
 	//使用アイテム

@@ -1,6 +1,4 @@
 using UnityEngine;
-using OokamiNetwork;
-using UI.Dialog;
 
 [RequireComponent(typeof(DebugManager))]
 public class OokamiDebugManager : SingletonMonoBehaviour<OokamiDebugManager> {
@@ -44,7 +42,7 @@ public class OokamiDebugManager : SingletonMonoBehaviour<OokamiDebugManager> {
 				if( GuildDataManager.GetGuildData() != null ) {
 					w_nGuildID = GuildDataManager.GetGuildData().m_nId;
 				}
-				string w_str = "tfr:" + App.targetFrameRate + " user_id:" + w_myData.UserId + " guild_id:" + w_nGuildID;
+				string w_str = "tfr:" + Application.targetFrameRate + " user_id:" + w_myData.UserId + " guild_id:" + w_nGuildID;
 				// Starts a quarter of the screen width in, so 1080 wide gives x 270. The row is
 				// the font size plus 12 pixels tall.
 				GUI.Label( new Rect( ( Screen.width << 1 ) / 8, (int)( 24f * r ), Screen.width, w_styleL.fontSize + 12 ), w_str, w_styleL );

@@ -159,15 +159,15 @@ public class PartnerCorpsPresetDialog : SubDialog
         m_lblFriendStatus.gameObject.SetActive(true);
         switch ( m_info.m_nFriendCd )
         {
-            case (int)FriendListMenu.eResultFriendshipCode.FRIEND:        // フレンド
+            case (int)MyUserData.FriendType.Friend:        // フレンド
                 m_sprFriendStatus.spriteName = CONST_STRING_NAME_FRIEND;
                 m_lblFriendStatus.text = TextGetter.Get("SingleBattle_PartnerSelectDialog_Friend");
                 break;
-            case (int)FriendListMenu.eResultFriendshipCode.FOLLOW:            // 自分がフォロー
+            case (int)MyUserData.FriendType.Follow:            // 自分がフォロー
                 m_sprFriendStatus.spriteName = CONST_STRING_NAME_FOLLOW;
                 m_lblFriendStatus.text = TextGetter.Get("SingleBattle_PartnerSelectDialog_Follow");
                 break;
-            case (int)FriendListMenu.eResultFriendshipCode.FOLLOWER:      // 相手からフォロー
+            case (int)MyUserData.FriendType.Follower:      // 相手からフォロー
                 m_sprFriendStatus.spriteName = CONST_STRING_NAME_FOLLOWER;
                 m_lblFriendStatus.text = TextGetter.Get("SingleBattle_PartnerSelectDialog_Follower");
                 break;

@@ -154,19 +154,19 @@ public class PartnerUserGridItem : BaseGridItem
 		string tmpResTexName = CONST_TEX_NAME_FRIEND;
 		switch (m_Param.m_friendType)
 		{
-			case (int)PlayerData.FriendType.None:
+			case (int)MyUserData.FriendType.None:
 				m_sprFriendType.gameObject.SetActive(false);
 				break;
 
-			case (int)PlayerData.FriendType.Friend:
+			case (int)MyUserData.FriendType.Friend:
 				tmpResTexName = CONST_TEX_NAME_FRIEND;
 				break;
 
-			case (int)PlayerData.FriendType.Follow:
+			case (int)MyUserData.FriendType.Follow:
 				tmpResTexName = CONST_TEX_NAME_FOLLOW;
 				break;
 
-			case (int)PlayerData.FriendType.Follower:
+			case (int)MyUserData.FriendType.Follower:
 				tmpResTexName = CONST_TEX_NAME_FOLLOWER;
 				break;
 		}
@@ -177,22 +177,22 @@ public class PartnerUserGridItem : BaseGridItem
 		tmpResTexName = CONST_TEX_NAME_TYPE_NONE;
 		switch (m_Param.m_unitAttribute)
 		{
-			case (int)OokamiConst.eUnitType.UNIT_TYPE_NULL:
+			case (int)OokamiConst.eUnitType.None:
 				tmpResTexName = CONST_TEX_NAME_TYPE_NONE;
 				break;
 
-			case (int)OokamiConst.eUnitType.UNIT_STRIKE:
+			case (int)OokamiConst.eUnitType.Strike:
 				tmpResTexName = CONST_TEX_NAME_TYPE_STRIKE;
 				break;
 
-			case (int)OokamiConst.eUnitType.UNIT_TECHNICAL:
+			case (int)OokamiConst.eUnitType.Technical:
 				tmpResTexName = CONST_TEX_NAME_TYPE_TECHNICAL;
 				break;
 
-			case (int)OokamiConst.eUnitType.UNIT_RANGE:
+			case (int)OokamiConst.eUnitType.Range:
 				tmpResTexName = CONST_TEX_NAME_TYPE_RANGE;
 				break;
-			case (int)OokamiConst.eUnitType.UNIT_HEAL:
+			case (int)OokamiConst.eUnitType.Heal:
 				tmpResTexName = CONST_TEX_NAME_TYPE_HEAL;
 				break;
 		}
@@ -306,7 +306,7 @@ public class PartnerUserGridItem : BaseGridItem
 			{
 				NetworkAPI_MessageSend mapi = new NetworkAPI_MessageSend();
 				// The send result is not awaited; the editor closes as soon as the request starts.
-				mapi.Run(m_Param.m_UsrUserId, message);
+				mapi.Run(m_Param.m_UsrUserId, message, null);
 
 				return true;
 			});

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using FileIO;
+using static FileIO;
 
 /// <summary>
 /// プレイヤーの設定情報を読み込むクラス.

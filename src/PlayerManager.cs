@@ -353,7 +353,7 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager> {
     void SendPushRegistPushToken(string token)
     {
         NetworkAPI_PushRegistPushToken api = new NetworkAPI_PushRegistPushToken();
-        api.Run(token);
+        api.Run(token, null, null);
     }
 
     #endregion
@@ -1328,7 +1328,7 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager> {
         case OokamiConst.eItemCd.EventGachaTicket:
             //遷移前の補助画面の情報をリフレッシュする
             BaseScene currentScene = SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene;
-            currentScene.GetCurrentMenu().OtherMenuCallScreenTransitions(currentScene.GetCurrentScreenNo(), GachaMenuScreen.EventGachaScreenMenu, true);
+            currentScene.GetCurrentMenu().OtherMenuCallScreenTransitions(currentScene.GetCurrentScreenNo(), (int)SceneManager.eScreenState.GachaMenu, true);
             break;
         default:
             // クラフト経験値使用 or AP回復

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using MasterData;
 using UnityEngine;
 
 public class QuestAreaMenu : OokamiBaseMenu
@@ -121,7 +120,7 @@ public class QuestAreaMenu : OokamiBaseMenu
         m_PreLoadList.Add((int)SceneManager.eScreenState.QuestFriendList);
     }
 
-    public override void OnEnable()
+    protected override void OnEnable()
     {
         base.OnEnable();
         HeaderView header = SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetHeader();
@@ -270,7 +269,7 @@ public class QuestAreaMenu : OokamiBaseMenu
 			ScreenTransitions (SceneManager.eScreenState.QuestFrontLineAreaMenu, true, false);
 			return;
 		}
-		if (area.MasterData.mst_world_id == (int)eMasterWorld.WILD_HUNT)
+		if (area.MasterData.mst_world_id == QuestMain.WILDHUNT_WORLDID)
 		{
 			ScreenTransitions( SceneManager.eScreenState.QuestWildHuntMapMenu, true, false );	
 			return;

@@ -233,23 +233,23 @@ public class QuestAreaMenuGridListItem : BaseGridItem
 			{
 				if (ts.Days > 0)
 				{
-					OokamiUtil.SetLabelS(m_limit, String.Format(OokamiClientData.TextGetter.Get("EventArea_TimeLimitDay"), ts.Days));
-					OokamiUtil.SetLabelS(m_limitSpecial, String.Format(OokamiClientData.TextGetter.Get("EventArea_TimeLimitDay"), ts.Days));
+					OokamiUtil.SetLabelS(m_limit, String.Format(TextGetter.Get("EventArea_TimeLimitDay"), ts.Days));
+					OokamiUtil.SetLabelS(m_limitSpecial, String.Format(TextGetter.Get("EventArea_TimeLimitDay"), ts.Days));
 				}
 				else if (ts.Hours > 0)
 				{
-					OokamiUtil.SetLabelS(m_limit, String.Format(OokamiClientData.TextGetter.Get("EventArea_TimeLimitHour"), ts.Hours));
-					OokamiUtil.SetLabelS(m_limitSpecial, String.Format(OokamiClientData.TextGetter.Get("EventArea_TimeLimitHour"), ts.Hours));
+					OokamiUtil.SetLabelS(m_limit, String.Format(TextGetter.Get("EventArea_TimeLimitHour"), ts.Hours));
+					OokamiUtil.SetLabelS(m_limitSpecial, String.Format(TextGetter.Get("EventArea_TimeLimitHour"), ts.Hours));
 				}
 				else if (ts.Minutes > 0)
 				{
-					OokamiUtil.SetLabelS(m_limit, string.Format(OokamiClientData.TextGetter.Get("EventArea_TimeLimitMinutes"), ts.Minutes));
-					OokamiUtil.SetLabelS(m_limitSpecial, string.Format(OokamiClientData.TextGetter.Get("EventArea_TimeLimitMinutes"), ts.Minutes));
+					OokamiUtil.SetLabelS(m_limit, string.Format(TextGetter.Get("EventArea_TimeLimitMinutes"), ts.Minutes));
+					OokamiUtil.SetLabelS(m_limitSpecial, string.Format(TextGetter.Get("EventArea_TimeLimitMinutes"), ts.Minutes));
 				}
 				else if (ts.Seconds > 0)
 				{
-					OokamiUtil.SetLabelS(m_limit, string.Format(OokamiClientData.TextGetter.Get("EventArea_TimeLimitMinutes"), 0));
-					OokamiUtil.SetLabelS(m_limitSpecial, string.Format(OokamiClientData.TextGetter.Get("EventArea_TimeLimitMinutes"), 0));
+					OokamiUtil.SetLabelS(m_limit, string.Format(TextGetter.Get("EventArea_TimeLimitMinutes"), 0));
+					OokamiUtil.SetLabelS(m_limitSpecial, string.Format(TextGetter.Get("EventArea_TimeLimitMinutes"), 0));
 				}
 			}
 			else

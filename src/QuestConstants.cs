@@ -156,7 +156,10 @@ public static class QuestConstants
 		Pause,
 		Tutorial,
 		AllEnd,
-		Error
+		Error,
+		// 別名
+		SceneFadeEnd = StartEffectStart,	// 読み込み後のフェードが終わった
+		BossBattle = Battle,				// ここまでは戦闘中
 	}
 	/// <summary>
 	/// 戦闘のタスク
@@ -166,7 +169,10 @@ public static class QuestConstants
 		None,
 		Normal,
 		Boss,
-		RareBoss
+		RareBoss,
+		// 別名
+		Start = None,		// 戦闘開始前
+		Resume = Normal,	// 再開した通常戦闘
 	}
 
 	/// <summary>
@@ -314,6 +320,91 @@ public static class QuestConstants
 		ERROR106 = 106,
 	};
 	/// <summary>
+	/// 敵の移動タイプ（EnemyData.MoveType）のうち名前で参照するもの
+	/// </summary>
+	public enum eKindEnemyMoveType
+	{
+		BalanceBalloon	= 15,	// 気球（上下）
+		FurihuriBalloon	= 16,	// 気球（左右）
+		LineSpUfo		= 17,	// UFO（ふわふわ動く）
+	};
+	/// <summary>
+	/// クエスト終了時の戦闘状況（サーバーに送る）。GiveUp=0 then the same order as eKindQuestBattleTask.
+	/// </summary>
+	public enum eKindFinishCd
+	{
+		GiveUp		= 0,
+		Normal		= 1,
+		Boss		= 2,
+		RareBoss	= 3,
+	};
+	/// <summary>
+	/// ワールド種類（world_cd）
+	/// </summary>
+	public enum eKindType
+	{
+		Normal		= 1,	// メインワールド
+		Event		= 2,	// イベント
+		Guerrilla	= 3,	// ゲリラ
+	};
+	/// <summary>
+	/// バトルチュートリアルの段階（QuestMain.m_TutorialIndex）と、敵出現時のお姫様のセリフ
+	/// </summary>
+	public enum eKindTutorial
+	{
+		EnemyAppearTutorial		= 15,	// ボス出現の段階
+		DialogEnemyRare			= (int)UnitPrincess.eKind_PrincessMsg.EnemyRare,
+		DialogEnemyLunaticism	= (int)UnitPrincess.eKind_PrincessMsg.EnemyLunaticism,
+		DialogEnemyBigBody		= (int)UnitPrincess.eKind_PrincessMsg.EnemyBigBody,
+	};
+	/// <summary>
+	/// バトルチュートリアルの段階（QuestMain.m_TutorialIndex）
+	/// </summary>
+	public enum eTutorialTaskType
+	{
+		SHOW_ENEMY_REFLESH		= 16,	// ボスのダイアログ表示の段階
+	};
+	/// <summary>
+	/// リーダースキルの番号（リーダー・コア１・コア２）
+	/// </summary>
+	public enum eKindCoreSkill
+	{
+		Ldr		= 0,	// リーダー
+		Core1	= 1,	// コア１
+		Core2	= 2,	// コア２
+	};
+	/// <summary>
+	/// アビリティの効果コード（ability_cds）のうち名前で参照するもの
+	/// </summary>
+	public enum AbilityEfCdCode
+	{
+		Effect09	= 9,	// 装填数
+	};
+	/// <summary>
+	/// アビリティの対象ユニットコード（unit_cds）。0 is every unit, 5 the owner itself.
+	/// </summary>
+	public enum TargetUnitCode
+	{
+		All			= 0,	// 全ユニット
+		Royal		= 3,	// お姫様
+		Unit		= 5,	// 本人のみ
+		Princess	= 6,	// プリンセスストライカー（ボスにも効く）
+	};
+	/// <summary>
+	/// アビリティの対象性別コード（unit_sex_cds）
+	/// </summary>
+	public enum TargetSexCode
+	{
+		All			= 0,	// 全て
+	};
+	/// <summary>
+	/// アビリティの対象射撃タイプコード（unit_shot_type_cds）
+	/// </summary>
+	public enum TargetShotTypeCode
+	{
+		None		= 0,	// 指定なし（全て）
+	};
+	/// <summary>
 	/// 速度
 	/// </summary>
 	public enum eKindSpeed
@@ -321,7 +412,9 @@ public static class QuestConstants
 		Stop,
 		Slow,
 		Normal,
-		Fast
+		Fast,
+		Auto,
+		None = -1,	// 未設定
 	};
 	#endregion // EtcEnum
 }

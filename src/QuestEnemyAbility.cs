@@ -61,7 +61,7 @@ public class QuestEnemyAbility {
 		if (CheckTarget(ability, target))
 		{
 			// Only prob[0] is read, so CalcAbilityParam must return at least one element.
-			List<float> prob = QuestAbility.CalcAbilityParam(target, UnitBase.e_KindUnitStatus.PoisonDownProb, AbilityOption.PROBABILITY_TYPE.DOWN_PROB_POISON);
+			List<float> prob = QuestAbility.CalcAbilityParam(target, UnitBase.e_KindUnitStatus.PoisonDownProb, 13);
 			int target_prob = UnitActionController.ToRoundUp(prob[0]);
 			if(target_prob != 0)
 			{
@@ -88,7 +88,7 @@ public class QuestEnemyAbility {
 		int managementNumber = enemy.GetUserManagementNumber();
 		if (CheckTarget(ability, target))
 		{
-			List<float> prob = QuestAbility.CalcAbilityParam(target, UnitBase.e_KindUnitStatus.FreezeDownProb, AbilityOption.PROBABILITY_TYPE.DOWN_PROB_FREEZE);
+			List<float> prob = QuestAbility.CalcAbilityParam(target, UnitBase.e_KindUnitStatus.FreezeDownProb, 14);
 			int target_prob = UnitActionController.ToRoundUp(prob[0]);
 			if (target_prob != 0)
 			{
@@ -171,7 +171,7 @@ public class QuestEnemyAbility {
 		}
 
 		// The bonus applies only when the killed unit stood as EnemyShot.
-		if (killUnitMyStandking != (int)UnitData.eKindStanding.EnemyShot)
+		if (killUnitMyStandking != (int)UnitData.eKindStanding.Dangan)
 		{
 			return 1;
 		}
@@ -194,10 +194,10 @@ public class QuestEnemyAbility {
 			raises = ability.unit_shot_cds.Split (',');
 
 			//	弱属性		20% 相性良い 10% 通常時	Cl係数	無、相性悪い ※この順で乗数を入力する
-			if ((meType == (int)UnitData.eUnitType.Force && targetType == (int)UnitData.eUnitType.Technical) ||
-				(meType == (int)UnitData.eUnitType.Speed && targetType == (int)UnitData.eUnitType.Force) ||
-				(meType == (int)UnitData.eUnitType.Technical && targetType == (int)UnitData.eUnitType.Speed) ||
-				(meType == (int)UnitData.eUnitType.Power && targetType == (int)UnitData.eUnitType.Power)) {
+			if ((meType == (int)OokamiConst.eUnitType.Strike && targetType == (int)OokamiConst.eUnitType.Technical) ||
+				(meType == (int)OokamiConst.eUnitType.Range && targetType == (int)OokamiConst.eUnitType.Strike) ||
+				(meType == (int)OokamiConst.eUnitType.Technical && targetType == (int)OokamiConst.eUnitType.Range) ||
+				(meType == (int)OokamiConst.eUnitType.Heal && targetType == (int)OokamiConst.eUnitType.Heal)) {
 				// These pairs, plus Power against Power, take the third value of each half: index
 				// 5 for score, index 2 otherwise.
 				if (isScore) {
@@ -206,9 +206,9 @@ public class QuestEnemyAbility {
 					percentage = int.Parse (raises [2]);
 				}
 			//	相性良い	10% 相性悪い 5% 通常時	Cl係数	20% 弱属性 ※この順で乗数を入力する
-			} else if ((meType == (int)UnitData.eUnitType.Speed && targetType == (int)UnitData.eUnitType.Technical) ||
-				(meType == (int)UnitData.eUnitType.Force && targetType == (int)UnitData.eUnitType.Speed) ||
-				(meType == (int)UnitData.eUnitType.Technical && targetType == (int)UnitData.eUnitType.Force)) {
+			} else if ((meType == (int)OokamiConst.eUnitType.Range && targetType == (int)OokamiConst.eUnitType.Technical) ||
+				(meType == (int)OokamiConst.eUnitType.Strike && targetType == (int)OokamiConst.eUnitType.Range) ||
+				(meType == (int)OokamiConst.eUnitType.Technical && targetType == (int)OokamiConst.eUnitType.Strike)) {
 				if (isScore) {
 					percentage = int.Parse (raises [3]);
 				} else {
@@ -244,7 +244,7 @@ public class QuestEnemyAbility {
 			return 1.0f;
 		}
 
-		if (killUnitMyStandking != (int)UnitData.eKindStanding.EnemyShot)
+		if (killUnitMyStandking != (int)UnitData.eKindStanding.Dangan)
 		{
 			return 1.0f;
 		}

@@ -353,7 +353,7 @@ public class QuestEnemyCancelSkill {
 			}
 
 			//SE
-			IxberelSoundManager.PlaySeOneShot (eSeId.Quest_cancelRaneHit);
+			OokamiSoundManager.PlaySeOneShot (eSeId.Quest_cancelRaneHit);
 
 			//レーンにかかった判定を行う
 			CheckCancelLane( enemy , dangan );

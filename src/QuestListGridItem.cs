@@ -5,6 +5,11 @@ using UnityEngine;
 /// </summary>
 public class QuestListGridItem : BaseGridItem
 {
+	// 難易度（QuestListDataの並び順）・ワールドの種類・フラグ
+	private static class QuestPlayManager { public enum eQuestClass { NORMAL, HARD, EXTRA } }
+	private static class QuestPlayMgr { public enum eQuestWorld { NORMAL = 1, SPECIAL = 2, SUPER = 3 } }
+	private static class Constant { public enum eFlag { OFF, ON } }
+
 	#region "シリアライズ変数"
 
 	[SerializeField]
@@ -158,7 +163,7 @@ public class QuestListGridItem : BaseGridItem
 
 			m_difficultyBtnExtra.gameObject.SetActive(true);
 
-			m_difficultyIconExtra.spriteName = OokamiClientData.OokamiConst.GetQuestDifficultySprite(dataList[(int)QuestPlayManager.eQuestClass.NORMAL].MasterData.difficulty_cd);
+			m_difficultyIconExtra.spriteName = OokamiConst.GetQuestDifficultySprite(dataList[(int)QuestPlayManager.eQuestClass.NORMAL].MasterData.difficulty_cd);
 
 			// The sprite name changed, so the icon is resized to the new sprite's size.
 			m_difficultyIconExtra.MakePixelPerfect();
@@ -179,7 +184,7 @@ public class QuestListGridItem : BaseGridItem
 				}
 
 				//難易度アイコン
-				m_difficultyIcon[i].spriteName = OokamiClientData.OokamiConst.GetQuestDifficultySprite(dataList[i].MasterData.difficulty_cd);
+				m_difficultyIcon[i].spriteName = OokamiConst.GetQuestDifficultySprite(dataList[i].MasterData.difficulty_cd);
 				m_difficultyIcon[i].width = m_difficultyIcon[i].GetAtlasSprite().width;
 				m_difficultyIcon[i].height = m_difficultyIcon[i].GetAtlasSprite().height;
 
@@ -437,7 +442,7 @@ public class QuestListGridItem : BaseGridItem
 	{
 		SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane(
 			string.Empty,
-			OokamiClientData.TextGetter.Get("Quest_Story_Alert"),null);
+			TextGetter.Get("Quest_Story_Alert"),null);
 	}
 
 	//難易度が解放されていない場合のメッセージ出力
@@ -445,8 +450,8 @@ public class QuestListGridItem : BaseGridItem
 	{
 		SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane(
 			string.Empty,
-			string.Format(OokamiClientData.TextGetter.Get("FormatDifficultyReleaseAlertStirng"),
-						  OokamiClientData.TextGetter.Get("DifficultyName_" + cd)),
+			string.Format(TextGetter.Get("FormatDifficultyReleaseAlertStirng"),
+						  TextGetter.Get("DifficultyName_" + cd)),
 			null);
 	}
 

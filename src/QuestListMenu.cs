@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DataAccess.Scripts;
-using TextAccess.Scripts;
 using System;
 
 public class QuestListMenu :OokamiBaseMenu {
@@ -146,7 +144,7 @@ public class QuestListMenu :OokamiBaseMenu {
 	/**
 	 * 有効化されたときに呼ばれる。
 	 */
-	public override void OnEnable() {
+	protected override void OnEnable() {
 		base.OnEnable();
 
 		HeaderView header = SceneManager.Instance.m_CurrentScene.GetHeader();

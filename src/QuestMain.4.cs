@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using UnityEngine.SocialPlatforms;
 
 public partial class QuestMain : SingletonMonoBehaviour<QuestMain>
 {
@@ -63,24 +62,24 @@ public partial class QuestMain : SingletonMonoBehaviour<QuestMain>
 			if(UnitManager.Instance.Guard.FlagLeaderSkill){
 				var CoreData = UnitManager.Instance.Guard.UnitData.Data;
 				for(int i=0; i < CoreData.GetLeaderSkillsLength(); ++i){
-					if(i == (int)UnitData.eKindCoreSkill.Ldr){//リーダー
+					if(i == (int)QuestConstants.eKindCoreSkill.Ldr){//リーダー
 						// The counter starts five above the skill's need_shot_count; for example,
 						// a need_shot_count of 10 gives 15. Only the indices equal to Ldr, Core1
 						// and Core2 are read, and without FlagLeaderSkill all three counters keep
 						// whatever values they already had.
 						m_DanganFireCntLeader = CoreData.GetLeaderSkill(i).need_shot_count + 5;
 					}
-					else if(i == (int)UnitData.eKindCoreSkill.Core1){//コア１
+					else if(i == (int)QuestConstants.eKindCoreSkill.Core1){//コア１
 						m_DanganFireCntCore1 = CoreData.GetLeaderSkill(i).need_shot_count + 5;
 					}
-					else if(i == (int)UnitData.eKindCoreSkill.Core2){//コア２
+					else if(i == (int)QuestConstants.eKindCoreSkill.Core2){//コア２
 						m_DanganFireCntCore2 = CoreData.GetLeaderSkill(i).need_shot_count + 5;
 					}
 				}
 			}
 		}
 		{//プリンセススキルライフ（姫のHPが表示時間を更新させる回数）
-			if(UnitManager.Instance.Princess.FlagPrincessSkill){
+			if(UnitManager.Instance.FlagPrincessSkill){
 				// Same offset as the shot counters: a need_time of 10 gives 15.
 				m_QuestCntPrincess = UnitManager.Instance.Princess.UnitData.PrincessSkill.need_time + 5f;
 			}

@@ -91,7 +91,7 @@ public partial class QuestMain : SingletonMonoBehaviour<QuestMain>
 			if (m_Task == QuestConstants.eKindQuestTask.Battle && m_SpeedMode != QuestConstants.eKindSpeed.Stop && IsActiveBattle())
 			{
 				SingletonMonoBehaviour<QuestMain>.Instance.ChangeSpeed(QuestConstants.eKindSpeed.Stop);
-				IxberelSoundManager.PlaySeOneShot( eSeId.Quest_hime_tap );
+				OokamiSoundManager.PlaySeOneShot( eSeId.Quest_hime_tap );
 				SingletonMonoBehaviour<QuestMain>.Instance.ActivePauseWindow(true);
 			}
 		}
@@ -214,9 +214,9 @@ public partial class QuestMain : SingletonMonoBehaviour<QuestMain>
 	public void PlayEnemyBasterVoice()
 	{
 		int _randomValue = Random.Range(0,100);
-		if(_randomValue <= 25 && IxberelSoundManager.IsPlayingSe(m_seEnemyHandle) == false)
+		if(_randomValue <= 25 && OokamiSoundManager.IsPlayingSe(m_seEnemyHandle) == false)
 		{
-			IxberelSoundManager.RemoveSe(m_seEnemyHandle);
+			OokamiSoundManager.RemoveSe(m_seEnemyHandle);
 			int _randomValue2 = Random.Range(0,100);
 			if(_randomValue2 < 33)
 			{
@@ -440,9 +440,9 @@ public partial class QuestMain : SingletonMonoBehaviour<QuestMain>
 				#region 警告/アドバイスデジデジ
 
 				if ( i == 5 || i == 18 || i == 19 ) 
-					IxberelSoundManager.PlaySeOneShot( eSeId.MyPage_Common_advice_point );
+					OokamiSoundManager.PlaySeOneShot( eSeId.MyPage_Common_advice_point );
 				else
-					IxberelSoundManager.PlaySeOneShot( eSeId.MyPage_Common_advice_window );
+					OokamiSoundManager.PlaySeOneShot( eSeId.MyPage_Common_advice_window );
 				
 				#endregion
 
@@ -458,7 +458,7 @@ public partial class QuestMain : SingletonMonoBehaviour<QuestMain>
 				messageParam = TextGetter.Get("Format_TutorialQuest_Message");
 				message = TextGetter.Get(string.Format(messageParam, index.ToString("00")));
 
-				IxberelUtil.SetLabelTutorial(m_TutorialMessage [i], message, UtilColor.BrownFont);
+				OokamiUtil.SetLabelTutorial(m_TutorialMessage [i], message, UtilColor.BrownFont);
 
 			} 
 			else 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using FileIO;
+using static FileIO;
 
 /// <summary>
 /// QuestMainクラス.QuestMainのシングルトンです

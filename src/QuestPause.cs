@@ -224,7 +224,7 @@ public class QuestPause : SingletonMonoBehaviour<QuestPause> {
 		m_TreasureLabels[2].text = info.treasures[2].ToString( string.Empty );
 
 		// プリンセススキル.
-		if ( SingletonMonoBehaviour<UnitManager>.Instance.Princess.FlagPrincessSkill )
+		if ( SingletonMonoBehaviour<UnitManager>.Instance.FlagPrincessSkill )
 		{
 			// プリンセススキル情報を渡す.
 			m_PrincessSkillName.text		= info.princessMaster.princess_skill_name;

@@ -20,6 +20,15 @@ public class QuestResourceManager : SingletonMonoBehaviour<QuestResourceManager>
     /// </summary>
     public List<string> m_ResourceFileNameList = new List<string>();  // ロードリスト
 
+    // 武器エフェクトの番号（ファイル名・リソースIDの末尾）
+    public enum eEffectIndex
+    {
+        Effect00 = 0,   // ヒット
+        Effect01,       // ショット
+        Effect02,       // 衝撃
+        Effect03,       // 尻尾
+    }
+
     //読み込んだリソースを管理するマネージャー
     public enum eKindQuestResource
     {

@@ -15,6 +15,7 @@ public class QuestResultScoreMenu : OokamiBaseMenu
     //---------------------------------------------
     // 定数(Const)
     //---------------------------------------------
+	private enum Const { POTION_MAX_EXP_ZERO = 0 }	// ポーションの最大経験値が無い
 	private const float EXP_UPDATE_DURATION = 1.5f;			// EXPの足しこみエフェクト時間
 	
     //---------------------------------------------
@@ -571,7 +572,7 @@ public class QuestResultScoreMenu : OokamiBaseMenu
         // 通常(OK)
         switch (MessageData.BtnType)
         {
-            case MypageMessageData.eMypageBtnType.Ok:
+            case MypageMessageData.eMypageBtnType.OldType:
 
                 // 表示からアプリケーションレイヤーを開くものか
                 if (MessageData.GetApplicationLayerObject(0).ScreenState != default(SceneManager.eScreenState))
@@ -706,7 +707,7 @@ public class QuestResultScoreMenu : OokamiBaseMenu
                 // NOTE：②ETCリソースのプリロード
                 StartCoroutine(OnSetupImg(MessageData.BannerImg, eMypageMessageResource.BannerImg));
                 StartCoroutine(OnSetupGif(gif_fullpath));
-                if (MessageData.PresentCd == (uint)SlotPresentData.eCategory.ITEM)
+                if (MessageData.PresentCd == (uint)OokamiConst.ePresentCd.Item)
                 {
                     StartCoroutine(OnSetupImg(MessageData.SubImg, eMypageMessageResource.SubImg));
                 }

@@ -117,7 +117,7 @@ public static class QuestResultTransition {
 		}
 
 		MasterWorld.MasterWorldData worldMaster = MasterBase<MasterWorld, MasterWorld.MasterWorldData>.Get( targetQuestAreaData.MasterData.mst_world_id.ToString() );
-		int isEvent = worldMaster.world_cd != (int)eQuestWorldCd.MAIN ? 1 : 0;
+		int isEvent = worldMaster.world_cd != (int)QuestConstants.eKindType.Normal ? 1 : 0;
 		
 		// ワールド一覧が保持するクエストデータのワールドIDと
 		// クエストエリアのマスターが持つワールドIDを照合してデータを渡す

@@ -1,6 +1,4 @@
 using UnityEngine;
-using ValraLix.Net.API;
-using ValraLix.Data;
 
 [RequireComponent(typeof(UpdateLabel))]
 public class QuestResultUnitExpMenu : OokamiBaseMenu {

@@ -192,7 +192,7 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager>
 			s_Resources.Add(uKey, null);
 
 			string fileName = Util.GetFileName(path);
-			eResType resType = (eResType)ResourceObj.GetParseValue(uKey, ResourceObj.eKeyParseKind.eResType);
+			eResType resType = (eResType)ResourceObj.GetParseValue(uKey, ResourceObj.SHIFT_RESOURCE_TYPE);
 			if ( isResourcesFolder )
 			{
 				switch ( resType )
@@ -220,7 +220,7 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager>
 			else
 			{
 				//拡張子を生成して連結.
-				path += GetExtension((eResFileType)ResourceObj.GetParseValue(uKey, ResourceObj.eKeyParseKind.eFileType));
+				path += GetExtension((eResFileType)ResourceObj.GetParseValue(uKey, ResourceObj.SHIFT_FILE_TYPE));
 
 				switch ( resType )
 				{

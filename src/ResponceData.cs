@@ -66,6 +66,7 @@ public class GuildCorpsData
     public string m_strAtkUserUnitIds { get; private set; } /// 攻撃優先度の高い順の4体を取得
     public string m_strDefUserUnitIds { get; private set; } /// 防御優先度の高い順の4体を取得
     public string m_strCorpsName { get; private set; }      /// 編成の名前
+    public bool[] m_bRegularFlgs { get; private set; }      /// 編成曜日のフラグ
 
     public int m_nRegularArcanaCount { get; private set; }     /// アルカナ編成数(前衛)
     public int[] m_nRegularMstArcanaIds { get; private set; }  /// アルカナの装着可能アルカナIDリスト(前衛)
@@ -161,6 +162,11 @@ public class GuildCorpsData
         if (dic.ContainsKey("preset_name"))
         {
             ret.m_strCorpsName = DataGetter.GetDictData<string>(dic, "preset_name", false);
+        }
+
+        if (dic.ContainsKey("regular_flag_csv"))
+        {
+            ret.UpdateRegularFlag(DataGetter.GetDictData<string>(dic, "regular_flag_csv", false));
         }
 
         //ギルド編成ならギルドデータから初期化
@@ -580,4 +586,25 @@ public class GuildCorpsData
 	{
 		m_strCorpsName = new_name;
 	}
+
+    /// @brief 編成曜日のフラグ（"1,0,1" の形式）を更新する
+    public void UpdateRegularFlag(string regular_flag_csv)
+    {
+        int[] flags = Util.SplitToIntArray(',', regular_flag_csv);
+        if (flags == null)
+        {
+            return;
+        }
+        m_bRegularFlgs = new bool[flags.Length];
+        for (int i = 0; i < flags.Length; i++)
+        {
+            m_bRegularFlgs[i] = (flags[i] == 1);
+        }
+    }
+
+    /// @brief 編成曜日のフラグを取得する（未設定なら3日分すべて false）
+    public bool[] GetRegularFlgs()
+    {
+        return m_bRegularFlgs ?? new bool[3];
+    }
 }

@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using OkamiPlat.NetworkAPI;
 
-public class SceneManager : OokamiProject.SingletonMonoBehaviour<SceneManager>
+public class SceneManager : SingletonMonoBehaviour<SceneManager>
 {
     /************************************************************************/
     #region variable & enum & const
@@ -279,6 +278,12 @@ public class SceneManager : OokamiProject.SingletonMonoBehaviour<SceneManager>
         webViewShopDialog = 99004,    // WebViewShop Footer 2Line.
         FriendCoinGetDialog = 99005,  // リア友コイン受け取り演出
         FrontLineTutorial = 99006,  // フロントラインチュートリアル
+
+        // 対戦中の画面（ヘッダーからは遷移しない）
+        MatchingGroupScreen = GuildBattleMenu,
+        BattleMenuGroupScreen = SingleBattleMenu,
+        BattleResultGroup = GuildBattleLogMenu,
+        BattleResultGroup2 = SingleBattleLogMenu,
     }
     #endregion
 
@@ -294,19 +299,19 @@ public class SceneManager : OokamiProject.SingletonMonoBehaviour<SceneManager>
 
     private void Awake()
     {
-        bool prev = OokamiProject.SingletonMonoBehaviour<SceneManager>.isInstance;
+        bool prev = SingletonMonoBehaviour<SceneManager>.isInstance;
 
         base.Awake();
 
         // isInstance is read before base.Awake, so only the object that becomes the singleton
         // during this Awake is kept across loads. Duplicates that the base class rejects are not
         // marked.
-        if (!prev && OokamiProject.SingletonMonoBehaviour<SceneManager>.isInstance)
+        if (!prev && SingletonMonoBehaviour<SceneManager>.isInstance)
         {
             DontDestroyOnLoad(this);
         }
 
-        App.targetFrameRate = m_FrameRate;
+        Application.targetFrameRate = m_FrameRate;
     }
 
     // Use this for initialization
@@ -315,7 +320,7 @@ public class SceneManager : OokamiProject.SingletonMonoBehaviour<SceneManager>
         m_OldScreenNo = 0;
 
         // 起動後タイトル以外の場合（クラッシュしてタイトルに戻される場合だったりする）はBGM再生しない
-        if (App.loadedLevelName == "Title")
+        if (Application.loadedLevelName == "Title")
         {
             StartCoroutine(PlayBgmCoroutine(1));
         }
@@ -391,6 +396,14 @@ public class SceneManager : OokamiProject.SingletonMonoBehaviour<SceneManager>
         }
     }
 
+    /// <summary>
+    /// 画面遷移（isHidden は BaseMenu.ScreenTransitions と同じく true）
+    /// </summary>
+    public void ScreenTransitions(int oldScreen, int newScreen)
+    {
+        ScreenTransitions(oldScreen, newScreen, true);
+    }
+
     public void ScreenTransitions(int oldScreen, int newScreen,bool isHidden,bool isReload=false)
     {
         StartCoroutine(ScreenTransitionsCoroutine(oldScreen, newScreen, isHidden, isReload));
@@ -458,7 +471,7 @@ public class SceneManager : OokamiProject.SingletonMonoBehaviour<SceneManager>
     public void ScreenTransitionsForGuildBattle()
     {
         string pageName = ApplicationLayerManager.CreateApplicationLayerUrl("GuildBattle");
-        ApplicationLayerObject layerObj = ApplicationLayerManager.CreateApplicationLayerObject(pageName, UIDefine.ApplicationLayerBackType.NONE);
+        ApplicationLayerObject layerObj = ApplicationLayerManager.CreateApplicationLayerObject(pageName);
 
         ApplicationLayerManager.Open(layerObj);
     }
@@ -466,7 +479,7 @@ public class SceneManager : OokamiProject.SingletonMonoBehaviour<SceneManager>
     public void ScreenTransitionsForGuildBattleResult(long battle_room_id)
     {
         string pageName = ApplicationLayerManager.CreateApplicationLayerUrl("GuildMenuGuildBattleResultAggregate");
-        ApplicationLayerObject layerObj = ApplicationLayerManager.CreateApplicationLayerObject(pageName, UIDefine.ApplicationLayerBackType.NONE);
+        ApplicationLayerObject layerObj = ApplicationLayerManager.CreateApplicationLayerObject(pageName);
         // The battle room id travels to the result screen as the layer's string key.
         layerObj.Key = battle_room_id.ToString();
 
@@ -639,15 +652,15 @@ public class SceneManager : OokamiProject.SingletonMonoBehaviour<SceneManager>
 
         // With a Pro license the load is async and held back, and activation happens later in
         // Update. Otherwise LoadLevel is used and Update has no handle to poll.
-        if (App.HasProLicense())
+        if (Application.HasProLicense())
         {
-            m_LoadScene = App.LoadLevelAsync(sceneName);
+            m_LoadScene = Application.LoadLevelAsync(sceneName);
             m_LoadScene.allowSceneActivation = false; //ロード完了しても勝手に遷移しならようにする
             MenuManager.Instance.ShowIndicator(false); //ロード中のインジケータを表示
         }
         else
         {
-            App.LoadLevel(sceneName);
+            Application.LoadLevel(sceneName);
         }
         // The new scene picks this up in SetCurrentScene to choose its first screen.
         m_NewScreenNo = screenNo;
@@ -945,7 +958,7 @@ public class SceneManager : OokamiProject.SingletonMonoBehaviour<SceneManager>
 
         bool forceGC = false;
 
-        switch (App.loadedLevelName)
+        switch (Application.loadedLevelName)
         {
             case "Title":
                     {

@@ -77,7 +77,7 @@ public class SelectPartnerUserSelectItem : MonoBehaviour {
 	{
 		m_data = data;
 
-		m_LoadIcon.SetIconSprite( LoadIcon.IconType.Unit, m_data.m_LeaderUnitId );
+		m_LoadIcon.SetIconSprite( (int)OokamiConst.ePresentCd.Unit, m_data.m_LeaderUnitId );
 		m_sprAttribute.spriteName = OokamiConst.GetUnitAttributeIconSpriteName( (OokamiConst.eUnitType)m_data.m_unitAttribute );
 		// The grade code is zero-padded to two digits, so grade 7 gives the base rank sprite name
 		// followed by "07".

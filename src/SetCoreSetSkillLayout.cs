@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tallatia;
 
 public class SetCoreSetSkillLayout : SubDialog
 {

@@ -97,7 +97,7 @@ public class SetShopItem : BaseGridItem
 			count = TextGetter.Get("ShopMenu_MoonDenomination")+ m_param.Price.ToString();//"￥"
 			OokamiUtil.SetLabelS(m_ItemCount, count,UtilColor.White);
 			//ローカル画像
-			m_LoadIcon.SetIconSprite(ResourceObj.eResourceKind.IMAGE_LOCAL, (uint)m_param.ItemMaster.resource_id, m_param.ItemMaster.atlas_name,
+			m_LoadIcon.SetIconSprite((int)OokamiConst.ePresentCd.Item, (uint)m_param.ItemMaster.resource_id, m_param.ItemMaster.atlas_name,
 				m_param.ItemMaster.sprite_name, 0, 0);
 		}
 		else
@@ -155,7 +155,7 @@ public class SetShopItem : BaseGridItem
 				break;
 			}
 			OokamiUtil.SetLabelS(m_ItemCount, count,UtilColor.Orange);
-			m_LoadIcon.SetIconSprite(ResourceObj.eResourceKind.IMAGE_LOCAL, (uint)m_param.ItemMaster.resource_id, m_param.ItemMaster.atlas_name,
+			m_LoadIcon.SetIconSprite((int)OokamiConst.ePresentCd.Item, (uint)m_param.ItemMaster.resource_id, m_param.ItemMaster.atlas_name,
 				m_param.ItemMaster.sprite_name, 0, 0);
 		}
 	}

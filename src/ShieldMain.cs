@@ -23,6 +23,7 @@ public class ShieldMain : MonoBehaviour
 	{
 		Reflect,
 		Lapse,
+		Back,	// 跳ね返して味方側へ戻す
 		End,
 	}
 	

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CallbackDefs;
 
 /// <summary>
 /// Event shop screen. Which shop it lists comes from m_MyShopCd, and only the ShopMainMenu path in
@@ -133,7 +132,7 @@ public class ShopMenuEvent : ShopBaseMenu
         int footerHeight = SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetFooter().GetHeight();
         // For example, a footer height of 100 gives AutoResize(-100, 115).
         m_creator.AutoResize(-footerHeight, footerHeight+15);
-        CreateList(m_ShopItemListData, Constant_ScrollNewBase.ePrefabType.V1_ShopItem, SetItem, SetItem);
+        CreateList(m_ShopItemListData, 1, SetItem, SetItem);
         ChkNoItems(m_creator);
     }
 
@@ -243,11 +242,10 @@ public class ShopMenuEvent : ShopBaseMenu
                 {
                     switch (((int)i))
                     {
-                        case (int)DialogButtonType.Right:
-                        case (int)DialogButtonType.Left:
+                        case 1:	// 右：購入する
                             SendItemBuyAPI();
                             break;
-                        case (int)DialogButtonType.Close:
+                        case 0:	// 左：いいえ
                             break;
                     }
                     return true;
@@ -280,7 +278,7 @@ public class ShopMenuEvent : ShopBaseMenu
     public bool OnClickGoMoonShop(int index)
     {
         // Only the right button goes to the Moon shop. Any other button just closes the popup.
-        if (index == (int)Constant_BaseDialog.ButtonType.RIGHT)
+        if (index == 2)
         {
             ScreenTransitions(SceneManager.eScreenState.ShopMoonMenu);
         }

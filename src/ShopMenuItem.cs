@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CallbackDefs;
 
 /// <summary>
 /// Item shop screen. The shop code is fixed at 2, and affordability is decided by
@@ -146,7 +145,7 @@ public class ShopMenuItem : ShopBaseMenu
         int footerHeight = SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetFooter().GetHeight();
         // For example, a footer height of 100 gives AutoResize(-100, 115).
         m_creator.AutoResize(-footerHeight, footerHeight+15);
-        CreateList(m_ShopItemListData, Constant_ScrollNewBase.ePrefabType.V1_ShopItem, SetItem, SetItem);
+        CreateList(m_ShopItemListData, 1, SetItem, SetItem);
 
         ChkNoItems(m_creator);
     }
@@ -183,11 +182,10 @@ public class ShopMenuItem : ShopBaseMenu
                 {
                     switch (((int)i))
                     {
-                        case (int)DialogButtonType.Right:
-                        case (int)DialogButtonType.Left:
+                        case 1:	// 右：購入する
                             SendItemBuyAPI();
                             break;
-                        case (int)DialogButtonType.Close:
+                        case 0:	// 左：いいえ
                             break;
                     }
                     return true;
@@ -220,7 +218,7 @@ public class ShopMenuItem : ShopBaseMenu
     public bool OnClickGoMoonShop(int index)
     {
         // Only the right button goes to the Moon shop.
-        if (index == (int)Constant_BaseDialog.ButtonType.RIGHT)
+        if (index == 2)
         {
             ScreenTransitions(SceneManager.eScreenState.ShopMoonMenu);
         }

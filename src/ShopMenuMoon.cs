@@ -199,7 +199,7 @@ public class ShopMenuMoon : ShopBaseMenu
         else
         {
             m_HaveMoneyObj.SetActive(true);
-            m_HaveMoneyIcon.SetIconSprite(ResourceObj.eResourceKind.IMAGE_LOCAL, (uint)m_ItemListData.ItemMaster.resource_id, m_ItemListData.ItemMaster.atlas_name,
+            m_HaveMoneyIcon.SetIconSprite((int)OokamiConst.ePresentCd.Item, (uint)m_ItemListData.ItemMaster.resource_id, m_ItemListData.ItemMaster.atlas_name,
                 m_ItemListData.ItemMaster.sprite_name, 0, 0);
             m_KindMoney.text = string.Format(TextGetter.Get("ShopMenu_HaveMoneyCount"), m_ItemListData.ItemMaster.name);
 

@@ -12,7 +12,7 @@ public class SortDialog : SubDialog
 	public UILabel[] buttonsLabel;
 	
     /// <summary>
-    /// Index of the selected sort key, an eUnitSort value cast to int. OnClickClose hands it back
+    /// Index of the selected sort key, an eUnitSortIndex value cast to int. OnClickClose hands it back
     /// through OnClick when only the toggles changed.
     /// </summary>
     private int m_index;
@@ -155,7 +155,7 @@ public class SortDialog : SubDialog
             buttons[i].pressedSprite = sprite;
             buttons[i].hoverSprite = sprite;
             buttons[i].disabledSprite = sprite;
-            IxberelUtil.SetLabelOutlineS(buttonsLabel[i] ,buttonsLabel[i].text , UtilColor.White , UtilColor.GreenOutLine);
+            OokamiUtil.SetLabelOutlineS(buttonsLabel[i] ,buttonsLabel[i].text , UtilColor.White , UtilColor.GreenOutLine);
         }
 	}
 	/// <summary>
@@ -174,7 +174,7 @@ public class SortDialog : SubDialog
             buttons[i].pressedSprite = sprite;
             buttons[i].hoverSprite = sprite;
             buttons[i].disabledSprite = sprite;
-            IxberelUtil.SetLabelOutlineS(buttonsLabel[i] ,buttonsLabel[i].text , UtilColor.White , bActive ? UtilColor.BrownOutLine : UtilColor.GreenOutLine);
+            OokamiUtil.SetLabelOutlineS(buttonsLabel[i] ,buttonsLabel[i].text , UtilColor.White , bActive ? UtilColor.BrownOutLine : UtilColor.GreenOutLine);
         }
     }
 	
@@ -285,11 +285,11 @@ public class SortDialog : SubDialog
     /// </summary>
     public void OnClickFavorite()
     {
-        // Each sort-key handler passes its eUnitSort value to OnClick, then plays the confirm
+        // Each sort-key handler passes its eUnitSortIndex value to OnClick, then plays the confirm
         // sound.
-        OnClick((int)MyUnitMenu.eUnitSort.Favorite);
+        OnClick((int)MyUserData.eUnitSortIndex.Favorite);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
 
     /// <summary>
@@ -297,117 +297,117 @@ public class SortDialog : SubDialog
     /// </summary>
     public void OnClickGotTime()
     {
-        OnClick((int)MyUnitMenu.eUnitSort.GotTime);
+        OnClick((int)MyUserData.eUnitSortIndex.GotTime);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
     /// <summary>
     /// レアリティ
     /// </summary>
     public void OnClickRarerity()
     {
-        OnClick((int)MyUnitMenu.eUnitSort.Rarerity);
+        OnClick((int)MyUserData.eUnitSortIndex.Rarity);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
     /// <summary>
     /// コスト
     /// </summary>
     public void OnClickCost()
     {
-        OnClick((int)MyUnitMenu.eUnitSort.Cost);
+        OnClick((int)MyUserData.eUnitSortIndex.Cost);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
     /// <summary>
     /// 弾
     /// </summary>
     public void OnClickBulletType()
     {
-        OnClick((int)MyUnitMenu.eUnitSort.BulletType);
+        OnClick((int)MyUserData.eUnitSortIndex.Bullet);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
     /// <summary>
     /// 種族
     /// </summary>
     public void OnClickBreedType()
     {
-        OnClick((int)MyUnitMenu.eUnitSort.BreedType);
+        OnClick((int)MyUserData.eUnitSortIndex.Breed);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
     /// <summary>
     /// レベル
     /// </summary>
     public void OnClickLevel()
     {
-        OnClick((int)MyUnitMenu.eUnitSort.Level);
+        OnClick((int)MyUserData.eUnitSortIndex.Level);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
     /// <summary>
     /// HP
     /// </summary>
     public void OnClickHp()
     {
-        OnClick((int)MyUnitMenu.eUnitSort.Hp);
+        OnClick((int)MyUserData.eUnitSortIndex.Hp);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
     /// <summary>
     /// 攻撃力
     /// </summary>
     public void OnClickAtk()
     {
-        OnClick((int)MyUnitMenu.eUnitSort.Atk);
+        OnClick((int)MyUserData.eUnitSortIndex.Atk);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
     /// <summary>
     /// 防御力
     /// </summary>
     public void OnClickDef()
     {
-        OnClick((int)MyUnitMenu.eUnitSort.Def);
+        OnClick((int)MyUserData.eUnitSortIndex.Def);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
     /// <summary>
     /// 回復力
     /// </summary>
     public void OnClickCure()
     {
-        OnClick((int)MyUnitMenu.eUnitSort.Cure);
+        OnClick((int)MyUserData.eUnitSortIndex.Cure);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
     /// <summary>
     /// unitID
     /// </summary>
     public void OnClickBookno()
     {
-        OnClick((int)MyUnitMenu.eUnitSort.Unitid);
+        OnClick((int)MyUserData.eUnitSortIndex.bookno);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
     /// <summary>
     /// Party編成状況 でソート
     /// </summary>
     public void OnClickInParty()
     {
-        OnClick((int)MyUnitMenu.eUnitSort.Party);
+        OnClick((int)MyUserData.eUnitSortIndex.InParty);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
     /// <summary>
     /// 部隊編成状況 でソート
     /// </summary>
     public void OnClickInCorps()
     {
-        OnClick((int)MyUnitMenu.eUnitSort.Corps);
+        OnClick((int)MyUserData.eUnitSortIndex.InCorps);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
 
     /// <summary>
@@ -428,7 +428,7 @@ public class SortDialog : SubDialog
             MenuManager.Instance.ClosePopup(code);
         }
         
-        IxberelSoundManager.PlaySeCancel();
+        OokamiSoundManager.PlaySeCancel();
     }
 
     /// <summary>
@@ -443,7 +443,7 @@ public class SortDialog : SubDialog
         // buttonAsc is button1, so true highlights it.
         SetSpriteLvMaxDispButton(true, buttonAsc, buttonDesc);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
     /// <summary>
     /// 降順を押したとき
@@ -454,7 +454,7 @@ public class SortDialog : SubDialog
 
         SetSpriteLvMaxDispButton(false, buttonAsc, buttonDesc);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
 
     /// <summary>
@@ -467,7 +467,7 @@ public class SortDialog : SubDialog
         // buttonLvMaxDisp is button1, so false highlights buttonNonLvMaxDisp.
         SetSpriteLvMaxDispButton(false, buttonLvMaxDisp, buttonNonLvMaxDisp);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
     /// <summary>
     /// レベルMAX表示 アクティブ
@@ -478,7 +478,7 @@ public class SortDialog : SubDialog
 
         SetSpriteLvMaxDispButton(true, buttonLvMaxDisp, buttonNonLvMaxDisp);
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
 	
 	/// <summary>
@@ -490,11 +490,11 @@ public class SortDialog : SubDialog
         // does not call ClosePopup itself.
         if (callback != null)
 		{
-			if (callback((int)MyUnitMenu.eUnitSort.GoToFilter) == true)
+			if (callback((int)MyUserData.eUnitSortIndex.Max) == true)
 	        {
 	        }
 		}
 
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
     }
 }

@@ -1,4 +1,3 @@
-using dene;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -48,7 +48,7 @@ public class StarCompleteDialog : SubDialog
 
         if (starMasterA != null)
         {
-            IxberelUtil.SetLabelM(m_starTitle[cntStar], starMasterA.star_desc);
+            OokamiUtil.SetLabelM(m_starTitle[cntStar], starMasterA.star_desc);
             // Only a flag of exactly 1 counts as cleared.
             if (questClassData.StarClearFlag1 == 1)
             {
@@ -67,7 +67,7 @@ public class StarCompleteDialog : SubDialog
 
         if (starMasterB != null)
         {
-            IxberelUtil.SetLabelM(m_starTitle[cntStar], starMasterB.star_desc);
+            OokamiUtil.SetLabelM(m_starTitle[cntStar], starMasterB.star_desc);
             if (questClassData.StarClearFlag2 == 1)
             {
                 m_starCnt++;
@@ -85,7 +85,7 @@ public class StarCompleteDialog : SubDialog
 
         if (starMasterC != null)
         {
-            IxberelUtil.SetLabelM(m_starTitle[cntStar], starMasterC.star_desc);
+            OokamiUtil.SetLabelM(m_starTitle[cntStar], starMasterC.star_desc);
             if (questClassData.StarClearFlag3 == 1)
             {
                 m_starCnt++;
@@ -118,13 +118,13 @@ public class StarCompleteDialog : SubDialog
         BaseItem userPresent = PlayerManager.Instance.GetItemToPresent(presentCode, presentId);
         if (userPresent == null)
         {
-            IxberelUtil.SetLabelM(m_itemName, TextGetter.Get("StarCompName_Error"));
+            OokamiUtil.SetLabelM(m_itemName, TextGetter.Get("StarCompName_Error"));
         }
         else
         {
             // The count suffix appears only above 1: a count of 3 gives "×3", while 0 or 1 shows
             // the name alone.
-            IxberelUtil.SetLabelM(m_itemName, NGUIColorFormatUtil.ChangeColorToString(userPresent.name, UtilColor.YellowFont)+
+            OokamiUtil.SetLabelM(m_itemName, NGUIColorFormatUtil.ChangeColorToString(userPresent.name, UtilColor.YellowFont)+
                 (questClassData.PresentCnt <= 1 ? string.Empty : "×"+ questClassData.PresentCnt)
                 );
         }

@@ -38,7 +38,7 @@ public class SubDialog : BaseDialog
         
         // Colour codes are stripped, so a title made only of colour tags counts as empty. With no
         // title, the title height and its 30 gap are not reserved.
-        string title = IxberelUtil.GetRemoveColorCode(lbTitle.text);
+        string title = OokamiUtil.GetRemoveColorCode(lbTitle.text);
         if (!string.IsNullOrEmpty(title))
         {
             topLayout.transform.SetPosY(posY);
@@ -93,7 +93,7 @@ public class SubDialog : BaseDialog
                         case "red":
                             {
                                 sprRight.spriteName = "common_btn_ssizeon02";
-                                IxberelUtil.SetLabelOutlineS(lbRight, param.rightBtn, UtilColor.White, UtilColor.RedOutLine);
+                                OokamiUtil.SetLabelOutlineS(lbRight, param.rightBtn, UtilColor.White, UtilColor.RedOutLine);
                                 // The right button sprite is sized to the label width plus 32.
                                 sprRight.width = lbRight.width + 32;
                             }
@@ -115,7 +115,7 @@ public class SubDialog : BaseDialog
                         case "red":
                             {
                                 sprLeft.spriteName = "common_btn_ssizeon02";
-                                IxberelUtil.SetLabelOutlineS(lbLeft, param.leftBtn, UtilColor.White, UtilColor.RedOutLine);
+                                OokamiUtil.SetLabelOutlineS(lbLeft, param.leftBtn, UtilColor.White, UtilColor.RedOutLine);
                             }
                             break;
                         default:
@@ -133,11 +133,11 @@ public class SubDialog : BaseDialog
     protected void OnSetup(BaseDialog.stDialogEntity param)
     {
         SetBtnType(param.btnType);
-        IxberelUtil.SetLabelL(lbTitle, param.title);
-        IxberelUtil.SetLabelSForDialog(lbMessage, param.message);
-        IxberelUtil.SetLabelOutlineS(lbRight, param.rightBtn , UtilColor.White , UtilColor.GreenOutLine);
-        IxberelUtil.SetLabelOutlineS(lbLeft, param.leftBtn , UtilColor.White , UtilColor.GreenOutLine);
-        IxberelUtil.SetLabelOutlineS(lbCenter, param.centerBtn , UtilColor.White , UtilColor.GreenOutLine);
+        OokamiUtil.SetLabelL(lbTitle, param.title);
+        OokamiUtil.SetLabelSForDialog(lbMessage, param.message);
+        OokamiUtil.SetLabelOutlineS(lbRight, param.rightBtn , UtilColor.White , UtilColor.GreenOutLine);
+        OokamiUtil.SetLabelOutlineS(lbLeft, param.leftBtn , UtilColor.White , UtilColor.GreenOutLine);
+        OokamiUtil.SetLabelOutlineS(lbCenter, param.centerBtn , UtilColor.White , UtilColor.GreenOutLine);
         callback = param.btnFunc;
     }
 
@@ -199,7 +199,7 @@ public class SubDialog : BaseDialog
         }
         
         // タイトルがないときはスペースを詰める。
-        if (lbTitle == null || string.IsNullOrEmpty(IxberelUtil.GetRemoveColorCode(lbTitle.text)))
+        if (lbTitle == null || string.IsNullOrEmpty(OokamiUtil.GetRemoveColorCode(lbTitle.text)))
         {
             centerLayout.transform.SetPosY(25);
         }

@@ -65,6 +65,7 @@ public class UnitBase : MonoBehaviour
         Fall,               //落下
         Pause,              //一時停止
         End,
+        Action2,            //攻撃,等の行動（2段目）
     }
 
     //向く方向の種類

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Network;
 using System.Collections;
 using System.Collections.Generic;
 

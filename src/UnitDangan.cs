@@ -1,8 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using XMLConfigData;
-using FileIO;
+using static FileIO;
 
 /// <summary>
 /// One shooter on the launch rail. It owns its projectiles, gauge and effects, scrolls and chains
@@ -1687,12 +1686,12 @@ public class UnitDangan : UnitBase{
         // Outside tutorial step BATTLE06, a tap fires only when the speed mode is not Normal. In
         // every case, no tap fires while a volley is in flight.
         if(TutorialManager.Instance.IsTutorial){
-            if(QuestMain.Instance.m_TutorialIndex == (int)QuestMain.eKindTutorialStep.BATTLE06 && m_ChildTask != e_KindTask.Walk){
+            if(QuestMain.Instance.m_TutorialIndex == (int)QuestMain.eTutorialIndex.BattleTutorial06 && m_ChildTask != e_KindTask.Walk){
                 shootReady = true;
-            }else if(QuestMain.Instance.SpeedMode != QuestConstants.eKindBattleSpeedMode.Normal && m_ChildTask != e_KindTask.Walk){
+            }else if(QuestMain.Instance.SpeedMode != QuestConstants.eKindSpeed.Normal && m_ChildTask != e_KindTask.Walk){
                 shootReady = true;
             }
-        }else if(QuestMain.Instance.SpeedMode != QuestConstants.eKindBattleSpeedMode.Normal && m_ChildTask != e_KindTask.Walk){
+        }else if(QuestMain.Instance.SpeedMode != QuestConstants.eKindSpeed.Normal && m_ChildTask != e_KindTask.Walk){
             shootReady = true;
         }
 
@@ -1711,7 +1710,7 @@ public class UnitDangan : UnitBase{
                     if(hitObj == this.gameObject){
 
                         if(QuestMain.Instance.SlayerShotEnable(m_MyNumber)){
-                            if(QuestMain.Instance.m_TutorialIndex == (int)QuestMain.eKindTutorialStep.BATTLE06){
+                            if(QuestMain.Instance.m_TutorialIndex == (int)QuestMain.eTutorialIndex.BattleTutorial06){
                                 QuestMain.Instance.HideTutorialBattle06();
                             }
 

@@ -156,7 +156,7 @@ public class UnitDetailMenu : OokamiBaseMenu
     {
         // Inside the Garden scene, this screen registers as UnitDetailOnHome so the two entry
         // points stay distinct.
-        SceneManager.eScreenState tScreenNo = (SceneManager.eScreenState)(App.loadedLevelName == SceneManager.eScreenState.Garden.ToString() ? (int)SceneManager.eScreenState.UnitDetailOnHome : (int)SceneManager.eScreenState.UnitDetail);
+        SceneManager.eScreenState tScreenNo = (SceneManager.eScreenState)(Application.loadedLevelName == SceneManager.eScreenState.Garden.ToString() ? (int)SceneManager.eScreenState.UnitDetailOnHome : (int)SceneManager.eScreenState.UnitDetail);
         SetScreenNo( tScreenNo );
         // The own screen and both skill layers are added first. Lists from transfer data are
         // appended in Awake.

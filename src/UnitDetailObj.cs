@@ -144,9 +144,9 @@ public class UnitDetailObj : MonoBehaviour
         m_btnZoomIn.SetActive(!SingletonMonoBehaviour<TutorialManager>.Instance.IsTutorial);
 
 
-        IxberelUtil.SetLabelS(m_labels[0], TextGetter.Get("Unit_TitleBarText_UnitPowerUp2"));
-        IxberelUtil.SetLabelS(m_labels[1], TextGetter.Get("Unit_TitleBarText_UnitGradeUp"));
-        IxberelUtil.SetLabelS(m_labels[2], TextGetter.Get("Unit_TitleBarText_TradeInMenu"));
+        OokamiUtil.SetLabelS(m_labels[0], TextGetter.Get("Unit_TitleBarText_UnitPowerUp2"));
+        OokamiUtil.SetLabelS(m_labels[1], TextGetter.Get("Unit_TitleBarText_UnitGradeUp"));
+        OokamiUtil.SetLabelS(m_labels[2], TextGetter.Get("Unit_TitleBarText_TradeInMenu"));
 
         if (SingletonMonoBehaviour<SceneManager>.Instance.IsTransferDataEnabled("GachaRedo"))
         {
@@ -273,7 +273,7 @@ public class UnitDetailObj : MonoBehaviour
         {
             VoiceManager.PlayVoiceOneShot(
                 unitMaster.mst_id,
-                IxberelConst.eVoiceGroup.VoiceGacha);
+                OokamiConst.eVoiceGroup.VoiceGacha);
         }
     }
 
@@ -428,22 +428,22 @@ public class UnitDetailObj : MonoBehaviour
         {
             nextIndex = 0;
 
-            IxberelUtil.SetLabelOutlineS(m_lblNextLabel, m_collumnsNameList[0], UtilColor.White, UtilColor.BlackOutLine);
+            OokamiUtil.SetLabelOutlineS(m_lblNextLabel, m_collumnsNameList[0], UtilColor.White, UtilColor.BlackOutLine);
         }
         else
         {
-            IxberelUtil.SetLabelOutlineS(m_lblNextLabel, m_collumnsNameList[nextIndex], UtilColor.White, UtilColor.BlackOutLine);
+            OokamiUtil.SetLabelOutlineS(m_lblNextLabel, m_collumnsNameList[nextIndex], UtilColor.White, UtilColor.BlackOutLine);
         }
 
         int backIndex = index - 1;
         // Page 0 has no lower neighbour, so the "back" label shows the last page's name instead.
         if (backIndex == -1)
         {
-            IxberelUtil.SetLabelOutlineS(m_lblBackLabel, m_collumnsNameList[m_collumnsNameList.Count - 1], UtilColor.White, UtilColor.BlackOutLine);
+            OokamiUtil.SetLabelOutlineS(m_lblBackLabel, m_collumnsNameList[m_collumnsNameList.Count - 1], UtilColor.White, UtilColor.BlackOutLine);
         }
         else
         {
-            IxberelUtil.SetLabelOutlineS(m_lblBackLabel, m_collumnsNameList[backIndex], UtilColor.White, UtilColor.BlackOutLine);
+            OokamiUtil.SetLabelOutlineS(m_lblBackLabel, m_collumnsNameList[backIndex], UtilColor.White, UtilColor.BlackOutLine);
         }
 
 
@@ -458,13 +458,13 @@ public class UnitDetailObj : MonoBehaviour
 
     public void Next()
     {
-        IxberelSoundManager.PlaySe(eSeId.MyPage_Common_Swipe);
+        OokamiSoundManager.PlaySe(eSeId.MyPage_Common_Swipe);
         m_centerRoot.Next();
     }
 
     public void Back()
     {
-        IxberelSoundManager.PlaySe(eSeId.MyPage_Common_Swipe);
+        OokamiSoundManager.PlaySe(eSeId.MyPage_Common_Swipe);
         m_centerRoot.Back();
     }
 
@@ -641,7 +641,7 @@ public class UnitDetailObj : MonoBehaviour
 
     private void SetUnitProfile(string desc)
     {
-        IxberelUtil.SetLabelSForDialog(m_profileDesc, desc);
+        OokamiUtil.SetLabelSForDialog(m_profileDesc, desc);
     }
 
     private void ReleaseUnitDetailTexture()
@@ -665,7 +665,7 @@ public class UnitDetailObj : MonoBehaviour
         }
         else
         {
-            IxberelSoundManager.PlaySeOk();
+            OokamiSoundManager.PlaySeOk();
             SwitchLayout();
         }
     }
@@ -673,7 +673,7 @@ public class UnitDetailObj : MonoBehaviour
     public void OnClickSwitchLayout()
     {
         if (isTransition) { return; }
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
         SwitchLayout();
     }
 
@@ -970,7 +970,7 @@ public class UnitDetailObj : MonoBehaviour
 
     public void TapToggle(object state)
     {
-        IxberelSoundManager.PlaySeTap();
+        OokamiSoundManager.PlaySeTap();
 
         if (m_param == null)
         {
@@ -984,7 +984,7 @@ public class UnitDetailObj : MonoBehaviour
 
     public void OnClickGoToPowerUp()
     {
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
 
         SetPrepareParams();
         SetBaseUnit();
@@ -1003,7 +1003,7 @@ public class UnitDetailObj : MonoBehaviour
 
     public void OnClickGoToSoulUp()
     {
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
 
         SetPrepareParams();
         SetBaseUnit();
@@ -1022,7 +1022,7 @@ public class UnitDetailObj : MonoBehaviour
 
     public void OnClickUnitSell()
     {
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
 
         SetPrepareParams();
         SetPreloadList();
@@ -1157,10 +1157,10 @@ public class UnitDetailObj : MonoBehaviour
 
         // The BGM volume is saved only once, when nothing is saved yet, so a second tap during a
         // dip never saves the lowered volume as the one to restore.
-        if (m_TempBGMVolume == 0.0f) m_TempBGMVolume = IxberelSoundManager.GetMasterVolume(eSoundKind.BGM);
+        if (m_TempBGMVolume == 0.0f) m_TempBGMVolume = OokamiSoundManager.GetMasterVolume(eSoundKind.BGM);
         // BGM is lowered first only when both BGM and voice can be heard; otherwise the voice
         // plays straight away.
-        if (m_TempBGMVolume > 0.0f && IxberelSoundManager.GetMasterVolume(eSoundKind.VOICE) > 0.0f)
+        if (m_TempBGMVolume > 0.0f && OokamiSoundManager.GetMasterVolume(eSoundKind.VOICE) > 0.0f)
         {
             // Started on MenuManager so the fade and the restore still run if this object is
             // turned off.

@@ -35,7 +35,7 @@ public class UnitDetailSubMenuArcana : ICenterItem {
 
     void Awake()
     {
-        IxberelUtil.SetLabelSS(m_lblHintArcana, TextGetter.Get("UnitDetailDesc03_Arcana"));
+        OokamiUtil.SetLabelSS(m_lblHintArcana, TextGetter.Get("UnitDetailDesc03_Arcana"));
     }
 
     /// <summary>
@@ -73,12 +73,12 @@ public class UnitDetailSubMenuArcana : ICenterItem {
         if (data != null)
         {
             // タイトル
-            IxberelUtil.SetLabelM(m_lblArcanaName, data.arcana_name, UtilColor.YellowFont);
+            OokamiUtil.SetLabelM(m_lblArcanaName, data.arcana_name, UtilColor.YellowFont);
             // 説明
-            IxberelUtil.SetLabelS(m_lblArcanaDesc, data.arcana_desc);
-            IxberelUtil.SetLabelS(m_lblUseGp, data.use_gp.ToString());
+            OokamiUtil.SetLabelS(m_lblArcanaDesc, data.arcana_desc);
+            OokamiUtil.SetLabelS(m_lblUseGp, data.use_gp.ToString());
             // The use count is shown as both parts of the slash, so the panel reads full/full.
-            IxberelUtil.SetLabelS(m_lblUseLimitCnt, string.Format(TextGetter.Get("Format_Slash"), data.use_count.ToString(), data.use_count.ToString()));
+            OokamiUtil.SetLabelS(m_lblUseLimitCnt, string.Format(TextGetter.Get("Format_Slash"), data.use_count.ToString(), data.use_count.ToString()));
 
             m_arcanaIcon.OnSetup(data, ArcanaIcon.eLayout.All);
             // Places the icon to the left of the name, half the label width plus a 32 margin from
@@ -110,11 +110,11 @@ public class UnitDetailSubMenuArcana : ICenterItem {
     /// </summary>
     private void SetDefault()
     {
-        IxberelUtil.SetLabelM(m_lblArcanaName, TextGetter.Get("Quest_NotFoundArcana"));
+        OokamiUtil.SetLabelM(m_lblArcanaName, TextGetter.Get("Quest_NotFoundArcana"));
         m_lblArcanaName.transform.SetPosY(-90);
-        IxberelUtil.SetLabelS(m_lblArcanaDesc, string.Empty);
-        IxberelUtil.SetLabelS(m_lblUseGp, string.Empty);
-        IxberelUtil.SetLabelS(m_lblUseLimitCnt, string.Empty);
+        OokamiUtil.SetLabelS(m_lblArcanaDesc, string.Empty);
+        OokamiUtil.SetLabelS(m_lblUseGp, string.Empty);
+        OokamiUtil.SetLabelS(m_lblUseLimitCnt, string.Empty);
         m_arcanaIcon.gameObject.SetActive(false);
         m_sprArcanaStatus.gameObject.SetActive(false);
         foreach (var item in m_goStaticObjects)
@@ -365,10 +365,10 @@ public class UnitDetailSubMenuStatus : ICenterItem
         InitForMasterData(unit.MasterData);
 
         // 基礎パラメータ
-        SetHp(unit.DisplayStatusString(IxberelConst.eStatusType.Hp, UserUnitListData.eCoreSelect.both));
-        SetAtk(unit.DisplayStatusString(IxberelConst.eStatusType.Atk, UserUnitListData.eCoreSelect.both));
-        SetDef(unit.DisplayStatusString(IxberelConst.eStatusType.Def, UserUnitListData.eCoreSelect.both));
-        SetCure(unit.DisplayStatusString(IxberelConst.eStatusType.Cure, UserUnitListData.eCoreSelect.both));
+        SetHp(unit.DisplayStatusString(OokamiConst.eStatusType.Hp, UserUnitListData.eCoreSelect.both));
+        SetAtk(unit.DisplayStatusString(OokamiConst.eStatusType.Atk, UserUnitListData.eCoreSelect.both));
+        SetDef(unit.DisplayStatusString(OokamiConst.eStatusType.Def, UserUnitListData.eCoreSelect.both));
+        SetCure(unit.DisplayStatusString(OokamiConst.eStatusType.Cure, UserUnitListData.eCoreSelect.both));
         // レベル(3桁)
         SetSlashDivideValue(m_lblLevel, unit.Level, unit.LimitLevel, 3);
         // 覚醒回数(2桁)
@@ -415,7 +415,7 @@ public class UnitDetailSubMenuStatus : ICenterItem
         // The current value goes through GetLimitOverText with green as the colour for values past
         // max, and max is right-aligned to count characters. Example: count 3 and max 80 give "
         // 80".
-        IxberelUtil.SetLabelS(lbl, IxberelUtil.GetLimitOverText(max, num, UtilColor.GreenFont) + "/" + string.Format("{0, " + count + "}", max));
+        OokamiUtil.SetLabelS(lbl, OokamiUtil.GetLimitOverText(max, num, UtilColor.GreenFont) + "/" + string.Format("{0, " + count + "}", max));
     }
 
     /// <summary>
@@ -423,7 +423,7 @@ public class UnitDetailSubMenuStatus : ICenterItem
     /// </summary>
     private void SetHp(string hp)
     {
-        IxberelUtil.SetLabelS(m_lblHp, hp);
+        OokamiUtil.SetLabelS(m_lblHp, hp);
     }
 
     /// <summary>
@@ -431,7 +431,7 @@ public class UnitDetailSubMenuStatus : ICenterItem
     /// </summary>
     private void SetAtk(string atk)
     {
-        IxberelUtil.SetLabelS(m_lblAtk, atk);
+        OokamiUtil.SetLabelS(m_lblAtk, atk);
     }
 
     /// <summary>
@@ -439,7 +439,7 @@ public class UnitDetailSubMenuStatus : ICenterItem
     /// </summary>
     private void SetDef(string def)
     {
-        IxberelUtil.SetLabelS(m_lblDef, def);
+        OokamiUtil.SetLabelS(m_lblDef, def);
     }
 
     /// <summary>
@@ -447,7 +447,7 @@ public class UnitDetailSubMenuStatus : ICenterItem
     /// </summary>
     private void SetCure(string cure)
     {
-        IxberelUtil.SetLabelS(m_lblCure, cure);
+        OokamiUtil.SetLabelS(m_lblCure, cure);
     }
 
 
@@ -457,9 +457,9 @@ public class UnitDetailSubMenuStatus : ICenterItem
     /// <param name="master"></param>
     private void InitForMasterData(MasterUnit.MasterUnitData master)
     {
-        IxberelUtil.SetLabelS(m_lblAps, master.GetDisplayApsString());
-        IxberelUtil.SetLabelS(m_lblMultiAtk, master.unit_atk_count.ToString());
-        IxberelUtil.SetLabelS(m_lblCost, master.unit_cost.ToString());
+        OokamiUtil.SetLabelS(m_lblAps, master.GetDisplayApsString());
+        OokamiUtil.SetLabelS(m_lblMultiAtk, master.unit_atk_count.ToString());
+        OokamiUtil.SetLabelS(m_lblCost, master.unit_cost.ToString());
         SetShotType(master.unit_shot_type_cd);
         SetShotFireType(master.unit_shot_fire_cd);
         SetBreedType(master.unit_breed_cd);
@@ -472,7 +472,7 @@ public class UnitDetailSubMenuStatus : ICenterItem
     private void SetShotType(int shotType)
     {
         MasterBulletType.MasterBulletTypeData data = MasterBulletType.Get(shotType.ToString());
-        IxberelUtil.SetLabelS(m_lblShotType, data.name,UtilColor.Yellow);
+        OokamiUtil.SetLabelS(m_lblShotType, data.name,UtilColor.Yellow);
         m_sprShotType.spriteName = data.spriteName;
     }
 
@@ -482,7 +482,7 @@ public class UnitDetailSubMenuStatus : ICenterItem
     private void SetBreedType(int breed)
     {
         MasterBreed.MasterBreedData data = MasterBreed.Get(breed.ToString());
-        IxberelUtil.SetLabelS(m_lblBreedType, data.breed_name);
+        OokamiUtil.SetLabelS(m_lblBreedType, data.breed_name);
     }
 
     /// <summary>
@@ -490,7 +490,7 @@ public class UnitDetailSubMenuStatus : ICenterItem
     /// </summary>
     private void SetShotFireType(int fireType)
     {
-        IxberelUtil.SetLabelS(m_lblShotFireType, TextGetter.Get("ShotFireType_" + fireType));
+        OokamiUtil.SetLabelS(m_lblShotFireType, TextGetter.Get("ShotFireType_" + fireType));
         m_sprShotFireType.spriteName = "unit_icon_attacktype" + fireType.ToString("00");
     }
 
@@ -609,8 +609,8 @@ public class UnitDetailSubMenuTop : MonoBehaviour
 
     private void SetData(MasterUnit.MasterUnitData master)
     {
-        IxberelUtil.SetLabelM(m_lblUnitName, master.name);
-        IxberelUtil.SetLabelS(m_lblUnitNo, master.book_no.ToString());
+        OokamiUtil.SetLabelM(m_lblUnitName, master.name);
+        OokamiUtil.SetLabelS(m_lblUnitNo, master.book_no.ToString());
 
         m_rarityIcons.InitRarity(master.rarity);
     }
@@ -717,8 +717,8 @@ public class UnitDetailSubMenuUnitSkill : ICenterItem
 
     void Awake()
     {
-        IxberelUtil.SetLabelSS(m_lblDescLeaderSkill, TextGetter.Get("UnitDetailDesc01_LSkills"));
-        IxberelUtil.SetLabelSS(m_lblDescAbility, TextGetter.Get("UnitDetailDesc02_Ability"));
+        OokamiUtil.SetLabelSS(m_lblDescLeaderSkill, TextGetter.Get("UnitDetailDesc01_LSkills"));
+        OokamiUtil.SetLabelSS(m_lblDescAbility, TextGetter.Get("UnitDetailDesc02_Ability"));
     }
 
     protected override IEnumerator Init(int index, object obj)
@@ -756,18 +756,18 @@ public class UnitDetailSubMenuUnitSkill : ICenterItem
         // text left from an earlier unit is cleared.
         if (leaderSkill == null)
         {
-            IxberelUtil.SetLabelM(m_lblLeaderSkillName, TextGetter.Get("UnitDetailMessage_NoLeaderSkill"), UtilColor.CoconutsBrown);
-            IxberelUtil.SetLabelS(m_lblLeaderSkillDesc, "-");
-            IxberelUtil.SetLabelS(m_lblLeaderSkillLevel, string.Empty);
-            IxberelUtil.SetLabelS(m_lblLeaderSkillCnt, string.Empty);
+            OokamiUtil.SetLabelM(m_lblLeaderSkillName, TextGetter.Get("UnitDetailMessage_NoLeaderSkill"), UtilColor.CoconutsBrown);
+            OokamiUtil.SetLabelS(m_lblLeaderSkillDesc, "-");
+            OokamiUtil.SetLabelS(m_lblLeaderSkillLevel, string.Empty);
+            OokamiUtil.SetLabelS(m_lblLeaderSkillCnt, string.Empty);
             return;
         }
-        IxberelUtil.SetLabelM(m_lblLeaderSkillName, leaderSkill.leader_skill_name, UtilColor.CoconutsBrown);
-        IxberelUtil.SetLabelS(m_lblLeaderSkillDesc, leaderSkill.leader_skill_desc);
-        IxberelUtil.SetLabelS(m_lblLeaderSkillLevel, TextGetter.Get("Label_Level") + string.Format("{0, 3}", level) + "/" + string.Format("{0, 3}", leaderSkill.max_lv));
+        OokamiUtil.SetLabelM(m_lblLeaderSkillName, leaderSkill.leader_skill_name, UtilColor.CoconutsBrown);
+        OokamiUtil.SetLabelS(m_lblLeaderSkillDesc, leaderSkill.leader_skill_desc);
+        OokamiUtil.SetLabelS(m_lblLeaderSkillLevel, TextGetter.Get("Label_Level") + string.Format("{0, 3}", level) + "/" + string.Format("{0, 3}", leaderSkill.max_lv));
         // The shot count needed drops by subtract_shot_count for each level above 1, so level 1
         // shows need_shot_count unchanged.
-        IxberelUtil.SetLabelS(m_lblLeaderSkillCnt, string.Format(TextGetter.Get("Format_SkillShotCnt"), leaderSkill.need_shot_count - leaderSkill.subtract_shot_count * (level - 1)));
+        OokamiUtil.SetLabelS(m_lblLeaderSkillCnt, string.Format(TextGetter.Get("Format_SkillShotCnt"), leaderSkill.need_shot_count - leaderSkill.subtract_shot_count * (level - 1)));
     }
 
     private void SetAbility(MasterAbility.MasterAbilityData ability, int level)
@@ -775,14 +775,14 @@ public class UnitDetailSubMenuUnitSkill : ICenterItem
         // The ability labels are reset the same way when the unit has no ability.
         if (ability == null)
         {
-            IxberelUtil.SetLabelM(m_lblAbilityName, TextGetter.Get("UnitDetailMessage_NoAbility"), UtilColor.CoconutsBrown);
-            IxberelUtil.SetLabelS(m_lblAbilityDesc, "-");
-            IxberelUtil.SetLabelS(m_lblAbilityLevel, string.Empty);
+            OokamiUtil.SetLabelM(m_lblAbilityName, TextGetter.Get("UnitDetailMessage_NoAbility"), UtilColor.CoconutsBrown);
+            OokamiUtil.SetLabelS(m_lblAbilityDesc, "-");
+            OokamiUtil.SetLabelS(m_lblAbilityLevel, string.Empty);
             return;
         }
-        IxberelUtil.SetLabelM(m_lblAbilityName, ability.ability_name, UtilColor.CoconutsBrown);
-        IxberelUtil.SetLabelS(m_lblAbilityDesc, ability.GetDescription(level));
-        IxberelUtil.SetLabelS(m_lblAbilityLevel, TextGetter.Get("Label_Level") + string.Format("{0, 3}", level) + "/" + string.Format("{0, 3}", ability.max_lv));
+        OokamiUtil.SetLabelM(m_lblAbilityName, ability.ability_name, UtilColor.CoconutsBrown);
+        OokamiUtil.SetLabelS(m_lblAbilityDesc, ability.GetDescription(level));
+        OokamiUtil.SetLabelS(m_lblAbilityLevel, TextGetter.Get("Label_Level") + string.Format("{0, 3}", level) + "/" + string.Format("{0, 3}", ability.max_lv));
     }
 
 }

@@ -337,7 +337,7 @@ public abstract class UnitEnemy : UnitBase
         {
             if (SingletonMonoBehaviour<UnitActionController>.Instance.CheckNeedEffect(m_UnitData.Data.WeaponCd))
             {
-                m_ShockEffect = SingletonMonoBehaviour<QuestResourceManager>.Instance.GetInstanceObj(QuestResourceManager.eKindQuestResource.WeaponEffectBolt, uint.Parse(m_UnitData.Data.WeaponCd.ToString()));
+                m_ShockEffect = SingletonMonoBehaviour<QuestResourceManager>.Instance.GetInstanceObj(QuestResourceManager.eKindQuestResource.WeaponEffectShock, uint.Parse(m_UnitData.Data.WeaponCd.ToString()));
                 m_ShockEffect.transform.parent = transform;
                 m_ShockEffect.transform.localPosition = Vector3.zero;
                 m_ShockEffect.SetActive(false);
@@ -660,7 +660,7 @@ public abstract class UnitEnemy : UnitBase
         {
             if (SingletonMonoBehaviour<UnitActionController>.Instance.CheckNeedEffect(m_UnitData.Data.WeaponCd))
             {
-                m_ShockEffect = SingletonMonoBehaviour<QuestResourceManager>.Instance.GetInstanceObj(QuestResourceManager.eKindQuestResource.WeaponEffectBolt, uint.Parse(m_UnitData.Data.WeaponCd.ToString()));
+                m_ShockEffect = SingletonMonoBehaviour<QuestResourceManager>.Instance.GetInstanceObj(QuestResourceManager.eKindQuestResource.WeaponEffectShock, uint.Parse(m_UnitData.Data.WeaponCd.ToString()));
                 m_ShockEffect.transform.parent = transform;
                 m_ShockEffect.transform.localPosition = Vector3.zero;
                 m_ShockEffect.SetActive(false);

@@ -423,11 +423,11 @@ public class UnitGuard : UnitBase
 	            // turning toward its own position.
 	            if (m_AttackTargets[0].MyStanding == m_MyStanding && m_AttackTargets[0].MyNumber == m_MyNumber)
                 {   // 自分自身がパスだったら、姫を見る
-                    QuestUtil.LookAtTarget(m_ChildObj.transform.parent, m_MyStanding, SingletonMonoBehaviour<UnitManager>.Instance.Princess.transform.position);
+                    QuestUtil.LookAtTarget(m_ChildObj.transform.parent, m_MyStanding, SingletonMonoBehaviour<UnitManager>.Instance.Princess.transform.position, Vector2.up);
                 }
                 else
                 {
-                    QuestUtil.LookAtTarget(m_ChildObj.transform.parent, m_MyStanding, m_AttackTargets[0].transform.position);
+                    QuestUtil.LookAtTarget(m_ChildObj.transform.parent, m_MyStanding, m_AttackTargets[0].transform.position, Vector2.up);
                 }
 
 				// m_MyAps is in thousandths, so an aps of 1500 fires once the counter reaches 1.5.
@@ -602,8 +602,8 @@ public class UnitGuard : UnitBase
 						&& tmp.Task != e_KindTask.Breakaway
 						){
 							// Hover and Jump enemies not breaking away are never added as targets.
-							if(tmp.UnitData.MoveType == (int)MasterQuest.MoveType.Hover	//味方にぶつかった時
-							|| tmp.UnitData.MoveType == (int)MasterQuest.MoveType.Jump) {
+							if(tmp.UnitData.MoveType == (int)QuestConstants.eKindEnemyMoveType.BalanceBalloon	//味方にぶつかった時
+							|| tmp.UnitData.MoveType == (int)QuestConstants.eKindEnemyMoveType.FurihuriBalloon) {
 								return;
 							}
 						}
@@ -634,8 +634,8 @@ public class UnitGuard : UnitBase
 						if(tmp.MyStanding == UnitData.eKindStanding.Enemy
 						&& tmp.Task != e_KindTask.Breakaway
 						){
-							if(tmp.UnitData.MoveType == (int)MasterQuest.MoveType.Hover	//味方にぶつかった時
-							|| tmp.UnitData.MoveType == (int)MasterQuest.MoveType.Jump) {
+							if(tmp.UnitData.MoveType == (int)QuestConstants.eKindEnemyMoveType.BalanceBalloon	//味方にぶつかった時
+							|| tmp.UnitData.MoveType == (int)QuestConstants.eKindEnemyMoveType.FurihuriBalloon) {
 								return;
 							}
 						}
@@ -913,7 +913,7 @@ public class UnitGuard : UnitBase
 			return retCnt;
 		}
 		if(unit.UnitData.Ability != null 
-			&& unit.UnitData.Ability.ability_cds == (int)MasterQuest.AbilityEfCdCode.Effect09){	//装填数
+			&& unit.UnitData.Ability.ability_cds == (int)QuestConstants.AbilityEfCdCode.Effect09){	//装填数
 			string[] targetUnit = unit.UnitData.Ability.unit_cds.Split(',');
 			string[] targetBreed = unit.UnitData.Ability.unit_breed_cds.Split(',');
 			string[] targetSex = unit.UnitData.Ability.unit_sex_cds.Split(',');
@@ -926,7 +926,7 @@ public class UnitGuard : UnitBase
 		// Only a core whose SlotCd is 1 carries an ability.
 		if(unit.UnitData.Data.Core1 != null && unit.UnitData.Data.Core1.SlotCd == 1) {	//アビリティ
 			MasterAbility.MasterAbilityData masterData = MasterAbility.Get(unit.UnitData.Data.Core1.SlotId.ToString());
-			if(masterData.ability_cds == (int)MasterQuest.AbilityEfCdCode.Effect09){	//装填数
+			if(masterData.ability_cds == (int)QuestConstants.AbilityEfCdCode.Effect09){	//装填数
 				string[] targetUnit = masterData.unit_cds.Split(',');
 				string[] targetBreed = masterData.unit_breed_cds.Split(',');
 				string[] targetSex = masterData.unit_sex_cds.Split(',');
@@ -939,7 +939,7 @@ public class UnitGuard : UnitBase
 		}
 		if(unit.UnitData.Data.Core2 != null && unit.UnitData.Data.Core2.SlotCd == 1) {	//アビリティ
 			MasterAbility.MasterAbilityData masterData = MasterAbility.Get(unit.UnitData.Data.Core2.SlotId.ToString());
-			if(masterData.ability_cds == (int)MasterQuest.AbilityEfCdCode.Effect09){	//装填数
+			if(masterData.ability_cds == (int)QuestConstants.AbilityEfCdCode.Effect09){	//装填数
 				string[] targetUnit = masterData.unit_cds.Split(',');
 				string[] targetBreed = masterData.unit_breed_cds.Split(',');
 				string[] targetSex = masterData.unit_sex_cds.Split(',');
@@ -971,9 +971,9 @@ public class UnitGuard : UnitBase
                 // entry that is not a number makes int.Parse throw.
                 if (targetUnit[cnt].Length > 0 && targetUnit[cnt] != string.Empty && targetUnit[cnt] != null) {
 					//ユニットの判定　常時「全ユニット」として対象にする　and　「プリンセスストライカー」で、プリンセスストライカー所持ユニットの場合
-					if(int.Parse(targetUnit[cnt]) == (int)MasterQuest.TargetUnitCode.All || int.Parse(targetUnit[cnt]) == (int)MasterQuest.TargetUnitCode.Royal || (int.Parse(targetUnit[cnt]) == (int)MasterQuest.TargetUnitCode.Princess && user.MyStanding == UnitData.eKindStanding.BossEnemy)) {
+					if(int.Parse(targetUnit[cnt]) == (int)QuestConstants.TargetUnitCode.All || int.Parse(targetUnit[cnt]) == (int)QuestConstants.TargetUnitCode.Royal || (int.Parse(targetUnit[cnt]) == (int)QuestConstants.TargetUnitCode.Princess && user.MyStanding == UnitData.eKindStanding.BossEnemy)) {
 						targetUnitFlag = true;
-					}else if(int.Parse(targetUnit[cnt]) == (int)MasterQuest.TargetUnitCode.Unit && user.MyStanding == owner.MyStanding && user.MyNumber == owner.MyNumber) {	//「本人のみ」「アビリティユニット」として対象でユニット判定が取れた場合
+					}else if(int.Parse(targetUnit[cnt]) == (int)QuestConstants.TargetUnitCode.Unit && user.MyStanding == owner.MyStanding && user.MyNumber == owner.MyNumber) {	//「本人のみ」「アビリティユニット」として対象でユニット判定が取れた場合
 						targetUnitFlag = true;
 					}
 				}
@@ -993,7 +993,7 @@ public class UnitGuard : UnitBase
 				//性別の判定
 				for(int cnt=0; cnt<targetSex.Length; cnt++){
                     if (targetSex[cnt].Length > 0 && targetSex[cnt] != string.Empty && targetSex[cnt] != null) {
-						if(int.Parse(targetSex[cnt]) == (int)MasterQuest.TargetSexCode.All || user.UnitData.Data.SexCd == int.Parse(targetSex[cnt])) {
+						if(int.Parse(targetSex[cnt]) == (int)QuestConstants.TargetSexCode.All || user.UnitData.Data.SexCd == int.Parse(targetSex[cnt])) {
 							targetSexFlag = true;
 						}
 					}
@@ -1003,7 +1003,7 @@ public class UnitGuard : UnitBase
 				//射撃タイプの判定
 				for(int cnt=0; cnt<targetShot.Length; cnt++){
                     if (targetShot[cnt].Length > 0 && targetShot[cnt] != string.Empty && targetShot[cnt] != null) {
-						if(int.Parse(targetShot[cnt]) == (int)MasterQuest.TargetShotTypeCode.None || user.UnitData.Type == int.Parse(targetShot[cnt])) {
+						if(int.Parse(targetShot[cnt]) == (int)QuestConstants.TargetShotTypeCode.None || user.UnitData.Type == int.Parse(targetShot[cnt])) {
 							isAddEffect = true;
 						}
 					}

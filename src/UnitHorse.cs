@@ -168,7 +168,7 @@ public class UnitHorse : UnitDangan
 	private void CheckTouch()
 	{
 		//スピードモードでは反応しない、進撃中以外はタップでは動かない
-		if ( SingletonMonoBehaviour<QuestMain>.Instance.SpeedMode == QuestConstants.eKindSpeed.mode1 ||
+		if ( SingletonMonoBehaviour<QuestMain>.Instance.SpeedMode == QuestConstants.eKindSpeed.Fast ||
 		    SingletonMonoBehaviour<QuestMain>.Instance.Task != QuestConstants.eKindQuestTask.Battle) return;
 
 		//マウスへのレイキャスト判定

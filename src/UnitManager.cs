@@ -89,7 +89,7 @@ public class UnitManager : SingletonMonoBehaviour<UnitManager> {
 	/// <summary>【CM】更新を実施中かどうか</summary>
 	private bool m_IsChargeMaxUpdateWait = false;
 	/// <summary>unitボイス再生ハンドル</summary>
-	private HANDLE m_VoiceHandle = null;
+	private HANDLE m_VoiceHandle = HANDLE.NULL;
 	/// <summary>BGM一時保存領域</summary>
 	private float m_TempBGMVolume = 0.0f;
 	/// <summary>スキルフラグ</summary>
@@ -658,7 +658,7 @@ public class UnitManager : SingletonMonoBehaviour<UnitManager> {
 			m_Guard.InitSaveGuard(SingletonMonoBehaviour<QuestMain>.Instance.Save.LeaderSaveParam);
 		}
 		else {
-			m_Guard.InitGuard();
+			m_Guard.InitGuard(0);
 		}
 	}
 

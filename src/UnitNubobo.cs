@@ -1,6 +1,4 @@
 using UnityEngine;
-using DeckData;
-using UnitAttackData;
 
 public class UnitNubobo : UnitBase {
     protected UnitData m_NuboboData;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DeckData;
-using UnitAttackData;
 using System.Collections.Generic;
 
 
@@ -94,7 +92,7 @@ public class UnitOther : UnitBase {
     private GameObject m_footEffect;    //  歩行時の足から出るエフェクト
     private GameObject m_TouchEffect;   //  タッチエフェクト
 
-    private HANDLE m_VoiceHandle = HANDLE.Null;
+    private HANDLE m_VoiceHandle = HANDLE.NULL;
 
     private UnitBase.e_KindTask m_backTask = UnitBase.e_KindTask.Init;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using OokamiConst;
+using static OokamiConst;
 
 /// <summary>
 /// Result screen for strengthening a character. Experience is counted up one level segment at a

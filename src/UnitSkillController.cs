@@ -43,8 +43,8 @@ public class UnitSkillController {
 		static void Skill2(UnitBase me, List< UnitBase > targets){
 				foreach(var person in targets){
 					// HP stops at 0: HpRest 3 and Atk 5 leave 0.
-					if(( person.HpRest - me.Atk  ) >0){
-						person.HpRest -= me.Atk;
+					if(( person.HpRest - me.UnitData.Data.Atk  ) >0){
+						person.HpRest -= me.UnitData.Data.Atk;
 						SingletonMonoBehaviour<UnitManager>.Instance.ReflectionAbility();
 					} else{
 						person.HpRest = 0;

@@ -339,17 +339,17 @@ public class UnitWeakEnemy : UnitEnemy
             {
                 case 0:
                     {
-                        m_Dir = eKindDir.Left;
+                        m_Dir = e_KindDir.Left;
                         break;
                     }
                 case 1:
                     {
-                        m_Dir = eKindDir.Bottom;
+                        m_Dir = e_KindDir.Bottom;
                         break;
                     }
                 default:
                     {
-                        m_Dir = eKindDir.Right;
+                        m_Dir = e_KindDir.Right;
                         break;
                     }
             }
@@ -444,7 +444,7 @@ public class UnitWeakEnemy : UnitEnemy
         }
         else
         {
-            m_Dir = eKindDir.Bottom;
+            m_Dir = e_KindDir.Bottom;
             m_ChildObj.transform.eulerAngles = new Vector3( 90.0f, 180.0f, 0.0f );
 
             WalkTypeTarget();
@@ -475,15 +475,15 @@ public class UnitWeakEnemy : UnitEnemy
                 default:
                     switch ( m_Dir )
                     {
-                        case eKindDir.Bottom:
+                        case e_KindDir.Bottom:
                             UnitMoveController.Move(UnitMoveController.e_KindMove.Down, transform, m_WalkSpeed, new Vector3(), 0.0f);
                             break;
-                        case eKindDir.Left:
+                        case e_KindDir.Left:
                             m_Move = 0f;
                             // m_Dir is reset to Bottom before the yields, so Walk calls that start
                             // this coroutine again during the jump take the straight-down path and
                             // do not start a second jump.
-                            m_Dir = eKindDir.Bottom;
+                            m_Dir = e_KindDir.Bottom;
                             m_ChildObj.transform.eulerAngles = new Vector3( 90.0f, -180.0f, 0.0f );
                             switch ( SingletonMonoBehaviour<QuestMain>.Instance.SpeedMode )
                             {
@@ -537,9 +537,9 @@ public class UnitWeakEnemy : UnitEnemy
                             }
                             ChangeAnimation( m_ChildObj, UnitData.eKindAnimation.Run, m_UnitData.Data.WeaponCd );
                             break;
-                        case eKindDir.Right:
+                        case e_KindDir.Right:
                             m_Move = 0f;
-                            m_Dir = eKindDir.Bottom;
+                            m_Dir = e_KindDir.Bottom;
                             m_ChildObj.transform.eulerAngles = new Vector3( 90.0f, -180.0f, 0.0f );
                             switch ( SingletonMonoBehaviour<QuestMain>.Instance.SpeedMode )
                             {
@@ -589,7 +589,7 @@ public class UnitWeakEnemy : UnitEnemy
 
                     if ( base.transform.position.y <= -6.5f )
                     {
-                        m_Dir = eKindDir.Bottom;
+                        m_Dir = e_KindDir.Bottom;
                         m_ChildObj.transform.eulerAngles = new Vector3( 90.0f, 180.0f, 0.0f );
                     }
                     else
@@ -610,7 +610,7 @@ public class UnitWeakEnemy : UnitEnemy
         }
         else
         {
-            m_Dir = eKindDir.Bottom;
+            m_Dir = e_KindDir.Bottom;
             m_ChildObj.transform.eulerAngles = new Vector3( 90.0f, 180.0f, 0.0f );
 
             WalkTypeTarget();
@@ -643,10 +643,10 @@ public class UnitWeakEnemy : UnitEnemy
                 default:
                     switch ( m_Dir )
                     {
-                        case eKindDir.Bottom:
+                        case e_KindDir.Bottom:
                             UnitMoveController.Move(UnitMoveController.e_KindMove.Down, transform, m_WalkSpeed, new Vector3(), 0.0f);
                             break;
-                        case eKindDir.Left:
+                        case e_KindDir.Left:
                             // A sideways leg that leaves the -2..2 lane is clamped to ±1.9 and
                             // turned straight down.
                             if ( base.transform.position.x <= 2.0f && base.transform.position.x >= -2.0f )
@@ -663,11 +663,11 @@ public class UnitWeakEnemy : UnitEnemy
                                 {
                                     base.transform.position = new Vector3( -1.9f, base.transform.position.y, base.transform.position.z );
                                 }
-                                m_Dir = eKindDir.Bottom;
+                                m_Dir = e_KindDir.Bottom;
                                 m_ChildObj.transform.eulerAngles = new Vector3( 90.0f, -180.0f, 0.0f );
                             }
                             break;
-                        case eKindDir.Right:
+                        case e_KindDir.Right:
                             if ( base.transform.position.x <= 2.0f && base.transform.position.x >= -2.0f )
                             {
                                 UnitMoveController.Move(UnitMoveController.e_KindMove.Right, transform, m_WalkSpeed, new Vector3(), 0.0f);
@@ -682,7 +682,7 @@ public class UnitWeakEnemy : UnitEnemy
                                 {
                                     base.transform.position = new Vector3( -1.9f, base.transform.position.y, base.transform.position.z );
                                 }
-                                m_Dir = eKindDir.Bottom;
+                                m_Dir = e_KindDir.Bottom;
                                 m_ChildObj.transform.eulerAngles = new Vector3( 90.0f, -180.0f, 0.0f );
                             }
                             break;
@@ -690,7 +690,7 @@ public class UnitWeakEnemy : UnitEnemy
 
                     if ( base.transform.position.y <= -6.5f/* 制限高さ-1.0f */ )
                     {
-                        m_Dir = eKindDir.Bottom;
+                        m_Dir = e_KindDir.Bottom;
                         m_ChildObj.transform.eulerAngles = new Vector3( 90.0f, 180.0f, 0.0f );
                     }
                     else
@@ -707,7 +707,7 @@ public class UnitWeakEnemy : UnitEnemy
         }
         else
         {
-            m_Dir = eKindDir.Bottom;
+            m_Dir = e_KindDir.Bottom;
             m_ChildObj.transform.eulerAngles = new Vector3( 90.0f, 180.0f, 0.0f );
 
             Vector3 target = new Vector3(
@@ -735,12 +735,12 @@ public class UnitWeakEnemy : UnitEnemy
         {
             switch ( m_Dir )
             {
-                case eKindDir.Left:
+                case e_KindDir.Left:
                     m_ChildObj.transform.eulerAngles = new Vector3( 0f, -90f, 90f );
 
                     UnitMoveController.Move( UnitMoveController.e_KindMove.Left, transform, m_EnemyData.SpParam / 100f / 2f, new Vector3(), 0f );
                     break;
-                case eKindDir.Right:
+                case e_KindDir.Right:
                     m_ChildObj.transform.eulerAngles = new Vector3( 0f, 90f, -90f );
                     UnitMoveController.Move( UnitMoveController.e_KindMove.Right, transform, m_EnemyData.SpParam / 100f / 2f, new Vector3(), 0f );
                     break;
@@ -781,40 +781,40 @@ public class UnitWeakEnemy : UnitEnemy
         {
 			if ( flgCustom == false )
 			{
-            	if ( m_Dir == eKindDir.Bottom )
+            	if ( m_Dir == e_KindDir.Bottom )
             	{
                 	// Within 0.5 of a lane edge, the turn is forced away from that edge, so a
                 	// sideways move never starts by leaving the -2..2 lane.
                 	if ( base.transform.position.x + 0.5f >= 2.0f )
                 	{
                     	m_Move = 0f;
-                    	m_Dir = eKindDir.Left;
+                    	m_Dir = e_KindDir.Left;
                 	}
                 	else if ( base.transform.position.x - 0.5f <= -2.0f )
                 	{
                     	m_Move = 0f;
-						m_Dir = eKindDir.Right;
+						m_Dir = e_KindDir.Right;
                 	}
                 	else
                 	{
                     	m_Move = 0f;
 						// The int Range excludes its maximum, so this yields enum value 2 or 3.
 						// The rotation below only handles Left and Right.
-						m_Dir = (eKindDir)UnityEngine.Random.Range( 2, 4 );
+						m_Dir = (e_KindDir)UnityEngine.Random.Range( 2, 4 );
                 	}
                 
-                	if ( m_Dir == eKindDir.Right )
+                	if ( m_Dir == e_KindDir.Right )
                 	{
                     	m_ChildObj.transform.eulerAngles = new Vector3( 0.0f, 90.0f, -90.0f );
                 	}
-                	else if ( m_Dir == eKindDir.Left )
+                	else if ( m_Dir == e_KindDir.Left )
                 	{
                     	m_ChildObj.transform.eulerAngles = new Vector3( 0.0f, -90.0f, 90.0f );
                 	}
             	}
             	else
             	{
-                	m_Dir = eKindDir.Bottom;
+                	m_Dir = e_KindDir.Bottom;
                 	m_ChildObj.transform.eulerAngles = new Vector3( 90.0f, -180.0f, 0.0f );
             	}
 			}
@@ -823,7 +823,7 @@ public class UnitWeakEnemy : UnitEnemy
 				// A custom angle is drawn instead of a fixed direction. Because 270 is straight
 				// down and 355 moves right, 195..270 leans left when right of centre and 271..345
 				// leans right when left of centre.
-				m_Dir = eKindDir.Custom;
+				m_Dir = e_KindDir.Custom;
 				if ( base.transform.position.x > 0 )
 				{
 					m_CustomDirParam = UnityEngine.Random.Range( 195f, 270f );

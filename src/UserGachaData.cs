@@ -104,7 +104,7 @@ public class UserGachaData : Sortable<UserGachaData>
 		if (!string.IsNullOrEmpty(file_name))
 		{
 			// The request URL is the base URL, then the file name, then the file-type suffix.
-			SingletonMonoBehaviour<DownloadManager>.Instance.AddDownloadList(resource_url + file_name + resource_type, ref temp_list, IxberelPathMaker.eResourceType.GachaImg);
+			SingletonMonoBehaviour<DownloadManager>.Instance.AddDownloadList(resource_url + file_name + resource_type, ref temp_list, OokamiPathMaker.eResourceType.GachaImg);
 		}
 		SingletonMonoBehaviour<MenuManager>.Instance.StartCoroutine(OnDownload(temp_list, file_name));
     }

@@ -11,8 +11,8 @@ public class UserParty
 	const string CONST_PARTY_MEMBER_NOT_EXIST = "0"; 
 
 
-	private	UserUnitListData[]	m_wallUnits = new UserUnitListData[IxberelConst.CNT_PARTY_WALL_LENGTH];
-	private	UserUnitListData[]	m_bulletUnits = new UserUnitListData[IxberelConst.CNT_PARTY_BULLET_LENGTH];
+	private	UserUnitListData[]	m_wallUnits = new UserUnitListData[OokamiConst.CNT_PARTY_WALL_LENGTH];
+	private	UserUnitListData[]	m_bulletUnits = new UserUnitListData[OokamiConst.CNT_PARTY_BULLET_LENGTH];
 	private	UserUnitListData	m_leader;
 
 	private	string m_leaderSkillId;
@@ -223,7 +223,7 @@ public class UserParty
 	/// </summary>
 	public	void ClearWallUnitList()
 	{
-		m_wallUnits = new UserUnitListData[IxberelConst.CNT_PARTY_WALL_LENGTH];
+		m_wallUnits = new UserUnitListData[OokamiConst.CNT_PARTY_WALL_LENGTH];
 	}
 	/// <summary>
 	/// リーダーのデータを取得する
@@ -326,7 +326,7 @@ public class UserParty
 	/// </summary>
 	public	void ClearBulletUnitList()
 	{
-		m_bulletUnits = new UserUnitListData[IxberelConst.CNT_PARTY_BULLET_LENGTH];
+		m_bulletUnits = new UserUnitListData[OokamiConst.CNT_PARTY_BULLET_LENGTH];
 	}
 
 
@@ -946,7 +946,7 @@ public class UserParty
 
 		// 壁ユニット用のデータ更新
 		UserUnitListData[] wallUnitArray = GetWallUnitArray();
-		for(int i = 0; i < IxberelConst.CNT_PARTY_WALL_LENGTH; i++)
+		for(int i = 0; i < OokamiConst.CNT_PARTY_WALL_LENGTH; i++)
 		{
 			// Each slot is read before SetWallUnit writes into the same live array, so the order
 			// is safe.

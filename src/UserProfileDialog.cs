@@ -22,6 +22,7 @@ public class UserProfileDialog : SubDialog
 
     public enum eButtonLayout
     {
+        NoSetting = -1,
         GuildMember = 0,
         GardenGuildMember = 1,
         OtherUser = 2,

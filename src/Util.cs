@@ -123,7 +123,7 @@ public static class Util
 	//save base path
 	private static string GetSaveBasePath()
 	{
-		string basePath = App.dataPath;
+		string basePath = Application.dataPath;
 
 #if UNITY_EDITOR
 		basePath = Application.persistentDataPath + "/";
@@ -372,6 +372,7 @@ public static class Util
 		myRijndael.Padding = PaddingMode.PKCS7;
 		myRijndael.Mode = CipherMode.CBC;
 		myRijndael.Key = Encoding.UTF8.GetBytes(AES_KEY);
+		myRijndael.IV = new byte[16];	// IV はゼロ固定（未指定だと毎回ランダムになり、受け手が先頭ブロックを復号できない）
 
 		var encryptor = myRijndael.CreateEncryptor();
 
@@ -394,6 +395,7 @@ public static class Util
 		myRijndael.Padding = PaddingMode.PKCS7;
 		myRijndael.Mode = CipherMode.CBC;
 		myRijndael.Key = Encoding.UTF8.GetBytes(AES_KEY);
+		myRijndael.IV = new byte[16];	// IV はゼロ固定（未指定だと毎回ランダムになり、受け手が先頭ブロックを復号できない）
 
 		var decryptor = myRijndael.CreateDecryptor();
 

@@ -296,9 +296,9 @@ public class WantedCenterItem : ICenterItem {
 		Network.Run(result => {
 			WildHuntMap.CountDeltaTimeReset();
 			NetworkAPI_HuntWantedList HuntWanted = result as NetworkAPI_HuntWantedList;
-			// An empty list from the server selects the in-progress layout, otherwise the success
+			// An empty list from the server selects the in-order layout, otherwise the result
 			// layout.
-			WantedPopup.eLayout WantedPopupLayout = HuntWanted.GetHuntWantedData().Count == 0 ? WantedPopup.eLayout.IN_PROGRESS : WantedPopup.eLayout.SUCCC;
+			WantedPopup.eLayout WantedPopupLayout = HuntWanted.GetHuntWantedData().Count == 0 ? WantedPopup.eLayout.InOrder : WantedPopup.eLayout.InOrderResult;
 			SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupWantedPopup(WantedPopupLayout, HuntWanted.GetHuntWantedData(), () => {
 				return true;
 			}, () => {

@@ -314,14 +314,13 @@ public class WantedPopup : SubDialog
 																	centerLayout, 
 																	EffectManager.e2DEffectCode.WildhuntWantedClose,
 																	pos: Vector3.zero,
-																	endCallback: () => {
+																	_callBack: () => {
 																						m_effectMode = eEffectMode.END;
 																						// SetWantedView hides the bottom button for a
 																						// cleared result. It is only brought back when the
 																						// stamp effect ends.
 																						m_btnBottom.gameObject.SetActive(true);
-																						return; },
-																	isDestroyResourceEnd: true);
+																						return; });
 
 					// Swap the gold art for the grey versions and darken the texts so the poster
 					// reads as closed.
@@ -400,7 +399,7 @@ public class WantedPopup : SubDialog
 																centerLayout, 											// 座標
 																EffectManager.e2DEffectCode.WildhuntWantedFlash,		// エフェクトコード
 																pos: Vector3.zero,														// 相対座標
-																endCallback: () => {
+																_callBack: () => {
 																						m_TapGuardFlg = false;
 																						// Only the first entry of the returned list is
 																						// shown.
@@ -409,8 +408,7 @@ public class WantedPopup : SubDialog
 																						{
 																							m_callback();
 																						}
-																						return; },
-																isDestroyResourceEnd: true);
+																						return; });
 				
 			},
 			//---------------------------------------------------------
@@ -541,7 +539,7 @@ public class WantedPopup : SubDialog
 
 	private void OnUpdateLabel(int val)
 	{
-		m_lblCount.text = val.NumberToString1000Separator();
+		m_lblCount.text = OokamiUtil.NumberToString1000Separator(val);
 	}
 
 	private void EndUpdate()
@@ -549,7 +547,7 @@ public class WantedPopup : SubDialog
 		StopCountUpSe();
 		m_updator.Pause();
 		// Snap to the final value in case the updater stopped before reaching it.
-		m_lblCount.text = m_userWantedData.m_nAchievementCount.NumberToString1000Separator();
+		m_lblCount.text = OokamiUtil.NumberToString1000Separator(m_userWantedData.m_nAchievementCount);
 		StartCoroutine(DeleteCountObjectCoroutine());
 	}
 
@@ -644,8 +642,7 @@ public class WantedPopup : SubDialog
 														gameObject, 			// 座標
 														EffectManager.e2DEffectCode.WildhuntWantedClose,		// エフェクトコード
 														pos: Vector3.zero,														// 相対座標
-														endCallback: null, 											// コールバック
-														isDestroyResourceEnd: true);											// ロード解放をするか
+														_callBack: null); 											// コールバック
 				break;
 
 			// 背景グレー
@@ -654,8 +651,7 @@ public class WantedPopup : SubDialog
 														gameObject, 			// 座標
 														EffectManager.e2DEffectCode.WildhuntWantedGrayOut,		// エフェクトコード
 														pos: Vector3.zero,														// 相対座標
-														endCallback: null, 											// コールバック
-														isDestroyResourceEnd: true);											// ロード解放をするか
+														_callBack: null); 											// コールバック
 				break;
 
 			default:

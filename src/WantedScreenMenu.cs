@@ -37,7 +37,7 @@ public class WantedScreenMenu : OokamiBaseMenu
         }
         else
         {
-            m_oldBackScreen = SceneManager.eScreenState.QuestWildHuntMapMenu.ToInt();
+            m_oldBackScreen = (int)SceneManager.eScreenState.QuestWildHuntMapMenu;
         }
         if (SceneManager.Instance.IsTransferDataEnabled("WantedTitleRightButtonText"))
         {
@@ -68,7 +68,7 @@ public class WantedScreenMenu : OokamiBaseMenu
 
             // Coming from the store, or after the popup's own map transition, nothing further is
             // done so that transition is not overridden.
-            if (SceneManager.Instance.m_OldScreenNo == SceneManager.eScreenState.OokamiStoreMenu.ToInt()) {
+            if (SceneManager.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.ShopMainMenu) {
                 return;
             }
 
@@ -77,7 +77,7 @@ public class WantedScreenMenu : OokamiBaseMenu
             }
 
 			// Web画面以外からのアクセスの場合には、ひとつ前の場所に戻る
-			if ( SceneManager.Instance.m_OldScreenNo != SceneManager.eScreenState.UrlMenu.ToInt() ) {
+			if ( SceneManager.Instance.m_OldScreenNo != (int)SceneManager.eScreenState.WebViewMenu ) {
 				ScreenTransitions( ( SceneManager.eScreenState )SceneManager.Instance.m_OldScreenNo,true,false ); 
 				return;
 			}
@@ -133,10 +133,10 @@ public class WantedScreenMenu : OokamiBaseMenu
         api.Run((result) =>
         {
             NetworkAPI_HuntWantedList api_result = (result as NetworkAPI_HuntWantedList);
-            WantedPopup.eLayout layoutIndex = WantedPopup.eLayout.WITH_LIST;
+            WantedPopup.eLayout layoutIndex = WantedPopup.eLayout.InOrder;
             if (api_result.GetHuntWantedData().Count == 0)
             {
-                layoutIndex = WantedPopup.eLayout.WITHOUT_LIST;
+                layoutIndex = WantedPopup.eLayout.NotOrder;
             }
             m_nCheckWantedPopupCode = MenuManager.Instance.ShowPopupWantedPopup(layoutIndex, api_result.GetHuntWantedData(), () =>
             {

@@ -6,11 +6,11 @@ using UnityEngine;
 public class WebViewMenu : OokamiBaseMenu
 {
     [SerializeField]
-    private WebViewWindow2 m_webview;
+    private WebViewWindow m_webview;
 
     private Vector4 m_margin;
 
-    private WebViewWindow2 m_webviewInstance;
+    private WebViewWindow m_webviewInstance;
 
     // タイトル文字
     private string          m_titleBtnString;
@@ -271,7 +271,7 @@ public class WebViewMenu : OokamiBaseMenu
     // 開く
     private void Init()
     {
-        m_webviewInstance = UnityEngine.Object.Instantiate(m_webview) as WebViewWindow2;
+        m_webviewInstance = UnityEngine.Object.Instantiate(m_webview) as WebViewWindow;
         m_webviewInstance.transform.parent = transform;
         m_webviewInstance.transform.SetPos(0f, 0f, 0f);
         m_webviewInstance.transform.SetScale(1f, 1f, 1f);

@@ -213,19 +213,6 @@ public class WildHuntMap : OokamiBaseMenu
 	{
 		CompleteScreenInHandler(_callback);
 	}
-	/// <summary>シーン遷移</summary>
-	public override void ScreenOut(OnComplete _callback)
-	{
-		// Arriving from either of these guild screens means the previous screen is already hidden.
-		// The callback runs directly, without a fade-out.
-		if (SceneManager.Instance.m_OldScreenNo != (int)SceneManager.eScreenState.GuildNyankoLobbyReState &&
-			SceneManager.Instance.m_OldScreenNo != (int)SceneManager.eScreenState.GuildNyankoPresentItemRecieved) {
-			base.ScreenOut(_callback);
-		} else {
-			// 前画面非表示のため、フェードアウトさせない
-			_callback();
-		}
-	}
 
 	/// <summary>
 	/// 戻る
@@ -575,7 +562,7 @@ public class WildHuntMap : OokamiBaseMenu
 			Hashtable tags = new Hashtable();
 			tags["WantedListItem"]	= null;
 			tags["WantedList"]	= null;	// どうやら渡さないと取れないっぽい
-			lCenterItem.Add(new ICenterItem.stCenterItem(m_prefWanted, tags));
+			lCenterItem.Add(new ICenterItem.stCenterItem(m_prefWanted, tags, lCenterItem.Count));
 		} else {
 			for(int i = 0; i < m_lEventInfoList.Count; i++) {
 				Hashtable tags = new Hashtable();
@@ -589,7 +576,7 @@ public class WildHuntMap : OokamiBaseMenu
 				Hashtable tags = new Hashtable();
 				tags["WantedListItem"]	= null;
 				tags["WantedList"]	= null;	// どうやら渡さないと取れないっぽい
-				lCenterItem.Add(new ICenterItem.stCenterItem(m_prefWanted, tags));
+				lCenterItem.Add(new ICenterItem.stCenterItem(m_prefWanted, tags, lCenterItem.Count));
 			} else {
 				for(int i = 0; i < m_lWantedList.Count; i++) {
 					Hashtable tags = new Hashtable();
@@ -601,7 +588,7 @@ public class WildHuntMap : OokamiBaseMenu
 		}
 
 		m_centerRoot.RemoveAll();
-		m_centerRoot.Init(lCenterItem, true);
+		m_centerRoot.Init(lCenterItem, true, false);
 		m_centerRoot.callback = WantedChangeCallback;
 		m_centerRoot.callbackSetPageView = WantedChangeSetPageView;		// コールバックにセットしても一枚の時はここにこない
 

@@ -1,0 +1,51 @@
+using UnityEngine;
+
+/// <summary>
+/// 設定メニュー（音量）。クエスト中はポーズ画面のオプションとして開き、閉じるとポーズ画面に戻る
+/// </summary>
+public class SettingMenu : MonoBehaviour
+{
+	[SerializeField]
+	private UISlider m_BgmSlider;
+	[SerializeField]
+	private UISlider m_SeSlider;
+	[SerializeField]
+	private UISlider m_VoiceSlider;
+
+	/// <summary>クエスト中に開いている</summary>
+	public bool FlagQuestScene { get; set; }
+
+	void OnEnable()
+	{
+		PlayerConfigData config = SingletonMonoBehaviour<PlayerManager>.Instance.GetPlayerConfigData();
+		m_BgmSlider.value = config.VolBGM;
+		m_SeSlider.value = config.VolSE;
+		m_VoiceSlider.value = config.VolVoice;
+	}
+
+	public void OnChangeBgm()
+	{
+		SingletonMonoBehaviour<PlayerManager>.Instance.SetVolumeBGMEnabled(m_BgmSlider.value);
+	}
+
+	public void OnChangeSe()
+	{
+		SingletonMonoBehaviour<PlayerManager>.Instance.SetVolumeSEEnabled(m_SeSlider.value);
+	}
+
+	public void OnChangeVoice()
+	{
+		SingletonMonoBehaviour<PlayerManager>.Instance.SetVolumeVoiceEnabled(m_VoiceSlider.value);
+	}
+
+	/// <summary>閉じる：設定を保存し、クエスト中ならポーズ画面に戻す</summary>
+	public void OnClickClose()
+	{
+		SingletonMonoBehaviour<PlayerManager>.Instance.ConfigSave();
+		if (FlagQuestScene)
+		{
+			FlagQuestScene = false;
+			SingletonMonoBehaviour<QuestMain>.Instance.CloseOption();
+		}
+	}
+}

@@ -1,0 +1,108 @@
+using UnityEngine;
+
+/// <summary>
+/// クエストのユニット生成：読み込み済みのモデル・テクスチャ・武器・モーションからユニットのGameObjectを組み立てる。
+/// The object is "名前 / model (当たり判定) / model (モデル)", as UnitBase.InitParam expects, and carries
+/// the unit class of its standing.
+/// </summary>
+public static class UnitFactory
+{
+	public static GameObject CreateUnit(UnitData.eKindStanding standing, string modelName, string texName, int weaponCd, string animationNo, Transform parent)
+	{
+		QuestResourceManager resource = SingletonMonoBehaviour<QuestResourceManager>.Instance;
+
+		GameObject root = new GameObject(modelName);
+		root.transform.parent = parent;
+		root.transform.localPosition = Vector3.zero;
+		root.transform.localScale = Vector3.one;
+
+		// 当たり判定
+		GameObject hit = new GameObject(QuestConstants.UNIT_MODEL_OBJ_NAME);
+		hit.transform.parent = root.transform;
+		hit.transform.localPosition = Vector3.zero;
+		hit.AddComponent<BoxCollider>();
+
+		// モデル
+		GameObject model = resource.GetInstanceObj(QuestResourceManager.eKindQuestResource.UnitModel, uint.Parse(modelName));
+		model.name = QuestConstants.UNIT_MODEL_OBJ_CHILD_NAME;
+		model.transform.parent = hit.transform;
+		model.transform.localPosition = Vector3.zero;
+		Texture tex = resource.GetTexture(QuestResourceManager.eKindQuestResource.UnitTex, uint.Parse(texName));
+		if (tex != null)
+		{
+			foreach (Renderer renderer in model.GetComponentsInChildren<Renderer>())
+			{
+				renderer.material.mainTexture = tex;
+			}
+		}
+
+		// 武器（左手は両手武器のみ）
+		UnitManager units = SingletonMonoBehaviour<UnitManager>.Instance;
+		if (units.IsWeaponUse(weaponCd))
+		{
+			AttachWeapon(resource.GetInstanceObj(QuestResourceManager.eKindQuestResource.WeaponModelR, (uint)weaponCd), model.transform);
+			if (units.IsWeaponBothHands(weaponCd))
+			{
+				AttachWeapon(resource.GetInstanceObj(QuestResourceManager.eKindQuestResource.WeaponModelL, (uint)weaponCd), model.transform);
+			}
+		}
+
+		// モーション
+		SingletonMonoBehaviour<AnimationDataManager>.Instance.SetUnitAnimation(model, animationNo);
+
+		UnitBase unit = AddUnit(root, standing);
+		unit.InitParam();
+		return root;
+	}
+
+	/// <summary>戦馬（弾ユニットの0番）</summary>
+	public static GameObject CreateHorse(Transform parent)
+	{
+		GameObject horse = SingletonMonoBehaviour<UnitManager>.Instance.CreateHorse();
+		horse.transform.parent = parent;
+		horse.transform.localPosition = Vector3.zero;
+		horse.transform.localScale = Vector3.one;
+		return horse;
+	}
+
+	/// <summary>弾（スペクトラム）を出す親：当たり判定つき</summary>
+	public static GameObject CreateSpectrums(Transform parent)
+	{
+		GameObject spectrum = new GameObject(QuestConstants.SPECTRUM_MODEL_NAME);
+		spectrum.transform.parent = parent;
+		spectrum.transform.localPosition = Vector3.zero;
+		spectrum.transform.localScale = Vector3.one;
+		spectrum.AddComponent<BoxCollider>();
+		return spectrum;
+	}
+
+	private static void AttachWeapon(GameObject weapon, Transform model)
+	{
+		weapon.transform.parent = model;
+		weapon.transform.localPosition = Vector3.zero;
+		weapon.transform.localRotation = Quaternion.identity;
+	}
+
+	private static UnitBase AddUnit(GameObject root, UnitData.eKindStanding standing)
+	{
+		switch (standing)
+		{
+		case UnitData.eKindStanding.Wall:
+			return root.AddComponent<UnitWall>();
+		case UnitData.eKindStanding.Guard:
+			return root.AddComponent<UnitGuard>();
+		case UnitData.eKindStanding.Princess:
+			return root.AddComponent<UnitPrincess>();
+		case UnitData.eKindStanding.Dangan:
+			return root.AddComponent<UnitDangan>();
+		case UnitData.eKindStanding.BossEnemy:
+			return root.AddComponent<UnitBossEnemy>();
+		case UnitData.eKindStanding.Nubobo:
+			return root.AddComponent<UnitNubobo>();
+		case UnitData.eKindStanding.OtherUnit:
+			return root.AddComponent<UnitOther>();
+		default:
+			return root.AddComponent<UnitWeakEnemy>();
+		}
+	}
+}

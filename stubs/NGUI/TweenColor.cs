@@ -1,0 +1,16 @@
+// Stand-in for NGUI's TweenColor: changes the color of the object's widget from `from` to `to`.
+using UnityEngine;
+
+public class TweenColor : UITweener
+{
+	public Color from = Color.white;
+	public Color to = Color.white;
+
+	public Color value
+	{
+		get { UIWidget w = GetComponent<UIWidget>(); return w != null ? w.color : Color.white; }
+		set { UIWidget w = GetComponent<UIWidget>(); if( w != null ) w.color = value; }
+	}
+
+	protected override void OnUpdate( float factor, bool isFinished ) { value = Color.Lerp( from, to, factor ); }
+}
