@@ -63,6 +63,11 @@ public static class ClassExtension
 		return trans.localPosition.y;
 	}
 
+	public static float GetPosZ(this Transform trans)
+	{
+		return trans.localPosition.z;
+	}
+
 	// ワールド座標
 	public static void SetWorldPos(this Transform trans, Vector3 pos)
 	{
@@ -115,10 +120,22 @@ public static class ClassExtension
 		trans.localScale = scale;
 	}
 
+	public static float GetScaleY(this Transform trans)
+	{
+		return trans.localScale.y;
+	}
+
 	public static void SetScaleY(this Transform trans, float y)
 	{
 		Vector3 scale = trans.localScale;
 		scale.y = y;
+		trans.localScale = scale;
+	}
+
+	public static void SetScaleZ(this Transform trans, float z)
+	{
+		Vector3 scale = trans.localScale;
+		scale.z = z;
 		trans.localScale = scale;
 	}
 	#endregion

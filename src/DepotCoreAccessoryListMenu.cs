@@ -88,8 +88,6 @@ public class DepotCoreAccessoryListMenu : OokamiBaseMenu
 		SetScreenNo(SceneManager.eScreenState.DepotCoreAccessoryListMenu);
 		
 		m_PreLoadList.Add(this.m_ScreenNo);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.CommonDialog_TradeIn);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.CharactorBalloonDialog);
 
 		Vector4 area = SceneManager.Instance.GetDispArea(this.m_PrefabAnchor);
 		// Moves the footer to the display area's w edge so it sits at the screen-dependent
@@ -163,7 +161,7 @@ public class DepotCoreAccessoryListMenu : OokamiBaseMenu
 
 		// An IsReturn transfer value hides the first tutorial overlay and starts the second one,
 		// after the same 0.5 second delay used by TutorialStart1.
-		if(SceneManager.Instance.GetTransferData(SceneManager.TransferDataKey.IsReturn.ToString()) != null)
+		if(SceneManager.Instance.GetTransferData("IsReturn") != null)
 		{
 			m_TutorialObj1.gameObject.SetActive(false);
 			Invoke("TutorialStart2",0.5f);
@@ -509,8 +507,8 @@ public class DepotCoreAccessoryListMenu : OokamiBaseMenu
 	public void GoToDetail(object param)
 	{
 		var acce = (UserAccessoryData)((EquipListGridItem)param).GetParameter();
-		SceneManager.Instance.SetTransferData(SceneManager.TransferDataKey.EquipDetail.ToString(), acce);
-		SceneManager.Instance.SetTransferData(SceneManager.TransferDataKey.ReturnBack.ToString(),m_ScreenNo);
+		SceneManager.Instance.SetTransferData("EquipDetail", acce);
+		SceneManager.Instance.SetTransferData("ReturnBack",m_ScreenNo);
 		ScreenTransitions(SceneManager.eScreenState.DepotCoreAccessoryDetailMenu);
 
 		// Tells OnEnable on return to keep the current phase and skip the selection reset.
@@ -554,7 +552,7 @@ public class DepotCoreAccessoryListMenu : OokamiBaseMenu
 			var acce	= handles.GetParameter() as UserAccessoryData;
 			entity.item 	= acce.m_Mastar;
 			entity.usrItem	= acce;
-			entity.cd 		= (int)BaseDialog.eExParamCodeTradeIn.EQUIP_ACCESSORY;
+			entity.cd 		= (int)OokamiConst.ePresentCd.Accessory;
 			entity.coin 	= acce.m_Mastar.sell_coin;
 			items.Add(entity);
 		}
@@ -736,7 +734,7 @@ public class DepotCoreAccessoryListMenu : OokamiBaseMenu
 	public void TutorialOnTapItem(GameObject go)
 	{
 		// Marks the transfer so the detail screen knows it was reached from the tutorial.
-		SceneManager.Instance.SetTransferData(SceneManager.TransferDataKey.IsNext.ToString(),1);
+		SceneManager.Instance.SetTransferData("IsNext",1);
 
 		if(m_TutorialSelectableList.Count != 0)
 		{

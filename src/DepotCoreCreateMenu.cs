@@ -607,13 +607,13 @@ public class DepotCoreCreateMenu : OokamiBaseMenu
 
             _param.btnFunc = delegate(int result)
             {
-                if(result== (int)BaseDialog.eResult.Left){
+                if(result== (int)BaseDialog.BTN.LEFT){
                     OokamiSoundManager.PlaySeOk();
                     SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("FromOverCoreDialog", 1);
                     SingletonMonoBehaviour<SceneManager>.Instance.ScreenTransitions(SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo(),
                                                             (int)SceneManager.eScreenState.DepotSaleMenu);
                     return true;
-                }else if(result== (int)BaseDialog.eResult.Right){
+                }else if(result== (int)BaseDialog.BTN.RIGHT){
                     OokamiSoundManager.PlaySeOk();
                     string message = SingletonMonoBehaviour<PlayerManager>.Instance.GetCostMessage();
                     string title;

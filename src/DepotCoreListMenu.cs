@@ -322,7 +322,7 @@ public class DepotCoreListMenu : UnitCoreEquipSelectCore
     private bool TapTradeInDialog(int ret)
     {
         //売却確認ダイアログの各ボタンを押したときの処理
-        if (ret == (int)TradeInDialog.eReturnCode.OK)
+        if (ret == 0)	// 0: OK（売却する）
         {
             //クリスタルコアだけは売却確認ダイアログを表示する
             bool flag = false;

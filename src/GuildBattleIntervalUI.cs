@@ -341,7 +341,7 @@ public class GuildBattleIntervalUI : MonoBehaviour
         if (GuildBattleManager.Instance.GetBattleMissionInfo().m_isMission == true)
             return;
 
-        IxberelSoundManager.PlaySeOk(0);
+        OokamiSoundManager.PlaySeOk(0);
         // In battle code 11 both sides open the spectator list for the guild id that is passed.
         if (GuildBattleManager.Instance.GetBattleCd() != 11)
             GuildBattleManager.Instance.OnSendMessage(GuildBattleManager.eMessage.OpenMyMemberList, null);
@@ -355,7 +355,7 @@ public class GuildBattleIntervalUI : MonoBehaviour
         if (GuildBattleManager.Instance.GetBattleMissionInfo().m_isMission == true)
             return;
 
-        IxberelSoundManager.PlaySeOk(0);
+        OokamiSoundManager.PlaySeOk(0);
         if (GuildBattleManager.Instance.GetBattleCd() != 11)
             GuildBattleManager.Instance.OnSendMessage(GuildBattleManager.eMessage.OpenEnemyMemberList, null);
         else
@@ -370,7 +370,7 @@ public class GuildBattleIntervalUI : MonoBehaviour
             GuildBattleManager.Instance.GetBattleMissionInfo().m_nState != (int)GuildBattleMissionPopup.eState.Close)
             return;
 
-        IxberelSoundManager.PlaySeOk(0);
+        OokamiSoundManager.PlaySeOk(0);
 
         if (GuildBattleManager.Instance.GetMyUnitData().IsIntervalSet() == false)
         { //配備予約

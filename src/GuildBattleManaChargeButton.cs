@@ -81,7 +81,7 @@ public class GuildBattleManaChargeButton : MonoBehaviour
         // One sound per Refresh, however many icons lit up.
         if (playManaEffect)
         {
-            IxberelSoundManager.PlaySeOneShot(eSeId.GuildBattle_GB_Mana_Get, 0, 0);
+            OokamiSoundManager.PlaySeOneShot(eSeId.GuildBattle_GB_Mana_Get, 0, 0);
         }
     }
 
@@ -121,7 +121,7 @@ public class GuildBattleManaChargeButton : MonoBehaviour
         if (GuildBattleManager.Instance.GetBattleMissionInfo().m_isMission == true)
             return;
 
-        IxberelSoundManager.PlaySeOk(0);
+        OokamiSoundManager.PlaySeOk(0);
         GuildBattleManager.Instance.OnSendMessage(GuildBattleManager.eMessage.OnClickGuilManaGet, null);
     }
 }

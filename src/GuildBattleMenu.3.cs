@@ -2,12 +2,9 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IxberelNetwork;
-using IxberelGame;
-using IxberelException;
 
 // ギルドバトルでのフィールド
-public partial class GuildBattleMenu : IxberelBaseMenu
+public partial class GuildBattleMenu : OokamiBaseMenu
 {
 	// チップ配置更新
 	private void UpdateMapChipPlacement()
@@ -67,7 +64,7 @@ public partial class GuildBattleMenu : IxberelBaseMenu
 						if( unit_info.m_nUsrUserId == SingletonMonoBehaviour<GuildBattleManager>.Instance.GetMyUsrUserId() )
 						{
 							// 死んだ声を流す
-							PlayVoice( SingletonMonoBehaviour<GuildBattleManager>.Instance.GetMyLeaderUnitId(), IxberelConst.eVoiceGroup.VoiceDeath );
+							PlayVoice( SingletonMonoBehaviour<GuildBattleManager>.Instance.GetMyLeaderUnitId(), OokamiConst.eVoiceGroup.VoiceDeath );
 						}
 						int		next_chip_id	= battle_chip.GetMapChipId();
 						effectMan.PlayDeadEffect2( unit_info, m_MapChipArray[ next_chip_id ] );						

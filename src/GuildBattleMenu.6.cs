@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SpriteAnim;
 
 public partial class GuildBattleMenu :  OokamiBaseMenu
 {

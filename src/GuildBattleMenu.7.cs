@@ -11,7 +11,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu {
 		/// set nextFlg. Steps that leave nextFlg false show their message or highlight and end
 		/// without requesting the next step from here.
 		/// </summary>
-		private IEnumerator MissionManager_tutorial(GuildBattleMissionInfo mission_info) {
+		private IEnumerator MissionManager_tutorial(BattleMissionInfo mission_info) {
 						// Polls once per frame while the battle is still in an opening status
 						// (mission open, placement mission open, start, placement mission
 						// enabled). If the status never leaves these four values, the step never

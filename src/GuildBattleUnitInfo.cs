@@ -77,8 +77,8 @@ public class GuildBattleUnitInfo
 
     //戦闘ユニット情報
     public GuildBattleUnitList m_BattleUnit { get; private set; }
-    public IxberelConst.eUnitType m_eUnitType { get { return m_BattleUnit.m_eUnitType; } }
-    public IxberelConst.eUnitType m_eMoveUnitType { get { return m_BattleUnit.m_eMoveUnitType; } }
+    public OokamiConst.eUnitType m_eUnitType { get { return m_BattleUnit.m_eUnitType; } }
+    public OokamiConst.eUnitType m_eMoveUnitType { get { return m_BattleUnit.m_eMoveUnitType; } }
     public int m_nHp { get { return m_BattleUnit.m_nHp; } }
     public int m_nAtk { get { return m_BattleUnit.m_nAtk; } }
     public int m_nDef { get { return m_BattleUnit.m_nDef; } }

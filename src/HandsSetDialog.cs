@@ -36,12 +36,12 @@ public class HandsSetDialog : SubDialog
 	public void OnClickLeft()
 	{
 		OokamiSoundManager.PlaySeOk();
-		OnClick(BaseDialog.eBTN_ID.ID_0);
+		OnClick((int)BaseDialog.BTN.LEFT);
 	}
 
 	public void OnClickRight()
 	{
 		OokamiSoundManager.PlaySeOk();
-		OnClick(BaseDialog.eBTN_ID.ID_1);
+		OnClick((int)BaseDialog.BTN.RIGHT);
 	}
 }

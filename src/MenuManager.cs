@@ -50,6 +50,15 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		InputGuildBattle,				// チャット入力（InputGuildBattlePopup）
 		InputTextDataTakeover,			// 引継ぎコード入力（InputTextDataTakeoverDialog）
 		BattlePolicy,					// バトル方針（BattlePolicyDialog）
+		RankUp,							// ランクアップ（RankUpDialog）
+		Message,						// メッセージ（MessageDialog）
+		UserProfile,					// ユーザーのプロフィール（UserProfileDialog）
+		ItemBoost,						// ブーストアイテムの使用（ItemBoostDialog）
+		ShowUsingItem,					// 使用中のアイテム（ShowUsingItemDialog）
+		StarComplete,					// スター報酬（StarCompleteDialog）
+		MissionInfo,					// ミッションの説明（MissionInfoDialog）
+		Substitute,						// 素材の代わりの支払い（SubstituteDialog）
+		AchievementSetting,				// 称号（AchievementSettingDialog）
 		Max,
 	}
 
@@ -835,6 +844,200 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
 		entity.exParam = exParam;
 		return ShowPopup(eDialogType.InputTextDataTakeover, entity);
+	}
+	#endregion
+
+	#region Dialog
+	/// <summary>
+	/// ユニットの所持数が上限を超えたときのダイアログ（左:売却へ 右:枠の拡張）
+	/// </summary>
+	/// <param name="isExpand">枠の拡張を選べるか</param>
+	/// <param name="callback">画面を移る（true）か拡張した（false）ときに呼ぶ</param>
+	public int ShowPopupOverUnitDialog(bool isExpand, System.Action<bool> callback = null)
+	{
+		MyUserData myData = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData();
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.title = TextGetter.Get("PopupTitle_ExpandUnit");
+		entity.message = string.Format(TextGetter.Get("PopupMessage_OverUnit"), OokamiUtil.GetLimitOverText(myData.GetUnitMax(), myData.UnitList.Count), myData.GetUnitMax());
+		entity.leftBtn = TextGetter.Get("PopupBtn_OverUnit2");
+		entity.centerBtn = entity.leftBtn;
+		entity.rightBtn = TextGetter.Get("PopupBtn_OverUnit1");
+		entity.btnType = isExpand ? BaseDialog.eBtnType.OkNg : BaseDialog.eBtnType.OnlyOk;
+		entity.btnFunc = (index) =>
+		{
+			OokamiSoundManager.PlaySeOk();
+			if (index == (int)BaseDialog.BTN.RIGHT)
+			{
+				SingletonMonoBehaviour<PlayerManager>.Instance.SendExtendUserUnit(() =>
+				{
+					if (callback != null)
+					{
+						callback(false);
+					}
+				});
+				return true;
+			}
+			SceneManager.Instance.ScreenTransitions(SceneManager.Instance.m_CurrentScene.GetCurrentScreenNo(), (int)SceneManager.eScreenState.UnitTradeInMenu, true);
+			if (callback != null)
+			{
+				callback(true);
+			}
+			return true;
+		};
+		return ShowPopup(eDialogType.OverUnit, entity);
+	}
+
+	/// <summary>ランクアップ</summary>
+	public int ShowRankUpDialog(int beforeLevel, int afterLevel, string rankupMsg, System.Action onClose)
+	{
+		// 部隊の数はレベルの表から（このレベルで増える数、上がった分の合計）
+		int corps = 0;
+		for (int lv = beforeLevel + 1; lv <= afterLevel; ++lv)
+		{
+			MasterUserLevel.MasterUserLevelData levelData = MasterUserLevel.Get(lv.ToString());
+			if (levelData != null)
+			{
+				corps += levelData.max_corps;
+			}
+		}
+		MasterUserLevel.MasterUserLevelData afterData = MasterUserLevel.Get(afterLevel.ToString());
+		RankDataSub rankData = new RankDataSub(0, 0, 0, 0, corps, (afterData == null) ? 0 : afterData.max_corps, afterLevel);
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.message = rankupMsg;
+		entity.exParam = rankData;
+		entity.btnFunc = (index) =>
+		{
+			if (onClose != null)
+			{
+				onClose();
+			}
+			return true;
+		};
+		return ShowPopup(eDialogType.RankUp, entity);
+	}
+
+	/// <summary>メッセージ（受信箱）の表示</summary>
+	public int ShowMessagePopUp(UserMessageData data, string btnText, System.Action callback)
+	{
+		Hashtable exParam = new Hashtable();
+		exParam["MessageData"] = data;
+		exParam["btnText"] = btnText;
+		exParam["callback"] = callback;
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.exParam = exParam;
+		return ShowPopup(eDialogType.Message, entity);
+	}
+
+	/// <summary>ユーザーのプロフィール</summary>
+	/// <param name="layout">UserProfileDialog.eButtonLayout</param>
+	public int ShowUserProfileDialog(int layout, UserDetailData data, DialogCallbackEx equipCallback, System.Action<int, int> closeCallback)
+	{
+		Hashtable exParam = new Hashtable();
+		exParam["buttonPaturn"] = layout;
+		exParam["userDetailData"] = data;
+		exParam["closeCallback"] = closeCallback;
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.exParam = exParam;
+		entity.exFunc = equipCallback;
+		return ShowPopup(eDialogType.UserProfile, entity);
+	}
+
+	/// <summary>ブーストアイテム（3つまで）の使用</summary>
+	public int ShowItemBoostDialog(string title, string itemName1, string itemName2, string itemName3, bool isBtn1Enable, bool isBtn2Enable, bool isBtn3Enable, bool isItem3Visible, System.Action callback1, System.Action callback2, System.Action callback3)
+	{
+		Hashtable exParam = new Hashtable();
+		exParam["title"] = title;
+		exParam["itemName1"] = itemName1;
+		exParam["itemName2"] = itemName2;
+		exParam["itemName3"] = itemName3;
+		exParam["isBtn1Enable"] = isBtn1Enable;
+		exParam["isBtn2Enable"] = isBtn2Enable;
+		exParam["isBtn3Enable"] = isBtn3Enable;
+		exParam["isItem3Visible"] = isItem3Visible;
+		exParam["callback1"] = callback1;
+		exParam["callback2"] = callback2;
+		exParam["callback3"] = callback3;
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.exParam = exParam;
+		return ShowPopup(eDialogType.ItemBoost, entity);
+	}
+
+	/// <summary>使用中のアイテムと残り時間</summary>
+	public int ShowUsingItemDialog(float secTime, MyUserData.ShowUsingItemData itemInfo, string btnMessage, DialogCallback callback)
+	{
+		Hashtable exParam = new Hashtable();
+		exParam["secTime"] = secTime;
+		exParam["itemInfo"] = itemInfo;
+		exParam["btnMessage"] = btnMessage;
+		exParam["callback"] = callback;
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.exParam = exParam;
+		entity.btnFunc = callback ?? ((index) => { return true; });
+		return ShowPopup(eDialogType.ShowUsingItem, entity);
+	}
+
+	/// <summary>クエストのスター報酬</summary>
+	public int ShowStarCompleteDialog(QuestClassData data)
+	{
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.exParam = data;
+		entity.btnFunc = (index) => { return true; };
+		return ShowPopup(eDialogType.StarComplete, entity);
+	}
+
+	/// <summary>ミッションの説明（ボタンでappLayerへ）</summary>
+	public int ShowPopupMissionInfoDialog(string title, string message, string appLayer, DialogCallback callback, string btnText)
+	{
+		Hashtable exParam = new Hashtable();
+		exParam["appLayer"] = appLayer;
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.title = title;
+		entity.message = message;
+		entity.centerBtn = btnText;
+		entity.btnType = BaseDialog.eBtnType.OnlyOk;
+		entity.exParam = exParam;
+		entity.btnFunc = callback ?? ((index) => { return true; });
+		return ShowPopup(eDialogType.MissionInfo, entity);
+	}
+
+	/// <summary>素材の代わりに資材・プリンセスメダルで払う確認</summary>
+	public int ShowPopupSubstituteDialog(string title, string message, string subMessage, int needBuild, int needPrincessCoin, System.Func<bool> yesFunc)
+	{
+		Hashtable exParam = new Hashtable();
+		exParam["SubMessage"] = subMessage;
+		exParam["Build"] = needBuild;
+		exParam["PrincessCoin"] = needPrincessCoin;
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.title = title;
+		entity.message = message;
+		entity.rightBtn = TextGetter.Get("Dialog_DefaultBtn_Right");
+		entity.leftBtn = TextGetter.Get("Dialog_DefaultBtn_Left");
+		entity.centerBtn = TextGetter.Get("Dialog_DefaultBtn_Center");
+		entity.exParam = exParam;
+		entity.btnFunc = (index) =>
+		{
+			return (index == (int)BaseDialog.BTN.RIGHT && yesFunc != null) ? yesFunc() : true;
+		};
+		return ShowPopup(eDialogType.Substitute, entity);
+	}
+
+	/// <summary>称号の詳細（設定できるときは設定ボタンでcallback）</summary>
+	public int ShowAchievementSetting(bool releaseFlg, int conditionCount, int progressCount, int presentId, int presentCd, int presentSlotCd, int presentCount, int mstAchievementId, bool isSelectAchieve, System.Action callback)
+	{
+		Hashtable exParam = new Hashtable();
+		exParam["releaseFlg"] = releaseFlg;
+		exParam["conditionCount"] = conditionCount;
+		exParam["progressCount"] = progressCount;
+		exParam["present_id"] = presentId;
+		exParam["present_cd"] = presentCd;
+		exParam["present_slot_cd"] = presentSlotCd;
+		exParam["present_count"] = presentCount;
+		exParam["mst_achievement_id"] = mstAchievementId;
+		exParam["isSelectAchieve"] = isSelectAchieve;
+		exParam["callback"] = callback;
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.exParam = exParam;
+		return ShowPopup(eDialogType.AchievementSetting, entity);
 	}
 	#endregion
 }

@@ -116,8 +116,8 @@ public class QuestAreaMenu : OokamiBaseMenu
         SetScreenNo(SceneManager.eScreenState.QuestAreaMenu);
         // Preloads this screen and the screens reachable from it.
         m_PreLoadList.Add(m_ScreenNo);
-        m_PreLoadList.Add((int)SceneManager.eScreenState.BeforeBattleMenu);
-        m_PreLoadList.Add((int)SceneManager.eScreenState.QuestFriendList);
+        m_PreLoadList.Add((int)SceneManager.eScreenState.QuestPrepareMenu);
+        m_PreLoadList.Add((int)SceneManager.eScreenState.QuestListMenu);
     }
 
     protected override void OnEnable()

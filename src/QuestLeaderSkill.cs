@@ -1019,7 +1019,7 @@ public static class QuestLeaderSkill
 	/// side. When areaCheck is false, range is ignored. When maxCheck is true, the list is cut to
 	/// at most max random entries.
 	/// </summary>
-	private static List<UnitBase> GetTarget(MasterLeaderSkill.MasterLeaderSkillData master, bool areaCheck, int range, bool maxCheck = false, int max = 1)
+	private static List<UnitBase> GetTarget(MasterLeaderSkill.MasterLeaderSkillData master, bool areaCheck, int range = 0, bool maxCheck = false, int max = 1)
 	{
 		List<UnitBase> list = new List<UnitBase>();
 		string[] units = master.unit_cds.Split(',');

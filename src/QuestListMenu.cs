@@ -594,7 +594,7 @@ public class QuestListMenu :OokamiBaseMenu {
 		// NONE.
 		if(string.IsNullOrEmpty(m_area.BannerImageAction)) return;
 		ApplicationLayerObject obj = new ApplicationLayerObject(m_area.BannerImageAction);
-		if(obj.ScreenState == SceneManager.eScreenState.NONE) return;
+		if(obj.ScreenState == SceneManager.eScreenState.None) return;
 		ApplicationLayerManager.Open(obj);
 	}
 }

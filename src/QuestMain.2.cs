@@ -155,7 +155,7 @@ public partial class QuestMain : SingletonMonoBehaviour<QuestMain>
 		// After a first Ok, the rare boss is chosen again without showing the dialog.
 		if (m_IsRareBossConfirm == true)
 		{
-			OnClickRareBossBattle((int)BaseDialog.eCommonDialogBtnId.Ok);
+			OnClickRareBossBattle((int)BaseDialog.BTN.OK);
 			return;
 		}
 		// m_OnceRareBossPopUp keeps the dialog from showing again once it has been shown.
@@ -213,7 +213,7 @@ public partial class QuestMain : SingletonMonoBehaviour<QuestMain>
 
 	public bool OnClickRareBossBattle(int index)
 	{
-		if (index == (int)BaseDialog.eCommonDialogBtnId.Ok)
+		if (index == (int)BaseDialog.BTN.OK)
 		{
 			// Saves only on the first Ok, so repeat confirmations do not save again.
 			if (!m_IsRareBossConfirm)
@@ -227,7 +227,7 @@ public partial class QuestMain : SingletonMonoBehaviour<QuestMain>
 
 			m_BossEffectObj.AgreeRareBossBattle();
 		}
-		else if (index == (int)BaseDialog.eCommonDialogBtnId.Cancel)
+		else if (index == (int)BaseDialog.BTN.LEFT)
 		{
 			// Cancel declines the rare boss and ends the quest as a win.
 			SingletonMonoBehaviour<QuestEnvironment>.Instance.FadeLight(true);

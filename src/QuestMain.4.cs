@@ -252,7 +252,7 @@ public partial class QuestMain : SingletonMonoBehaviour<QuestMain>
 
 		//レアボスの出現演出
 		if (isRaidBossBattle && UnitManager.Instance.EnemyManagerClass.BossEnemy.HpRest == 0) {
-			if(raidAppearEffectCd == (int)OokamiConst.RaidAppearanceEffectCd.Game_Design){
+			if(raidAppearEffectCd == (int)raidAppearEffect.Fang){
 				yield return new WaitForSeconds(26f);
 			}else{
 				yield return new WaitForSeconds(8f);

@@ -424,13 +424,13 @@ public class QuestPrepareMenu : OokamiBaseMenu
 
     public override string GetTitleBarText()
     {
-        return base.TextGetter.Get("Quest_PretareMenu_SortieConfimation");
+        return TextGetter.Get("Quest_PretareMenu_SortieConfimation");
     }
 
 
     public override string GetTitleBarRightButtonText()
     {
-        return m_isWall ? base.TextGetter.Get("Quest_PretareMenu_Slayer") : base.TextGetter.Get("Quest_PretareMenu_Knights");
+        return m_isWall ? TextGetter.Get("Quest_PretareMenu_Slayer") : TextGetter.Get("Quest_PretareMenu_Knights");
     }
 
     void SetWallEnable(bool isEnable)

@@ -106,7 +106,7 @@ public class QuestRankingMenu : OokamiBaseMenu {
 		SetupTitleBar(OnClickReturn, null, 0.0f);
 
 		//侵入マップから復帰した場合は何もしない
-		if( SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (uint)SceneManager.eScreenState.QuestMapMenu )
+		if( SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (uint)SceneManager.eScreenState.QuestWildHuntMapMenu )
 		{
 			// Returning from the quest map keeps the built lists and the selected tab untouched.
 			return;
@@ -179,7 +179,7 @@ public class QuestRankingMenu : OokamiBaseMenu {
 	{
 		for( int i = 0; i < m_creatorArray.Length; i++ )
 		{
-			m_creatorArray[i].AutoResize();
+			m_creatorArray[i].AutoResize(0, 0);
 		}
 	}
 

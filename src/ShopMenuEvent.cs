@@ -278,7 +278,7 @@ public class ShopMenuEvent : ShopBaseMenu
     public bool OnClickGoMoonShop(int index)
     {
         // Only the right button goes to the Moon shop. Any other button just closes the popup.
-        if (index == 2)
+        if (index == (int)BaseDialog.BTN.RIGHT)
         {
             ScreenTransitions(SceneManager.eScreenState.ShopMoonMenu);
         }

@@ -218,7 +218,7 @@ public class ShopMenuItem : ShopBaseMenu
     public bool OnClickGoMoonShop(int index)
     {
         // Only the right button goes to the Moon shop.
-        if (index == 2)
+        if (index == (int)BaseDialog.BTN.RIGHT)
         {
             ScreenTransitions(SceneManager.eScreenState.ShopMoonMenu);
         }

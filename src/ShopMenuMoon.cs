@@ -363,33 +363,33 @@ public class ShopMenuMoon : ShopBaseMenu
         // MoonPurchaseOther.
         switch (m_ShopItemSelect.ItemMaster.mst_id)
         {
-            case ((int)OokamiConst.eMstMemoryItemId.MstMemory3):
-                EEAFManager.eTrackingPoint id3 = EEAFManager.eTrackingPoint.MoonPurchase_3;
+            case ((int)OokamiConst.eUseItemCd.Moon100):
+                EEAFManager.eTrackingPoint id3 = EEAFManager.eTrackingPoint.MoonPurchase120;
                 int price3 = m_ShopItemSelect.Price;
                 StartCoroutine(SendEEAFCPAMoonCoroutine(id3, price3.ToString()));
                 break;
-            case ((int)OokamiConst.eMstMemoryItemId.MstMemory4):
-                EEAFManager.eTrackingPoint id4 = EEAFManager.eTrackingPoint.MoonPurchase_4;
+            case ((int)OokamiConst.eUseItemCd.Moon520):
+                EEAFManager.eTrackingPoint id4 = EEAFManager.eTrackingPoint.MoonPurchase620;
                 int price4 = m_ShopItemSelect.Price;
                 StartCoroutine(SendEEAFCPAMoonCoroutine(id4, price4.ToString()));
                 break;
-            case ((int)OokamiConst.eMstMemoryItemId.MstMemory5):
-                EEAFManager.eTrackingPoint id5 = EEAFManager.eTrackingPoint.MoonPurchase_5;
+            case ((int)OokamiConst.eUseItemCd.Moon1100):
+                EEAFManager.eTrackingPoint id5 = EEAFManager.eTrackingPoint.MoonPurchase1320;
                 int price5 = m_ShopItemSelect.Price;
                 StartCoroutine(SendEEAFCPAMoonCoroutine(id5, price5.ToString()));
                 break;
-            case ((int)OokamiConst.eMstMemoryItemId.MstMemory6):
-                EEAFManager.eTrackingPoint id6 = EEAFManager.eTrackingPoint.MoonPurchase_6;
+            case ((int)OokamiConst.eUseItemCd.Moon2250):
+                EEAFManager.eTrackingPoint id6 = EEAFManager.eTrackingPoint.MoonPurchase2700;
                 int price6 = m_ShopItemSelect.Price;
                 StartCoroutine(SendEEAFCPAMoonCoroutine(id6, price6.ToString()));
                 break;
-            case ((int)OokamiConst.eMstMemoryItemId.MstMemory7):
-                EEAFManager.eTrackingPoint id7 = EEAFManager.eTrackingPoint.MoonPurchase_7;
+            case ((int)OokamiConst.eUseItemCd.Moon5100):
+                EEAFManager.eTrackingPoint id7 = EEAFManager.eTrackingPoint.MoonPurchase6100;
                 int price7 = m_ShopItemSelect.Price;
                 StartCoroutine(SendEEAFCPAMoonCoroutine(id7, price7.ToString()));
                 break;
-            case ((int)OokamiConst.eMstMemoryItemId.MstMemory8):
-                EEAFManager.eTrackingPoint id8 = EEAFManager.eTrackingPoint.MoonPurchase_8;
+            case ((int)OokamiConst.eUseItemCd.Moon10500):
+                EEAFManager.eTrackingPoint id8 = EEAFManager.eTrackingPoint.MoonPurchase10500;
                 int price8 = m_ShopItemSelect.Price;
                 StartCoroutine(SendEEAFCPAMoonCoroutine(id8, price8.ToString()));
                 break;

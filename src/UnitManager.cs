@@ -1943,7 +1943,7 @@ public class UnitManager : SingletonMonoBehaviour<UnitManager> {
 	/// <param name="kind">状態</param>
 	/// <param name="leftTime">残り時間</param>
 	/// <param name="effect">効果量</param>
-	public void ChangeStatusMyTeam(eKindStatusMyTeam kind, float leftTime, float effect, bool endFlag) {
+	public void ChangeStatusMyTeam(eKindStatusMyTeam kind, float leftTime, float effect, bool endFlag = false) {
 		switch (kind) {
 		// endFlag is passed through unchanged on both branches.
 		case eKindStatusMyTeam.ChargeAdd:

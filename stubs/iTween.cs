@@ -77,12 +77,13 @@ public class iTween : MonoBehaviour
 
 	static void Launch( GameObject target, Hashtable args, string type, string method )
 	{
-		// 引数名は大文字小文字を問わず、整数・倍精度の数値は float として扱う
+		// 引数名は大文字小文字を問わず、整数・倍精度の数値は float として扱う (メッセージに渡す …params はそのまま)
 		Hashtable clean = new Hashtable( args.Count );
 		foreach( DictionaryEntry e in args ) {
+			string key = e.Key.ToString().ToLower();
 			object v = e.Value;
-			if( v is int || v is double || v is long || v is short ) v = Convert.ToSingle( v );
-			clean[e.Key.ToString().ToLower()] = v;
+			if( !key.EndsWith( "params" ) && ( v is int || v is double || v is long || v is short ) ) v = Convert.ToSingle( v );
+			clean[key] = v;
 		}
 		// 同じ種類の動きは新しいものに置き換わる
 		foreach( iTween old in target.GetComponents<iTween>() ) {
@@ -242,7 +243,8 @@ public class iTween : MonoBehaviour
 
 	void Apply( float percentage )
 	{
-		float f = Ease( mEaseType, percentage );
+		// 終わりでは目標の値ちょうどに合わせる
+		float f = percentage >= 1f ? 1f : Ease( mEaseType, percentage );
 		switch( mType ) {
 		case "move":
 			if( mMethod == "to" ) {
