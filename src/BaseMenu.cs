@@ -173,6 +173,14 @@ public class BaseMenu : MonoBehaviour
 		ScreenTransitions((SceneManager.eScreenState)newScreen, isHidden);
 	}
 
+	/// <summary>
+	/// 表示中でない画面からの、読み込み直し付きの遷移要求を、表示中の画面として受ける
+	/// </summary>
+	public virtual void OtherMenuCallScreenReloadTransitions(int oldScreen, int newScreen, bool isHidden)
+	{
+		ScreenTransitions((SceneManager.eScreenState)newScreen, isHidden, true);
+	}
+
 	public virtual void ScreenIn(OnComplete _callback)
 	{
 		transform.localPosition = m_DefaultPos;

@@ -21,8 +21,10 @@ public class BaseScene : MonoBehaviour
 	public GameObject m_EffectAdd;
 	public GameObject m_UIEffectAdd;
 
-	/// <summary>ヘッダー・フッター（無いシーンではnull）</summary>
+	/// <summary>ヘッダー・フッター（無いシーンではnull。設定しなければ読み込んだ画面から探す）</summary>
+	[System.NonSerialized]
 	public HeaderView m_Header;
+	[System.NonSerialized]
 	public FooterView m_Footer;
 
 	/// <summary>サブメニューの標準アトラス</summary>
@@ -238,14 +240,36 @@ public class BaseScene : MonoBehaviour
 		return (m_CurrentMenu == null) ? 0 : m_CurrentMenu.m_ScreenNo;
 	}
 
+	/// <summary>ヘッダー（設定が無ければ読み込み済みの画面から探す）</summary>
 	public HeaderView GetHeader()
 	{
+		if (m_Header == null)
+		{
+			m_Header = FindLoadedMenu<HeaderView>();
+		}
 		return m_Header;
 	}
 
+	/// <summary>フッター（設定が無ければ読み込み済みの画面から探す）</summary>
 	public FooterView GetFooter()
 	{
+		if (m_Footer == null)
+		{
+			m_Footer = FindLoadedMenu<FooterView>();
+		}
 		return m_Footer;
+	}
+
+	private T FindLoadedMenu<T>() where T : BaseMenu
+	{
+		foreach (BaseMenu menu in m_LoadedMenuDict.Values)
+		{
+			if (menu is T)
+			{
+				return (T)menu;
+			}
+		}
+		return null;
 	}
 	#endregion
 

@@ -63,7 +63,7 @@ public class CircleMenu : MonoBehaviour
         if ( IsDownOnRect(m_downPos) == true )
         {
             // 判定エリア内でフリックされたかの判定
-            var flick_dir = InputManager.GetFlickDir();
+            var flick_dir = InputManager.GetFlickDir(0);
             // Any upward flick goes to the next item and any downward flick to the previous one.
             // Flicks straight left or right are ignored.
             switch ( flick_dir )
@@ -228,7 +228,7 @@ public class CircleMenu : MonoBehaviour
 
             // The three front slots use the Over state and the rest Normal. Their starts are
             // staggered 0.12 s apart from 0.25 s, e.g. slot 2 starts at 0.49 s.
-            item.ChangeState((i > 2) ? MyPageSubMenuItem.eState.Normal : MyPageSubMenuItem.eState.Over, 0.5f, i * 0.12f + 0.25f, iTween.EaseType.spring);
+            item.ChangeState((i > 2) ? MyPageSubMenuItem.eState.Small : MyPageSubMenuItem.eState.Default, 0.5f, i * 0.12f + 0.25f, iTween.EaseType.spring);
         }
 
         // 背景ロゴを初期化する (反転しているときはyを180度回す)
@@ -445,7 +445,7 @@ public class CircleMenu : MonoBehaviour
             hash.Add("oncomplete", "EndRotateAnim" );
             hash.Add("oncompletetarget", this.gameObject);
             iTween.MoveTo(item.gameObject, hash);
-            item.ChangeState((i > 2) ? MyPageSubMenuItem.eState.Normal : MyPageSubMenuItem.eState.Over, 0.8f, 0.0f, iTween.EaseType.easeOutExpo);
+            item.ChangeState((i > 2) ? MyPageSubMenuItem.eState.Small : MyPageSubMenuItem.eState.Default, 0.8f, 0.0f, iTween.EaseType.easeOutExpo);
         }
 
         // Wobble callbacks that arrive late can push this count below 0, which the <= 0 test in

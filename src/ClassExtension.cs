@@ -159,6 +159,13 @@ public static class ClassExtension
 		angles.y = y;
 		trans.localEulerAngles = angles;
 	}
+
+	public static void SetRotZ(this Transform trans, float z)
+	{
+		Vector3 angles = trans.localEulerAngles;
+		angles.z = z;
+		trans.localEulerAngles = angles;
+	}
 	#endregion
 
 	#region Parent

@@ -249,7 +249,7 @@ public class DepotCoreCreateMenu : OokamiBaseMenu
         // it.
         if (master == null)
         {
-            OokamiLog.LogError("レアリティと名前共通コアマスターが見つかりません");
+            Debug.LogError("レアリティと名前共通コアマスターが見つかりません");
         }
         m_ShortageMaterialList = new List<MasterMaterial.MasterMaterialData>();
         m_ShortageMaterialCount = new List<int>();
@@ -611,7 +611,7 @@ public class DepotCoreCreateMenu : OokamiBaseMenu
                     OokamiSoundManager.PlaySeOk();
                     SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("FromOverCoreDialog", 1);
                     SingletonMonoBehaviour<SceneManager>.Instance.ScreenTransitions(SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo(),
-                                                            (int)SceneManager.eScreenState.DepotSaleMenu);
+                                                            (int)SceneManager.eScreenState.DepotCoreListMenu);
                     return true;
                 }else if(result== (int)BaseDialog.BTN.RIGHT){
                     OokamiSoundManager.PlaySeOk();

@@ -300,7 +300,7 @@ public class DepotCoreListMenu : UnitCoreEquipSelectCore
             TradeInDialog.stTradeInItem item = new TradeInDialog.stTradeInItem();
             UserCoreData core = key.GetParameter() as UserCoreData;
             item.usrItem = core;
-            item.cd = (int)CharacterTraitEnumData.CORE;
+            item.cd = (int)OokamiConst.ePresentCd.Core;
             item.coin = core.MasterData.sell_coin;
             list.Add(item);
         }
@@ -331,7 +331,7 @@ public class DepotCoreListMenu : UnitCoreEquipSelectCore
                 UserCoreData core = m_SelectItemList[ii].GetParameter() as UserCoreData;
                 // One top-rarity core in the selection is enough to require the extra
                 // confirmation.
-                if (core.MasterData.rarity == (int)MasterDataDefineLabel.Rarity.UR)
+                if (core.MasterData.rarity == 5)	// 5: UR
                 {
                     flag = true;
                     break;

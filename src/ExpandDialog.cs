@@ -34,7 +34,7 @@ public class ExpandDialog : SubDialog {
 	public void OnClickLeft()
 	{
 		OokamiSoundManager.PlaySeCancel(0);
-		OnClick(OokamiTypes.eSubDialogType.Left);
+		OnClick((int)BaseDialog.BTN.LEFT);
 	}
 	
 	/// <summary>
@@ -43,6 +43,6 @@ public class ExpandDialog : SubDialog {
 	public void OnClickRight()
 	{
 		OokamiSoundManager.PlaySeOk(0);
-		OnClick(OokamiTypes.eSubDialogType.Right);
+		OnClick((int)BaseDialog.BTN.RIGHT);
 	}
 }

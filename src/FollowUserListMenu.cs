@@ -36,7 +36,7 @@ public class FollowUserListMenu : OokamiBaseMenu {
 	private bool	m_isCreateList	= false;
 
 	/// <summary>前の戻り先 画面ID</summary>
-	private int		m_ReturnSceenNo	= (int)SceneManager.eScreenState._NONE_;
+	private int		m_ReturnSceenNo	= (int)SceneManager.eScreenState.None;
 
 	// API通信用
 	/// <summary>API通信データ</summary>
@@ -77,7 +77,7 @@ public class FollowUserListMenu : OokamiBaseMenu {
 		// ロードリスト設定
 		m_PreLoadList.Add(m_ScreenNo);						//本体
 		// The footer is preloaded because the return transition needs it.
-		m_PreLoadList.Add((int)SceneManager.eScreenState.FooterMenu);	// フッター(戻る時に使用するのでロード)
+		m_PreLoadList.Add((int)SceneManager.eScreenState.MainMenuFooterMenu);	// フッター(戻る時に使用するのでロード)
 	}
 
 	/// <summary>
@@ -123,7 +123,7 @@ public class FollowUserListMenu : OokamiBaseMenu {
 		}
 
 		// ここの画面で生成するためここで追加
-		if ( m_ReturnSceenNo != (int)SceneManager.eScreenState._NONE_ ) {
+		if ( m_ReturnSceenNo != (int)SceneManager.eScreenState.None ) {
 			// The return screen is preloaded here because OnClickReturn transitions to it.
 			m_PreLoadList.Add(m_ReturnSceenNo);
 		}
@@ -163,7 +163,7 @@ public class FollowUserListMenu : OokamiBaseMenu {
 		}
 		// 戻る際の画面ID取得
 		if (0 < transferData.returnNo) {
-			// A returnNo of zero or less keeps the current return screen, which stays _NONE_ on a
+			// A returnNo of zero or less keeps the current return screen, which stays None on a
 			// fresh instance and so leads back to MyPageMenu.
 			m_ReturnSceenNo = transferData.returnNo;
 		}
@@ -188,11 +188,11 @@ public class FollowUserListMenu : OokamiBaseMenu {
 		OokamiSoundManager.PlaySeCancel();
 
 		// 画面遷移
-		if ( (int)SceneManager.eScreenState._NONE_ == m_ReturnSceenNo) {
-			// _NONE_ means no return screen was passed, so MyPageMenu is the fallback.
-			ScreenTransitions(SceneManager.eScreenState.MyPageMenu, screenShotStf: false);
+		if ( (int)SceneManager.eScreenState.None == m_ReturnSceenNo) {
+			// None means no return screen was passed, so MyPageMenu is the fallback.
+			ScreenTransitions(SceneManager.eScreenState.MyPageMenu);
 		} else {
-			ScreenTransitions((SceneManager.eScreenState)m_ReturnSceenNo, screenShotStf: false);
+			ScreenTransitions((SceneManager.eScreenState)m_ReturnSceenNo);
 		}
 	}
 
@@ -314,19 +314,19 @@ public class FollowUserListMenu : OokamiBaseMenu {
 			// Only the first matching row is updated, because the match returns at the end of the
 			// switch.
 			if (userSearchGridItem.m_Param.m_UsrUserId == userid) {
-				switch ((OokamiGame.FriendCd) friendCd) {
+				switch ((MyUserData.FriendType) friendCd) {
 				// フレンドの場合
-				case OokamiGame.FriendCd.FRIEND :
+				case MyUserData.FriendType.Friend :
 					userSearchGridItem.m_sprFriendStatus.spriteName = CONST_TEX_NAME_FRIEND;
 					userSearchGridItem.m_sprFriendStatus.gameObject.SetActive(true);
 					break;
 				// フォローの場合
-				case OokamiGame.FriendCd.FOLLOW :	// 自分がフォローしているユーザー
+				case MyUserData.FriendType.Follow :	// 自分がフォローしているユーザー
 					userSearchGridItem.m_sprFriendStatus.spriteName = CONST_TEX_NAME_FOLLOW;
 					userSearchGridItem.m_sprFriendStatus.gameObject.SetActive(true);
 					break;
 				// フォロワーの場合
-				case OokamiGame.FriendCd.FOLLOWER :	// 自分のことをフォローしているユーザー
+				case MyUserData.FriendType.Follower :	// 自分のことをフォローしているユーザー
 					userSearchGridItem.m_sprFriendStatus.spriteName = CONST_TEX_NAME_FOLLOWER;
 					userSearchGridItem.m_sprFriendStatus.gameObject.SetActive(true);
 					break;

@@ -413,8 +413,8 @@ public class GachaMenu : OokamiBaseMenu
 			{
 				SingletonMonoBehaviour<MenuManager>.Instance.CloseTapGuard();
 			}
-			SceneManager.Instance.m_CurrentScene.GetFooter().EnableButtons();
-        	SceneManager.Instance.m_CurrentScene.GetHeader().EnableButtons();
+			SceneManager.Instance.m_CurrentScene.GetFooter().EnableButtons(true);
+        	SceneManager.Instance.m_CurrentScene.GetHeader().EnableButtons(true);
 	    }
         else
         {
@@ -425,8 +425,8 @@ public class GachaMenu : OokamiBaseMenu
                     {
                         SingletonMonoBehaviour<MenuManager>.Instance.CloseTapGuard();
                     }
-                    SceneManager.Instance.m_CurrentScene.GetFooter().EnableButtons();
-                    SceneManager.Instance.m_CurrentScene.GetHeader().EnableButtons();
+                    SceneManager.Instance.m_CurrentScene.GetFooter().EnableButtons(true);
+                    SceneManager.Instance.m_CurrentScene.GetHeader().EnableButtons(true);
                     return true;
                 }
             );
@@ -555,7 +555,7 @@ public class GachaMenu : OokamiBaseMenu
 		// The button collider is turned off so the draw cannot be sent twice; only the error
 		// callback turns it back on.
 		m_TutorialGachaExe.enabled = false;
-		HANDLE handle = OokamiSoundManager.PlaySe( eSeId.MyPage_Gacha_Play, 0.2f, fadeTime: 0.2f, loop: true );
+		HANDLE handle = OokamiSoundManager.PlaySe( eSeId.MyPage_Gacha_Play, 0.2f, 0.2f, true );
 		// The looping draw sound handle is passed on by transfer data so a later screen can stop
 		// it.
 		SceneManager.Instance.SetTransferData( "GachaSeHandle", handle );

@@ -94,12 +94,12 @@ public class GachaMenu2 : OokamiBaseMenu
 
     private void Update()
     {
-        if (InputManager.IsFlick() 
+        if (InputManager.IsFlick(0) 
             && !SingletonMonoBehaviour<TutorialManager>.Instance.IsTutorial 
             && !SingletonMonoBehaviour<MenuManager>.Instance.IsPopupOpen
             && !SingletonMonoBehaviour<MenuManager>.Instance.IsWebViewOpen)
         {
-            var dir = InputManager.GetFlickDir();
+            var dir = InputManager.GetFlickDir(0);
             switch(dir)
             {
                 case TouchInput.eFlickDir.Left:
@@ -828,8 +828,7 @@ public class GachaMenu2 : OokamiBaseMenu
                     EffectManager.eEffectCode.UnitGacha,
                     null,
                     null,
-                    null,
-                    (int)SceneManager.eState.Menu);
+                    null);
             yield return null;
             // ガチャ結果詳細画面へ
             if (SingletonMonoBehaviour<TutorialManager>.Instance.IsTutorial)
@@ -851,8 +850,7 @@ public class GachaMenu2 : OokamiBaseMenu
                     EffectManager.eEffectCode.UnitGachaN,
                     null,
                     null,
-                    null,
-                    (int)SceneManager.eState.Menu);
+                    null);
         }
         yield return null;
     }

@@ -207,7 +207,7 @@ public class GachaResulteItemContainer : MonoBehaviour
                 int spriteNo = (int)list[i].Rarity;
 
                 if (spriteNo >= 2) spriteNo--;      //★1が存在しないので
-                else if (spriteNo > (int)eRarity.UR) spriteNo = 4;      //SRまで。でもこのままでOK
+                else if (spriteNo > 5) spriteNo = 4;      //SRまで(5: UR)。でもこのままでOK
                 m_tmpIconList[i].enabled = true;
                 m_tmpIconList[i].spriteName = string.Format(SPRITE_NAME_FORMAT, spriteNo);
             }
@@ -290,7 +290,7 @@ public class GachaResulteItemContainer : MonoBehaviour
             if (m_playingAnimationIndex < m_childItems.Length)
             {
                 // Units that are not new, or that are below SR, open in place with the box effect.
-                if (m_childItems[m_playingAnimationIndex].m_param.NewFlg == 0 || m_childItems[m_playingAnimationIndex].m_param.Rarity < eRarity.SR)
+                if (m_childItems[m_playingAnimationIndex].m_param.NewFlg == 0 || m_childItems[m_playingAnimationIndex].m_param.Rarity < 4)	// 4: SR
                 {
                     int idx = m_playingAnimationIndex;
                     m_objectDic[idx].SetActive(true);
@@ -351,14 +351,14 @@ public class GachaResulteItemContainer : MonoBehaviour
                         }
 
                         //ユニット情報メニューで使用するユニット
-                        List<int> reserveDecks = new List<int>(){SceneManager.SCREEN_GACHA_RESULT_DETAIL};
+                        List<int> reserveDecks = new List<int>(){(int)SceneManager.eScreenState.GachaResultDetailMenu};
 
                         //GachaResultMenuで受け取るデータ
                         GachaResultDetailMenu.SetScreenItem(m_childItems[idx].m_param, reserveDecks, SceneManager.eScreenState.GachaResultMenu);
 
                         SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("NewEffectGO", go);
 
-                        SingletonMonoBehaviour<SceneManager>.Instance.ScreenTransitions(SceneManager.SCREEN_GACHA_RESULT, SceneManager.SCREEN_GACHA_RESULT_DETAIL, true, false);
+                        SingletonMonoBehaviour<SceneManager>.Instance.ScreenTransitions((int)SceneManager.eScreenState.GachaResultMenu, (int)SceneManager.eScreenState.GachaResultDetailMenu, true, false);
                     }, true).gameObject;
                 }
                 yield break;

@@ -17,7 +17,7 @@ public abstract class ICenterItem : MonoBehaviour
 		public object param;
 		public Action<object> func;
 
-		public stCenterItem(ICenterItem prefab, object param, int index, Action<object> func = null)
+		public stCenterItem(ICenterItem prefab, object param, int index = 0, Action<object> func = null)
 		{
 			this.prefab = prefab;
 			this.index = index;

@@ -47,7 +47,7 @@ public class InputTextDialog : SubDialog
 		int charaLimit = (int)exParam["characterLimit"];
 
 		
-		m_BG.GetParts( "BtnClose" ).SetActive( (bool)exParam[ "CloseBtnEnable" ] );
+		m_BG.GetParts( "BtnClose" ).gameObject.SetActive( (bool)exParam[ "CloseBtnEnable" ] );
 		m_CloseCallback = exParam["closeCallback"] as InputTextDialog.CloseCallback;
 
 		// まずはサイズの初期化

@@ -59,6 +59,22 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		MissionInfo,					// ミッションの説明（MissionInfoDialog）
 		Substitute,						// 素材の代わりの支払い（SubstituteDialog）
 		AchievementSetting,				// 称号（AchievementSettingDialog）
+		RaidDefeatSuccessFailure,		// レイドの討伐結果（RaidDefeatSuccessFailureDialog）
+		RaidDefeatStatus,				// レイドの討伐状況（RaidDefeatStatusDialog）
+		RaidReward,						// レイドの報酬（RaidRewardDialog）
+		MypageMessage,					// マイページのお知らせ（MypageMessageDialog）
+		PartnerCorpsPreset,				// パートナーの部隊（PartnerCorpsPresetDialog）
+		SingleGuildBattleUnitSetting,	// シングルバトルの出撃設定（SingleGuildBattleUnitSettingDialog）
+		EquipCore,						// コアの装備（EquipCoreDialog）
+		EquipUnit,						// 装備するユニット（EquipUnitDialog）
+		LeaderSkillList,				// リーダースキル一覧（LeaderSkillListDialog）
+		AbilityList,					// アビリティ一覧（AbilityListDialog）
+		PhraseSet,						// 定型文・スタンプの設定（PhraseSetDialog）
+		MultiSkillList,					// スキルの説明（MultiSkillListDialog）
+		GuildMenuSettingRegular,		// レギュラーの設定（GuildMenuSettingRegularDialog）
+		FriendSearchSelect,				// フレンドの探し方（FriendSearchSelectDialog）
+		FilterSortUnit,					// ユニットの絞り込み（FilterSortDialog）
+		GuildBattleMission,				// ギルドバトルのミッション（GuildBattleMissionDialog）
 		Max,
 	}
 
@@ -548,7 +564,7 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 	/// <param name="callback">終わったら呼ぶ</param>
 	/// <param name="alpha">暗くしたときの濃さ</param>
 	/// <param name="isTapGuard">フェード中はタップを止めるか</param>
-	public void ControlScreenFadeView(bool isFadeOut, bool isAnimation, System.Action callback, float alpha = 1.0f, bool isTapGuard = true)
+	public void ControlScreenFadeView(bool isFadeOut, bool isAnimation, System.Action callback = null, float alpha = 1.0f, bool isTapGuard = true)
 	{
 		if (isTapGuard)
 		{
@@ -1038,6 +1054,278 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
 		entity.exParam = exParam;
 		return ShowPopup(eDialogType.AchievementSetting, entity);
+	}
+	#endregion
+
+	#region Dialog (raid / battle / unit)
+	/// <summary>レイドボスの討伐結果</summary>
+	public int ShowRaidDefeatSuccessFailuerDialog(RaidBossInfo bossInfo, System.Action<object> btnCallback, System.Action<object> userCallback, float barPoint, int index, bool isGetRewardAfter)
+	{
+		Hashtable exParam = new Hashtable();
+		exParam["RaidBossInfo"] = bossInfo;
+		exParam["BtnCallback"] = btnCallback;
+		exParam["UserCallback"] = userCallback;
+		exParam["ScrollBarPoint"] = barPoint;
+		exParam["Index"] = index;
+		exParam["GetRewardAfter"] = isGetRewardAfter;
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.exParam = exParam;
+		return ShowPopup(eDialogType.RaidDefeatSuccessFailure, entity);
+	}
+
+	/// <summary>レイドボスの討伐状況</summary>
+	public int ShowRaidDefeatStatusDialog(RaidBossInfo bossInfo, System.Action<object> defeatCallback, System.Action<object> helpCallback, System.Action<object> userCallback, float barPoint, int index)
+	{
+		Hashtable exParam = new Hashtable();
+		exParam["RaidBossInfo"] = bossInfo;
+		exParam["DefeatCallback"] = defeatCallback;
+		exParam["HelpCallback"] = helpCallback;
+		exParam["UserCallback"] = userCallback;
+		exParam["ScrollBarPoint"] = barPoint;
+		exParam["Index"] = index;
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.exParam = exParam;
+		return ShowPopup(eDialogType.RaidDefeatStatus, entity);
+	}
+
+	/// <summary>レイドの報酬（演出付き）</summary>
+	public int ShowRaidRewardDialog(string message, System.Func<bool> callback, System.Action preFinishCallback, System.Action closeCallback, BaseDialog.eTextAnchor anchor, EffectManager.e2DEffectCode effectCode, int presentCd, long presentId, int slotCd)
+	{
+		Hashtable exParam = new Hashtable();
+		exParam["PreFinishCallback"] = preFinishCallback;
+		exParam["CloseCallback"] = closeCallback;
+		exParam["EffectNumber"] = (int)effectCode;
+		exParam["PresentCd"] = presentCd;
+		exParam["PresentId"] = presentId;
+		exParam["SlotCd"] = slotCd;
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.message = message;
+		entity.centerBtn = TextGetter.Get("Dialog_DefaultBtn_Center");
+		entity.btnType = BaseDialog.eBtnType.OnlyOk;
+		entity.exParam = exParam;
+		entity.btnFunc = (index) => { return (callback == null) ? true : callback(); };
+		return ShowPopup(eDialogType.RaidReward, entity, 0f, 0f, anchor);
+	}
+
+	/// <summary>
+	/// マイページのお知らせ。ボタン1つ（btnText1）か2つ（右:btnText1 左:btnText2）、×付きの種類がある
+	/// </summary>
+	/// <param name="animationNum">演出番号（-1なら無し）</param>
+	/// <param name="presentCd">報酬の大項目（0ならsubImgを出す、-1なら何も出さない）</param>
+	public int ShowMypageMessageDialog(string title, string message, MypageMessageData.eMypageBtnType btnType, System.Func<bool> func1, string btnText1, System.Func<bool> func2, string btnText2, System.Action closeCallback, BaseDialog.eTextAnchor anchor, Texture2D bannerImg, int animationNum, string gifPath, System.Action preFinishCallback, int presentCd, long presentId, int slotCd, Texture2D subImg)
+	{
+		Hashtable exParam = new Hashtable();
+		exParam["PreFinishCallback"] = preFinishCallback;
+		exParam["CloseCallback"] = closeCallback;
+		exParam["CloseBtn"] = (btnType == MypageMessageData.eMypageBtnType.OneBtnBatu || btnType == MypageMessageData.eMypageBtnType.TwoBtnBatu);
+		if (bannerImg != null)
+		{
+			exParam["BannerImg"] = bannerImg;
+		}
+		if (animationNum >= 0)
+		{
+			exParam["AnimationNumber"] = animationNum;
+		}
+		else if (!string.IsNullOrEmpty(gifPath))
+		{
+			exParam["GifImgPath"] = gifPath;
+		}
+		exParam["PresentCd"] = presentCd;
+		exParam["PresentId"] = presentId;
+		exParam["SlotCd"] = slotCd;
+		exParam["ImgTexture"] = subImg;
+
+		bool isTwoBtn = (btnType == MypageMessageData.eMypageBtnType.TwoBtn || btnType == MypageMessageData.eMypageBtnType.TwoBtnBatu);
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.title = title;
+		entity.message = message;
+		entity.centerBtn = btnText1;
+		entity.rightBtn = btnText1;
+		entity.leftBtn = btnText2;
+		entity.btnType = isTwoBtn ? BaseDialog.eBtnType.OkNg : BaseDialog.eBtnType.OnlyOk;
+		entity.exParam = exParam;
+		entity.btnFunc = (index) =>
+		{
+			System.Func<bool> func = (isTwoBtn && index == (int)BaseDialog.BTN.LEFT) ? func2 : func1;
+			return (func == null) ? true : func();
+		};
+		return ShowPopup(eDialogType.MypageMessage, entity, 0f, 0f, anchor);
+	}
+
+	/// <summary>パートナーの部隊の詳細</summary>
+	public int ShowPartnerCorpsPresetDialog(PartnerCorpsPresetDialog.PresetStatusInfo info, List<GuildMenuGuildBattlePositionActivityGridItem.InitData> arcanaDataList, System.Action<object> callback, float barPoint)
+	{
+		Hashtable exParam = new Hashtable();
+		exParam["PresetInfo"] = info;
+		exParam["ArcanaDataList"] = arcanaDataList;
+		exParam["Callback"] = callback;
+		exParam["ScrollBarPoint"] = barPoint;
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.exParam = exParam;
+		return ShowPopup(eDialogType.PartnerCorpsPreset, entity);
+	}
+
+	/// <summary>
+	/// シングルバトルの出撃設定（ステージは転送データ "Area" "stageId" から読む）
+	/// </summary>
+	/// <param name="callback">閉じたとき（trueなら画面の演出を続ける）</param>
+	public int ShowSingleGuildBattleUnitSettingDialog(string title, System.Action<bool> callback = null)
+	{
+		Hashtable exParam = new Hashtable();
+		exParam["callback"] = callback;
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.title = title;
+		entity.exParam = exParam;
+		entity.btnFunc = (index) => { return true; };
+		return ShowPopup(eDialogType.SingleGuildBattleUnitSetting, entity);
+	}
+
+	/// <summary>コアの装備（exFuncは装備したとき、btnFuncは戻るとき）</summary>
+	public int ShowEquipCoreDialog(CoreListGridItem item, DialogCallbackEx equipCallback, DialogCallback returnCallback)
+	{
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.exParam = item;
+		entity.exFunc = equipCallback;
+		entity.btnFunc = returnCallback;
+		return ShowPopup(eDialogType.EquipCore, entity);
+	}
+
+	/// <summary>コアを装備するユニット</summary>
+	public int ShowEquipUnitDialog(UnitListGridItem item, DialogCallbackEx selectCallback, DialogCallback backCallback)
+	{
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.exParam = item;
+		entity.exFunc = selectCallback;
+		entity.btnFunc = backCallback;
+		return ShowPopup(eDialogType.EquipUnit, entity);
+	}
+
+	/// <summary>クエスト中のリーダースキル一覧（ユニットとコアの順）</summary>
+	public int ShowQuestLeaderSkillDialog(UserUnitListData unit)
+	{
+		List<MasterLeaderSkill.MasterLeaderSkillData> list = new List<MasterLeaderSkill.MasterLeaderSkillData>();
+		for (int i = 0; i < unit.GetLeaderSkillsLength(); ++i)
+		{
+			list.Add(unit.GetLeaderSkill(i));
+		}
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.exParam = list;
+		entity.btnFunc = (index) => { return true; };
+		return ShowPopup(eDialogType.LeaderSkillList, entity);
+	}
+
+	/// <summary>パーティのアビリティ一覧</summary>
+	public int ShowPopupAbilityList(UserUnitListData[] units)
+	{
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.exParam = units;
+		entity.btnFunc = (index) => { return true; };
+		return ShowPopup(eDialogType.AbilityList, entity);
+	}
+
+	/// <summary>定型文・スタンプの設定へ</summary>
+	public int ShowPhraseSetDialog(DialogCallback callback)
+	{
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.btnFunc = callback ?? ((index) => { return true; });
+		return ShowPopup(eDialogType.PhraseSet, entity);
+	}
+
+	/// <summary>スキルの説明（種類・ID・レベル）</summary>
+	public int ShowMultiSkillDialog(int skillCd, int skillId, int level)
+	{
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.exParam = new List<int>() { skillCd, skillId, level };
+		entity.btnFunc = (index) => { return true; };
+		return ShowPopup(eDialogType.MultiSkillList, entity);
+	}
+
+	/// <summary>部隊のレギュラーの設定</summary>
+	public int ShowGuildMenuSettingRegularDialog(bool isRegular1, bool isRegular2, bool isRegular3, GuildMenuSettingRegularDialog.Callback callback)
+	{
+		Hashtable exParam = new Hashtable();
+		exParam["isRegular1"] = isRegular1;
+		exParam["isRegular2"] = isRegular2;
+		exParam["isRegular3"] = isRegular3;
+		exParam["callback"] = callback;
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.exParam = exParam;
+		return ShowPopup(eDialogType.GuildMenuSettingRegular, entity);
+	}
+
+	/// <summary>フレンド一覧かユーザー検索かを選ぶ</summary>
+	public int ShowFriendSearchSelectDialog()
+	{
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.btnFunc = (index) => { return true; };
+		return ShowPopup(eDialogType.FriendSearchSelect, entity);
+	}
+
+	/// <summary>ユニットの絞り込み（selectedは選ばれている項目）</summary>
+	public int ShowFilterSortUnitDialog(DialogCallback callback, bool[] selected)
+	{
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.title = TextGetter.Get("PopupTitle_Filter");
+		entity.exParam = selected;
+		entity.btnFunc = callback;
+		return ShowPopup(eDialogType.FilterSortUnit, entity);
+	}
+	/// <summary>ギルドバトルのミッション</summary>
+	public int ShowGuildBattleMissionDialog(int progress, System.Action<int> callback, GuildBattleConst.eMissionList missionNum, System.Action finishMissionCallback)
+	{
+		Hashtable exParam = new Hashtable();
+		exParam["Progress"] = progress;
+		exParam["Callback"] = callback;
+		exParam["MissionNum"] = (int)missionNum;
+		exParam["FinishMissionCallback"] = finishMissionCallback;
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.exParam = exParam;
+		return ShowPopup(eDialogType.GuildBattleMission, entity);
+	}
+
+	/// <summary>
+	/// 報酬の演出のGIFアニメ（ユニット・コア・アクセサリーはHR以上用、それ以外は通常）
+	/// </summary>
+	public EffectManager.e2DEffectCode GetGifAnimationEffectCd(int presentCd)
+	{
+		switch ((OokamiConst.ePresentCd)presentCd)
+		{
+			case OokamiConst.ePresentCd.Unit:
+			case OokamiConst.ePresentCd.Core:
+			case OokamiConst.ePresentCd.Accessory:
+				return EffectManager.e2DEffectCode.BlueOvercaseGifAnim;
+			default:
+				return EffectManager.e2DEffectCode.YellowRightGifAnim;
+		}
+	}
+	/// <summary>
+	/// 利用規約への同意（tosData: version_id、title・message・url は有れば出す）。同意を送ってから onAgree
+	/// </summary>
+	public int ShowPopupTosDialog(Dictionary<string, object> tosData, System.Action onAgree = null)
+	{
+		int versionId = DataGetter.GetDictData<int>(tosData, "version_id", true);
+		string title = tosData.ContainsKey("title") ? tosData["title"] as string : string.Empty;
+		string message = tosData.ContainsKey("message") ? tosData["message"] as string : string.Empty;
+		if (tosData.ContainsKey("url"))
+		{
+			message += "\n" + (tosData["url"] as string);
+		}
+		return ShowPopupOneBtnPlane(title, message, () =>
+		{
+			ShowIndicator(false);
+			new NetworkAPI_TosAgree().Run(versionId, (api) =>
+			{
+				CloseIndicator();
+				if (onAgree != null)
+				{
+					onAgree();
+				}
+			}, (api) =>
+			{
+				CloseIndicator();
+			});
+			return true;
+		}, TextGetter.Get("Dialog_DefaultBtn_Center"));
 	}
 	#endregion
 }

@@ -57,8 +57,7 @@ public class MessageMenu : OokamiBaseMenu
 		SetScreenNo(SceneManager.eScreenState.MyPagePresentMenu);
 
 		m_PreLoadList.Add( m_ScreenNo );
-		m_PreLoadList.Add( SceneManager.eScreenState.FriendListMenu);
-		m_PreLoadList.Add( SceneManager.eScreenState.MessageDetailMenu );
+		m_PreLoadList.Add( (int)SceneManager.eScreenState.FriendListMenu);
 
 		for(int i = 0; i < m_isInitArray.Length; i++ )
 		{
@@ -106,10 +105,9 @@ public class MessageMenu : OokamiBaseMenu
 
 		SetupTitleBar( OnClickReturn, OnClickFollowUserList);
 
-		// Returning from the detail or send screen leaves the built lists as they are, matching
-		// PreActions.
-		if(SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo!=SceneManager.eScreenState.MessageDetailMenu
-			&& SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo!=SceneManager.eScreenState.MessageSendMenu)
+		// Returning from the player list (where messages are sent) leaves the built lists as they
+		// are, matching PreActions.
+		if(SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo!=(int)SceneManager.eScreenState.FriendListMenu)
 			MenuManager.Instance.StartCoroutine(CreatelistFirst());
 	}
 
@@ -168,9 +166,8 @@ public class MessageMenu : OokamiBaseMenu
 	/// アクション前の諸々
 	protected override void PreActions()
 	{	
-		// Coming back from the detail or send screen keeps the loaded lists and makes no API call.
-		if(SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == SceneManager.eScreenState.MessageDetailMenu
-			|| SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == SceneManager.eScreenState.MessageSendMenu)
+		// Coming back from the player list keeps the loaded lists and makes no API call.
+		if(SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.FriendListMenu)
 		{
 			m_PreActionCallback(true);
 			return;

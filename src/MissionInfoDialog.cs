@@ -58,7 +58,7 @@ public class MissionInfoDialog : SubDialog {
 		// The popup is closed first; the named screen opens only when its state is not None.
 		OnClick (0);
 		ApplicationLayerObject appLayerObj = new ApplicationLayerObject(m_strApplicationLayer);
-		if(appLayerObj.ScreenState == ApplicationLayerObject.NoOpenType.None)
+		if(appLayerObj.ScreenState == SceneManager.eScreenState.None)
 		{
 			return;
 		}

@@ -28,11 +28,11 @@ public class MultiSkillListDialog : SubDialog {
 		SetCommonValue(name, desc , type);
 
 		switch (type) {
-		case (int)MasterCore.SkillType.Magic: 
+		case (int)OokamiConst.eSkillTypeCd.Ability: 
 			SetUpAbility(id, lv);
 			break;
 
-		case (int)MasterCore.SkillType.LeaderSkill: 
+		case (int)OokamiConst.eSkillTypeCd.LeaderSkill: 
 			SetUpLeaderSkill(id, lv);
 			break;
 		}
@@ -40,7 +40,7 @@ public class MultiSkillListDialog : SubDialog {
 	}
 
 	private void SetUpAbility(int id , int lv){ 
-		// Passes the literal 1, not a SkillType value, so the branch taken depends on which enum
+		// Passes the literal 1, not an eSkillTypeCd value, so the branch taken depends on which enum
 		// member equals 1.
 		SetLayout(1);	
 		OokamiUtil.SetLabelS (m_lblSkillType, TextGetter.Get ("CoreDetailAbility"));
@@ -70,18 +70,18 @@ public class MultiSkillListDialog : SubDialog {
 
 	private void SetLayout(int type){
 		switch (type) {
-		case (int)MasterCore.SkillType.Magic: 
+		case (int)OokamiConst.eSkillTypeCd.Ability: 
 			// Magic skills have no shot cost, so the cost label is hidden and the type layout is
 			// moved back to centre.
 			m_objSkillTypeShotLayout.transform.SetPosX(0f);
 			m_lblSkillNeedShot.enabled = false;
 			break;
 
-		case (int)MasterCore.SkillType.LeaderSkill: 
+		case (int)OokamiConst.eSkillTypeCd.LeaderSkill: 
 		
 			break;
 
-		case (int)MasterCore.SkillType.CombatLicense: 
+		case (int)OokamiConst.eSkillTypeCd.Arcana: 
 
 			break;
 		}

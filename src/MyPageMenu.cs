@@ -707,7 +707,7 @@ public class MyPageMenu : OokamiBaseMenu {
 	private void CreateScrollMenu(List<MyUserData.RoleMenuData> dataList)
     {
 		m_creator.clearEnabled = true;
-		CreateList(dataList,(int)BaseScrollMenuListCreator.eDirectionType.LEFT ,new System.Action<object>(ScrollMenuTapCallBack));
+		CreateList(dataList, 1, new System.Action<object>(ScrollMenuTapCallBack));
 	}
 
 	void ScrollMenuTapCallBack(object param)
@@ -893,7 +893,7 @@ public class MyPageMenu : OokamiBaseMenu {
 
 			if ( transData != null )
             {
-				if ( (int)transData == (int)eHeaderSndFooterFlag.On )
+				if ( (int)transData == 1 )	// 1: 表示
                 {
 					SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetFooter(). Show();
 					SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetHeader(). Show();
@@ -971,9 +971,9 @@ public class MyPageMenu : OokamiBaseMenu {
 		}
 
 		m_EventInfoController.Init(SingletonMonoBehaviour<PlayerManager>.Instance.GetEventInfoData(), 1, 0);
-		m_EventInfoGuildController.Init(SingletonMonoBehaviour<PlayerManager>.Instance.GetEventInfoGuildData() , 0, (int)EventInfoController.eCategory.GUILD);
-		m_EventInfoGardenController.Init(SingletonMonoBehaviour<PlayerManager>.Instance.GetEventInfoGardenData(), 0, (int)EventInfoController.eCategory.GARDEN);
-		m_EventInfoFrontlineController.Init(SingletonMonoBehaviour<PlayerManager>.Instance.GetEventInfoFrontlineData() , 2, (int)EventInfoController.eCategory.FRONTLINE);
+		m_EventInfoGuildController.Init(SingletonMonoBehaviour<PlayerManager>.Instance.GetEventInfoGuildData() , 0, (int)EventInfoController.eEventInfoType.Guild);
+		m_EventInfoGardenController.Init(SingletonMonoBehaviour<PlayerManager>.Instance.GetEventInfoGardenData(), 0, (int)EventInfoController.eEventInfoType.Garden);
+		m_EventInfoFrontlineController.Init(SingletonMonoBehaviour<PlayerManager>.Instance.GetEventInfoFrontlineData() , 2, (int)EventInfoController.eEventInfoType.FrontLine);
 	}
 
 	//! ミッションのメール数を加算しバッチ表示する
@@ -1088,10 +1088,10 @@ public class MyPageMenu : OokamiBaseMenu {
 		}
 		else if (SingletonMonoBehaviour<PlayerManager>.Instance.m_tapStartFlag)
         {
-			// The start notice opens only when coming from MenuStart or from Splash minus 1000;
+			// The start notice opens only when coming from the title or from the data download;
 			// otherwise the achievement prompt is checked.
-			if (SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.MenuStart
-				|| SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == ((int)SceneManager.eScreenState.Splash)-1000)
+			if (SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.TitleMainMenu
+				|| SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.DataDownloadMenu)
             {
 				string url = WebViewWindow.GetUrlWithParameter(OokamiPathMaker.eWebViewType.InfoIndex, "2");
 				ApplicationLayerManager.OpenUrlFullWithCloseBar(url);

@@ -26,7 +26,7 @@ public static class NGUIColorFormatUtil
 		return TAG_FORMAT_START + Color32ToString(color) + TAG_FORMAT_END;
 	}
 
-	public static string ChangeColorToString(string msg, Color32 color)
+	public static string ChangeColorToString(this string msg, Color32 color)
 	{
 		return ColorCodeTag(color) + msg + TAG_CLOSE;
 	}

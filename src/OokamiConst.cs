@@ -616,53 +616,41 @@ public static class OokamiConst
 	public static readonly int HAND_LEFT = 2;
 
 	/// <summary>
-	/// 除外マスター
+	/// 除外マスター（クエスト用以外のマスター）
 	/// </summary>
 	public static readonly ReadOnlyCollection<int> ExceptQuestMaster = Array.AsReadOnly(new int[]{
-				(int)MasterLoadManager.eMasterState.EVENT,
-				(int)MasterLoadManager.eMasterState.FEID,
-				(int)MasterLoadManager.eMasterState.FRIEND,
-				(int)MasterLoadManager.eMasterState.GACHA_TOP,
-				(int)MasterLoadManager.eMasterState.GARDEN,
-				(int)MasterLoadManager.eMasterState.GUILD_DONATION,
-				(int)MasterLoadManager.eMasterState.GUILD_MAIN,
-				(int)MasterLoadManager.eMasterState.GUILD_SEARCH,
-				(int)MasterLoadManager.eMasterState.MAIL,
-				(int)MasterLoadManager.eMasterState.MYPAGE,
-				(int)MasterLoadManager.eMasterState.NEWS,
-				(int)MasterLoadManager.eMasterState.RANKING,
-				(int)MasterLoadManager.eMasterState.REBIRTH,
-				(int)MasterLoadManager.eMasterState.RESEARCH,
-				(int)MasterLoadManager.eMasterState.RETURN_QUEST,
-				(int)MasterLoadManager.eMasterState.ROOM,
-				(int)MasterLoadManager.eMasterState.SERVER_INFO,
-				(int)MasterLoadManager.eMasterState.SHOP,
-				(int)MasterLoadManager.eMasterState.SPECIAL,
-				(int)MasterLoadManager.eMasterState.TOWN,
-				(int)MasterLoadManager.eMasterState.TRAINING,
-				(int)MasterLoadManager.eMasterState.TRAINING_DETAIL,
-				(int)MasterLoadManager.eMasterState.TRAINING_SELECT,
-				(int)MasterLoadManager.eMasterState.UNIT_SELECT,
-				(int)MasterLoadManager.eMasterState.USER_SELECT,
+				(int)MasterLoadManager.eMasterState.MasterUnit,
+				(int)MasterLoadManager.eMasterState.MasterFood,
+				(int)MasterLoadManager.eMasterState.MasterAccessory,
+				(int)MasterLoadManager.eMasterState.MasterMaterial,
+				(int)MasterLoadManager.eMasterState.MasterPrincessSkill,
+				(int)MasterLoadManager.eMasterState.MasterPrincessComment,
+				(int)MasterLoadManager.eMasterState.MasterItem,
+				(int)MasterLoadManager.eMasterState.MasterAchievement,
+				(int)MasterLoadManager.eMasterState.MasterAbility,
+				(int)MasterLoadManager.eMasterState.MasterUserLevel,
+				(int)MasterLoadManager.eMasterState.MasterUnitExpTable,
+				(int)MasterLoadManager.eMasterState.MasterLeaderSkill,
+				(int)MasterLoadManager.eMasterState.MasterCreatePlan,
+				(int)MasterLoadManager.eMasterState.MasterUnitPersonarity,
+				(int)MasterLoadManager.eMasterState.MasterStamp,
+				(int)MasterLoadManager.eMasterState.MasterArcana,
+				(int)MasterLoadManager.eMasterState.MasterCore,
+				(int)MasterLoadManager.eMasterState.MasterRateRank,
+				(int)MasterLoadManager.eMasterState.MasterBattleFixedPhrase,
+				(int)MasterLoadManager.eMasterState.MasterGrade,
 				});
 
 	/// <summary>
 	/// マイページマスター
 	/// </summary>
 	public static readonly ReadOnlyCollection<int> MyPageMaster = Array.AsReadOnly(new int[]{
-				(int)MasterLoadManager.eMasterState.COMPLETE_MISSION,	//收容所
-				(int)MasterLoadManager.eMasterState.GACHA,	//音界
-				(int)MasterLoadManager.eMasterState.GUILDPLATE_NEW,		//新しい表
-				(int)MasterLoadManager.eMasterState.LOGIN_BONUS,		//ログインボーナス
-				(int)MasterLoadManager.eMasterState.MISSION,	//課題
-				(int)MasterLoadManager.eMasterState.MYPAGE,	//お城表示
-				(int)MasterLoadManager.eMasterState.NEWS,		//お姫様からのお知らせ
-				(int)MasterLoadManager.eMasterState.PRESENT,	//プレセント
-				(int)MasterLoadManager.eMasterState.RANKING,	//記録の報
-				(int)MasterLoadManager.eMasterState.REBIRTH,	//铸造
-				(int)MasterLoadManager.eMasterState.REINFORCE,	//鍛造
-	            (int)MasterLoadManager.eMasterState.ARENA_TOP,              //アリーナのTOP
-	            (int)MasterLoadManager.eMasterState.ARENA_RESULT,           //アリーナの結果
+				(int)MasterLoadManager.eMasterState.MasterUnit,				//ユニット表示
+				(int)MasterLoadManager.eMasterState.MasterItem,				//プレセント
+				(int)MasterLoadManager.eMasterState.MasterPrincessComment,	//お姫様からのお知らせ
+				(int)MasterLoadManager.eMasterState.MasterAchievement,		//課題
+				(int)MasterLoadManager.eMasterState.MasterUserLevel,		//ランク
+				(int)MasterLoadManager.eMasterState.MasterUnitExpTable,		//ユニットのレベル
 				});
 
 	/// <summary>
@@ -672,87 +660,40 @@ public static class OokamiConst
 	                                                                            
 
 	/// <summary>
-	/// スクリプトを使用するシーンごとにリストを追加
-	/// 1	LOGIN			= 0x0001
-	/// 2	START			= 0x0002
-	/// 3	MYPAGE			= 0x0003
-	/// 4	SERIES_SELECT	= 0x0004
-	/// 5	QUEST_SELECT	= 0x0005
-	/// 6	EXCHANGE		= 0x0006
-	/// 7	UNIT_LIST		= 0x0007
-	/// 8	QUEST_READY		= 0x0008
-	/// 9	BATTLE			= 0x0009
-	/// 10	BATTLE_RESULT	= 0x0010
-	/// 11	CUTIN			= 0x0011
-	/// 12	RAID			= 0x0012
+	/// シーンごとのリスト（SceneManager.eSceneState）
 	/// </summary>
 	public static ReadOnlyCollection<int> GetSceneMasterList(int sceneNo){
 
-		// A null return means the scene has no master list. LOGIN, START, EXCHANGE, UNIT_LIST,
-		// BATTLE, BATTLE_RESULT, CUTIN and any unlisted scene all return null, so callers must
-		// check for it before iterating.
-		switch((aotk_ScreenEntryItem.eSceneType)sceneNo){
-		case aotk_ScreenEntryItem.eSceneType.LOGIN:
-			return null;
-		case aotk_ScreenEntryItem.eSceneType.START:
-			return null;
-		case aotk_ScreenEntryItem.eSceneType.MYPAGE:
-			// MYPAGE is the only scene that gets every master state.
+		// A null return means the scene has no master list, so callers must check for it before
+		// iterating.
+		switch((SceneManager.eSceneState)sceneNo){
+		case SceneManager.eSceneState.MainMenu:
+			// MainMenu is the only scene that gets every master state.
 			return AllMaster;
-		case aotk_ScreenEntryItem.eSceneType.SERIES_SELECT:
-			return ExceptQuestMaster;
-		case aotk_ScreenEntryItem.eSceneType.QUEST_SELECT:
-			return ExceptQuestMaster;
-		case aotk_ScreenEntryItem.eSceneType.EXCHANGE:
-			return null;
-		case aotk_ScreenEntryItem.eSceneType.UNIT_LIST:
-			return null;
-		case aotk_ScreenEntryItem.eSceneType.QUEST_READY:
-			return ExceptQuestMaster;
-		case aotk_ScreenEntryItem.eSceneType.BATTLE:
-			return null;
-		case aotk_ScreenEntryItem.eSceneType.BATTLE_RESULT:
-			return null;
-		case aotk_ScreenEntryItem.eSceneType.CUTIN:
-			return null;
 		default:
 			return null;
 		}
 	}
 
 	/// <summary>
-	/// スクリプトを使用する画面ごとにリストを作成
-	/// MYPAGE,
-	/// USER_PROFILE,
-	/// WORLD_SELECT,
-	/// SERIES_SELECT,
-	/// QUEST_SELECT,
-	/// QUEST_READY,
-	/// TRAINING,
-	/// SHOP,
+	/// 画面ごとのリスト（画面番号の上3桁、例: 2200 → 22）
 	/// </summary>
 	public static ReadOnlyCollection<int> GetScreenMasterList(int screenNo){
 
-		// The cast does not check the range, so any screen number outside these cases returns
-		// null, just as an unlisted scene does.
-		switch((AotkScreenDefine.eScreenType)screenNo){
-		case AotkScreenDefine.eScreenType.MYPAGE:
+		// Any screen group outside these cases returns null, just as an unlisted scene does.
+		switch((SceneManager.eScreenState)(screenNo * 100)){
+		case SceneManager.eScreenState.MyPageMenu:
 			return MyPageMaster;
-		case AotkScreenDefine.eScreenType.USER_PROFILE:
+		case SceneManager.eScreenState.OtherMenu:
 			return ExceptQuestMaster;
-		case AotkScreenDefine.eScreenType.WORLD_SELECT:
+		case SceneManager.eScreenState.UnitMenu:
 			return ExceptQuestMaster;
-		case AotkScreenDefine.eScreenType.SERIES_SELECT:
+		case SceneManager.eScreenState.ShopMainMenu:
 			return ExceptQuestMaster;
-		case AotkScreenDefine.eScreenType.QUEST_SELECT:
-			return ExceptQuestMaster;
-		case AotkScreenDefine.eScreenType.QUEST_READY:
-			// QUEST_READY is the only screen that gets AllMaster. MYPAGE gets its own smaller set.
+		case SceneManager.eScreenState.QuestWorldMenu:
+			// The quest screens are the only group that gets AllMaster. MyPage gets its own smaller
+			// set.
 			return AllMaster;
-		case AotkScreenDefine.eScreenType.TRAINING:
-			return ExceptQuestMaster;
-		case AotkScreenDefine.eScreenType.SHOP:
-			return ExceptQuestMaster;
 		default:
 			return null;
 		}

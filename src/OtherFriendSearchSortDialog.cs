@@ -211,7 +211,7 @@ public class OtherFriendSearchSortDialog : SubDialog
     public void OnClickGoToFilter ()
     {
         // The callback's result is ignored, and this dialog does not close itself here.
-        if (callback != null && callback((int)FriendListMenu.ePopupCallbackCorde.GO_TO_FILTER))
+        if (callback != null && callback((int)FriendListMenu.eFriendSortCd.Num))
         {
         }
         OokamiSoundManager.PlaySeOk();

@@ -90,7 +90,7 @@ public class OtherUnitBookListItem : BaseGridItem
             m_user_unit_id = _initData.mstUnitData.mst_id;
 
             // ユニットアイコン
-            m_LoadIcon.SetIconSprite(UtilLoadIcon.IconKind.UNIT, m_user_unit_id);
+            m_LoadIcon.SetIconSprite((int)OokamiConst.ePresentCd.Unit, m_user_unit_id);
             // 未所持
             m_isHaveUnit = _initData.isHaveUnit;
             if (!m_isHaveUnit)

@@ -29,7 +29,7 @@ public class PhraseSetDialog : SubDialog
 		SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData( "oldScreenNo", scene.GetCurrentScreenNo() );
 		SingletonMonoBehaviour<SceneManager>.Instance.ScreenTransitions(
 											scene.GetCurrentScreenNo(),
-											(int)SceneManager.eScreenKind.Profile_FixedPhrasePhraseList,
+											(int)SceneManager.eScreenState.GuildMenuFixedPhraseSettingMenu,
 											true, false );
 		// The popup is closed only after the transition has been requested.
 		SingletonMonoBehaviour<MenuManager>.Instance.ClosePopup( code );
@@ -42,7 +42,7 @@ public class PhraseSetDialog : SubDialog
 		SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData( "oldScreenNo", scene.GetCurrentScreenNo() );
 		SingletonMonoBehaviour<SceneManager>.Instance.ScreenTransitions(
 											scene.GetCurrentScreenNo(),
-											(int)SceneManager.eScreenKind.Profile_StampList,
+											(int)SceneManager.eScreenState.GuildMenuChatStampSetupMenu,
 											true, false );
 		// This follows the same order as the fixed-phrase button: record the screen, start the
 		// transition, then close.

@@ -84,7 +84,7 @@ public class SetItemItem : BaseGridItem {
 
 	private void SetTexture() {
 		MasterItem.MasterItemData item = m_param.m_Mastar;
-		m_LoadIcon.SetIconSprite(ResourceRequest.Desc.Type.ITEM, item.mst_id);
+		m_LoadIcon.SetIconSprite((int)OokamiConst.ePresentCd.Item, item.mst_id);
 	}
 
 

@@ -48,7 +48,7 @@ public class ShowUsingItemDialog : SubDialog
 		this.callback = param.btnFunc;
 
 		// アイコン画像
-		m_ItemIcon.SetIconSprite(IconInfo.IconCategory.ITEM, itemInfo.m_MstId);
+		m_ItemIcon.SetIconSprite((int)OokamiConst.ePresentCd.Item, itemInfo.m_MstId);
 
 		//メッセージのサイズに合わせてウィンドウサイズを再計算
 		var messageHeight = Math.Abs((int)lbMessage.drawingDimensions.y);

@@ -257,7 +257,7 @@ public class UnitCoreEquipSelectCore : OokamiBaseMenu
 		SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("CoreSelect", m_selectedUnit);
 		SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("unitSlotNo", m_nSlotNo);
 		SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("CoreEquip", true);
-		SingletonMonoBehaviour<MenuManager>.Instance.ShowEquipCoreDialog(param, equipCoreCompleteCallback, OnReturnCallback);
+		SingletonMonoBehaviour<MenuManager>.Instance.ShowEquipCoreDialog((CoreListGridItem)param, equipCoreCompleteCallback, OnReturnCallback);
 	}
 
 	/// <summary>
@@ -284,7 +284,7 @@ public class UnitCoreEquipSelectCore : OokamiBaseMenu
 	/// </summary>
 	public void GoToDetail(object param)
 	{
-		SingletonMonoBehaviour<MenuManager>.Instance.ShowEquipCoreDialog(param, null, OnReturnCallback);
+		SingletonMonoBehaviour<MenuManager>.Instance.ShowEquipCoreDialog((CoreListGridItem)param, null, OnReturnCallback);
 	}
 
 	bool OnReturnCallback(int num)

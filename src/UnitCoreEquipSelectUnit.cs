@@ -120,7 +120,7 @@ public class UnitCoreEquipSelectUnit : UnitListMenu
 
 	public void TapSelectItem(object param)
 	{
-		SingletonMonoBehaviour<MenuManager>.Instance.ShowEquipUnitDialog(param, equipCoreSelectCallback, ResetListCallback);
+		SingletonMonoBehaviour<MenuManager>.Instance.ShowEquipUnitDialog((UnitListGridItem)param, equipCoreSelectCallback, ResetListCallback);
 	}
 
 	bool equipCoreSelectCallback(object param)
@@ -162,7 +162,7 @@ public class UnitCoreEquipSelectUnit : UnitListMenu
 	/// </summary>
 	private bool TapTradeInDialog(int i)
 	{
-		if (i == (int)MenuDialog.eMenuDialogState.YES)
+		if (i == 0)	// 0: YES
 		{
 			List<UserUnitListData> rList = new List<UserUnitListData>();
 			foreach (UnitListGridItem unitIcon in m_selectedIcon.Keys)

@@ -154,17 +154,12 @@ public class UnitDetailMenu : OokamiBaseMenu
 
     protected virtual void SetInfoMySelf()
     {
-        // Inside the Garden scene, this screen registers as UnitDetailOnHome so the two entry
+        // Inside the Garden scene, this screen registers as GardenUnitDetailMenu so the two entry
         // points stay distinct.
-        SceneManager.eScreenState tScreenNo = (SceneManager.eScreenState)(Application.loadedLevelName == SceneManager.eScreenState.Garden.ToString() ? (int)SceneManager.eScreenState.UnitDetailOnHome : (int)SceneManager.eScreenState.UnitDetail);
+        SceneManager.eScreenState tScreenNo = (SceneManager.eScreenState)(Application.loadedLevelName == SceneManager.eSceneState.Garden.ToString() ? (int)SceneManager.eScreenState.GardenUnitDetailMenu : (int)SceneManager.eScreenState.UnitDetailMenu);
         SetScreenNo( tScreenNo );
-        // The own screen and both skill layers are added first. Lists from transfer data are
-        // appended in Awake.
+        // The own screen is added first. Lists from transfer data are appended in Awake.
         m_PreLoadList.Add(m_ScreenNo);
-        //  ユニットスキル詳細
-        m_PreLoadList.Add((int)SceneManager.eScreenState.UnitSkillDetailsLayer);
-        //  SP詳細
-        m_PreLoadList.Add((int)SceneManager.eScreenState.SkillPointDetailLayer);
     }
 
     private void SetPreLoadList(List<int> list)
@@ -178,21 +173,19 @@ public class UnitDetailMenu : OokamiBaseMenu
     {
         m_unitDetailObj.SetReturnBack(screenNo);
 
-        // GachaResult, RaidGachaResult and a GachaRedo visit leave the detail flags untouched.
+        // GachaResultMenu and a GachaRedo visit leave the detail flags untouched.
         // Closing the screen then restores the saved snapshot.
-        if (screenNo != (int)SceneManager.eScreenState.GachaResult
-            && screenNo != (int)SceneManager.eScreenState.RaidGachaResult
+        if (screenNo != (int)SceneManager.eScreenState.GachaResultMenu
             && !m_isBackScreenOnly)
         {
             m_unitDetailObj.IsOpenPrevFooter = true;
             m_unitDetailObj.IsOpenPrevHeader = true;
         }
 
-        // This runs after the check above and overrides it. A return to Home, Garden or MyPage
+        // This runs after the check above and overrides it. A return to Garden or MyPage
         // leaves the footer flag off, so on exit the saved snapshot is restored instead of forcing
         // both bars on.
-        if (screenNo == (int)SceneManager.eScreenState.HomeMenu
-            || screenNo == (int)SceneManager.eScreenState.Garden
+        if (screenNo == (int)SceneManager.eScreenState.GardenMenu
             || screenNo == (int)SceneManager.eScreenState.MyPageMenu)
         {
             m_unitDetailObj.IsOpenPrevFooter = false;
@@ -228,12 +221,12 @@ public class UnitDetailMenu : OokamiBaseMenu
         if (appLayerObj != null)
         {
             if (appLayerObj.ScreenState == SceneManager.eScreenState.GuildMenuChat
-                || appLayerObj.ScreenState == SceneManager.eScreenState.Unknown)
+                || appLayerObj.ScreenState == SceneManager.eScreenState.None)
             {
                 m_unitDetailObj.IsOpenPrevFooter = false;
                 m_unitDetailObj.IsOpenPrevHeader = false;
                 // This also clears the saved header flag. When returning to GuildMenuChat or
-                // Unknown, the header stays hidden in both exit branches.
+                // None, the header stays hidden in both exit branches.
                 m_isOpenPrevHeader  = false; 
             } else {
                 m_unitDetailObj.IsOpenPrevFooter = true;

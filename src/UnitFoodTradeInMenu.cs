@@ -198,7 +198,7 @@ public class UnitFoodTradeInMenu : UnitFoodListMenu
 			var und = key.GetParameter() as UserFoodData;
 			item.item = und.MasterData;
 			item.usrItem = und;
-			item.cd = UnitListGridItemContainer.UnitListReceiveType.Number;
+			item.cd = (int)OokamiConst.ePresentCd.Unit;
 			item.coin = und.MasterData.sell_coin;
 			list.Add(item);
 		}
@@ -224,7 +224,7 @@ public class UnitFoodTradeInMenu : UnitFoodListMenu
 			var und = key.GetParameter() as UserUnitListData;
 			item.item = und.MasterData;
 			item.usrItem = und;
-			item.cd = UnitListGridItemContainer.UnitListReceiveType.Number;
+			item.cd = (int)OokamiConst.ePresentCd.Unit;
 			item.coin = und.MasterData.sell_coin;
 			list.Add(item);
 		}

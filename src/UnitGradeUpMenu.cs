@@ -76,7 +76,6 @@ public class UnitGradeUpMenu : OokamiBaseMenu
 
 		m_PreLoadList.Add(m_ScreenNo);
 		m_PreLoadList.Add((int)SceneManager.eScreenState.UnitDetailMenu);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.UnitViewMenu);
 		List<int> preLoadList2 = SingletonMonoBehaviour<SceneManager>.Instance.GetTransferData("PreLoad2", true) as List<int>;
 		if (null != preLoadList2) {
 			m_PreLoadList.AddRange(preLoadList2);
@@ -157,9 +156,9 @@ public class UnitGradeUpMenu : OokamiBaseMenu
 		// AutoSet only posts "GradeUpUnit". It must run before that key is read a few lines below,
 		// or the automatic pick is ignored.
 		if (null == unit ||
-			SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.Quest ||
+			SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.QuestMenu ||
 			SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.UnitDetailMenu ||
-			SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.UnitPreResultPowerUp
+			SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.UnitPreResultPowerUpMenu
 		)
 		{
 			AutoSet();
@@ -597,21 +596,10 @@ public class UnitGradeUpMenu : OokamiBaseMenu
 
 		SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData ("EffectList", list);
 		ScreenTransitions(SceneManager.eScreenState.UnitPreResultGradeUpMenu, true, false);
-		// Set here and read back immediately. The rewritten copy drops UnitViewMenu, and
-		// m_PreLoadList itself stays unchanged.
 		SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData ("PreLoad2", m_PreLoadList);
 		m_isMove = true;
 		m_detailReserveDict.Clear();
 		m_returnState = SceneManager.eScreenState.UnitMenu;
-
-		List<int> list2 = SingletonMonoBehaviour<SceneManager>.Instance.GetTransferData("PreLoad2", true) as List<int>;
-		List<int> newList = new List<int>();
-		for(int i = 0; i < list2.Count; i++) {
-			if(list2[i] != (int)SceneManager.eScreenState.UnitViewMenu) {
-				newList.Add(list2[i]);
-			}
-		}
-		SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("PreLoad2", newList);
 	}
 
 	public override string GetTitleBarText()

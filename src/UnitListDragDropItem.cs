@@ -116,17 +116,6 @@ public class UnitListDragDropItem : UIDragDropItem
 	/// <returns>The parent.</returns>
 	private Transform GetParent()
 	{
-		// 通常リストの背景変更
-		if( SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == Def.SCENE.GIRL_LIST_FRIEND)
-		{
-			// Var initialize
-			FooterView footer = SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetFooter();
-			// change Layer
-			this.transform.gameObject.layer = footer.gameObject.layer;
-			// return parent
-			return footer.transform;
-		}
-
 		// Falls back to the UIRoot above the current parent when the camera, Anchor or BasePanel
 		// is missing.
 		if( SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.m_MainCamera == null )

@@ -264,7 +264,7 @@ public class UnitListMenu : OokamiBaseMenu
 			// The dialog gets a copy, so toggling flags there leaves the saved filter unchanged
 			// until code 29 is applied.
 			bool[] array = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().FilterIndexArray.Clone() as bool[];
-			this.m_FilterDialog = SingletonMonoBehaviour<MenuManager>.Instance.ShowFilterSortUnitDialog(new DialogCallback(this.FilterDialogDelegate), array);
+			this.m_FilterDialog = SingletonMonoBehaviour<MenuManager>.Instance.ShowFilterSortUnitDialog(new DialogCallback((idx) => this.FilterDialogDelegate(idx)), array);
 		}
 		return true;
 	}

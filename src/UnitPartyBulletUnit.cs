@@ -25,13 +25,19 @@ public class UnitPartyBulletUnit : MonoBehaviour
 
 	public void InitDragDropFunc(Action<IconListGridItem, UnitListGridItem, UnitListGridItem> onDrop, Action onDragDropStart, Action<GameObject> onDragDropRelease)
 	{
-		m_unitGridItem.Init(m_index, OokamiConst.CNT_PARTY_BULLET_LENGTH, onDrop, onDragDropStart, onDragDropRelease, null, OnLongTap);
+		// 解放済みの支援枠数より後ろはロック表示
+		m_unitGridItem.Init(m_index, SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserMaxShot, onDrop, onDragDropStart, onDragDropRelease, null, OnLongTap);
 	}
 
 	public void Init(UserUnitListData data)
 	{
 		m_param = data;
 		m_unitGridItem.OnSetup(data);
+	}
+
+	public IconListGridItem GetGridItem()
+	{
+		return m_unitGridItem;
 	}
 
 	public void SetActive(bool val)

@@ -49,11 +49,9 @@ public class UnitPartyEditMenu : OokamiBaseMenu
 	void Awake()
 	{
 		SetScreenNo(SceneManager.eScreenState.UnitPartyEditMenu);
-		// The detail screens are preloaded together with this one.
+		// The detail screen is preloaded together with this one.
 		m_PreLoadList.Add(m_ScreenNo);
 		m_PreLoadList.Add ((int)SceneManager.eScreenState.UnitDetailMenu);
-		m_PreLoadList.Add ((int)SceneManager.eScreenState.UnitDetailSkillMenu);
-		m_PreLoadList.Add ((int)SceneManager.eScreenState.UnitDetailSkillDetailMenu);
 		m_creator.SetInitFinishCallback(ScrollListInitCallback); //リストの生成を監視させてもらう
 	}
 
@@ -82,8 +80,6 @@ public class UnitPartyEditMenu : OokamiBaseMenu
 			Invoke("SetUpTutorial",0.5f);
 		}
 		SingletonMonoBehaviour <UpdateIconLabelManager>.Instance.Reset(true);
-
-		ToggleStop();
 
 		float headerHeight = SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetHeader().GetHeight();
 		SetupTitleBar(OnClickReturn, OnClickTitleRightButton, headerHeight);
@@ -894,7 +890,7 @@ public class UnitPartyEditMenu : OokamiBaseMenu
 	{
 		OokamiSoundManager.PlaySeOk();
 		bool[] selected = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().FilterIndexArray.Clone() as bool[];
-		m_FilterDialog = SingletonMonoBehaviour<MenuManager>.Instance.ShowFilterSortUnitDialog(FilterDialogDelegate, selected);
+		m_FilterDialog = SingletonMonoBehaviour<MenuManager>.Instance.ShowFilterSortUnitDialog((idx) => FilterDialogDelegate(idx), selected);
 	}
 	/// <summary>
 	/// Only i == 29 applies a filter. Any other value just drops the dialog reference and closes

@@ -704,7 +704,7 @@ public class UnitPartyEditUnit : MonoBehaviour
 	public void OnClickAbilityList()
 	{
 		OokamiSoundManager.PlaySeOk(0.0f);
-		SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupAbilityList(m_party);
+		SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupAbilityList(m_party.GetUnitList().ToArray());
 	}
 
 	public void OnClickMultiSelect()
@@ -714,7 +714,7 @@ public class UnitPartyEditUnit : MonoBehaviour
 		// The multi-select screen reads these transfer keys.
 		SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("PartyData", m_party);
 		SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("IsWall", m_state == eState.Wall);
-		SingletonMonoBehaviour<SceneManager>.Instance.ScreenTransitions(SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo(), (int)DEF.SCREEN.UNIT_PARTY_MULTISELECT, true, false);
+		SingletonMonoBehaviour<SceneManager>.Instance.ScreenTransitions(SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo(), (int)SceneManager.eScreenState.UnitSelectMultiMenu, true, false);
 	}
 
 	public void UpdateCost()

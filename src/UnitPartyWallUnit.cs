@@ -53,7 +53,7 @@ public class UnitPartyWallUnit : MonoBehaviour
 		UnitSelectWallUnitMenu.Prepare(m_index, m_param, m_party);
 		SceneManager.Instance.ScreenTransitions(
 			SceneManager.Instance.m_CurrentScene.GetCurrentScreenNo(),
-			OokamiConst.eScreenNo.UnitSelectWallUnit
+			(int)SceneManager.eScreenState.UnitSelectWallUnitMenu
 		);
 	}
 
@@ -122,11 +122,12 @@ public class UnitPartyWallUnit : MonoBehaviour
 	{
 		m_unitGridItem.Init (
 			index:100,
+			placement_max:int.MaxValue,	// ウォール枠はロックしない
 			onDrop:new Action<IconListGridItem, UnitListGridItem, UnitListGridItem> (OnDrop),
-			OnDragDropStart:onDragDropStart,
-			OnDragDropReleaseFunc:onDragDropRelease,
-			OnTapFunc:null,
-			OnLongTapFunc:new Action<object> (OnLongTap), equipPos:-1
+			onDragDropStart:onDragDropStart,
+			onDragDropRelease:onDragDropRelease,
+			onTap:null,
+			onLongTap:new Action<object> (OnLongTap), onNextLevel:-1
 		);
 
 		m_party = party;

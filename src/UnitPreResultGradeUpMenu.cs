@@ -275,7 +275,7 @@ public class UnitPreResultGradeUpMenu : OokamiBaseMenu
 		}
 
 		// ユニットステータスの更新
-		PlayerManager.MyData myData = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData();
+		MyUserData myData = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData();
 		// This runs before UpdateUnitStatus so that the after values written there are the ones
 		// left on the stored unit.
 		myData.GetUnit( m_baseData.UserUnitId ).Copy( m_baseData );

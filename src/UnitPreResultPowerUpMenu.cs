@@ -155,7 +155,7 @@ public class UnitPreResultPowerUpMenu : OokamiBaseMenu
     #endregion
 
 
-    private HANDLE m_countUpSe = null;
+    private HANDLE m_countUpSe = HANDLE.NULL;
 
     private int m_ExpVal;
 

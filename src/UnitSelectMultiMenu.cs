@@ -239,7 +239,7 @@ public class UnitSelectMultiMenu : UnitListMenu
 				SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane(string.Empty, TextGetter.Get("PopupMessage_ErrorSelectMax"));
 				return;
 			}
-			int cost = m_party.GetCost((!m_isWall) ? UserParty.ePartyType.BULLET : UserParty.ePartyType.WALL);
+			int cost = m_party.GetCost((!m_isWall) ? UserParty.ePartyType.Bullet : UserParty.ePartyType.Wall);
 			cost += unitListGridItem.m_param.MasterData.unit_cost;
 			GameObject gameObject;
 			if (m_isWall)

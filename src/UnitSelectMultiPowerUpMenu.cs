@@ -664,7 +664,7 @@ public class UnitSelectMultiPowerUpMenu : UnitFoodListMenu
         #endregion
 
         for(int i=0; i < m_selectedFoodItems.Length; ++i){
-        	m_selectedFoodItems[i].SetTapAction(OnClickSelectedFood);
+        	m_selectedFoodItems[i].SetTapAction(OnClickSelectedFood, null);
         }
 
         

@@ -176,9 +176,7 @@ public class UnitSelectWallUnitMenu : UnitListMenu
 	
 	protected override void SetPreLoad()
 	{
-		m_PreLoadList.Add( (int)SceneManager.eScreenState.Resident );
-		m_PreLoadList.Add( (int)SceneManager.eScreenState.UnitSortMenu );
-		m_PreLoadList.Add( (int)SceneManager.eScreenState.UnitFilterMenu );
+		m_PreLoadList.Add( (int)SceneManager.eScreenState.MainMenuFooterMenu );
 	}
 	
 	protected override void SetTapAction()

@@ -242,7 +242,7 @@ public class UnitTradeInMenu : UnitListMenu
 	
 	protected override void SetPreLoad()
 	{
-		m_PreLoadList.Add( (int)SceneManager.eScreenState.Resident );
+		m_PreLoadList.Add( (int)SceneManager.eScreenState.MainMenuFooterMenu );
 		
 		
 		var _preload2 = SingletonMonoBehaviour<SceneManager>.Instance.GetTransferData( "PreLoad2" ) as List<int>;
@@ -374,7 +374,7 @@ public class UnitTradeInMenu : UnitListMenu
 			// Left cancels; any other button sends the sale.
 			entity.btnFunc = delegate(int result)
 			{
-				if (result == (int)MessageWindow.eBtnType.Left)
+				if (result == (int)BaseDialog.BTN.LEFT)
 				{
 					OokamiSoundManager.PlaySeCancel();
 					return true;

@@ -67,7 +67,7 @@ public class UserSearchGridItem : BaseGridItem
 		OokamiUtil.SetLabelS(m_LblComment, GuildDataManager.GuildTextOmit( m_Param.m_UserComment, CONST_FIND_MAX_COMMENT, CONST_FIND_ONELINE_COMMENT, CONST_COMMENT_LINE_MAX_NUM ));
 		
 		// 初期アイコンは先頭のアイコン
-		m_LoadIcon.SetIconSprite(ResourceRequest.Desc.Type.UNIT, m_Param.m_LeaderUnitId);
+		m_LoadIcon.SetIconSprite((int)OokamiConst.ePresentCd.Unit, m_Param.m_LeaderUnitId);
 
 		m_TapCtrl.SetCallback(CllbackIconTap);
 		

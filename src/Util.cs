@@ -403,7 +403,7 @@ public static class Util
 		var unencryptedBytes = new byte[decryptBytes.Length];
 		var ms = new MemoryStream(decryptBytes);
 		var cs = new CryptoStream(ms, decryptor, CryptoStreamMode.Read);
-		int readCount = cs.Read(unencryptedBytes, 0, unencryptedBytes.Length);
+		int readCount = cs.ReadAtLeast(unencryptedBytes, unencryptedBytes.Length, false);	// Read 1回では最後のブロックが返らない
 		string decrypted = Encoding.UTF8.GetString(unencryptedBytes, 0, readCount);
 
 		return decrypted;

@@ -8,14 +8,27 @@ public class UIAtlas : MonoBehaviour
 
 	public List<UISpriteData> spriteList { get { return mSprites; } set { mSprites = value ?? new List<UISpriteData>(); } }
 
-	/// <summary>The sprite of that name, or null if the atlas has none.</summary>
+	// 絵の無い (空の置き換えの) アトラスが名前ごとに返す空のスプライト
+	[System.NonSerialized] Dictionary<string, UISpriteData> mBlankSprites;
+
+	/// <summary>
+	/// The sprite of that name, or null if the atlas has none. A blank atlas (art that is not here, holding no sprite
+	/// data at all) answers every name with a blank sprite of that name and no size.
+	/// </summary>
 	public UISpriteData GetSprite( string name )
 	{
 		if( string.IsNullOrEmpty( name ) ) return null;
 		for( int i = 0; i < mSprites.Count; ++i ) {
 			if( mSprites[i] != null && mSprites[i].name == name ) return mSprites[i];
 		}
-		return null;
+		if( mSprites.Count > 0 ) return null;
+		if( mBlankSprites == null ) mBlankSprites = new Dictionary<string, UISpriteData>();
+		UISpriteData blank;
+		if( !mBlankSprites.TryGetValue( name, out blank ) ) {
+			blank = new UISpriteData { name = name };
+			mBlankSprites[name] = blank;
+		}
+		return blank;
 	}
 
 	/// <summary>The names of all sprites, in order.</summary>

@@ -3,6 +3,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+// ボタンは当たり判定 (BoxCollider) で触れられる: シーンのボタンが持つそれを、ここでは追加時に付ける
+[RequireComponent( typeof( BoxCollider ) )]
 public class UIButton : UIButtonColor
 {
 	/// <summary>The button whose onClick list is running.</summary>
@@ -29,14 +31,27 @@ public class UIButton : UIButtonColor
 
 	public string disabledSprite { get { return mDisabledSprite; } set { mDisabledSprite = value; if( mState == State.Disabled ) SetSprite( value ); } }
 
-	/// <summary>Whether the button takes clicks; setting it shows the normal or the disabled state.</summary>
+	/// <summary>
+	/// Whether the button takes clicks: it is enabled and its collider too. Setting it turns the collider (or, without
+	/// one, the button) on or off and shows the normal or the disabled state.
+	/// </summary>
 	public bool isEnabled
 	{
-		get { return enabled; }
+		get
+		{
+			if( !enabled ) return false;
+			Collider col = collider;
+			return col == null || col.enabled;
+		}
 		set
 		{
 			if( isEnabled == value ) return;
-			enabled = value;
+			Collider col = collider;
+			if( col != null ) {
+				col.enabled = value;
+			} else {
+				enabled = value;
+			}
 			SetState( value ? State.Normal : State.Disabled, false );
 		}
 	}

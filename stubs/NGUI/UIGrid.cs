@@ -14,7 +14,7 @@ public class UIGrid : MonoBehaviour
 	public int maxPerLine = 0;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public bool hideInactive = true;
+	public bool hideInactive = false;
 	public bool repositionNow = false;
 
 	/// <summary>The children that the grid lays out, in layout order.</summary>

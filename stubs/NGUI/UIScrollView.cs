@@ -3,6 +3,7 @@
 // bars show where the shown area lies in the content.
 using UnityEngine;
 
+[RequireComponent( typeof( UIPanel ) )]
 public class UIScrollView : MonoBehaviour
 {
 	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }

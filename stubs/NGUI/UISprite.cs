@@ -24,6 +24,6 @@ public class UISprite : UIWidget
 	{
 		base.MakePixelPerfect();
 		UISpriteData sp = GetAtlasSprite();
-		if( sp != null ) SetDimensions( sp.width, sp.height );
+		if( sp != null && sp.width > 0 && sp.height > 0 ) SetDimensions( sp.width, sp.height );
 	}
 }

@@ -62,7 +62,7 @@ public class UIWidget : MonoBehaviour
 	{
 		mWidth = Mathf.Max( w, 2 );
 		mHeight = Mathf.Max( h, 2 );
-		if( keepAspectRatio != AspectRatioSource.Free && mHeight != 0 ) aspectRatio = (float)mWidth / mHeight;
+		aspectRatio = (float)mWidth / mHeight;
 	}
 
 	/// <summary>Places and sizes the widget so that its rectangle is (x, y, width, height) in the parent's space.</summary>
