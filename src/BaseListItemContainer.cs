@@ -60,11 +60,6 @@ public class BaseListItemContainer : MonoBehaviour
 		m_isInitEnd = isInitEnd;
 	}
 
-	public bool IsInitEnd()
-	{
-		return m_isInitEnd;
-	}
-
 	/// <summary>子のアイテムをデータの無い状態に戻す</summary>
 	public virtual void ChildInitDefalt()
 	{

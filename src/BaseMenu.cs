@@ -41,6 +41,7 @@ public class BaseMenu : MonoBehaviour
 	/// <summary>遷移前処理の完了時に呼ぶ</summary>
 	protected PreActionFinish m_PreActionCallback = null;
 
+	private bool m_isSetDefaultPos = false;
 	private bool m_isPreActionEnd = true;
 	private bool m_isPreActionSuccess = true;
 	#endregion
@@ -64,8 +65,18 @@ public class BaseMenu : MonoBehaviour
 
 	protected void BaseMenuStart()
 	{
-		m_DefaultPos = transform.localPosition;
+		if (!m_isSetDefaultPos)
+		{
+			SetDefaultPos(transform.localPosition);
+		}
 		MenuStartInitialize();
+	}
+
+	/// <summary>画面の出入りで戻す位置</summary>
+	public void SetDefaultPos(Vector3 pos)
+	{
+		m_DefaultPos = pos;
+		m_isSetDefaultPos = true;
 	}
 
 	/// <summary>
@@ -74,7 +85,8 @@ public class BaseMenu : MonoBehaviour
 	protected void CheckSelfDelete()
 	{
 		BaseScene scene = SceneManager.Instance.m_CurrentScene;
-		if (scene == null)
+		// 遷移中は表示中の画面が決まっていないので消さない
+		if (scene == null || scene.IsTransitionAnimation())
 		{
 			return;
 		}
@@ -93,14 +105,13 @@ public class BaseMenu : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 画面が表示されて操作できる状態になった時に呼ばれる
+	/// 画面が表示されて操作できる状態になった時に呼ばれる（遷移中のタップガードを外す）
 	/// </summary>
 	public void InitializeEnable()
 	{
-		m_DefaultPos = transform.localPosition;
-		foreach (Collider col in GetComponentsInChildren<Collider>(true))
+		if (SingletonMonoBehaviour<MenuManager>.isInstance)
 		{
-			col.enabled = true;
+			MenuManager.Instance.CloseTapGuard();
 		}
 	}
 

@@ -130,6 +130,7 @@ public class BaseScene : MonoBehaviour
 		menu.transform.parent = parent;
 		menu.transform.localPosition = prefab.transform.localPosition;
 		menu.transform.localScale = Vector3.one;
+		menu.SetDefaultPos(menu.transform.localPosition);
 		return menu;
 	}
 
@@ -146,6 +147,8 @@ public class BaseScene : MonoBehaviour
 	private IEnumerator ChangePageCoroutine(int newScreen, bool isHidden)
 	{
 		m_isTransitionAnimation = true;
+		// 遷移が終わるまで（新しい画面のInitializeEnableまで）タップを止める
+		MenuManager.Instance.ShowTapGuard();
 
 		BaseMenu oldMenu = m_CurrentMenu;
 		BaseMenu newMenu = null;
@@ -180,6 +183,7 @@ public class BaseScene : MonoBehaviour
 					newMenu.gameObject.SetActive(false);
 				}
 			}
+			MenuManager.Instance.CloseTapGuard();
 			m_isTransitionAnimation = false;
 			yield break;
 		}

@@ -12,6 +12,11 @@ public static class ClassExtension
 		trans.localPosition = pos;
 	}
 
+	public static void SetPos(this Transform trans, float x, float y)
+	{
+		trans.localPosition = new Vector3(x, y, trans.localPosition.z);
+	}
+
 	public static void SetPos(this Transform trans, float x, float y, float z)
 	{
 		trans.localPosition = new Vector3(x, y, z);
@@ -257,6 +262,28 @@ public static class ClassExtension
 	public static string LeadingZeroToClearColor(this int num, int length = 9)
 	{
 		return TradeInDialog.LeadingZeroToClearColor(num, length);
+	}
+
+	/// <summary>漢数字（例: 3 → 三、12 → 十二、20 → 二十）。100以上は桁ごとに置き換える</summary>
+	public static string ToKanjiString(this int num)
+	{
+		const string digits = "〇一二三四五六七八九";
+		if (num >= 0 && num < 10)
+		{
+			return digits[num].ToString();
+		}
+		if (num >= 10 && num < 100)
+		{
+			int tens = num / 10;
+			int ones = num % 10;
+			return (tens > 1 ? digits[tens].ToString() : string.Empty) + "十" + (ones > 0 ? digits[ones].ToString() : string.Empty);
+		}
+		System.Text.StringBuilder sb = new System.Text.StringBuilder();
+		foreach (char c in num.ToString())
+		{
+			sb.Append(char.IsDigit(c) ? digits[c - '0'] : c);
+		}
+		return sb.ToString();
 	}
 	#endregion
 }

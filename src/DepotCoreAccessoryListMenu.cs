@@ -151,9 +151,9 @@ public class DepotCoreAccessoryListMenu : OokamiBaseMenu
 		GrayOutSetEnable();
 
 		//チュートリアル処理
-		if (SingletonMonoBehaviour<TutorialManager>.Instance.IsTutorialCategory(TutorialConst.TUTORIAL_ALL_MU))
+		if (SingletonMonoBehaviour<TutorialManager>.Instance.IsTutorialCategory((uint)TutorialManager.DateType.DEPOT_EQUIP))
 		{
-			SingletonMonoBehaviour<TutorialManager>.Instance.SaveTutorial(TutorialConst.TUTORIAL_ALL_MU);
+			SingletonMonoBehaviour<TutorialManager>.Instance.SaveTutorial((uint)TutorialManager.DateType.DEPOT_EQUIP);
 			NetworkAPI_TutorialActionStep tutorialAction = new NetworkAPI_TutorialActionStep();
 			tutorialAction.Run((int)TutorialManager.TutorialActInfo.ACTION_CD_COMPLETE_TUTORIAL_ALL_MU, false, null);
 			Invoke("TutorialStart1",0.5f);

@@ -219,11 +219,11 @@ public class DepotCoreCreateMenu : OokamiBaseMenu
 	{
         // Marks the core tutorial as saved and reports the step before it plays. StartTutorial is
         // delayed by half a second through Invoke.
-        if (SingletonMonoBehaviour<TutorialManager>.Instance.IsTutorialCategory((uint)eTutorial.Core))
+        if (SingletonMonoBehaviour<TutorialManager>.Instance.IsTutorialCategory((uint)TutorialManager.DateType.CORE))
 		{
-			SingletonMonoBehaviour<TutorialManager>.Instance.SaveTutorial((uint)eTutorial.Core);
+			SingletonMonoBehaviour<TutorialManager>.Instance.SaveTutorial((uint)TutorialManager.DateType.CORE);
 			NetworkAPI_TutorialActionStep npi = new NetworkAPI_TutorialActionStep();
-			npi.Run((int)eTutorialActionStep.CoreBaseSelect);
+			npi.Run((int)TutorialManager.TutorialActInfo.ACTION_CD_CORE, false);
 			base.Invoke ("StartTutorial", 0.5f);
 		}
 	}

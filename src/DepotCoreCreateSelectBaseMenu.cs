@@ -108,7 +108,7 @@ public class DepotCoreCreateSelectBaseMenu : UnitListMenu
 	}
     private void StartTutorial()
     {
-        if (SingletonMonoBehaviour<TutorialManager>.Instance.IsTutorialCategory((uint)eTutorial.Core))
+        if (SingletonMonoBehaviour<TutorialManager>.Instance.IsTutorialCategory((uint)TutorialManager.DateType.CORE))
         {
             m_TutorialObj.Init(TutorialComplete);
         }

@@ -98,7 +98,7 @@ public class DepotMenu : OokamiBaseMenu
             // enable, so the network step and StartTutorial run only once.
             SingletonMonoBehaviour<TutorialManager>.Instance.SaveTutorial((uint)TutorialManager.DateType.DEPOT);
              var network = new NetworkAPI_TutorialActionStep();
-            network.Run((int)TUTORIAL_ACTION_STEP_EP.TUTORIAL_ACTION_DEPOT, false);
+            network.Run((int)TutorialManager.TutorialActInfo.ACTION_CD_DEPOT, false);
             // Delayed by half a second through Invoke by name; renaming StartTutorial breaks this
             // string silently.
             Invoke("StartTutorial", 0.5f);

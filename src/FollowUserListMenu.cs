@@ -54,7 +54,7 @@ public class FollowUserListMenu : OokamiBaseMenu {
 	/// <summary>
 	/// 画面遷移時のデータ設定
 	/// </summary>
-	public static void SetTransferData(bool isApiCall, int returnNo) {
+	public static void SetTransferData(bool isApiCall, int returnNo = 0) {
 		// 次の画面に引き渡す
 		SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData(
 			TRANSFER_DATA_TAG,	// データ取得時のタグ

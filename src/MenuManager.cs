@@ -693,6 +693,16 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		StartCoroutine(LoadUnitDetailTexture(mstUnitId, callback));
 	}
 
+	/// <summary>
+	/// 読み込み済みのユニット詳細画像を返す（未読み込みなら null）
+	/// </summary>
+	public Texture2D GetUnitDetailTexture(int mstUnitId)
+	{
+		Texture2D tex;
+		m_UnitDetailTextureDict.TryGetValue(mstUnitId, out tex);
+		return tex;
+	}
+
 	private IEnumerator LoadUnitDetailTexture(int mstUnitId, System.Action<Texture2D> callback)
 	{
 		List<ResourceRequestData> request = new List<ResourceRequestData>();

@@ -101,7 +101,7 @@ public class OokamiBaseMenu : BaseMenu
     /// Packs dataList into rows of culumn entries, e.g. 7 items with culumn 3 give rows of 3, 3 and
     /// 1. culumn must be above 0, since i % 0 throws.
     /// </summary>
-    protected void CreateList<T>(List<T> dataList, int culumn, System.Action<object> actionTap = null, System.Action<object> actionLongTap = null)
+    protected void CreateList<T>(List<T> dataList, int culumn = 1, System.Action<object> actionTap = null, System.Action<object> actionLongTap = null)
     {
         List<ScrollListCreator.stListItem> itemList = new List<ScrollListCreator.stListItem>();
         
@@ -485,7 +485,7 @@ public class OokamiBaseMenu : BaseMenu
     /// success. Layout and callback live in fields, so a second request before the reply overwrites
     /// them for both.
     /// </summary>
-    protected bool OnTransitionsUserProfile(long usr_user_id,  System.Action<int, int> callback)
+    protected bool OnTransitionsUserProfile(long usr_user_id,  System.Action<int, int> callback = null)
     {
         SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("TargetUserID", (object)usr_user_id);
         SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("ReturnBack", (object)m_ScreenNo);

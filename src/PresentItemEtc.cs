@@ -3,12 +3,8 @@
 /// </summary>
 public class PresentItemEtc : BaseItem
 {
-	/// <summary>報酬の大項目</summary>
-	public int present_cd { get; private set; }
-
 	public PresentItemEtc(int present_cd, long present_id)
 	{
-		this.present_cd = present_cd;
 		mst_id = (int)present_id;
 		switch ((OokamiConst.ePresentCd)present_cd)
 		{

@@ -267,7 +267,7 @@ public class ScrollListCreator : MonoBehaviour
 	/// </summary>
 	/// <param name="offset">画面の高さに足す量</param>
 	/// <param name="margin">画面の高さから引く量</param>
-	public void AutoResize(float offset, float margin)
+	public void AutoResize(float offset = 0.0f, float margin = 0.0f)
 	{
 		if (m_panel == null)
 		{

@@ -120,7 +120,7 @@ public class SingleBattleActionPanel : MonoBehaviour {
             hpBarGage.color = GuildDataManager.GetGaugeColor(info , SingletonMonoBehaviour<GuildBattleManager>.Instance.GetMyGuildId() );
 
             // 兵科アイコン.
-            if (info.m_eUnitType != IxberelConst.eUnitType.NotShow && info.m_eMoveUnitType != IxberelConst.eUnitType.NotShow)
+            if (info.m_eUnitType != OokamiConst.eUnitType.NotShow && info.m_eMoveUnitType != OokamiConst.eUnitType.NotShow)
             {
                 sprAttribute.gameObject.SetActive(true);
             }
@@ -554,7 +554,7 @@ public class SingleBattleActionPanel : MonoBehaviour {
         m_objRoot.SetActive(true);
         // The confirm sound plays only when opening the single unit layout.
         if (isOpen == true && m_isShowSoloLayout == true) {
-            IxberelSoundManager.PlaySeOk();
+            OokamiSoundManager.PlaySeOk();
         }
 
         Hashtable hash = new Hashtable();
@@ -626,7 +626,7 @@ public class SingleBattleActionPanel : MonoBehaviour {
     //===================================================================
     public void OnClickAttack()
     {
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
 
         // All three orders target the right layout's unit, which is only filled in the two unit
         // layout; in the single layout its info is left from an earlier Show or null.
@@ -645,7 +645,7 @@ public class SingleBattleActionPanel : MonoBehaviour {
     //===================================================================
     public void OnClickHelp()
     {
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
         SingletonMonoBehaviour<GuildBattleManager>.Instance.OnSendMessage(GuildBattleManager.eMessage.RunReserveAction ,
             new GuildBattleManager.stMessageRunReserveAction( GuildBattleConst.eActCd.Reinforcement , m_layouts[(int)eLayoutType.Right].GetInfo()));
     }
@@ -657,7 +657,7 @@ public class SingleBattleActionPanel : MonoBehaviour {
     //===================================================================
     public void OnClickBlock()
     {
-        IxberelSoundManager.PlaySeOk();
+        OokamiSoundManager.PlaySeOk();
         SingletonMonoBehaviour<GuildBattleManager>.Instance.OnSendMessage(GuildBattleManager.eMessage.RunReserveAction ,
            new GuildBattleManager.stMessageRunReserveAction(GuildBattleConst.eActCd.Interference , m_layouts[(int)eLayoutType.Right].GetInfo()));
     }
@@ -669,7 +669,7 @@ public class SingleBattleActionPanel : MonoBehaviour {
     //===================================================================
     public void OnClickCLose()
     {
-        IxberelSoundManager.PlaySeCancel();
+        OokamiSoundManager.PlaySeCancel();
         // The close callback runs immediately, before the slide out finishes.
         OnSlideOut();
 

@@ -68,7 +68,7 @@ public class SingleBattleCannonAnimation : EffectController
     //===================================================================
     protected override void OnPlay()
     {
-		IxberelSoundManager.PlaySeOneShot(eSeId.GuildBattle_fl_jing_005_fort_normal_attack, 0.0f, 0.0f);
+		OokamiSoundManager.PlaySeOneShot(eSeId.GuildBattle_fl_jing_005_fort_normal_attack, 0.0f, 0.0f);
 
 		this.transform.SetWorldPos (m_vStartWorldPos);
 

@@ -406,7 +406,7 @@ public class SingleBattleMyInfoPanelCenterItem : ICenterItem
 		this.m_btnReinforcementWithdrawal.gameObject.SetActive(btnType == SingleBattleConst.eFunctionType.ReinforcementsWithdrawal);
 		this.m_btnContinue.gameObject.SetActive(btnType == SingleBattleConst.eFunctionType.Continue);
 		this.m_sprContinueComment.gameObject.SetActive(btnType == SingleBattleConst.eFunctionType.Continue);
-		IxberelUtil.SetLabelSS(this.m_lblContinueComment, TextGetter.Get("Single_Battle_Continue_Comment"));
+		OokamiUtil.SetLabelSS(this.m_lblContinueComment, TextGetter.Get("Single_Battle_Continue_Comment"));
 	}
 
 	public SingleBattleUnitMana GetUnitMana()

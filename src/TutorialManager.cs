@@ -62,6 +62,8 @@ public class TutorialManager : SingletonMonoBehaviour<TutorialManager>
 
 	public enum TutorialActInfo
 	{
+		ACTION_CD_CORE			= 9,	// コア作成
+		ACTION_CD_DEPOT			= 13,	// 倉庫
 		ACTION_CD_COMPLETE_TUTORIAL_ALL_MU = 16,	// アクセサリ一覧
 	}
 
@@ -74,6 +76,7 @@ public class TutorialManager : SingletonMonoBehaviour<TutorialManager>
 
 	public enum DateType : uint
 	{
+		CORE					= 1u << (int)TutorialActInfo.ACTION_CD_CORE,
 		DEPOT					= 1u << 13,
 		DEPOT_EQUIP				= 1u << 14,
 		DEPOT_ACCESORY			= 1u << 15,

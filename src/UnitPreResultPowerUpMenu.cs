@@ -722,7 +722,7 @@ public class UnitPreResultPowerUpMenu : OokamiBaseMenu
             return;
         }
         m_objTutorial.SetActive(false);
-        SingletonMonoBehaviour<TutorialManager>.Instance.SaveTutorial((uint)eTutorialCode.UnitPowerUpEnd);
+        SingletonMonoBehaviour<TutorialManager>.Instance.SaveTutorial(256u);	// ユニット強化チュートリアル（UnitMenuと同じ）
     }
 
     private void UnitPowerUpTutorialNext()

@@ -301,7 +301,7 @@ public class UserSearchData
         result.m_LeaderUnitId = myData.LeaderUnitId;
         MasterAchievement.AchievementData achievementData = MasterAchievement.Get(result.m_MstAchievementId.ToString());
         result.m_StrAchievement = achievementData == null ? "-" : achievementData.name;
-        result.m_GradeCd = MasterGrade.GetTotalParamToGradeCd((long)corpsData.m_nCorpsTotalParam);
+        result.m_GradeCd = MasterGrade.GetTotalParamToGradeCd((uint)corpsData.m_nCorpsTotalParam);
         result.m_friendType = 0;
         result.m_unitAttribute = 0;
         result.m_unitAttribute = corpsData.m_nUnitShotType;

@@ -174,7 +174,7 @@ namespace GameServer
 				bool quoted = m.Groups[1].Success;
 				string name = quoted ? m.Groups[1].Value : m.Groups[2].Value;
 				string value;
-				if (name == "server_time") value = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture);
+				if (name == "server_time") value = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);	// OokamiConst.FORMAT_DATEPARAM
 				else if (!param.TryGetValue(name, out value)) value = string.Empty;
 				string escaped = JsonEscape(value);
 				if (!quoted) return escaped;

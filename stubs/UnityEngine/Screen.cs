@@ -17,6 +17,11 @@ namespace UnityEngine
 		public const int SystemSetting = -2;
 	}
 
+	public static class RenderSettings
+	{
+		public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
+	}
+
 	public enum DeviceType { Unknown, Handheld, Console, Desktop }
 
 	public enum NPOTSupport { None, Restricted, Full }
