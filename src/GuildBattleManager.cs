@@ -81,7 +81,7 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 	/// </summary>
 	public class TreasureData
 	{
-		public TreasureData(int present_cd, int present_id, int present_count, int slot_cd, bool is_get, bool is_open, bool drop_flag)
+		public TreasureData(int present_cd, int present_id, int present_count, int slot_cd, bool is_get, bool is_open, bool drop_flag, bool new_flag = false, bool first_get = false)
 		{
 			presentCd		= present_cd;
 			presentId		= present_id;
@@ -90,6 +90,8 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 			isGet			= is_get;
 			isOpen			= is_open;
 			dropFlag		= drop_flag;
+			newFlag			= new_flag;
+			firstGet		= first_get;
 		}
 
 		public int	presentCd		{ get; private set; }
@@ -99,6 +101,8 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 		public bool	isGet			{ get; private set; }
 		public bool	isOpen			{ get; private set; }
 		public bool	dropFlag		{ get; private set; }
+		public bool	newFlag			{ get; private set; }
+		public bool	firstGet		{ get; private set; }
 	}
 
 	/// <summary>
@@ -233,6 +237,7 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 	private Dictionary<long, GuildBattleUserList>	m_dicUser					= new Dictionary<long, GuildBattleUserList>();
 	private Dictionary<long, GuildBattleGuildList>	m_dicGuildData				= new Dictionary<long, GuildBattleGuildList>();
 	private List<Guild>								m_GuildList					= new List<Guild>();
+	private Dictionary<long, GuildBattleRoomList>	m_dicRoomList				= new Dictionary<long, GuildBattleRoomList>();
 	private List<GuildBattleArcanaList>				m_ArcanaList				= new List<GuildBattleArcanaList>();
 	private Dictionary<long, List<GuildBattleArcanaList>>	m_dicArcanaList		= new Dictionary<long, List<GuildBattleArcanaList>>();
 	private List<GuildBattleActivityList>			m_ActivityList				= new List<GuildBattleActivityList>();
@@ -296,6 +301,7 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 		m_UnitList.Clear();
 		m_dicUnitInfo.Clear();
 		m_GuildList.Clear();
+		m_dicRoomList.Clear();
 		m_ActivityList.Clear();
 		m_ChatList.Clear();
 		m_ChatUserList.Clear();
@@ -416,12 +422,19 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 		foreach (Dictionary<string, object> room in ReadList(dic, "battle_room_list"))
 		{
 			long guild_id = GuildBattleRoomList.OnParseGuildId(room);
-			Guild guild = GetGuildIdToGuild(guild_id);
-			if (guild == null)
+			GuildBattleRoomList room_list;
+			if (m_dicRoomList.TryGetValue(guild_id, out room_list))
 			{
+				// Guild は同じ部屋情報を見ている
+				room_list.OnParse(room);
+			}
+			else
+			{
+				room_list = GuildBattleRoomList.Parse(room);
+				m_dicRoomList.Add(guild_id, room_list);
 				GuildBattleGuildList guild_data;
 				m_dicGuildData.TryGetValue(guild_id, out guild_data);
-				guild = new Guild(GuildBattleRoomList.Parse(room),
+				Guild guild = new Guild(room_list,
 								  (guild_data != null) ? guild_data.m_strGuildName : string.Empty,
 								  (guild_data != null) ? guild_data.m_strSprFootholdName : string.Empty,
 								  m_atlasGuildBattle,
@@ -430,14 +443,9 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 				if (guild_id == m_lMyGuildId)	m_GuildList.Insert(0, guild);
 				else							m_GuildList.Add(guild);
 			}
-			else
-			{
-				guild.UpdateRoom(GuildBattleRoomList.Parse(room));
-			}
 		}
 
 		// ユニット
-		bool is_add_unit = false;
 		foreach (Dictionary<string, object> unit_dic in ReadList(dic, "unit_list"))
 		{
 			long usr_user_id = GuildBattleUnitList.Parse(unit_dic).m_nUsrUserId;
@@ -452,7 +460,13 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 				info = CreateUnitInfo(unit);
 				m_UnitList.Add(unit);
 				m_dicUnitInfo.Add(usr_user_id, info);
-				is_add_unit = true;
+				// 拠点はギルドに持たせる
+				Guild guild = GetGuildIdToGuild(unit.m_nTrnGuildId);
+				if (unit.IsFoothold() && guild != null)
+				{
+					guild.AddUnit(unit);
+					guild.OnThipNoSort();
+				}
 			}
 			if (unit_dic.ContainsKey("arcana_list"))
 			{
@@ -464,11 +478,6 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 				m_dicArcanaList[usr_user_id] = list;
 			}
 		}
-		if (is_add_unit)
-		{
-			RebuildGuildUnits();
-		}
-
 		if (dic.ContainsKey("arcana_list"))
 		{
 			UpdateArcanaList(dic);
@@ -547,31 +556,53 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 	}
 
 	/// <summary>
-	/// 各チップの状態異常エフェクトを更新
+	/// 各チップの状態異常エフェクトを、ユニットの状態異常に合わせて再生/停止
 	/// </summary>
 	public void UpdateMapChipEffectList()
 	{
 		foreach (GuildBattleUnitInfo info in m_dicUnitInfo.Values)
 		{
-			if (info.m_Chip != null && info.m_isUpdate)
+			GuildBattleChip chip = info.m_Chip;
+			if (chip == null)
 			{
-				info.m_Chip.UpdateAbnormalState(info);
+				continue;
+			}
+			for (int cd = (int)GuildBattleConst.eAbnormalStateCd.None + 1; cd < (int)GuildBattleConst.eAbnormalStateCd.Num; ++cd)
+			{
+				GuildBattleConst.eAbnormalStateCd state_cd = (GuildBattleConst.eAbnormalStateCd)cd;
+				bool is_play = IsAbnormalStatePlay(info, state_cd);
+				if (is_play && !chip.HaveAbnormalStateObject(state_cd))
+				{
+					chip.SetAbnormalStateObject(SingletonMonoBehaviour<GuildBattleEffectManager>.Instance.GetAbnormalStateObject(state_cd), state_cd);
+				}
+				chip.UpdateAbnormalStateObject(is_play, state_cd);
 			}
 		}
 	}
 
 	/// <summary>
-	/// 更新が済んだユニットの更新フラグを落とす
+	/// マップチップ側の状態異常番号を、そこにいるユニットに合わせる
 	/// </summary>
 	public void UpdateMapChipEffectCdList()
 	{
 		foreach (GuildBattleUnitInfo info in m_dicUnitInfo.Values)
 		{
-			if (info.m_isUpdateDisp && info.m_Chip != null)
+			if (info.m_Chip == null || GetMapChip(info.m_Chip.GetMapChipId()) == null)
 			{
-				info.OnRefreshEnd();
+				continue;
+			}
+			for (int cd = (int)GuildBattleConst.eAbnormalStateCd.None + 1; cd < (int)GuildBattleConst.eAbnormalStateCd.Num; ++cd)
+			{
+				GuildBattleConst.eAbnormalStateCd state_cd = (GuildBattleConst.eAbnormalStateCd)cd;
+				info.m_Chip.AddChipAbnormalEffectCd(IsAbnormalStatePlay(info, state_cd), state_cd);
 			}
 		}
+	}
+
+	// 盤上で生きているユニットの状態異常だけ出す
+	private bool IsAbnormalStatePlay(GuildBattleUnitInfo info, GuildBattleConst.eAbnormalStateCd state_cd)
+	{
+		return info.m_BattleUnit.IsPlacementEnabled() && !info.IsDeath() && info.m_BattleUnit.IsAbnormalState(state_cd);
 	}
 
 	private GuildBattleUnitInfo CreateUnitInfo(GuildBattleUnitList unit)
@@ -602,23 +633,6 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 		}
 		return info;
 	}
-
-	private void RebuildGuildUnits()
-	{
-		for (int i = 0; i < m_GuildList.Count; ++i)
-		{
-			Guild guild = m_GuildList[i];
-			guild.ClearUnit();
-			for (int j = 0; j < m_UnitList.Count; ++j)
-			{
-				if (m_UnitList[j].m_nTrnGuildId == guild.m_nGuildId)
-				{
-					guild.AddUnit(m_UnitList[j]);
-				}
-			}
-			guild.OnThipNoSort();
-		}
-	}
 	#endregion
 
 	#region message
@@ -631,7 +645,7 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 	/// <summary>
 	/// 登録された画面へメッセージを送る
 	/// </summary>
-	public void OnSendMessage(eMessage message, object param)
+	public void OnSendMessage(eMessage message, object param = null)
 	{
 		OnUpdateOperationTime();
 		if (m_SendCallbackMessage != null)
@@ -791,8 +805,8 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 
 	public int GetGuilManaPoint()
 	{
-		Guild guild = GetGuildIdToGuild(m_lMyGuildId);
-		return (guild != null) ? guild.m_nGuilManaPoint : 0;
+		GuildBattleRoomList room;
+		return m_dicRoomList.TryGetValue(m_lMyGuildId, out room) ? room.m_nGuilManaPoint : 0;
 	}
 
 	public Color GetMyTeamColor()		{ return UtilColor.DeepSkyBlue; }

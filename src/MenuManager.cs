@@ -1272,13 +1272,14 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 	}
 
 	/// <summary>ユニットの絞り込み（selectedは選ばれている項目）</summary>
-	public int ShowFilterSortUnitDialog(DialogCallback callback, bool[] selected)
+	public FilterSortDialog ShowFilterSortUnitDialog(DialogCallback callback, bool[] selected)
 	{
 		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
 		entity.title = TextGetter.Get("PopupTitle_Filter");
 		entity.exParam = selected;
 		entity.btnFunc = callback;
-		return ShowPopup(eDialogType.FilterSortUnit, entity);
+		// 呼び出し元は開いたダイアログから選択状態を読む
+		return GetPopupInstance(ShowPopup(eDialogType.FilterSortUnit, entity)) as FilterSortDialog;
 	}
 	/// <summary>ギルドバトルのミッション</summary>
 	public int ShowGuildBattleMissionDialog(int progress, System.Action<int> callback, GuildBattleConst.eMissionList missionNum, System.Action finishMissionCallback)

@@ -50,7 +50,7 @@ public class NetworkAPI_GuildSendChat : NetworkAPI_Base
 	/// Full form of the chat request; trn_guild_id defaults to 0, meaning no guild is forced by the
 	/// caller.
 	/// </summary>
-	public void Run( string message, long last_guild_chat_id, bool shout_flag, bool isShowIndicator, Action<NetworkAPI_Base> onCallback,long trn_guild_id=0,long trn_guild_id2=0 )
+	public void Run( string message, long last_guild_chat_id, bool shout_flag, bool isShowIndicator, Action<NetworkAPI_Base> onCallback = null,long trn_guild_id=0,long trn_guild_id2=0 )
 	{
 		//POST
 		Hashtable param = new Hashtable();

@@ -54,7 +54,7 @@ public class NetworkAPI_UserRegist : NetworkAPI_Base
         base.OnError(resData);
     }
 
-    public void Run(string user_name, Action<NetworkAPI_Base> onSuccess, Action<NetworkAPI_Base> onError, bool skip = false)
+    public void Run(string user_name, Action<NetworkAPI_Base> onSuccess, Action<NetworkAPI_Base> onError = null, bool skip = false)
     {
 		m_IsSkip = skip;
 

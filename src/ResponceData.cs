@@ -43,6 +43,13 @@ public class ResponceDataGuildCreate
 
 public class GuildCorpsData
 {
+    /// <summary>特別なプリセットナンバー</summary>
+    public enum ePresetNoType
+    {
+        NowFormation = 0,   // 現在の編成（フロントライン隊）
+        Temp = 99,          // レンタル戦力
+    }
+
     /// <summary>
     /// Instances are made only through Parse.
     /// </summary>

@@ -63,7 +63,7 @@ public class SelectPartnerUserSelectItem : MonoBehaviour {
 	/// </summary>
 	/// <param name="tapCallback"></param>
 	/// <param name="longTapCallback"></param>
-	public void SetCallback(System.Action<object> tapCallback, System.Action<UserSearchData> longTapCallback)
+	public void SetCallback(System.Action<object> tapCallback, System.Action<UserSearchData> longTapCallback = null)
 	{
 		m_tapCallback = tapCallback;
 		m_longTapCallback = longTapCallback;

@@ -65,10 +65,10 @@ public class SingleBattleLogMenu : OokamiBaseMenu
     void Awake()
     {
         SetScreenNo(SceneManager.eScreenState.SingleBattleLogMenu);
-        m_PreLoadList.Add(GetScreenNo());
+        m_PreLoadList.Add(m_ScreenNo);
         // The stamp list screen is preloaded so the stamp and fixed-phrase dialogs can be opened
         // from this panel.
-        m_PreLoadList.Add((int)PartsMenu.MenuState.GUILD_CHAT_STAMP_LIST);      // チャットのコールバック用
+        m_PreLoadList.Add((int)SceneManager.eScreenState.GuildMenuChatStampSetupMenu);      // チャットのコールバック用
 
         // Messages from GuildBattleManager arrive in OnReciveMessage for as long as this callback
         // stays registered.

@@ -77,8 +77,8 @@ public class SingleBattlePartnerSelectMenu : OokamiBaseMenu
 		SetScreenNo( SceneManager.eScreenState.SingleBattlePartnerSelectMenu );
 		
 		m_PreLoadList.Add( m_ScreenNo );
-		m_PreLoadList.Add( (int)SceneManager.eScreenState.ScreenSelectCommon );
-		m_PreLoadList.Add( (int)SceneManager.eScreenState.CorpsDetail );
+		m_PreLoadList.Add( (int)SceneManager.eScreenState.QuestFrontLineAreaMenu );
+		m_PreLoadList.Add( (int)SceneManager.eScreenState.UnitDetailMenu );
 		
 		// フッター分の位置移動
 		m_bottomLayout.transform.localPosition = new Vector3( 0.0f, -(SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetClippingSize().y - SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetClippingSize().w) );

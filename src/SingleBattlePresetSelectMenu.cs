@@ -383,7 +383,7 @@ public class SingleBattlePresetSelectMenu : OokamiBaseMenu
 		//部隊データ
 		List<GuildMenuCorpsPresetCorpGridItem.InitData> PresetInitDatas = new List<GuildMenuCorpsPresetCorpGridItem.InitData>();
 		// One entry per corps type in enum order; a type without a case gets a null unit array.
-		for (int i = 0; i < (int)GuildDataManager.eCorpsType.Max; i++)
+		for (int i = 0; i < (int)GuildDataManager.eCorpsType.Num; i++)
 		{
 			UserUnitListData[] tmpUserUnitData = null;
 			switch ((GuildDataManager.eCorpsType)i)

@@ -33,8 +33,7 @@ namespace GameServer
 		/// <summary>Base URL (http://127.0.0.1:PORT/) while running, else null.</summary>
 		public string BaseUrl { get; private set; }
 
-		/// <summary>Parameters of the last API request, by path (tests read what the client sent).</summary>
-		public readonly Dictionary<string, Dictionary<string, string>> LastRequest = new Dictionary<string, Dictionary<string, string>>();
+		readonly Dictionary<string, Dictionary<string, string>> m_LastRequest = new Dictionary<string, Dictionary<string, string>>();
 
 		/// <summary>dataDir: the data folder; by default stubs/GameServer/data of the checkout that holds the program.</summary>
 		public StandInServer(string dataDir = null)
@@ -68,6 +67,16 @@ namespace GameServer
 			m_Listener.Start();
 			Task.Run(() => Loop(m_Listener));
 			return BaseUrl;
+		}
+
+		/// <summary>The parameters of the last request to an API path (e.g. "user/login"), or null: what the client sent.</summary>
+		public Dictionary<string, string> GetLastRequest(string path)
+		{
+			lock (m_LastRequest)
+			{
+				Dictionary<string, string> param;
+				return m_LastRequest.TryGetValue(path, out param) ? new Dictionary<string, string>(param) : null;
+			}
 		}
 
 		public void Stop()
@@ -104,7 +113,7 @@ namespace GameServer
 			bool isApi = p != null || ctx.Request.HttpMethod == "POST";
 			if (isApi)
 			{
-				lock (LastRequest) LastRequest[path] = param;
+				lock (m_LastRequest) m_LastRequest[path] = param;
 			}
 
 			string file = DataFile(path);

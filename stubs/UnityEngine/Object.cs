@@ -36,6 +36,7 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { EngineHost.ScheduleDestroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { EngineHost.ScheduleDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj); }
+		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { EngineHost.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target) { EngineHost.KeepOnLoad(target); }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)EngineHost.Instantiate(original, null, false, Vector3.zero, Quaternion.identity); }
