@@ -272,7 +272,7 @@ public class GardenMenu : OokamiBaseMenu
         {
             // サーバーに通信
             NetworkAPI_TutorialActionStep api = new NetworkAPI_TutorialActionStep();
-            api.Run((uint)NetworkAPI_TutorialActionStep.eStepCode.GardenTutorialStart);
+            api.Run(11, false);
             // The index is reset to 0 and m_isNextTutorial is set to true so that the following
             // CallbackNextTutorial call starts at step 01 rather than returning early.
             m_TutorialIndex = 0;

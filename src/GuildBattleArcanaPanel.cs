@@ -134,7 +134,7 @@ public class GuildBattleArcanaPanel : MonoBehaviour
 	{
 		for (int bi = 0; bi < m_CenterRoots.Length; bi++)
 		{
-			GuildBattleConst.eBitStatus bit = ((bi == 0) ? GuildBattleConst.eBitStatus.USE_NORMAL_ARCANA : GuildBattleConst.eBitStatus.USE_SUPPORT_ARCANA);
+			GuildBattleConst.eBitStatus bit = ((bi == 0) ? GuildBattleConst.eBitStatus.ArcanaUseRegularMask : GuildBattleConst.eBitStatus.ArcanaUseSupportMask);
 			List<GuildBattleArcanaList> use_arcana_list = (m_info != null) ? SingletonMonoBehaviour<GuildBattleManager>.Instance.GetArcanaDicList(m_info.m_nUsrUserId, bit) : SingletonMonoBehaviour<GuildBattleManager>.Instance.GetArcanaList(bit);
 			List<ICenterItem.stCenterItem> initItem = new List<ICenterItem.stCenterItem>();
 			// Pages hold up to four cards each, rounded up: 9 cards give (9-1)/4+1 = 3 pages. An

@@ -533,7 +533,7 @@ public class GuildBattleChatMessagePoolGenerator : MonoBehaviour
 					SetupArcanaSuportBalloonIcon( false, info, m_dicArcanaUnitIcon[usr_user_id] );
 				}
 				// アイコから消す
-				bool is_force_support = info.IsSupport();
+				is_force_support = info.IsSupport();
 				GuildBattleUnitInfo setInfo = info;
 				// On end, only icons not attached to a map chip are released from their slot.
 				this.SetupSupportBalloonIcon(false, m_dicUnitIcon[usr_user_id] , true , null, is_force_support, setInfo);

@@ -272,7 +272,7 @@ public class GuildBattleChipGimmick : GuildBattleChip
                             if (data != null)
                             {
                                 MasterGimmick.MasterGimmickData gimmickdata = MasterGimmick.Get(data.mst_fl_gimmick_id.ToString());
-                                if (gimmickdata != null && gimmickdata.gimmick_cd == (int)OokamiConst.eGimmickCd.SPECIAL)
+                                if (gimmickdata != null && gimmickdata.gimmick_cd == (int)GuildBattleConst.eGimmickCd.Special)
                                 {
                                     // support_effect above 10000 plays the up sound and below it
                                     // the down sound. Exactly 10000 plays nothing. The break

@@ -23,7 +23,7 @@ public class GuildBattleChipObject : GuildBattleChip
     public override void SetParameter(int reinforcement_num, bool isMyReinforcement, int icon_size, GuildBattleUnitInfo unit, bool isMoveCheck = true)
     {
         // While the battle is in PRECOMPLETE, the chip keeps whatever it showed last.
-        if (GuildBattleManager.Instance.GetBattleStatusCd() == (int)OokamiConst.eGuildBattleStatusCd.PRECOMPLETE)
+        if (GuildBattleManager.Instance.GetBattleStatusCd() == (int)GuildBattleConst.eBattleStatusCd.BattleEndCalc)
         {
             return;
         }

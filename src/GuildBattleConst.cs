@@ -309,7 +309,50 @@ public static class GuildBattleConst
         ArcanaUseRegularMask= (Regular),
         ArcanaUseSupportMask= (Reinforcement | Interference),
         ArcanaUseCorpsFootholdMask = (Regular | Foothold),
-        Corps               = ( Regular | Support | Reinforcement | Interference )
+        Corps               = ( Regular | Support | Reinforcement | Interference ),
+        AreResistanceMask   = ( AreReinforcement | AreInterference ),    // 増援・妨害のいる印
+    }
+
+    /// <summary>
+    /// ミッション用ユニットの bit_status（eBitStatus の組み合わせ）
+    /// </summary>
+    public enum eBitType
+    {
+        Friend              = eBitStatus.Regular,                                   // 強襲：前線に出た
+        Dead                = eBitStatus.Support,                                   // 撤退・待機（盤外）
+        Help                = eBitStatus.Reinforcement,                             // 掩護中
+        EnemyHelp           = eBitStatus.Interference,                              // 妨害中
+        EnemyHelpCenceled   = eBitStatus.Support,                                   // 妨害の解除（盤外）
+        EnemyNext           = eBitStatus.Regular | eBitStatus.AttackMarker,         // 攻撃対象の表示
+        CantArcana          = eBitStatus.Regular | eBitStatus.InterferenceMarker,   // 妨害対象の表示
+        StormFailure        = eBitStatus.Regular,                                   // 逆撃された強襲
+    }
+
+    /// <summary>
+    /// 応援要請（want_cd）
+    /// </summary>
+    public enum eWantCd
+    {
+        None                = 0,
+        HELP                = 1,    // 応援要請中
+    }
+
+    /// <summary>
+    /// バトルのイベント（battle_cd / battle_status_cd に入る値）
+    /// </summary>
+    public enum eBattleEventParam
+    {
+        Loss                = 12,   // 敗北
+        ChapterInterval2    = 40,   // 章の作戦タイム2
+        ChapterBoss         = 41,   // 章のボス戦
+    }
+
+    /// <summary>
+    /// ギルドバトルの種類（battle_cd）
+    /// </summary>
+    public enum eGuildBattleMode
+    {
+        StartThird          = 3,    // 最初のバトルチュートリアル
     }
 
     /// <summary>

@@ -122,14 +122,14 @@ public class GuildBattleEffectChainAttackController
         while( m_fWorkTime >= 0.01f )
         {
 			var se_list = new eSeId[] {
-				eSeId.btl269,
-				eSeId.btl270,
-				eSeId.btl271,
-				eSeId.btl272,
-				eSeId.btl273,
-				eSeId.btl274,
-				eSeId.btl275,
-				eSeId.btl276,
+				eSeId.GuildBattle_GB_Battle_New_Chain01,
+				eSeId.GuildBattle_GB_Battle_New_Chain02,
+				eSeId.GuildBattle_GB_Battle_New_Chain03,
+				eSeId.GuildBattle_GB_Battle_New_Chain04,
+				eSeId.GuildBattle_GB_Battle_New_Chain05,
+				eSeId.GuildBattle_GB_Battle_New_Chain06,
+				eSeId.GuildBattle_GB_Battle_New_Chain07,
+				eSeId.GuildBattle_GB_Battle_New_Chain08,
 			};
 
             m_fLocalTime -= 0.01f;//!< 10msec
@@ -263,7 +263,7 @@ public class GuildBattleEffectChainAttackController
         for (int i = 0; i < this.m_lActivityList.Count; i++)
         {
             GuildBattleActivityList act = this.m_lActivityList[i];
-            PoolObject obj2 = SingletonMonoBehaviour<GuildBattleEffectManager>.Instance.PlayTailPoolEffect(new GuildBattleManager.stMessageDamage((i==0) ? GuildBattleConst.eDamageKind.eDamageChainAttack_TRAIL : GuildBattleConst.eDamageKind.eDamageChainAttack_TRAIL_VISTIM, 0, act, num));
+            PoolObject obj2 = SingletonMonoBehaviour<GuildBattleEffectManager>.Instance.PlayTailPoolEffect(new GuildBattleManager.stMessageDamage((i==0) ? GuildBattleConst.eDamageKind.ChainAttack : GuildBattleConst.eDamageKind.ChainAttack, 0, act, num));
             // The first trail that is returned is tracked and locked, so the pool cannot recycle
             // it while its end is being polled.
             if (this.m_effTrailPoolObj == null)

@@ -937,10 +937,10 @@ public class GuildBattleEffectManager : SingletonMonoBehaviour<GuildBattleEffect
 			PoolObject vanish = GetGenerator( eGeneratorType.AppearBlock ).GetUseObject();
 			
 			GuildBattleEffectTrailVanishPoolComponent.InitData comData = new GuildBattleEffectTrailVanishPoolComponent.InitData( trail, vanish );
-			PoolObject obj = GetGenerator( eGeneratorType.TrailVanishAndBlock ).GetUseObject();
+			PoolObject comObj = GetGenerator( eGeneratorType.TrailVanishAndBlock ).GetUseObject();
 			GameObject gameObj = SingletonMonoBehaviour<GuildBattleManager>.Instance.GetMapChip( damage.thip_no ).gameObject;
-			obj.StartUse( comData, Vector3.zero, gameObj );
-			return obj;
+			comObj.StartUse( comData, Vector3.zero, gameObj );
+			return comObj;
 		}
 		
 		eGeneratorType type;
@@ -973,7 +973,7 @@ public class GuildBattleEffectManager : SingletonMonoBehaviour<GuildBattleEffect
 				
 				// A negative target user id selects the enemy attack sound. Any other id selects
 				// the player attack sound.
-				seId = (damage.target_usr_user_id < 0) ? eSeId.GuildBattle_fl_se_006_enemy_normal_attack : eSeId.GuildBattle_fl_se_002_player_normal_attack;
+				seId = (damage.target_usr_user_id < 0) ? eSeId.GuildBattle_GB_Battle_Attack2 : eSeId.GuildBattle_GB_Battle_Attack1;
 				break;
 			case GuildBattleConst.eDamageKind.FromOtherOwnAttack:
 			case GuildBattleConst.eDamageKind.FromOtherOtherAttack:
@@ -1022,7 +1022,7 @@ public class GuildBattleEffectManager : SingletonMonoBehaviour<GuildBattleEffect
 	/*----------------------------------------------------------------------------------------------*/
 	public void PlayHitEffect( GuildBattleManager.stMessageDamage damage_message )
 	{
-		if( damage_message.damage_kind == GuildBattleConst.eDamageKind.NONE )
+		if( damage_message.damage_kind == GuildBattleConst.eDamageKind.None )
 		{
 			return;
 		}

@@ -62,18 +62,12 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 	/// </summary>
 	public static class eBattleCd
 	{
-		public const int Battle			= 1;		// 合戦（作戦中）
+		public const int Battle			= 11;		// 観戦（作戦中の表示）
 	}
 
 	public static class BattleCd
 	{
-		public const int POST_PROC_BATCH	= 11;	// 後処理バッチ中
-	}
-
-	public enum eBattleEventParam
-	{
-		None	= 0,
-		Loss	= 12,		// 敗北
+		public const int POST_PROC_BATCH	= eBattleCd.Battle;
 	}
 
 	/// <summary>
@@ -152,6 +146,19 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 		public uint							activity_bit_status;
 		public bool							last_damage;
 
+		/// <summary>
+		/// ダメージが無ければミスの演出にする
+		/// </summary>
+		public void DamageMissChange()
+		{
+			if (damage != 0)
+			{
+				return;
+			}
+			damage_kind = (damage_kind == GuildBattleConst.eDamageKind.ArcanaAttack || damage_kind == GuildBattleConst.eDamageKind.ArcanaCannon)
+				? GuildBattleConst.eDamageKind.ArcanaMiss : GuildBattleConst.eDamageKind.AttackMiss;
+		}
+
 		public bool IsInterference()
 		{
 			return Util.IsBit(activity_bit_status, (uint)GuildBattleConst.eActivityBitStatus.Interference);
@@ -199,7 +206,6 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 	public bool										isStatusDetailVisible		{ get; set; }
 
 	private bool									m_isInitializeEnd;
-	private bool									m_isSingleBattle;
 	private bool									m_isRaidBattle;
 	private bool									m_isReverseMap;
 	private BattleMissionInfo						m_BattleMissionInfo			= new BattleMissionInfo(false, GuildBattleConst.eMissionList.ElementaryFirst);
@@ -350,8 +356,6 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 		m_nBattleCd				= DataGetter.GetDictDataIntZ(dic, "battle_cd");
 		m_fConectIntervalTime	= DataGetter.GetDictData<float>(dic, "conect_interval_time", true);
 		m_strBattleCastleSingleImg = dic.ContainsKey("battle_castle_single_img") ? DataGetter.GetDictData<string>(dic, "battle_castle_single_img") : string.Empty;
-		m_isSingleBattle		= DataGetter.GetDictDataIntZ(dic, "single_battle_flag") == 1;
-		m_isRaidBattle			= DataGetter.GetDictDataIntZ(dic, "raid_battle_flag") == 1;
 	}
 	#endregion
 
@@ -366,15 +370,6 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 			return;
 		}
 		UpdateData(api_base.responce.GetResult());
-	}
-
-	/// <summary>
-	/// ミッションの情報で更新（ミッション進行で作ったバトル情報を読む）
-	/// </summary>
-	public void UpdateData(BattleMissionInfo mission_info)
-	{
-		m_BattleMissionInfo = mission_info;
-		UpdateData(GuildBattleMissionDataCreator.GetDataBattleInfo(mission_info));
 	}
 
 	/// <summary>
@@ -662,7 +657,7 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 
 	#region state
 	public bool IsInitializeEnd()			{ return m_isInitializeEnd; }
-	public bool IsSingleBattle()			{ return m_isSingleBattle; }
+	public bool IsSingleBattle()			{ return SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene is SingleBattleScene; }
 	public bool IsRaidBattle()				{ return m_isRaidBattle; }
 	public bool IsReverseMap()				{ return m_isReverseMap; }
 	public BattleMissionInfo GetBattleMissionInfo()	{ return m_BattleMissionInfo; }

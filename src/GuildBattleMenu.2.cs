@@ -596,12 +596,12 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 				return;
 			}
 		}
-		// A unit on the map (chip number 0 or more) withdraws: Retreat for a regular unit, BackOut
+		// A unit on the map (chip number 0 or more) withdraws: Withdrawal for a regular unit, SupportCancel
 		// otherwise. A support unit off the map is offered Stormed. Any other unit off the map
 		// gets no dialog.
 		if(myUnit.m_nThipNo >= 0)
 		{
-			GuildBattleConst.eActCd act_cd = (myUnit.IsRegular() == true ? GuildBattleConst.eActCd.Retreat : GuildBattleConst.eActCd.BackOut);
+			GuildBattleConst.eActCd act_cd = (myUnit.IsRegular() == true ? GuildBattleConst.eActCd.Withdrawal : GuildBattleConst.eActCd.SupportCancel);
 			SingletonMonoBehaviour<MenuManager>.Instance.ShowGuildBattleActConfirmationDialog(act_cd, 
 				(result) =>
 				{

@@ -147,7 +147,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 			GuildBattleMapChip			battle_map_chip		= SingletonMonoBehaviour<GuildBattleManager>.Instance.GetMapChip( battle_chip.GetMapChipId() );
 			if( unit_parameter.m_nAbnormalStateCds != null && battle_map_chip != null )
 			{
-				for( int state_cd=0; state_cd < (int)GuildBattleConst.eAbnormalStateCd.Max; ++state_cd )
+				for( int state_cd=0; state_cd < (int)GuildBattleConst.eAbnormalStateCd.Num; ++state_cd )
 				{
 					// During an interval every status effect on the chip is cleared; this check
 					// runs once per status code, so the result is the same each pass.
@@ -176,7 +176,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 			}
 			else if( ( null != battle_map_chip.m_lMapChipEffectCds ) && ( 0 < battle_map_chip.m_lMapChipEffectCds.Count ) )
 			{
-				for( int j=0; j < (int)GuildBattleConst.eAbnormalStateCd.Max; ++j )
+				for( int j=0; j < (int)GuildBattleConst.eAbnormalStateCd.Num; ++j )
 				{
 					bool					flag_cd_bit				= battle_map_chip.IsHaveMapChipEffectCd(j);
 					bool					map_chip_have_bit		= battle_map_chip.HaveAbnormalStateObject((GuildBattleConst.eAbnormalStateCd)j);
@@ -541,7 +541,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 	private void SearchAroundChainUsrUserId( ref Dictionary<long, long> result_flg, GuildBattleUnitList target_unit, List<GuildBattleUnitList> unit_list, ref bool footholdChain )
 	{
 		// No chain is built after a loss or outside either team's turn, so result_flg stays empty.
-		if( SingletonMonoBehaviour<GuildBattleManager>.Instance.GetBattleCd() == ( int )GuildBattleManager.eBattleEventParam.Loss )
+		if( SingletonMonoBehaviour<GuildBattleManager>.Instance.GetBattleCd() == ( int )GuildBattleConst.eBattleEventParam.Loss )
 		{
 			return;
 		}
@@ -939,7 +939,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 		m_fRunBattleInfoApiTime			= SingletonMonoBehaviour<GuildBattleManager>.Instance.GetConectIntervalTime();
 		if( m_BattleInfoApi != null )
 		{
-			m_BattleInfoApi.Run( GetMyGuildId(), SingletonMonoBehaviour<GuildBattleManager>.Instance.GetLastUpdateTime(), OnApiCallbackToBattleInfo );
+			m_BattleInfoApi.Run( GetMyGuildId(), SingletonMonoBehaviour<GuildBattleManager>.Instance.GetLastUpdateTime(), ( api_base ) => OnApiCallbackToBattleInfo( api_base ) );
 		}
 	}
 

@@ -220,8 +220,8 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 
 				// 通常アタック、かつアタッカースキル発動時の遷移演出指定。
 				ChangeState( ( activity_list[0].m_nChain >= 2 && isChain ) 
-							? GuildBattleMenu.eState.NormalAtkAttacker 
-							: GuildBattleMenu.eState.NormalAtk
+							? GuildBattleMenu.eState.BattleChainAttack 
+							: GuildBattleMenu.eState.BattleNormalAttack
 				);
 
 				break;
@@ -423,8 +423,8 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 
 			// 攻撃側か防衛側か自身の陣地か
 			GuildBattleConst.eDamageKind eDamageKind = 
-					_df_usr_user_id == my_usr_id ? GuildBattleConst.eDamageKind.My_Territory :
-					_at_usr_user_id == my_usr_id ? GuildBattleConst.eDamageKind.My_Attack : GuildBattleConst.eDamageKind.Enemy_Attack;
+					_df_usr_user_id == my_usr_id ? GuildBattleConst.eDamageKind.FromOtherOwnAttack :
+					_at_usr_user_id == my_usr_id ? GuildBattleConst.eDamageKind.FromOwnOtherAttack : GuildBattleConst.eDamageKind.FromOtherOtherAttack;
 
 			GetEffectMan().PlayTailPoolEffect(
 				new GuildBattleManager.stMessageDamage(
@@ -857,70 +857,4 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 
 		return ret;
 	}
-
-
-    /// <summary>
-    /// ドラゴンの間用の情報読み込み
-    /// </summary>
-    IEnumerator LoadMission( BattleMissionInfo mission_info )
-    {
-        // Polls once a frame until account data is current, starting the updater only if it has
-        // not started yet.
-        while (UserDataAdmin.Instance.GetCurrnetAccountStatus() != UserDataAdmin.AccountStatus.UpToDate)
-        {
-            // ローカルデータのダウンロード状態
-            AccountDataUpdater adu = SingletonMonoBehaviour<AccountDataUpdater>.Instance;
-
-            // ダウンロードが必要なものがマスタデータ1種類でもある場合
-            if (adu.GetProgressState() == AccountDataUpdater.ProgressStatus.NotStarted)
-            {
-                // マスタデータダウンロードを開始させる。
-                adu.Start();
-            }
-            yield return null;
-        }
-
-		MapChipManager mapchip_manager = SingletonMonoBehaviour<MapChipManager>.Instance;
-
-		// Models must be loaded before units are placed.
-		yield return StartCoroutine(mapchip_manager.WaitForLoadRequestedModels());
-
-        // ユニットの設置
-        Dictionary<int, GuildBattleUnitList> dic = new Dictionary<int, GuildBattleUnitList>();
-
-        for (int i = 0; i < mission_info.m_vGuildUnits.Count; i++)
-        {
-            GuildBattleUnitList list = new GuildBattleUnitList();
-            list.m_eUnitType = GuildBattleConst.eMapChipType.Unit;
-            list.m_nUsrUserId = mission_info.m_vGuildUnits[i].m_usr_user_id;
-            list.m_nThipNo = mission_info.m_vGuildUnits[i].m_thip_no;
-            list.m_isDefenceBonus = mission_info.m_vGuildUnits[i].m_guild_unit_data.m_def_bonus;
-            list.m_nHp = mission_info.m_vGuildUnits[i].m_guild_unit_data.m_cur_hp;
-            list.m_nMaxHp = mission_info.m_vGuildUnits[i].m_guild_unit_data.m_hp;
-            // Keyed by user id; a duplicate id in the mission data throws here.
-            dic.Add(list.m_nUsrUserId, list);
-        }
-        SingletonMonoBehaviour<GuildBattleManager>.Instance.GetBattleMissionInfo().m_dicUnitList = dic;
-
-        Dictionary<int, eBuffStatus> dicAllBonus = new Dictionary<int, eBuffStatus>();
-        // Reads the first four guild units by index, so the mission must hold at least four or
-        // this throws; the bonus map is keyed 0 to 3.
-        for (int i = 0; i < 4; i++)
-        {
-            eBuffStatus status = eBuffStatus.None;
-            status |= mission_info.m_vGuildUnits[i].m_guild_unit_data.m_battle_stat_bonus_atk == 1 ? eBuffStatus.AtkBuff : eBuffStatus.None;
-            status |= mission_info.m_vGuildUnits[i].m_guild_unit_data.m_battle_stat_bonus_def == 1 ? eBuffStatus.DefBuff : eBuffStatus.None;
-            status |= mission_info.m_vGuildUnits[i].m_guild_unit_data.m_battle_stat_bonus_all == 1 ? eBuffStatus.AtkBuff : eBuffStatus.None;
-            dicAllBonus.Add(i, status);
-        }
-        SingletonMonoBehaviour<GuildBattleManager>.Instance.GetBattleMissionInfo().m_dicBonus = dicAllBonus;
-
-        // Map data is rebuilt before the mission data is applied.
-        SingletonMonoBehaviour<GuildBattleManager>.Instance.UpdateMapData();
-        SingletonMonoBehaviour<GuildBattleManager>.Instance.UpdateData(mission_info);
-        yield return null;
-
-        // Default commands are enabled only after the mission is fully loaded.
-        enableDefaultCommandList = true;
-    }
 }

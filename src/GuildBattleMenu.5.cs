@@ -42,7 +42,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 					GuildBattleMissionDataCreator.InitTimeStamp(-24L);
 					mission_info.NextState();
 				}	break;
-			// The finish cases return at once and skip LoadMission. The next step comes from the
+			// The finish cases return at once and skip MissionManager_tutorial. The next step comes from the
 			// clear request's callback, not from the mission coroutine.
 			case GuildBattleConst.eMissionState.ElementaryFirstFinish:
 				{
@@ -303,7 +303,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 			case GuildBattleConst.eMissionState.BattleMission87:
 				{
 					// Holds this state for five callbacks. For example, counts 1 to 4 break and
-					// stay, and the fifth call moves on and resets the counter to 0. LoadMission
+					// stay, and the fifth call moves on and resets the counter to 0. MissionManager_tutorial
 					// still runs on every pass.
 					m_nTutorialOneStateCount++;
 					if (5 > m_nTutorialOneStateCount)
@@ -320,7 +320,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 		}
 
 		// タイミングよくコメントや指示を出すためにコルーチンにする
-		StartCoroutine(LoadMission(mission_info));
+		StartCoroutine(MissionManager_tutorial(mission_info));
 	}
 
 	// 遅延チャットメッセージ
@@ -649,9 +649,9 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 
 		m_Header.ChangeTurn(false, true);
 
-		// Waits one second only when coming straight from BattleInit. Otherwise it passes through
+		// Waits one second only when coming straight from Init. Otherwise it passes through
 		// on the first frame.
-		m_fLocalTime = m_StateCtrl.GetPrevState() == (int)eState.BattleInit ? 1.0f : 0;
+		m_fLocalTime = m_StateCtrl.GetPrevState() == (int)eState.Init ? 1.0f : 0;
 
 		// 最初のバトルチュートリアル
 		if (SingletonMonoBehaviour<GuildBattleManager>.Instance.GetBattleCd() == (int)GuildBattleConst.eGuildBattleMode.StartThird)
@@ -780,7 +780,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 		}
 		else
 		{
-			ChangeState(eState.BattleEnemyTurn);
+			ChangeState(eState.BattleEnemyTeamTurn);
 		}
 	}
 	// ---------------------------------------

@@ -174,10 +174,10 @@ public partial class GuildBattleMenu :  OokamiBaseMenu
 
 			if( nNewTimeDestroyNum == 1 ){
 				eDestructionKind = _Guild.m_nGuildId == lMyGuildId ? GuildBattleEffectManager.eIntervalDestructionKind.MyTeam_PartialDestruction
-				                                                   : GuildBattleEffectManager.eIntervalDestructionKind.OpponentTeam_PartialDestruction;
+				                                                   : GuildBattleEffectManager.eIntervalDestructionKind.EnemyTeam_PartialDestruction;
 			}else{
-				eDestructionKind = _Guild.m_nGuildId == lMyGuildId ? GuildBattleEffectManager.eIntervalDestructionKind.MyTeam_FullDestruction
-																   : GuildBattleEffectManager.eIntervalDestructionKind.OpponentTeam_FullDestruction;
+				eDestructionKind = _Guild.m_nGuildId == lMyGuildId ? GuildBattleEffectManager.eIntervalDestructionKind.MyTeam_CompleteDestruction
+																   : GuildBattleEffectManager.eIntervalDestructionKind.EnemyTeam_CompleteDestruction;
 			}
 			// Only the first guild with a change plays an effect, because the loop breaks after
 			// it. m_eEffectCtrlCheck stays None if no guild changed.

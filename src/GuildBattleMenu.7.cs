@@ -13,14 +13,13 @@ public partial class GuildBattleMenu : OokamiBaseMenu {
 		/// </summary>
 		private IEnumerator MissionManager_tutorial(BattleMissionInfo mission_info) {
 						// Polls once per frame while the battle is still in an opening status
-						// (mission open, placement mission open, start, placement mission
-						// enabled). If the status never leaves these four values, the step never
+						// (init, setup, start-prior wait, interval effect). If the status never leaves these four values, the step never
 						// runs. The state is read fresh on every check, so a change between frames
 						// is seen on the next frame.
-						while(m_StateCtrl.GetState() == (int)GuildBattleConst.eBattleStatus.MissionOpen
-							 || m_StateCtrl.GetState() == (int)GuildBattleConst.eBattleStatus.PlacementMissionOpen
-							 || m_StateCtrl.GetState() == (int)GuildBattleConst.eBattleStatus.Start
-							 || m_StateCtrl.GetState() == (int)GuildBattleConst.eBattleStatus.PlacementMissionEnabled
+						while(m_StateCtrl.GetState() == (int)eState.Init
+							 || m_StateCtrl.GetState() == (int)eState.BattleSetup
+							 || m_StateCtrl.GetState() == (int)eState.StartPriorWait
+							 || m_StateCtrl.GetState() == (int)eState.IntervalEffect
 						     ) {
 							yield return null;
 						}
@@ -536,7 +535,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu {
 										MessageSet(mission_info, -680);
 									}else {
 										yield return new WaitForSeconds(5.5f);
-										m_StateCtrl.ChangeState((int)GuildBattleConst.eBattleStatus.IntervalPlacementEnabled, false);
+										m_StateCtrl.ChangeState((int)eState.IntervalPlacementEnabled, false);
 										nextFlg = true;
 									}
 									break;
@@ -572,7 +571,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu {
 									// then yielded before the mission data is given the matching
 									// status code, so the two changes land on separate frames in
 									// this order.
-									m_StateCtrl.ChangeState((int)GuildBattleConst.eBattleStatus.IntervalPlacementEnabled, false);
+									m_StateCtrl.ChangeState((int)eState.IntervalPlacementEnabled, false);
 									yield return null;
 									GuildBattleMissionDataCreator.ChangeState(mission_info, GuildBattleConst.eBattleStatusCd.IntervalPlacementEnabled);
 									// Holds the step until the effect tracked by
@@ -742,7 +741,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu {
 										MessageSet(mission_info, -680);
 									}else {
 										yield return new WaitForSeconds(6);
-										m_StateCtrl.ChangeState((int)GuildBattleConst.eBattleStatus.IntervalPlacementEnabled, false);
+										m_StateCtrl.ChangeState((int)eState.IntervalPlacementEnabled, false);
 										yield return new WaitForSeconds(2);
 										nextFlg = true;
 									}

@@ -71,5 +71,8 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 
         ScreenTransitions,			// 画面遷移
         Error,						// エラーステート
+
+        Tutorial,					// チュートリアル中
+        TutorialWait,				// チュートリアルの待ち
     };
 }

@@ -23,7 +23,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 	#region member 
 
 	[SerializeField]
-	private UIButton[] m_btnDefaultBigCommands = new UIButton[(int)eButtonDefaultCommand.Max];
+	private UIButton[] m_btnDefaultBigCommands = new UIButton[(int)eButtonDefaultCommand.Num];
 	[SerializeField]
 	private GameObject[] m_rootFootholds = new GameObject[(int)GuildBattleManager.CONST_GUILD_MAX];
 	[SerializeField]
@@ -190,18 +190,18 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 		// phase has no handler. The controller starts in Init.
 		m_StateCtrl.Init( new StateObject[] {
 			new StateObject( (int)	eState.Init, 			StateBattleInitCtor, 					null, 						null),
-			new StateObject( (int)	eState.Setup, 		StateBattleSetupCotr, 					StateBattleSetupMain, 		StateBattleSetupDtor),
+			new StateObject( (int)	eState.BattleSetup, 		StateBattleSetupCotr, 					StateBattleSetupMain, 		StateBattleSetupDtor),
 			new StateObject( (int)	eState.StartPriorWait,StateBattleStartPriorWaitCtor, 			StateBattleStartPriorWaitMain, 				StateBattleStartPriorWaitDtor),
-			new StateObject( (int)	eState.TurnChange, 	StateBattleTurnChangeCtor, 				StateBattleTurnChangeMain, 	null),
-			new StateObject( (int)	eState.TurnJudge, 	null, 									StateBattleTurnJudgeMain, 	null),
-			new StateObject( (int)	eState.MyTeamTurn,	StateBattleMyTeamTurnCtor, 				StateBattleMyTeamTurnMain,	null),
-			new StateObject( (int)	eState.EnemyTurn,		StateBattleEnemyTurnCtor, 				StateBattleEnemyTurnMain,	null),
-			new StateObject( (int)	eState.NormalAttack, 	StateBattleBattleNormalAttackCtor, 		StateBattleBattleNormalAttackMain,StateBattleBattleNormalAttackDtor),
-			new StateObject( (int)	eState.ChainAttack, 	StateBattleBattleChainAttackCtor, 		StateBattleBattleChainAttackMain, null),
+			new StateObject( (int)	eState.BattleTurnChangeEffect, 	StateBattleTurnChangeCtor, 				StateBattleTurnChangeMain, 	null),
+			new StateObject( (int)	eState.BattleTurnJudge, 	null, 									StateBattleTurnJudgeMain, 	null),
+			new StateObject( (int)	eState.BattleMyTeamTurn,	StateBattleMyTeamTurnCtor, 				StateBattleMyTeamTurnMain,	null),
+			new StateObject( (int)	eState.BattleEnemyTeamTurn,		StateBattleEnemyTurnCtor, 				StateBattleEnemyTurnMain,	null),
+			new StateObject( (int)	eState.BattleNormalAttack, 	StateBattleBattleNormalAttackCtor, 		StateBattleBattleNormalAttackMain,StateBattleBattleNormalAttackDtor),
+			new StateObject( (int)	eState.BattleChainAttack, 	StateBattleBattleChainAttackCtor, 		StateBattleBattleChainAttackMain, null),
 			new StateObject( (int)	eState.BattleArcana,	StateBattleBattleArcanaCtor, 			StateBattleBattleArcanaMain,	StateBattleBattleArcanaDtor),
 			new StateObject( (int)	eState.IntervalEffect,StateBattleIntervalEffectCtor, 			StateBattleIntervalEffectMain, 	null),
-			new StateObject( (int)	eState.PlacementEnabled, StateIntervalPlacementEnabledCtor, 	StateIntervalPlacementEnabledMain, 	null),
-			new StateObject( (int)	eState.PlacementDisabled, StateIntervalPlacementDisasbledCtor, StateIntervalPlacementDisasbledMain, StateIntervalPlacementDisasbledDtor),
+			new StateObject( (int)	eState.IntervalPlacementEnabled, StateIntervalPlacementEnabledCtor, 	StateIntervalPlacementEnabledMain, 	null),
+			new StateObject( (int)	eState.IntervalPlacementDisasbled, StateIntervalPlacementDisasbledCtor, StateIntervalPlacementDisasbledMain, StateIntervalPlacementDisasbledDtor),
 			new StateObject( (int) 	eState.GameEndEffect,	StateBattleGameEndEffectCtor,			StateBattleGameEndEffectMain,	null),
 			new StateObject( (int)	eState.GameEnd,		StateBattleGameEndCtor,					StateBattleGameEndMain, null),
 			new StateObject( (int) 	eState.ScreenTransitions, StateScreenTransitionsCtor, 		null, 						null),
@@ -719,7 +719,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 
 				// Codes at or above Max have no handler slot, so they are skipped after
 				// AbnormalStatus has already been applied to them.
-				if ( (int)GuildBattleConst.eActivityList.Max <= ( int )activity.m_eActivityCd )
+				if ( (int)GuildBattleConst.eActivityCd.Num <= ( int )activity.m_eActivityCd )
 				{
 					continue;
 				}
@@ -901,13 +901,13 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 	UIButton GetButtonBig( eButtonDefaultCommand eKind )
 	{
 		// This is indexed by the command enum, so the serialized array needs
-		// eButtonDefaultCommand.Max entries.
+		// eButtonDefaultCommand.Num entries.
 		return m_btnDefaultBigCommands[ ( int ) eKind ];
 	}
 
 	void SetDefaultCommandEnabled( bool enabled )
 	{
-		for( int i = 0 ; i < ( int ) eButtonDefaultCommand.Max ; i++ )
+		for( int i = 0 ; i < ( int ) eButtonDefaultCommand.Num ; i++ )
 		{
 			GetButtonBig( ( eButtonDefaultCommand ) i ).isEnabled = enabled;
 		}

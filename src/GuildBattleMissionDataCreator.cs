@@ -1018,7 +1018,7 @@ public static class GuildBattleMissionDataCreator
 
 		//ここまで共通項目　バトル情報
 		dic["battle_round"] = SingletonMonoBehaviour<GuildBattleManager>.Instance.GetBattleRound();
-		dic["battle_status_cd"] = (int)GuildBattleConst.eBattleStatusCd.Combat;
+		dic["battle_status_cd"] = (int)GuildBattleConst.eBattleStatusCd.Battle;
 
 		// Mana is read before the header fields are set and written back unchanged, so the action
 		// cases below subtract from that value.
@@ -1368,7 +1368,7 @@ public static class GuildBattleMissionDataCreator
 			case GuildBattleConst.eActCd.IntervalVanguardEntry:
 			{
 				//特殊
-				dic["battle_status_cd"] = (int)GuildBattleConst.eBattleStatusCd.BattleIntervalVanguard;
+				dic["battle_status_cd"] = (int)GuildBattleConst.eBattleStatusCd.IntervalPlacementEnabled;
 				
 				var stormed_thip = 0;
 				// Same rule as the stormed case, with state 119 fixed to cell 28.
@@ -1643,7 +1643,7 @@ public static class GuildBattleMissionDataCreator
 
 		//ここまで共通項目　バトル情報
 		dic["battle_round"] = dic["battle_round"];
-		dic["battle_status_cd"] = (int)GuildBattleConst.eBattleStatusCd.Combat;
+		dic["battle_status_cd"] = (int)GuildBattleConst.eBattleStatusCd.Battle;
 		
 		var tmp_mana = (int)my_data["mana_point"];
 

@@ -330,10 +330,10 @@ public class GuildBattleStatusListPanel : OokamiBaseMenu
 		// && binds tighter than ||, so only the first tutorial-state test is tied to m_isMission.
 		// The other three states block the attack whenever the state matches and the selected
 		// unit's m_nThipNo differs from the listed value.
-		if( gbm.GetBattleMissionInfo().m_isMission && gbm.GetBattleMissionInfo().m_nState == (int)GuildBattleConst.eMissionState.OPEN_ALMANED_TUTO_BOSS_ATTACK_3 && m_SelectUnitInfo.m_nThipNo != 25
-			|| gbm.GetBattleMissionInfo().m_nState == (int)GuildBattleConst.eMissionState.OPEN_ALMANED_TUTO_BOSS_ATTACK_1 && m_SelectUnitInfo.m_nThipNo != 26
-			|| gbm.GetBattleMissionInfo().m_nState == (int)GuildBattleConst.eMissionState.OPEN_ALMANED_TUTO_BOSS_ATTACK_EX1 && m_SelectUnitInfo.m_nThipNo != 26
-			|| gbm.GetBattleMissionInfo().m_nState == (int)GuildBattleConst.eMissionState.OPEN_ALMANED_TUTO_BOSS_ATTACK_EX2 && m_SelectUnitInfo.m_nThipNo != 35 ){
+		if( gbm.GetBattleMissionInfo().m_isMission && gbm.GetBattleMissionInfo().m_nState == (int)GuildBattleConst.eMissionState.BattleMission96 && m_SelectUnitInfo.m_nThipNo != 25
+			|| gbm.GetBattleMissionInfo().m_nState == (int)GuildBattleConst.eMissionState.BattleMission103 && m_SelectUnitInfo.m_nThipNo != 26
+			|| gbm.GetBattleMissionInfo().m_nState == (int)GuildBattleConst.eMissionState.BattleMission112 && m_SelectUnitInfo.m_nThipNo != 26
+			|| gbm.GetBattleMissionInfo().m_nState == (int)GuildBattleConst.eMissionState.BattleMission143 && m_SelectUnitInfo.m_nThipNo != 35 ){
 			return;
 		}
 		// The tutorial tap count is advanced only after the action has passed its checks, before
@@ -352,10 +352,10 @@ public class GuildBattleStatusListPanel : OokamiBaseMenu
 	public void OnClickReinforcement()
 	{
 		GuildBattleManager gbm = SingletonMonoBehaviour<GuildBattleManager>.Instance;
-		// During a mission, support is accepted only in the ATTACK_0 tutorial state and only on a
+		// During a mission, support is accepted only in mission state 48 and only on a
 		// corps.
 		if(gbm.GetBattleMissionInfo().m_isMission){
-			if( gbm.GetBattleMissionInfo().m_nState != (int)GuildBattleConst.eMissionState.OPEN_ALMANED_TUTO_BOSS_ATTACK_0 || !m_SelectUnitInfo.IsCorps()){
+			if( gbm.GetBattleMissionInfo().m_nState != (int)GuildBattleConst.eMissionState.BattleMission48 || !m_SelectUnitInfo.IsCorps()){
 				return;
 			}
 		}
@@ -373,10 +373,10 @@ public class GuildBattleStatusListPanel : OokamiBaseMenu
 	public void OnClickInterference()
 	{
 		GuildBattleManager gbm = SingletonMonoBehaviour<GuildBattleManager>.Instance;
-		// During a mission, hindering is accepted only in the ATTACK_2 tutorial state and only on
+		// During a mission, hindering is accepted only in mission state 61 and only on
 		// a corps.
 		if(gbm.GetBattleMissionInfo().m_isMission){
-			if( gbm.GetBattleMissionInfo().m_nState != (int)GuildBattleConst.eMissionState.OPEN_ALMANED_TUTO_BOSS_ATTACK_2 || !m_SelectUnitInfo.IsCorps()){
+			if( gbm.GetBattleMissionInfo().m_nState != (int)GuildBattleConst.eMissionState.BattleMission61 || !m_SelectUnitInfo.IsCorps()){
 				return;
 			}
 		}

@@ -37,7 +37,7 @@ public class GuildBattleUnitInfo
             // parse, but only for my guild's units or units that are down.
             return (m_nPrevThipNo >= 0 &&
                 !IsReinforcement() &&
-                Util.IsBit(m_uPrevBitStatus, (uint)GuildBattleUnitList.eStatus.Reinforcement) == true &&
+                Util.IsBit(m_uPrevBitStatus, (uint)GuildBattleConst.eBitStatus.Reinforcement) == true &&
                 (GuildBattleManager.Instance.GetMyGuildId() == m_nTrnGuildId || IsDeath()));
         }
     }
@@ -50,7 +50,7 @@ public class GuildBattleUnitInfo
             // Fires when the interference bit was set on the last parse and is now cleared.
             return (m_nPrevThipNo >= 0 &&
                 !IsInterference() &&
-                Util.IsBit(m_uPrevBitStatus, (uint)GuildBattleUnitList.eStatus.Interference) == isNext);
+                Util.IsBit(m_uPrevBitStatus, (uint)GuildBattleConst.eBitStatus.Interference) == isNext);
         }
     }
 

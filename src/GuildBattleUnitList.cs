@@ -74,20 +74,20 @@ public class GuildBattleUnitList
 	// アクション終了時間
 	public DateTime m_ActionEndDate { get; private set; }
 
-	public bool IsCorps(){ return (m_nObjectCd == (int)OokamiConst.eObject.CORPS); }							// コープスならtrue 
-	public bool IsFoothold(){ return (m_nObjectCd == (int)OokamiConst.eObject.FOOTHOLD); }					// フォートレスならtrue
+	public bool IsCorps(){ return (m_nObjectCd == (int)GuildBattleConst.eObjectCd.Corps); }							// コープスならtrue 
+	public bool IsFoothold(){ return (m_nObjectCd == (int)GuildBattleConst.eObjectCd.Foothold); }					// フォートレスならtrue
 	public bool IsFootholdSingle(){ return IsFoothold() && m_lObjectId > 0; }								// フォートレス(拠点)で単体ならtrue
-	public bool IsGimmickFort(){ return (m_nObjectCd == (int)OokamiConst.eObject.GIMMICK_FORT); }			// 砦ギミックならtrue
-	public bool IsGimmickCorps(){ return (m_nObjectCd == (int)OokamiConst.eObject.GIMMICK_CORPS); }			// 部隊ギミックならtrue
-	public bool IsGimmickEtc(){ return (m_nObjectCd == (int)OokamiConst.eObject.GIMMICK_ETC); }				// その他ギミックならtrue
+	public bool IsGimmickFort(){ return (m_nObjectCd == (int)GuildBattleConst.eObjectCd.GimmickFort); }			// 砦ギミックならtrue
+	public bool IsGimmickCorps(){ return (m_nObjectCd == (int)GuildBattleConst.eObjectCd.GimmickCorps); }			// 部隊ギミックならtrue
+	public bool IsGimmickEtc(){ return (m_nObjectCd == (int)GuildBattleConst.eObjectCd.GimmickEtc); }				// その他ギミックならtrue
 	/// <summary>
 	/// Relies on the gimmick codes being contiguous from GIMMICK_FORT to GIMMICK_ETC.
 	/// </summary>
 	public bool IsGimmick()
 	{
 		return (
-			(int)OokamiConst.eObject.GIMMICK_FORT <= m_nObjectCd &&
-			m_nObjectCd <= (int)OokamiConst.eObject.GIMMICK_ETC
+			(int)GuildBattleConst.eObjectCd.GimmickFort <= m_nObjectCd &&
+			m_nObjectCd <= (int)GuildBattleConst.eObjectCd.GimmickEtc
 		);
 	}
 
@@ -119,7 +119,7 @@ public class GuildBattleUnitList
 	public bool	IsHelp()																					// 屋敷や部隊が依頼中ならtrue
 	{
 		// 応援要請中ならtrue
-		if( m_nWantCd == (int)OokamiConst.eWantCd.HELP )
+		if( m_nWantCd == (int)GuildBattleConst.eWantCd.HELP )
 		{
 			// アクション終了時間内ならtrue
 			return ( IsRegular() || IsFoothold() ) &&

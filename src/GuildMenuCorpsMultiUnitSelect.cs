@@ -480,7 +480,7 @@ public class GuildMenuCorpsMultiUnitSelect : OokamiBaseMenu
 			
 			// Cloned so choices in the dialog do not touch the stored filter until confirmed.
 			bool[] currentLastSelectIndex = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().FilterIndexArray.Clone() as bool[];
-			m_FilterDialog = SingletonMonoBehaviour<MenuManager>.Instance.ShowFilterSortUnitDialog(FilterDialogDelegate, currentLastSelectIndex);
+			m_FilterDialog = SingletonMonoBehaviour<MenuManager>.Instance.ShowFilterSortUnitDialog(i => FilterDialogDelegate(i), currentLastSelectIndex);
 		}
 	}
 

@@ -1689,7 +1689,7 @@ public class GuildMenuCorpsOrganization : OokamiBaseMenu
         OokamiSoundManager.PlaySeOk();
         // The dialog gets a clone, so the player's stored filter changes only when FIX is pressed.
         bool[] indexArray = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().FilterIndexArray.Clone() as bool[];
-        m_FilterDialog = SingletonMonoBehaviour<MenuManager>.Instance.ShowFilterSortUnitDialog(FilterDialogDelegate, indexArray);
+        m_FilterDialog = SingletonMonoBehaviour<MenuManager>.Instance.ShowFilterSortUnitDialog(i => FilterDialogDelegate(i), indexArray);
     }
 
     /// <summary>フィルターダイアログのコールバック.</summary>

@@ -78,10 +78,6 @@ public class QuestRankingMenu : OokamiBaseMenu {
 		SetScreenNo(SceneManager.eScreenState.QuestRankingMenu);
 		m_PreLoadList.Add(m_ScreenNo);
 
-		m_PreLoadList.Add((int)TutorialData.eFLAG_ID.QUEST_RANKING_TUTORIAL);
-		m_PreLoadList.Add((int)TutorialData.eFLAG_ID.CHECK_RANKING_OTHER_TOPPAGE);
-		m_PreLoadList.Add((int)TutorialData.eFLAG_ID.CHECK_RANKING_OTHER_FIRST);
-
 		for ( int i = 0; i < m_isInitArray.Length; i++ )
 		{
 			m_isInitArray[i] = true;

@@ -591,7 +591,6 @@ public class QuestResultRewardMenu : OokamiBaseMenu
 	/// </summary>
 	private void SetPreLoadList()
 	{
-		m_PreLoadList.Add((int)TutorialData.eFLAG_ID.QUEST_RESULT_TUTORIAL);
 	}
 
 	/// <summary>

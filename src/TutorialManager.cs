@@ -62,7 +62,7 @@ public class TutorialManager : SingletonMonoBehaviour<TutorialManager>
 
 	public enum TutorialActInfo
 	{
-		ACTION_CD_CORE			= 9,	// コア作成
+		ACTION_CD_CORE			= 22,	// コア作成（9 はユニット強化の 512 と重なるので避ける）
 		ACTION_CD_DEPOT			= 13,	// 倉庫
 		ACTION_CD_COMPLETE_TUTORIAL_ALL_MU = 16,	// アクセサリ一覧
 	}
@@ -119,8 +119,9 @@ public class TutorialManager : SingletonMonoBehaviour<TutorialManager>
 	#endregion
 
 	#region Field
-	/// <summary>チュートリアル中か</summary>
-	public bool IsTutorial { get; set; }
+	/// <summary>チュートリアル中か（終了ステップに達するか、外から落とすまではチュートリアル中）</summary>
+	public bool IsTutorial { get { return m_IsTutorial; } set { m_IsTutorial = value; } }
+	private bool m_IsTutorial = true;
 	/// <summary>チュートリアル進行ステップ</summary>
 	public int m_TutorialStateIndex = 0;
 	/// <summary>機能別チュートリアル・Tipsの完了ビット</summary>
@@ -133,11 +134,14 @@ public class TutorialManager : SingletonMonoBehaviour<TutorialManager>
 
 	#region Tutorial State
 	/// <summary>
-	/// 保存されているステップからチュートリアル中かを決め直す
+	/// 保存されているステップが終了なら、チュートリアル中を落とす。チュートリアル中かを返す
 	/// </summary>
 	public bool PlayTutorialState()
 	{
-		IsTutorial = m_TutorialStateIndex < (int)eTutorialState.TUTORIAL_END;
+		if (m_TutorialStateIndex >= (int)eTutorialState.TUTORIAL_END)
+		{
+			IsTutorial = false;
+		}
 		return IsTutorial;
 	}
 
