@@ -39,6 +39,8 @@ public class Guild
 	public float	m_fCheerRate			{ get { return m_RoomList.m_fCheerRate; } }
 
 	public long		m_nGuildId				{ get { return m_RoomList.m_nTrnGuildId; } }
+	public int		m_nHp					{ get { return SumFoothold( (u) => u.m_nHp ); } }		// 拠点HPの合計
+	public int		m_nDef					{ get { return SumFoothold( (u) => u.m_nDef ); } }		// 拠点DEFの合計
 	public string	m_strGuildName			{ get; private set; }
 	public string	m_strSpriteName			{ get; private set; }
 	public UIAtlas	m_uiAtlas				{ get; private set; }
@@ -249,5 +251,20 @@ public class Guild
 		}
 
 		return flag;
+	}
+
+	// 拠点ユニットの値の合計
+	private int SumFoothold( System.Func< GuildBattleUnitInfo, int > value )
+	{
+		int sum = 0;
+		for( int i = 0; i < m_lFootholdParam.Count; ++i )
+		{
+			GuildBattleUnitInfo uinfo = SingletonMonoBehaviour< GuildBattleManager >.Instance.GetUnitInfo( m_lFootholdParam[i].m_lUsrUserId );
+			if( uinfo != null )
+			{
+				sum += value( uinfo );
+			}
+		}
+		return sum;
 	}
 }

@@ -329,6 +329,17 @@ public static class GuildBattleConst
     }
 
     /// <summary>
+    /// ユニットのチームでの状態（eBitStatus のビット番号）
+    /// </summary>
+    public enum eTeamStatus
+    {
+        ManeuverCheck       = 0,    // 前線（Regular）
+        Stealth             = 2,    // 支援（Support）
+        SurrenderOk         = 3,    // 援軍（Reinforcement）
+        Surrender           = 5,    // 妨害（Interference）
+    }
+
+    /// <summary>
     /// 応援要請（want_cd）
     /// </summary>
     public enum eWantCd

@@ -364,10 +364,10 @@ public class GuildBattleIntervalUI : MonoBehaviour
 
     public void OnClickEntry()
     {
-        // While a mission is running, entry is blocked unless the mission popup is in its Close
-        // state.
+        // While a mission is running, entry is blocked except in the mission step that points at
+        // the entry button (118).
         if (GuildBattleManager.Instance.GetBattleMissionInfo().m_isMission == true &&
-            GuildBattleManager.Instance.GetBattleMissionInfo().m_nState != (int)GuildBattleMissionPopup.eState.Close)
+            GuildBattleManager.Instance.GetBattleMissionInfo().m_nState != (int)GuildBattleConst.eMissionState.BattleMission118)
             return;
 
         OokamiSoundManager.PlaySeOk(0);

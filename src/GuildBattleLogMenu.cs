@@ -69,7 +69,6 @@ public class GuildBattleLogMenu : OokamiBaseMenu {
 	{
 		SetScreenNo( SceneManager.eScreenState.GuildBattleLogMenu );
 		m_PreLoadList.Add( m_ScreenNo );
-		m_PreLoadList.Add( SceneManager.eScreenState.FillterdInputDialog );
 
 		SingletonMonoBehaviour<GuildBattleManager>.Instance.AddSendCallbackMessage( OnReciveMessage );
 	}

@@ -20,6 +20,8 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 
 	private const int CONST_DEFAULT_MAP_CELL_X		= 9;
 	private const int CONST_DEFAULT_MAP_CELL_Y		= 6;
+	private const float CONST_DEFAULT_CONECT_INTERVAL_TIME	= 2.0f;
+	private const string CONST_DEFAULT_BURST_USE_MANA_CSV	= "2,2,2,2,2,2,2,2";
 
 	public static int s_MapCellX2		= CONST_DEFAULT_MAP_CELL_X;		// マップの横マス数
 	public static int s_MapCellY2		= CONST_DEFAULT_MAP_CELL_Y;		// マップの縦マス数
@@ -206,7 +208,6 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 	public bool										isStatusDetailVisible		{ get; set; }
 
 	private bool									m_isInitializeEnd;
-	private bool									m_isRaidBattle;
 	private bool									m_isReverseMap;
 	private BattleMissionInfo						m_BattleMissionInfo			= new BattleMissionInfo(false, GuildBattleConst.eMissionList.ElementaryFirst);
 
@@ -214,7 +215,6 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 	private long									m_lMyUsrUserId;
 	private int										m_nMyLeaderUnitId;
 	private long									m_lActionGuildId;
-	private long									m_lBattleRoomId;
 
 	private int										m_nBattleCd;
 	private int										m_nBattleRound;
@@ -230,7 +230,6 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 	private long									m_lLastChatId;
 	private string									m_strBattleCastleSingleImg	= string.Empty;
 
-	private DateTime								m_StartDate;
 	private DateTime								m_EndDate;
 	private DateTime								m_IntervalEndDate;
 	private DateTime								m_TurnEndDate;
@@ -354,8 +353,23 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 		m_lMyGuildId			= DataGetter.GetDictData<long>(dic, "battle_trn_guild_id", true);
 		m_nMaxBattleTurn		= DataGetter.GetDictDataIntZ(dic, "battle_max_turn");
 		m_nBattleCd				= DataGetter.GetDictDataIntZ(dic, "battle_cd");
-		m_fConectIntervalTime	= DataGetter.GetDictData<float>(dic, "conect_interval_time", true);
-		m_strBattleCastleSingleImg = dic.ContainsKey("battle_castle_single_img") ? DataGetter.GetDictData<string>(dic, "battle_castle_single_img") : string.Empty;
+		// 通信間隔はミリ秒で届く（無ければ2秒）
+		m_fConectIntervalTime	= dic.ContainsKey("conect_interval_time") ? DataGetter.GetDictDataIntZ(dic, "conect_interval_time") / 1000f : CONST_DEFAULT_CONECT_INTERVAL_TIME;
+		m_strBattleCastleSingleImg = dic.ContainsKey("guild_castle_single_img") ? DataGetter.GetDictData<string>(dic, "guild_castle_single_img", false) : string.Empty;
+
+		// 連携のダメージ倍率・バーストの消費マナ（無ければ全て2）・範囲の定義
+		GuildDataManager.UpdateChainDamageRate(Util.SplitToFlotArray(',', DataGetter.GetDictData<string>(dic, "chain_damage_csv", false)));
+		GuildDataManager.UpdateBurstUseMana(Util.SplitToIntArray(',', dic.ContainsKey("burst_use_mana_csv") ? DataGetter.GetDictData<string>(dic, "burst_use_mana_csv", false) : CONST_DEFAULT_BURST_USE_MANA_CSV));
+		Dictionary<string, string> range_cd = null;
+		if (dic.ContainsKey("mst_effect_range_cd"))
+		{
+			range_cd = new Dictionary<string, string>();
+			foreach (KeyValuePair<string, object> pair in DataGetter.GetDictData<Dictionary<string, object>>(dic, "mst_effect_range_cd", false))
+			{
+				range_cd.Add(pair.Key, pair.Value.ToString());
+			}
+		}
+		GuildDataManager.UpdateRangeCdMasterArray(range_cd);
 	}
 	#endregion
 
@@ -382,14 +396,12 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 			return;
 		}
 
-		if (dic.ContainsKey("battle_room_id"))		m_lBattleRoomId		= DataGetter.GetDictData<long>(dic, "battle_room_id", true);
 		if (dic.ContainsKey("battle_round"))		m_nBattleRound		= DataGetter.GetDictDataIntZ(dic, "battle_round");
 		if (dic.ContainsKey("battle_status_cd"))	m_nBattleStatusCd	= DataGetter.GetDictDataIntZ(dic, "battle_status_cd");
 		if (dic.ContainsKey("action_guild_id"))		m_lActionGuildId	= DataGetter.GetDictData<long>(dic, "action_guild_id", true);
 		if (dic.ContainsKey("battle_turn"))			m_nBattleTurn		= DataGetter.GetDictDataIntZ(dic, "battle_turn");
 		if (dic.ContainsKey("online_count"))		m_nOnlineCount		= DataGetter.GetDictDataIntZ(dic, "online_count");
 		if (dic.ContainsKey("last_update_time"))	m_ulLastUpdateTime	= DataGetter.GetDictData<ulong>(dic, "last_update_time", true);
-		if (dic.ContainsKey("start_date"))			m_StartDate			= ReadDate(dic, "start_date");
 		if (dic.ContainsKey("end_date"))			m_EndDate			= ReadDate(dic, "end_date");
 		if (dic.ContainsKey("interval_end_date"))	m_IntervalEndDate	= ReadDate(dic, "interval_end_date");
 		if (dic.ContainsKey("turn_end_date"))		m_TurnEndDate		= ReadDate(dic, "turn_end_date");
@@ -477,7 +489,6 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 		{
 			UpdateArcanaList(dic);
 		}
-		UpdateActivity(dic);
 
 		for (int i = 0; i < m_GuildList.Count; ++i)
 		{
@@ -497,9 +508,7 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 			m_lLastLogTimeStamp = Math.Max(m_lLastLogTimeStamp, data.m_lTimeStamp);
 		}
 
-		// ミッションのチャットは chat_lsit で届く
-		string chat_key = dic.ContainsKey("chat_list") ? "chat_list" : "chat_lsit";
-		foreach (Dictionary<string, object> chat in ReadList(dic, chat_key))
+		foreach (Dictionary<string, object> chat in ReadList(dic, "chat_lsit"))
 		{
 			GuildActivityChatList data = GuildActivityChatList.Parse(chat);
 			m_ChatList.Add(data);
@@ -530,22 +539,6 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 			else
 			{
 				m_ArcanaList.Add(new GuildBattleArcanaList(arcana));
-			}
-		}
-	}
-
-	/// <summary>
-	/// マップを作り直す前に、表示中のマス情報を捨てる
-	/// </summary>
-	public void UpdateMapData()
-	{
-		m_dicChipViewCd.Clear();
-		for (int i = 0; i < m_UnitList.Count; ++i)
-		{
-			GuildBattleUnitInfo info = GetUnitInfo(m_UnitList[i].m_nUsrUserId);
-			if (info != null)
-			{
-				info.OnReset();
 			}
 		}
 	}
@@ -658,7 +651,7 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 	#region state
 	public bool IsInitializeEnd()			{ return m_isInitializeEnd; }
 	public bool IsSingleBattle()			{ return SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene is SingleBattleScene; }
-	public bool IsRaidBattle()				{ return m_isRaidBattle; }
+	public bool IsRaidBattle()				{ return SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() / 1000 == (int)SceneManager.eSceneState.RaidBattle; }
 	public bool IsReverseMap()				{ return m_isReverseMap; }
 	public BattleMissionInfo GetBattleMissionInfo()	{ return m_BattleMissionInfo; }
 

@@ -116,6 +116,10 @@ public class GuildBattleMapChip : MonoBehaviour
 	}
 	public int GetNo() { return m_No; }
 
+	// マスの色（配置画面で置けるマスは白）
+	public void ChangeColor(Color color) { m_Sprite.color = color; }
+	public Color GetColor() { return m_Sprite.color; }
+
 	public void SetAreaNo(string text)
 	{
 		m_lblAreaNo.text = text;

@@ -87,7 +87,7 @@ public class GuildBattleMapChipChangeGridListItemContainer : GridListItemContain
 	private void SetButtonEnabled(bool isEnabled)
 	{
 		m_isEnabled = isEnabled;
-		m_uiButton.SetState(UIButtonColor.State.Normal, immediate: true);
+		m_uiButton.SetState(UIButtonColor.State.Normal, true);
 		m_uiButton.normalSprite = (isEnabled ? "guildbattle_btn_extraon02" : "guildbattle_btn_extraoff02");
 	}
 	public void OnClick()

@@ -492,7 +492,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 		{
 			init_list.Add(i);
 		}
-		CreateListAddObjTopAndBottom<int>(init_list, m_prefabMapChipChange, m_prefabMapChipChange);
+		CreateListAddObjTopAndBottom<int>(init_list, m_prefabMapChipChange, m_prefabMapChipChange, 1);
 
 		while( m_creator.initFinish == false )
 		{
@@ -535,9 +535,9 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 	private void SetMapSideButtonCallback(System.Action<object> callback)
 	{
 		GuildBattleMapChipChangeGridListItemContainer	container = GetMapChipChangeContainer();
-		container.SetTapAction( callback );
+		container.SetTapAction( callback, null );
 		container = GetMapChipChangeBottomContainer();
-		container.SetTapAction( callback );
+		container.SetTapAction( callback, null );
 	}
 
 	private void OnClickMapSideButtonStartPriorWait(object obj)

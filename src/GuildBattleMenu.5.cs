@@ -786,7 +786,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 	// ---------------------------------------
 	private void StateBattleMyTeamTurnCtor()
 	{
-		m_Header.ChangeTurn(bPlayer: true, bForce: false);
+		m_Header.ChangeTurn(true, false);
 	}
 	// ---------------------------------------
 	private void StateBattleMyTeamTurnMain(float deltaTime)
@@ -797,7 +797,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 	// ---------------------------------------
 	private void StateBattleEnemyTurnCtor()
 	{
-		m_Header.ChangeTurn(bPlayer: false, bForce: false);
+		m_Header.ChangeTurn(false, false);
 	}
 	// ---------------------------------------
 	private void StateBattleEnemyTurnMain(float deltaTime)

@@ -384,7 +384,7 @@ public class GuildBattleMenuHeader : MonoBehaviour {
 				// The MyTeam marker goes on the left at -265 and the enemy marker on the right at
 				// 265.
 				effect.transform.AttachParent( transform , new Vector3( (i == (int)eNowTurnObj.MyTeam) ? -265 : 265 , -107, 0.0f) );
-				effect.Init();
+				effect.Init(null);
 			}
 		}
 		else {
@@ -392,7 +392,7 @@ public class GuildBattleMenuHeader : MonoBehaviour {
 				GBNowTurnObjEffect effect = Instantiate( m_prefabNowTurnObjs[i] ) as GBNowTurnObjEffect;
 				m_effNowTurnObjs[i] = effect;
 				effect.transform.AttachParent( transform , new Vector3( (i == (int)eNowTurnObj.MyTeam) ? -265 : 265 , -107, 0.0f) );
-				effect.Init();
+				effect.Init(null);
 			}
 		}
 	}

@@ -70,7 +70,7 @@ public class GuildBattleMenuLogListItem : GuildBattleMenuNormalLogListItem
 		else
 		{
 			// サーバからアイコンを設定する場合
-			m_LoadIcon.SetIconSprite((int)eIconType.Unit, init_data.leaderUnitId, 0);
+			m_LoadIcon.SetIconSprite((int)OokamiConst.ePresentCd.Unit, init_data.leaderUnitId, 0);
 		}
 
 		// 台座の色

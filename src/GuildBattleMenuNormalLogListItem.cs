@@ -11,6 +11,8 @@ public class GuildBattleMenuNormalLogListItem : BaseGridItem
 	[SerializeField] protected UISprite		m_sprBg;
 	[SerializeField] protected BoxCollider	m_boxCollider;
 
+	private int m_nHeight;
+
 	/// <summary>
 	/// param は GuildBattleActivityList
 	/// </summary>
@@ -39,21 +41,24 @@ public class GuildBattleMenuNormalLogListItem : BaseGridItem
 	}
 
 	/// <summary>
-	/// コライダを高さに合わせ、入れ物の並べる大きさも変える
+	/// 行の高さ
+	/// </summary>
+	public int GetHeight()
+	{
+		return m_nHeight;
+	}
+
+	/// <summary>
+	/// コライダを高さに合わせる
 	/// </summary>
 	protected void SetupCollider(int height)
 	{
+		m_nHeight = height;
 		Vector3 size = m_boxCollider.size;
 		size.y = height;
 		m_boxCollider.size = size;
 		Vector3 center = m_boxCollider.center;
 		center.y = -(height / 2.0f);
 		m_boxCollider.center = center;
-
-		BaseListItemContainer container = NGUITools.FindInParents<BaseListItemContainer>(transform);
-		if (container != null)
-		{
-			container.SetCollSize(new Vector2(container.GetCollSize().x, height));
-		}
 	}
 }

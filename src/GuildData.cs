@@ -77,6 +77,12 @@ public class GuildData
         private set;
     }
     
+    // 総統本部の配置マップチップ
+    public int m_nCastleThipNo {
+        get;
+        private set;
+    }
+    
     // 総統本部体力
     public int m_nCastleHp {
         get;
@@ -247,6 +253,7 @@ public class GuildData
         m_strGuildPolicyText  = DataGetter.GetDictData<string>(dic,"guild_policy_text",false);
         m_nGuildContribution  = DataGetter.GetDictDataIntZ(dic,"guild_contribution");
         m_nCastleLv         = DataGetter.GetDictDataIntZ(dic,"guild_castle_lv");
+        m_nCastleThipNo     = DataGetter.GetDictDataIntZ(dic,"guild_castle_thip_no");
         m_nCastleHp         = DataGetter.GetDictDataIntZ(dic,"guild_castle_hp");
         m_nCastleDef         = DataGetter.GetDictDataIntZ(dic,"guild_castle_def");
         m_nCorpsCost        = DataGetter.GetDictDataIntZ(dic,"guild_corps_cost");

@@ -32,8 +32,8 @@ public class GuildMenuGuildBattleLog : OokamiBaseMenu
 		SetScreenNo(SceneManager.eScreenState.GuildMenuGuildBattleLog);
 		
 		m_PreLoadList.Add(m_ScreenNo);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.Common);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.GUILD_BATTLE_COMMON);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.MainMenuHeaderMenu);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.GuildMenu);
 		m_PreLoadList.Add((int)SceneManager.eScreenState.GuildMenuGuildBattleResult);
 		m_PreLoadList.Add((int)SceneManager.eScreenState.GuildMenuGuildBattleSchedule);
 	}
@@ -130,7 +130,7 @@ public class GuildMenuGuildBattleLog : OokamiBaseMenu
 			// id 0.
 			if(m_dicUser.TryGetValue(activity.m_lUsrUserId, out user)) {
 				MasterUnit.MasterUnitData unit = MasterUnit.Get(user.m_LeaderUnitId.ToString());
-				atlas = ResourceAtlas.GetAtlas(ResourceAtlas.GetUnitResourceKey(unit.resource_id, unit.atlas_name));
+				atlas = ResourceAtlas.GetAtlas(ResourceAtlas.GetUnitResourceKey((uint)unit.resource_id, unit.atlas_name));
 				spriteName = unit.sprite_name;
 				leaderUnitId = user.m_LeaderUnitId;
 			}

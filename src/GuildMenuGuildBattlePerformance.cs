@@ -31,8 +31,8 @@ public class GuildMenuGuildBattlePerformance : OokamiBaseMenu
 		SetScreenNo (SceneManager.eScreenState.GuildMenuGuildBattlePerformance);
 		
 		m_PreLoadList.Add(m_ScreenNo);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.Common);
-		m_PreLoadList.Add((int)SceneManager.eScreenState.GUILD_BATTLE_COMMON);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.MainMenuHeaderMenu);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.GuildMenu);
 		m_PreLoadList.Add((int)SceneManager.eScreenState.GuildMenuGuildBattleResult);
 	}
 	

@@ -152,7 +152,7 @@ public class GuildMenuGuildBattlePosition : OokamiBaseMenu
 			init_list.Add (new GuildMenuGuildBattlePositionArcanaItem.InitData (m_MyUnitList.m_eUnitType, myArcanaList[idx]));
 		}
 		// The main item sits at the top of the list, and its callbacks go to MainItemTapCallback.
-		CreateListAddObjTop (init_list, m_MainContainer, ScrollGridList.SCROLL_RIDE,
+		CreateListAddObjTop (init_list, m_MainContainer, 1,
 												TapCallback, MainItemTapCallback);
 
 		// 終了待ちModalControl

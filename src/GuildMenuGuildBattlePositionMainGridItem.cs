@@ -1,10 +1,11 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// 配置確認画面の先頭：相手軍団・自分の部隊・移動範囲と、前衛/サポートの切り替え
+/// 配置確認画面の先頭の行：相手軍団・自分の部隊・移動範囲と、前衛/サポートの切り替え
 /// 画面への問い合わせは長押しのコールバックで送る（GetState で種類を見る）
 /// </summary>
-public class GuildMenuGuildBattlePositionMainGridItem : BaseGridItem
+public class GuildMenuGuildBattlePositionMainGridItem : BaseListItemContainer
 {
 	public enum eCallbackKind
 	{
@@ -24,8 +25,9 @@ public class GuildMenuGuildBattlePositionMainGridItem : BaseGridItem
 	private GuildBattleUnitList	m_MyUnitList;
 	private long				m_lLeaderUnitId;
 
-	public override void Init(int index, object param, bool reinit = false)
+	public override IEnumerator Init(int index, object param, bool reinit = false)
 	{
+		yield return StartCoroutine(base.Init(index, param, reinit));
 		SendCallback(eCallbackKind.MainItemInitSetting);
 		ItemInit();
 	}

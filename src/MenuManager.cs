@@ -73,6 +73,7 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		MultiSkillList,					// スキルの説明（MultiSkillListDialog）
 		GuildMenuSettingRegular,		// レギュラーの設定（GuildMenuSettingRegularDialog）
 		FriendSearchSelect,				// フレンドの探し方（FriendSearchSelectDialog）
+		GuildBattleGPRecovery,			// ギルドバトルのGP回復（GuildBattleGPRecoveryDialog）
 		FilterSortUnit,					// ユニットの絞り込み（FilterSortDialog）
 		GuildBattleMission,				// ギルドバトルのミッション（GuildBattleMissionDialog）
 		Max,
@@ -442,6 +443,28 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 	public int ShowGuildInspirationDialog(List<GuildBattleInspirationGridItem.InitData> memberList)
 	{
 		return ShowGuildInspirationDialog(null, memberList);
+	}
+
+	/// <summary>ギルドバトルのコマンド確認（はいで callback、消費マナ・GPを出す）</summary>
+	public int ShowGuildBattleActConfirmationDialog(GuildBattleConst.eActCd act_cd, DialogCallback callback)
+	{
+		string key = "Guild_Battle_Act_Confirm_" + act_cd;
+		return ShowPopupYesNoPlane(TextGetter.Get(key + "_Title"),
+			string.Format(TextGetter.Get(key + "_Message"), GuildBattleConst.GetUseManaCost(act_cd), GuildBattleConst.GetUseGpCost(act_cd)),
+			() => callback((int)BaseDialog.BTN.RIGHT));
+	}
+
+	/// <summary>ギルドバトルのGP回復（isGpCure:まだ回復できる、callbackにGuildBattleGPRecoveryDialog.eResult）</summary>
+	public int ShowGuildBattleGPRecoveryDialog(bool isGpCure, DialogCallback callback)
+	{
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.title = TextGetter.Get("Guild_Battle_GP_Recovery_Title");
+		entity.message = TextGetter.Get("Guild_Battle_GP_Recovery_Message");
+		Hashtable exParam = new Hashtable();
+		exParam["isGpCure"] = isGpCure;
+		entity.exParam = exParam;
+		entity.btnFunc = callback;
+		return ShowPopup(eDialogType.GuildBattleGPRecovery, entity);
 	}
 
 	/// <summary>

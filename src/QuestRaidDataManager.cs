@@ -579,18 +579,16 @@ public static class QuestRaidDataManager
             {
                 // The left button goes back and reopens the boost dialog. The right button sends
                 // the use request.
-                case (int)BaseDialog.eButton.Left:
+                case (int)BaseDialog.BTN.LEFT:
                     ShowItemBoostDialog(callback);
                     break;
-                case (int)BaseDialog.eButton.Right:
+                case (int)BaseDialog.BTN.RIGHT:
                     SendItemUseAPI(item.mst_id, callback);
                     break;
-                case (int)BaseDialog.eReturnBtn.Back:
-                    break;
-                case (int)BaseDialog.eReturnBtn.Cancel:
+                case (int)BaseDialog.BTN.CLOSE:
                     break;
             }
-            // Returning true for every button, including Back and Cancel.
+            // Returning true for every button, including Close.
             return true;
         };
         SingletonMonoBehaviour<MenuManager>.Instance.ShowPopup(MenuManager.eDialogType.ItemPopUp, entity);

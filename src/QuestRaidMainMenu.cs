@@ -85,8 +85,8 @@ public class QuestRaidMainMenu : OokamiBaseMenu
 
     private void OnEnable()
     {
-        // Finalからの遷移ではない
-		if ((int)SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo / 1000 != (int)SceneManager.eScreenState.Final)
+        // レイドバトルからの遷移ではない
+		if ((int)SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo / 1000 != (int)SceneManager.eSceneState.RaidBattle)
 		{
 			// ダメージ計算ダイアログ表示
 			RaidReusltData data = (RaidReusltData)SingletonMonoBehaviour<SceneManager>.Instance.GetTransferData("RaidResultData", true);
@@ -126,8 +126,8 @@ public class QuestRaidMainMenu : OokamiBaseMenu
         StartCoroutine(OnSetupCoroutine());
         SingletonMonoBehaviour<MenuManager>.Instance.StartCoroutine(CreateListCoroutine());  // リスト作成
 
-        // Quest_Finalシーンから
-        if (SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.QuestRaidFinalMenu)
+        // レイドバトルシーンから
+        if (SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.RaidBattleMenu)
         {
             // The transfer data is unboxed directly, so it must have been stored as a float;
             // UserProfileCallback stores it before leaving this screen.
@@ -800,7 +800,7 @@ public class QuestRaidMainMenu : OokamiBaseMenu
     private void OnClickNoneList()
     {
         OokamiSoundManager.PlaySeOk();
-        TransferScreen((int)SceneManager.eScreenState.QuestRaidResultMenu);
+        TransferScreen((int)SceneManager.eScreenState.QuestWorldMenu);
     }
 
     private void OnClickRaidDefeat(RaidBossList raid_list, int index)
@@ -810,7 +810,7 @@ public class QuestRaidMainMenu : OokamiBaseMenu
         // container when the player comes back.
         SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("PrepareRaidList", raid_list);
         SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("ReturnRaidMainIndex", index);
-        TransferScreen((int)SceneManager.eScreenState.QuestRaidDefeatMenu);
+        TransferScreen((int)SceneManager.eScreenState.QuestRaidPrepareMenu);
     }
 
     #endregion

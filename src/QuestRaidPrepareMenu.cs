@@ -214,7 +214,7 @@ public class QuestRaidPrepareMenu : OokamiBaseMenu {
 				dataList.Add(new ICenterItem.stCenterItem(m_partyObj, ht, j));
 			}
 			m_root.callback = OnCenter;
-			m_root.Init(dataList, true);
+			m_root.Init(dataList, true, false);
 		}
 		else
 		{

@@ -57,6 +57,7 @@ public class GuildCorpsData
     {
     }
     public int m_nPresetNo { get; private set; }			/// プリセットナンバー
+    public int m_ThipNo { get; private set; }				/// 配置マップチップ
     public int m_nCorpsHp { get; private set; }				/// 編成HP
     public int m_nCorpsAtk { get; private set; }			/// 編成攻撃力
     public int m_nCorpsDef { get; private set; }			/// 編成防御力
@@ -95,6 +96,7 @@ public class GuildCorpsData
             ret.m_nPresetNo = DataGetter.GetDictDataIntZ(dic, "preset_no");
         }
 
+        ret.m_ThipNo = DataGetter.GetDictDataIntZ(dic, "thip_no");
         ret.m_nCorpsHp = DataGetter.GetDictDataIntZ(dic, "corps_hp");
         ret.m_nCorpsAtk = DataGetter.GetDictDataIntZ(dic, "corps_atk");
         ret.m_nCorpsDef = DataGetter.GetDictDataIntZ(dic, "corps_def");

@@ -11,7 +11,6 @@ namespace UnityEngine
 		public int nameHash { get; internal set; }
 		public float normalizedTime { get; internal set; }
 		public float length { get; internal set; }
-		public bool IsName(string name) { return Animator.StringToHash(name) == nameHash; }
 	}
 
 	public class Animator : Behaviour
@@ -55,8 +54,6 @@ namespace UnityEngine
 			m_StateTime = normalizedTime * DefaultLength;
 			m_Since = Time.time;
 		}
-		public void Play(int stateNameHash) { Play(stateNameHash, -1, 0f); }
-		public void Play(string stateName) { Play(StringToHash(stateName), -1, 0f); }
 		public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime); }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -67,11 +64,7 @@ namespace UnityEngine
 		public bool IsInTransition(int layerIndex) { return false; }
 
 		public void SetBool(int id, bool value) { m_Bools[id] = value; }
-		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-		public bool GetBool(int id) { bool v; return m_Bools.TryGetValue(id, out v) && v; }
 		public void SetInteger(int id, int value) { m_Ints[id] = value; }
-		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
-		public int GetInteger(int id) { int v; return m_Ints.TryGetValue(id, out v) ? v : 0; }
 	}
 
 	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
@@ -96,7 +89,6 @@ namespace UnityEngine
 			get { return enabled ? m_Time + (Time.time - m_StartTime) * m_Speed : m_Time; }
 			set { m_Time = value; if (enabled) m_StartTime = Time.time; }
 		}
-		public float normalizedTime { get { return time / length; } set { time = value * length; } }
 
 		// 在るかどうか
 		public static implicit operator bool(AnimationState exists) { return exists != null; }
@@ -176,6 +168,5 @@ namespace UnityEngine
 			m_Queue.Clear();
 			foreach (AnimationState s in m_States) { s.enabled = false; s.time = 0f; }
 		}
-		public void Stop(string name) { AnimationState s = m_States.Find(x => x.name == name); if (s != null) { s.enabled = false; s.time = 0f; } }
 	}
 }

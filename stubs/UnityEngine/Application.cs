@@ -61,7 +61,6 @@ namespace UnityEngine
 		public float progress { get { return m_Done ? 1f : m_Progress; } }
 		// false の間は progress 0.9 で止まる
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 
 		internal void Finish()
 		{

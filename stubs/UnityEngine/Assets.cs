@@ -73,7 +73,6 @@ namespace UnityEngine
 		public int renderQueue { get; set; } = 2000;
 
 		public void SetTextureOffset(string propertyName, Vector2 offset) { m_Offsets[propertyName] = offset; }
-		public Vector2 GetTextureOffset(string propertyName) { Vector2 v; return m_Offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero; }
 		// 描画は無いので、パスの選択は常に成り立つ
 		public bool SetPass(int pass) { return true; }
 	}
@@ -95,7 +94,6 @@ namespace UnityEngine
 		public TextAsset() : this(new byte[0]) { }
 		internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
-		public byte[] bytes { get { return m_Bytes; } }
 		public string text { get { return new UTF8Encoding(false).GetString(m_Bytes).TrimStart('\uFEFF'); } }
 	}
 

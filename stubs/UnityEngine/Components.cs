@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine: the rendering, sound, physics and text components, as plain value holders
 // (nothing is drawn, played or simulated; what the code sets is what it reads back). Camera does the real projection math.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public class Collider : Component
@@ -50,9 +48,7 @@ namespace UnityEngine
 			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
 			set { if (m_Materials.Length > 0) m_Materials[0] = value; else m_Materials = new Material[] { value }; }
 		}
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public Material[] materials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = value ?? new Material[0]; } }
-		public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
 	}
 
 	public class MeshRenderer : Renderer
@@ -70,7 +66,6 @@ namespace UnityEngine
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
 	}
 
 	public class MeshFilter : Component
@@ -109,27 +104,12 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
-		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 
 		public float aspect { get { return Screen.width * rect.width / (Screen.height * rect.height); } }
-
-		// tag が MainCamera の有効なカメラ
-		public static Camera main
-		{
-			get
-			{
-				foreach (Camera c in Object.FindObjectsOfType<Camera>())
-				{
-					if (c.enabled && c.CompareTag("MainCamera")) return c;
-				}
-				return null;
-			}
-		}
 
 		float HalfHeightAt(float z) { return orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
 
@@ -157,9 +137,6 @@ namespace UnityEngine
 		{
 			return new Vector3(rect.x * Screen.width + position.x * rect.width * Screen.width, rect.y * Screen.height + position.y * rect.height * Screen.height, position.z);
 		}
-
-		public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 
 		public Ray ScreenPointToRay(Vector3 position)
 		{

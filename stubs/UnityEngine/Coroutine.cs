@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: Coroutine and the yield instructions (WaitForSeconds in scaled time, WaitForEndOfFrame,
 // WaitForFixedUpdate). EngineHost steps the routines in the frame loop.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -17,7 +16,7 @@ namespace UnityEngine
 		internal bool m_Done;
 		internal Wake m_Wake;
 		internal int m_YieldFrame;
-		internal float m_WakeTime;
+		internal double m_WakeTime;
 		internal object m_WaitOn;	// Coroutine / WWW / AsyncOperation
 
 		internal Coroutine() { }

@@ -7,6 +7,8 @@
 //                                     a requested scene load. Before the frame it waits for the HTTP requests in flight,
 //                                     so a WWW started in one frame is done in the next (runs repeat).
 //   EngineHost.RunFrames(n)           n frames.
+//   EngineHost.ActivateTogether(objs) makes root objects built inactive active all at once, then wakes each (Awake,
+//                                     OnEnable), as a loaded scene wakes: an Awake finds the others of the scene.
 //   EngineHost.WaitingOnNetwork       true while a WWW is in flight, a coroutine waits on a WWW or AsyncOperation, or a
 //                                     scene load is pending; RunWhileWaiting(max) runs frames until it is false.
 //   EngineHost.SceneBuilder           Action<string>: builds the named scene; Application.LoadLevel(Async) calls it after
@@ -42,7 +44,7 @@ namespace UnityEngine
 		static readonly List<GameObject> s_Objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-		static readonly List<KeyValuePair<Object, float>> s_DestroyQueue = new List<KeyValuePair<Object, float>>();
+		static readonly List<KeyValuePair<Object, double>> s_DestroyQueue = new List<KeyValuePair<Object, double>>();
 		static readonly List<Invocation> s_Invokes = new List<Invocation>();
 		internal static readonly List<WWW> s_Requests = new List<WWW>();
 		static string s_PendingLevel;
@@ -53,7 +55,7 @@ namespace UnityEngine
 		{
 			public MonoBehaviour owner;
 			public string method;
-			public float time;
+			public double time;
 			public float repeat;
 		}
 
@@ -80,6 +82,14 @@ namespace UnityEngine
 			if (s_PendingLevel != null && (s_PendingLoad == null || s_PendingLoad.allowSceneActivation)) LoadNow();
 			else if (s_PendingLoad != null) s_PendingLoad.m_Progress = 0.9f;
 			Compact();
+		}
+
+		// シーンの読み込みと同じく、非アクティブで作った物をまとめてアクティブにしてから一つずつ Awake/OnEnable を呼ぶ
+		// (Awake の中の Find は、まだ起きていない同じシーンの物も見つける)
+		public static void ActivateTogether(IList<GameObject> objects)
+		{
+			foreach (GameObject go in objects) go.m_ActiveSelf = true;
+			foreach (GameObject go in objects) ActiveMayHaveChanged(go, false);
 		}
 
 		public static void RunFrames(int count)
@@ -363,15 +373,18 @@ namespace UnityEngine
 		internal static void ScheduleDestroy(Object obj, float t)
 		{
 			if (obj == null) return;
-			s_DestroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
+			s_DestroyQueue.Add(new KeyValuePair<Object, double>(obj, Time.s_Time + t));
 		}
 
 		static void RunDestroyQueue()
 		{
-			List<KeyValuePair<Object, float>> due = s_DestroyQueue.FindAll(e => e.Value <= Time.time);
-			s_DestroyQueue.RemoveAll(e => e.Value <= Time.time);
-			foreach (KeyValuePair<Object, float> e in due) DestroyNow(e.Key);
+			List<KeyValuePair<Object, double>> due = s_DestroyQueue.FindAll(e => Due(e.Value));
+			s_DestroyQueue.RemoveAll(e => Due(e.Value));
+			foreach (KeyValuePair<Object, double> e in due) DestroyNow(e.Key);
 		}
+
+		// その時刻が来たか (秒の float 誤差は見逃す)
+		static bool Due(double time) { return Time.s_Time + 1e-6 >= time; }
 
 		internal static void DestroyNow(Object obj)
 		{
@@ -466,7 +479,7 @@ namespace UnityEngine
 			}
 			s_DestroyQueue.RemoveAll(e => e.Key == null);
 			Application.s_LoadedLevelName = levelName;
-			Time.s_LevelLoadTime = Time.time;
+			Time.s_LevelLoadTime = Time.s_Time;
 			if (SceneBuilder != null) SceneBuilder(levelName);
 			if (op != null) op.Finish();
 			int level = Application.loadedLevel;
@@ -530,7 +543,7 @@ namespace UnityEngine
 			if (y is WaitForSeconds)
 			{
 				c.m_Wake = Coroutine.Wake.Seconds;
-				c.m_WakeTime = Time.time + ((WaitForSeconds)y).m_Seconds;
+				c.m_WakeTime = Time.s_Time + ((WaitForSeconds)y).m_Seconds;
 			}
 			else if (y is WaitForEndOfFrame) c.m_Wake = Coroutine.Wake.EndOfFrame;
 			else if (y is WaitForFixedUpdate) c.m_Wake = Coroutine.Wake.Fixed;
@@ -561,7 +574,7 @@ namespace UnityEngine
 				switch (c.m_Wake)
 				{
 					case Coroutine.Wake.NextFrame: go = phase == Coroutine.Wake.NextFrame && c.m_YieldFrame < Time.frameCount; break;
-					case Coroutine.Wake.Seconds: go = phase == Coroutine.Wake.NextFrame && c.m_YieldFrame < Time.frameCount && Time.time >= c.m_WakeTime; break;
+					case Coroutine.Wake.Seconds: go = phase == Coroutine.Wake.NextFrame && c.m_YieldFrame < Time.frameCount && Due(c.m_WakeTime); break;
 					case Coroutine.Wake.Until: go = phase == Coroutine.Wake.NextFrame && Ready(c.m_WaitOn); break;
 					case Coroutine.Wake.Fixed: go = phase == Coroutine.Wake.Fixed && c.m_YieldFrame < Time.frameCount; break;
 					default: go = phase == Coroutine.Wake.EndOfFrame; break;
@@ -586,7 +599,7 @@ namespace UnityEngine
 		#region invoke
 		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
 		{
-			s_Invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time, repeat = repeat });
+			s_Invokes.Add(new Invocation { owner = owner, method = method, time = Time.s_Time + time, repeat = repeat });
 		}
 
 		internal static void CancelInvokes(MonoBehaviour owner, string method)
@@ -603,7 +616,7 @@ namespace UnityEngine
 		{
 			foreach (Invocation i in s_Invokes.ToArray())
 			{
-				if (i.time > Time.time || !s_Invokes.Contains(i)) continue;
+				if (!Due(i.time) || !s_Invokes.Contains(i)) continue;
 				if (i.repeat > 0f) i.time += i.repeat;
 				else s_Invokes.Remove(i);
 				if (!i.owner.m_Destroyed && !Call(i.owner, i.method)) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");

@@ -39,7 +39,6 @@ namespace UnityEngine
 		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
 		public static bool Button(Rect position, string text) { return false; }
-		public static string TextField(Rect position, string text) { return text; }
 		public static string TextField(Rect position, string text, int maxLength) { return text; }
 		public static string TextArea(Rect position, string text) { return text; }
 		public static void SetNextControlName(string name) { }

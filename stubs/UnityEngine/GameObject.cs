@@ -51,12 +51,9 @@ namespace UnityEngine
 
 		public void SetActive(bool value) { EngineHost.SetActive(this, value); }
 
-		public bool CompareTag(string tag) { return this.tag == tag; }
-
 		// 旧来の近道
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 
 		#region components
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }

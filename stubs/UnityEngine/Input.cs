@@ -10,16 +10,12 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
 	public struct AccelerationEvent
 	{
-		public Vector3 acceleration { get; set; }
-		public float deltaTime { get; set; }
 	}
 
 	public static class Input

@@ -15,7 +15,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return m_Name; } set { m_Name = value ?? ""; } }
 
-		public int GetInstanceID() { return m_InstanceID; }
 		internal void ResetInstanceID() { m_InstanceID = ++s_NextInstanceID; }
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -42,7 +41,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original) where T : Object { return (T)EngineHost.Instantiate(original, null, false, Vector3.zero, Quaternion.identity); }
 		public static Object Instantiate(Object original) { return EngineHost.Instantiate(original, null, false, Vector3.zero, Quaternion.identity); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return EngineHost.Instantiate(original, null, true, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)EngineHost.Instantiate(original, null, true, position, rotation); }
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type)

@@ -49,13 +49,6 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static void DeleteAll()
-		{
-			s_Store = new Store();
-			s_Path = FilePath;
-			Save();
-		}
-
 		static void Set<T>(Dictionary<string, T> table, string key, T value)
 		{
 			Data.ints.Remove(key);
@@ -66,12 +59,10 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Set(Data.ints, key, value); }
-		public static void SetFloat(string key, float value) { Set(Data.floats, key, value); }
 		public static void SetString(string key, string value) { Set(Data.strings, key, value); }
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { int v; return Data.ints.TryGetValue(key, out v) ? v : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { float v; return Data.floats.TryGetValue(key, out v) ? v : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { string v; return Data.strings.TryGetValue(key, out v) ? v : defaultValue; }

@@ -11,7 +11,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
 
 		public static Object Load(string path) { return Load(path, null); }
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			string key = path + "|" + (systemTypeInstance != null ? systemTypeInstance.FullName : "");

@@ -6,22 +6,21 @@ namespace UnityEngine
 	{
 		public const float FrameStep = 1f / 60f;
 
-		internal static float s_Time;
-		internal static float s_UnscaledTime;
+		// 積算は double で (フレームを重ねても誤差がたまらない)
+		internal static double s_Time;
+		internal static double s_LevelLoadTime;
 		internal static float s_DeltaTime;
-		internal static float s_FixedTime;
-		internal static float s_LevelLoadTime;
 		internal static int s_FrameCount;
 		static float s_TimeScale = 1f;
 
-		public static float time { get { return s_Time; } }
+		public static float time { get { return (float)s_Time; } }
 		public static float deltaTime { get { return s_DeltaTime; } }
 		public static float smoothDeltaTime { get { return s_DeltaTime; } }
 		public static float unscaledDeltaTime { get { return FrameStep; } }
-		public static float unscaledTime { get { return s_UnscaledTime; } }
-		public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
-		public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
-		public static float fixedTime { get { return s_FixedTime; } }
+		public static float unscaledTime { get { return (float)(s_FrameCount / 60.0); } }
+		public static float realtimeSinceStartup { get { return (float)(s_FrameCount / 60.0); } }
+		public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelLoadTime); } }
+		public static float fixedTime { get { return (float)s_Time; } }
 		public static int frameCount { get { return s_FrameCount; } }
 		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value < 0f ? 0f : value; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -30,7 +29,8 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			s_Time = s_UnscaledTime = s_DeltaTime = s_FixedTime = s_LevelLoadTime = 0f;
+			s_Time = s_LevelLoadTime = 0.0;
+			s_DeltaTime = 0f;
 			s_FrameCount = 0;
 			s_TimeScale = 1f;
 			fixedDeltaTime = 0.02f;
@@ -41,10 +41,8 @@ namespace UnityEngine
 		internal static void Step()
 		{
 			s_FrameCount++;
-			s_UnscaledTime += FrameStep;
 			s_DeltaTime = FrameStep * s_TimeScale;
-			s_Time += s_DeltaTime;
-			s_FixedTime = s_Time;
+			s_Time += s_TimeScale / 60.0;
 		}
 	}
 }
