@@ -32,19 +32,17 @@ public static class Program
 		}
 	}
 
-	/// <summary>Managers that every scene holds (those that keep themselves across loads are made once).</summary>
+	/// <summary>Managers that every scene holds. OokamiManager adds the resident managers that keep themselves across
+	/// loads (SceneManager, PlayerManager, ResourceManager, sound, tutorial, …) on its own Awake.</summary>
 	public static readonly Type[] ResidentManagers =
 	{
-		typeof(SceneManager), typeof(MenuManager), typeof(PlayerManager), typeof(ResourceManager), typeof(DownloadManager),
-		typeof(InputManager), typeof(LocalPushManager), typeof(OokamiManager), typeof(OokamiSoundManager), typeof(SoundManager),
-		typeof(VoiceManager), typeof(EEAFManager), typeof(EffectManager), typeof(UnitManager), typeof(TutorialManager),
-		typeof(AdjustManager), typeof(TrackingManager), typeof(BillingManager), typeof(TimeUpManager),
-		typeof(UpdateIconLabelManager), typeof(SleepTimeOutManager), typeof(AnimationDataManager), typeof(GuildBattleManager),
+		typeof(OokamiManager), typeof(MenuManager), typeof(UnitManager), typeof(GuildBattleManager), typeof(UpdateIconLabelManager),
+		typeof(AnimationDataManager),
 	};
 
 	static readonly Type[] QuestObjects =
 	{
-		typeof(QuestMain), typeof(QuestEnvironment), typeof(QuestResourceManager), typeof(UnitActionController),
+		typeof(QuestMain), typeof(TimeUpManager), typeof(QuestEnvironment), typeof(QuestResourceManager), typeof(UnitActionController),
 		typeof(NuboboManager), typeof(QuestEffectManager), typeof(QuestPause), typeof(SkillDialogManager),
 	};
 
@@ -220,11 +218,14 @@ public static class Program
 		return type == null ? null : (Component)EngineHost.MakeAsset(type.Name, type);
 	}
 
-	// Frames until no coroutine waits on the network.
+	// A second of frames, then frames until no coroutine waits on the network.
 	static void Settle()
 	{
-		EngineHost.RunFrame();
-		EngineHost.RunWhileWaiting(60 * 60);
+		do
+		{
+			EngineHost.RunFrames(60);
+		}
+		while (EngineHost.RunWhileWaiting(60 * 60) > 0);
 	}
 
 	/// <summary>Runs one command line and writes what it shows.</summary>

@@ -15,6 +15,7 @@
 //                                     destroying every object not kept by DontDestroyOnLoad.
 //   EngineHost.LevelNames             the scene list of the build (index = Application.loadedLevel).
 //   EngineHost.PlaceholderDepth       how deep serialized-field placeholders are made (see AddComponent).
+//   EngineHost.NullArrayLength        the length a null serialized array of scene objects gets (see below).
 //   EngineHost.AssetTypeOf            Func<string, Type>: the type of the asset at a path or bundle name, for untyped
 //                                     Resources.Load / AssetBundle.mainAsset; unset or null means a prefab GameObject.
 //   EngineHost.Reset()                destroys every object, drops coroutines/Invokes/loads, restarts time, the random
@@ -23,7 +24,8 @@
 // Serialized-field placeholders: when a component is added, every null field that the engine would serialize (public or
 // [SerializeField], not readonly/[NonSerialized]) whose type is a Component or GameObject, or an array / List of them,
 // gets a blank child GameObject (named as the field) carrying a component of that type, as scene data would give.
-// Arrays keep their declared length (a null array becomes empty), each null element filled. Components made for
+// Arrays keep their declared length, each null element filled; a null array gets NullArrayLength elements (the scene
+// sizes it; the code indexes such arrays with constants below 10), or none on a placeholder's own components. Components made for
 // placeholders fill their own fields too, down to PlaceholderDepth levels.
 // Instantiate copies a GameObject tree with its components; serialized fields are copied (for engine components all
 // fields), references into the copied tree are pointed at the copy, arrays, Lists and [Serializable] classes are copied.
@@ -39,6 +41,7 @@ namespace UnityEngine
 		public static Action<string> SceneBuilder;
 		public static string[] LevelNames = new string[0];
 		public static int PlaceholderDepth = 2;
+		public static int NullArrayLength = 10;
 		public static Func<string, Type> AssetTypeOf;
 
 		static readonly List<GameObject> s_Objects = new List<GameObject>();
@@ -661,7 +664,7 @@ namespace UnityEngine
 				}
 				else if (ft.IsArray && ft.GetArrayRank() == 1 && IsSceneRef(ft.GetElementType()))
 				{
-					Array a = (Array)f.GetValue(owner) ?? Array.CreateInstance(ft.GetElementType(), 0);
+					Array a = (Array)f.GetValue(owner) ?? Array.CreateInstance(ft.GetElementType(), depth == 1 ? NullArrayLength : 0);
 					for (int i = 0; i < a.Length; i++)
 					{
 						if (a.GetValue(i) as Object == null) a.SetValue(Placeholder(owner, ft.GetElementType(), f.Name + i, depth), i);

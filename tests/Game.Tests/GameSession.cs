@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one static world: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One run of the program as the start plays it: a fresh data folder, the server stand-in, the Title scene.
+/// Commands are the start's own (show, tap, type, frames).
+/// </summary>
+public sealed class GameSession : IDisposable
+{
+	public readonly string DataPath = Path.Combine(Path.GetTempPath(), "GameTests", Guid.NewGuid().ToString("N"));
+
+	public GameSession()
+	{
+		Directory.CreateDirectory(DataPath);
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
+		Program.Boot();
+	}
+
+	/// <summary>Runs a command line and gives back what it printed.</summary>
+	public string Run(string command)
+	{
+		StringWriter output = new StringWriter();
+		Program.Execute(command, output);
+		return output.ToString();
+	}
+
+	/// <summary>The active component of that type, as the screen shows it, or null.</summary>
+	public T Active<T>() where T : Component
+	{
+		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => !(c is Behaviour) || (c as Behaviour).enabled);
+	}
+
+	public void Dispose()
+	{
+		Program.Shutdown();
+		try { Directory.Delete(DataPath, true); } catch (IOException) { }
+	}
+}
