@@ -109,7 +109,8 @@ public static class Program
 			"m_ScreenDepotPrefabList", new[] { typeof(DepotMenu), typeof(GardenAccessoryCreateMenu), typeof(GardenAccessoryCreateConfirmMenu),
 				typeof(DepotCoreCreateSelectBaseMenu), typeof(DepotCoreCreateMenu), typeof(DepotCoreResultMenu), typeof(DepotCoreAccessoryListMenu),
 				typeof(DepotCoreListMenu), typeof(DepotCoreDetailMenu), typeof(DepotMaterialListMenu), typeof(DepotMaterialDetailMenu),
-				typeof(DepotEnhancementListMenu), typeof(DepotEnhancementDetailMenu), typeof(DepotCoreAccessoryDetailMenu) }) },
+				typeof(DepotEnhancementListMenu), typeof(DepotEnhancementDetailMenu), typeof(DepotCoreAccessoryDetailMenu) })
+			{ Objects = new[] { typeof(QuestResourceManager) } } },
 		{ "Quest", new SceneSetup(typeof(QuestScene), "m_ScreenQuestPrefabList", new[] { typeof(QuestMenu) }) { Objects = QuestObjects } },
 		{ "Garden", new SceneSetup(typeof(GardenScene), "m_ScreenGardenPrefabList", new[] { typeof(GardenMenu), null,
 			typeof(GardenCastleStatusMenu), typeof(GardenWarehouseMenu), null, null, typeof(GardenAccessoryListMenu),
@@ -178,7 +179,13 @@ public static class Program
 		List<GameObject> objects = new List<GameObject>();
 		foreach (Type manager in ResidentManagers.Concat(setup.Objects))
 		{
-			if (UnityEngine.Object.FindObjectOfType(manager) == null) objects.Add(Inactive(manager.Name, manager));
+			if (UnityEngine.Object.FindObjectOfType(manager) == null)
+			{
+				objects.Add(Inactive(manager.Name, manager));
+				SetPrefabFields(objects[objects.Count - 1].GetComponent(manager));
+				foreach (Component part in objects[objects.Count - 1].GetComponentsInChildren<Component>(true)) SizeArrays(part);
+				AddFieldParts(objects[objects.Count - 1].GetComponent(manager));
+			}
 		}
 		MenuManager menuManager = objects.Select(go => go.GetComponent<MenuManager>()).FirstOrDefault(m => m != null)
 			?? (MenuManager)UnityEngine.Object.FindObjectOfType(typeof(MenuManager));
@@ -199,9 +206,52 @@ public static class Program
 		foreach (KeyValuePair<string, Type[]> list in setup.Lists)
 		{
 			setup.Scene.GetField(list.Key).SetValue(scene, list.Value.Select(t => (BaseMenu)Prefab(t)).ToList());
+			// A scene's footer knows the scene that holds it and has effects that draw (set on the prefab, as the inspector does).
+			foreach (FooterView footer in ((List<BaseMenu>)setup.Scene.GetField(list.Key).GetValue(scene)).OfType<FooterView>())
+			{
+				footer.m_FooterSceneNo = (SceneManager.eSceneState)Enum.Parse(typeof(SceneManager.eSceneState), name);
+				foreach (GameObject effect in (GameObject[])typeof(FooterView).GetField("m_eff", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(footer))
+				{
+					effect.AddComponent<Renderer>();
+				}
+			}
 		}
 		objects.Add(sceneObject);
+		// A scene holds one scene class: a field of a scene type is no placeholder scene of its own.
+		foreach (BaseScene other in objects.SelectMany(go => go.GetComponentsInChildren<BaseScene>(true)).Where(s => s != scene).ToList())
+		{
+			UnityEngine.Object.DestroyImmediate(other.gameObject);
+		}
+		// The scene's objects point at each other: a field whose type is a manager of the scene holds that manager, not a
+		// placeholder of its own.
+		List<Component> managers = ResidentManagers.Concat(setup.Objects).Select(t => objects.Select(go => go.GetComponent(t)).FirstOrDefault(c => c != null)
+			?? (Component)UnityEngine.Object.FindObjectOfType(t)).Where(c => c != null).ToList();
+		foreach (Component owner in managers)
+		{
+			foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				Component placeholder = f.GetValue(owner) as Component, manager = managers.FirstOrDefault(m => m != owner && f.FieldType.IsInstanceOfType(m));
+				if (placeholder == null || manager == null || placeholder.transform.parent != owner.transform) continue;
+				UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
+				f.SetValue(owner, manager);
+			}
+		}
 		EngineHost.ActivateTogether(objects);
+		// EffectManager comes from a resource that OokamiManager loads: its effect list is as long as the prefab makes it.
+		if (SingletonMonoBehaviour<EffectManager>.isInstance) SizeArrays(SingletonMonoBehaviour<EffectManager>.Instance);
+	}
+
+	// A blank part of that type on the object (the object itself for GameObject).
+	static object Part(GameObject go, Type type)
+	{
+		return type == typeof(GameObject) ? go : (object)go.AddComponent(type);
+	}
+
+	static GameObject Child(Transform parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		return go;
 	}
 
 	static GameObject Inactive(string name, Type component)
@@ -212,10 +262,244 @@ public static class Program
 		return go;
 	}
 
+	/// <summary>The named parts that a prefab's frames hold (DecorationUI.GetParts finds them by name).</summary>
+	static readonly Dictionary<Type, string[]> DecorationParts = new Dictionary<Type, string[]>
+	{
+		{ typeof(InputTextDialog), new[] { "BtnClose", "LabelToFromUser", "Title", "Input" } },
+		{ typeof(GuildBattleChip), new[] { "CutIn", "ProgressBar", "sprSymbolSupport" } }, { typeof(GuildBattleMenu), new[] { "CutIn" } },
+	};
+
+	/// <summary>The grid item that the rows of a menu's list hold (the row prefab that the scene gives OokamiBaseMenu.prefabItems).</summary>
+	static readonly Dictionary<Type, Type> ListRows = new Dictionary<Type, Type>
+	{
+		{ typeof(GuildMenuGuildInformationOffice), typeof(GuildMenuGuildInfoOfficeGridItem) },
+		{ typeof(GuildMenuGuildMember), typeof(GuildMenuMemberListGridItem) }, { typeof(GuildMenuChat), typeof(GuildMenuChatGridItem) },
+		{ typeof(GuildMenuSearchGuildResult), typeof(GuildMenuSearchGuildResultGridItem) }, { typeof(GuildMenuGuildRecommend), typeof(GuildMenuSearchGuildResultGridItem) },
+		{ typeof(QuestAreaMenu), typeof(QuestAreaMenuGridListItem) }, { typeof(QuestListMenu), typeof(QuestListGridItem) },
+		{ typeof(GuildBattleMenu), typeof(GuildBattleMapChipGridItem) }, { typeof(GuildMenuGuildBattleSchedule), typeof(GuildMenuGuildBattleScheduleActivityGridItem) }, { typeof(FrontLineAreaMenu), typeof(FrontLineAreaMenuGridListItem) }, { typeof(SingleBattlePartnerSelectMenu), typeof(PartnerUserGridItem) }, { typeof(OtherMenu), typeof(OtherMenuGridItem) },
+		{ typeof(OtherEtcMenu), typeof(OtherEtcMenuGridItem) },
+		{ typeof(UnitListMenu), typeof(UnitListGridItem) }, { typeof(ShopMenuMoon), typeof(SetShopItem) },
+		{ typeof(MessageMenu), typeof(MessageListItem) },
+	};
+
+	/// <summary>Rows whose prefab is a container class of its own (by grid item); others are plain GridListItemContainers.</summary>
+	static readonly Dictionary<Type, Type> RowContainers = new Dictionary<Type, Type>
+	{
+		{ typeof(QuestAreaMenuGridListItem), typeof(QuestAreaMenuContainer) }, { typeof(GuildMenuChatGridItem), typeof(GuildMenuChatGridItemContainer) },
+		{ typeof(GuildBattleMapChipGridItem), typeof(GuildBattleMapChipGridListItemContainer) },
+	};
+
+	/// <summary>Prefab fields that the scene points at prefabs of their own (a subclass of the field's type, a whole prefab
+	/// that the code instantiates where a placeholder part would be too shallow, or an array as long as the scene makes it;
+	/// a grid item class stands for a list row of such items).</summary>
+	static readonly Dictionary<Type, Dictionary<string, Type[]>> PrefabFields = new Dictionary<Type, Dictionary<string, Type[]>>
+	{
+		{ typeof(GuildBattleMenu), new Dictionary<string, Type[]> { { "m_prefabMapChipChange", new[] { typeof(GuildBattleMapChipChangeGridListItemContainer) } } } },
+		{ typeof(UnitDetailMenu), new Dictionary<string, Type[]> { { "m_UnitDetailPrefab", new[] { typeof(UnitDetailObj) } } } },
+		{ typeof(GuildMenuGuildProfile), new Dictionary<string, Type[]> { { "prefabItems", new[] { typeof(GuildMenuGridItemCreaterContainer) } } } },
+		{ typeof(MessageMenu), new Dictionary<string, Type[]> { { "m_AllGetContainer", new[] { typeof(MessageListItemAllGet), typeof(MessageListItemAllGet) } } } },
+		{ typeof(UnitManager), new Dictionary<string, Type[]> { { "m_prefabUnitGagugeBoss", new[] { typeof(UnitGaugeBoss) } },
+			{ "m_prefabUnitGagugeGuard", new[] { typeof(UnitGaugeGuard) } } } },
+		{ typeof(GuildBattleManager), new Dictionary<string, Type[]> { { "m_prefabChipFoothold", new[] { typeof(GuildBattleChipFoothold) } },
+			{ "m_prefabChipFootholdSingle", new[] { typeof(GuildBattleChipFootholdSingle) } }, { "m_prefabChipUnit", new[] { typeof(GuildBattleChipUnit) } },
+			{ "m_prefabChipObject", new[] { typeof(GuildBattleChipObject) } }, { "m_prefabChipFort", new[] { typeof(GuildBattleChipFort) } },
+			{ "m_prefabChipGimmick", new[] { typeof(GuildBattleChipGimmick) } } } },
+		{ typeof(GuildBattleEffectManager), new Dictionary<string, Type[]> { { "m_EffectPrefabs", Enumerable.Range(0, (int)GuildBattleEffectManager.eEffectCtrl.Num)
+			.Select(i => i == (int)GuildBattleEffectManager.eEffectCtrl.MyUnitMark ? typeof(GBChainTileMyUnitEffect) : typeof(EffectController)).ToArray() } } },
+	};
+
+	/// <summary>Arrays of scene parts that the scene makes as long as an enum of the code (owner, field: the part classes).</summary>
+	static readonly Dictionary<Type, Dictionary<string, Type[]>> SceneParts = new Dictionary<Type, Dictionary<string, Type[]>>
+	{
+		{ typeof(GuildBattleEffectManager), new Dictionary<string, Type[]> { { "m_PoolGenerators", Enumerable.Repeat(typeof(PoolGenerator),
+			Enum.GetValues(typeof(GuildBattleEffectManager).GetNestedType("eGeneratorType", BindingFlags.NonPublic)).Length - 1).ToArray() } } },
+	};
+
+	static void SetPrefabFields(Component owner)
+	{
+		foreach (bool asset in new[] { true, false })
+		{
+			Dictionary<string, Type[]> fields;
+			if (!(asset ? PrefabFields : SceneParts).TryGetValue(owner.GetType(), out fields)) continue;
+			foreach (KeyValuePair<string, Type[]> field in fields)
+			{
+				FieldInfo f = owner.GetType().GetField(field.Key, BindingFlags.Instance | BindingFlags.NonPublic);
+				object placeholders = f.GetValue(owner);
+				foreach (Component placeholder in (f.FieldType.IsArray ? ((Array)placeholders).OfType<Component>() : new[] { placeholders as Component }).Where(c => c != null))
+				{
+					UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
+				}
+				Component[] parts = field.Value.Select(t => asset ? (typeof(BaseGridItem).IsAssignableFrom(t) ? Row(t) : Prefab(t)) : Child(owner.transform, t.Name).AddComponent(t)).ToArray();
+				Array array = Array.CreateInstance(f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType, parts.Length);
+				Array.Copy(parts, array, parts.Length);
+				f.SetValue(owner, f.FieldType.IsArray ? array : array.GetValue(0));
+			}
+		}
+	}
+
+	/// <summary>Prefab fields whose prefab carries more parts on its own object, which its fields point at (owner type, field,
+	/// the prefab's components: the first goes in the field, and its fields that take a later one point at that one).</summary>
+	static readonly object[] PrefabsWithParts =
+	{
+		typeof(QuestPrepareMenu), "m_partyObj", new[] { typeof(PartyCenterItem), typeof(UnitPartyPrepareInit) },
+		typeof(GuildMenuGuildProfile), "m_prefabGuildInfo", new[] { typeof(GuildMenuGuildProfileDetailGridItem), typeof(BoxCollider) },
+		typeof(GuildMenuGuildProfile), "m_prefabMemberList", new[] { typeof(GuildMenuMemberListGridItem), typeof(BoxCollider) },
+	};
+
+	static void SetPrefabsWithParts(Component owner)
+	{
+		for (int i = 0; i < PrefabsWithParts.Length; i += 3)
+		{
+			if ((Type)PrefabsWithParts[i] != owner.GetType()) continue;
+			Type[] types = (Type[])PrefabsWithParts[i + 2];
+			Component prefab = Prefab(types[0]);
+			foreach (Type part in types.Skip(1))
+			{
+				Component c = prefab.gameObject.AddComponent(part);
+				foreach (FieldInfo f in types[0].GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.FieldType.IsAssignableFrom(part)))
+				{
+					Component placeholder = f.GetValue(prefab) as Component;
+					if (placeholder != null && placeholder.transform.parent == prefab.transform) UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
+					f.SetValue(prefab, c);
+				}
+			}
+			owner.GetType().GetField((string)PrefabsWithParts[i + 1], BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, prefab);
+		}
+	}
+
+	/// <summary>Parts that the scene puts beside the part of a serialized field, on its object (owner type, also below the
+	/// object given, field, part class, the object's named child parts with their part classes, or false for a part that
+	/// the scene holds inactive until the code shows it).</summary>
+	static readonly object[] FieldParts =
+	{
+		typeof(QuestMain), "m_SpeedButton", typeof(UIButton),
+		typeof(QuestMain), "m_ParentStage", typeof(Stage), typeof(DanganManager), "m_StatusIcon", typeof(UISprite),
+		typeof(DanganManager), "m_HorseModel", new Dictionary<string, Type> { { "unit1", typeof(Animation) }, { "unit2", typeof(Animation) } },
+		typeof(DanganManager), "m_CargoModel", typeof(Cargo),
+		typeof(QuestMain), "m_PauseObj", false, typeof(QuestMain), "m_PauseEffect", false, typeof(QuestMain), "m_BossEffectObj", false,
+		typeof(QuestMain), "m_WinObj", false, typeof(QuestMain), "m_LoseObj", false, typeof(QuestMain), "m_TimeUpObj", false,
+		typeof(QuestMain), "m_RaidTimeUpObj", false,
+	};
+
+	static void AddFieldParts(Component owner)
+	{
+		for (int i = 0; i < FieldParts.Length; i += 3)
+		{
+			FieldInfo field = ((Type)FieldParts[i]).GetField((string)FieldParts[i + 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			foreach (Component part in owner.gameObject.GetComponentsInChildren((Type)FieldParts[i], true).Where(p => field.GetValue(p) != null))
+			{
+				GameObject go = field.GetValue(part) as GameObject ?? ((Component)field.GetValue(part)).gameObject;
+				if (FieldParts[i + 2] is bool) go.SetActive((bool)FieldParts[i + 2]);
+				else if (FieldParts[i + 2] is Type) go.AddComponent((Type)FieldParts[i + 2]);
+				else foreach (KeyValuePair<string, Type> child in (Dictionary<string, Type>)FieldParts[i + 2]) Part(Child(go.transform, child.Key), child.Value);
+			}
+		}
+	}
+
+	/// <summary>Serialized arrays (and Lists, which the engine leaves empty) that the scene sizes otherwise than EngineHost.NullArrayLength: type, field, length.</summary>
+	static readonly object[] ArrayLengths =
+	{
+		typeof(GuildMenuGuildInfoOfficeGridItem), "m_Labels", 7, typeof(GuildMenuGuildInfoOfficeGridItem), "m_menuSprites", 7,
+		typeof(QuestMain), "m_SpeedModeMarks", 6, typeof(DanganItem), "m_DanganItem", 3,
+		typeof(GuildMenu), "m_menuSprites", 4,
+		typeof(SingleGuildBattleUnitSettingDialog), "m_unitItemsPartner", 3,
+		typeof(SingleBattlePartnerSelectMenu), "m_selectPartnerUserSelectItem", 3,
+		typeof(EffectManager), "m_UIEffectObjectList", Enum.GetValues(typeof(EffectManager.e2DEffectCode)).Length,
+		typeof(FooterView), "m_MenuList", Enum.GetValues(typeof(FooterView.eFooterMenu)).Length,
+		typeof(UnitMenu), "m_menuSprites", 5, typeof(DepotMenu), "m_menuSprites", 6,
+	};
+
+	static void SizeArrays(Component component)
+	{
+		for (int i = 0; i < ArrayLengths.Length; i += 3)
+		{
+			if (!((Type)ArrayLengths[i]).IsInstanceOfType(component)) continue;
+			FieldInfo field = ((Type)ArrayLengths[i]).GetField((string)ArrayLengths[i + 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (!field.FieldType.IsArray)
+			{
+				// a List: grows by blank parts named as the field
+				System.Collections.IList list = (System.Collections.IList)field.GetValue(component);
+				while (list.Count < (int)ArrayLengths[i + 2]) list.Add(Child(component.transform, field.Name + list.Count).AddComponent(field.FieldType.GetGenericArguments()[0]));
+				continue;
+			}
+			Array array = (Array)field.GetValue(component), sized = Array.CreateInstance(field.FieldType.GetElementType(), (int)ArrayLengths[i + 2]);
+			Array.Copy(array, sized, Math.Min(array.Length, sized.Length));
+			// a longer array: blank parts named as the field in the new places
+			for (int n = array.Length; n < sized.Length; n++) sized.SetValue(Part(Child(component.transform, field.Name + n), field.FieldType.GetElementType()), n);
+			field.SetValue(component, sized);
+		}
+	}
+
+	/// <summary>Parts that a grid item's cell carries beside it (grid item class, part class).</summary>
+	static readonly Dictionary<Type, Type> CellParts = new Dictionary<Type, Type> { { typeof(UnitListGridItem), typeof(BoxCollider) } };
+
+	// A row prefab: a grid row whose cells are grid items of that type.
+	static GridListItemContainer Row(Type item)
+	{
+		GridListItemContainer row = (GridListItemContainer)EngineHost.MakeAsset(item.Name + "Row", RowContainers.ContainsKey(item) ? RowContainers[item] : typeof(GridListItemContainer));
+		BaseGridItem[] cells = (BaseGridItem[])typeof(GridListItemContainer).GetField("m_childItems", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(row);
+		for (int i = 0; i < cells.Length; i++)
+		{
+			GameObject cell = cells[i].gameObject;
+			UnityEngine.Object.DestroyImmediate(cells[i]);
+			int depth = EngineHost.PlaceholderDepth;
+			if (DeepPrefabs.Contains(item)) EngineHost.PlaceholderDepth = depth + 1;
+			foreach (KeyValuePair<Type, Type> part in CellParts.Where(p => p.Key.IsAssignableFrom(item))) cell.AddComponent(part.Value);
+			cells[i] = (BaseGridItem)cell.AddComponent(item);
+			EngineHost.PlaceholderDepth = depth;
+			SizeArrays(cells[i]);
+		}
+		return row;
+	}
+
+	/// <summary>Text fields that the scene wires: the menu's UIInput shows its value on the menu's label and calls the menu's
+	/// method when it changes (menu type, input field, label field, method).</summary>
+	static readonly object[] InputFields =
+	{
+		typeof(IssuanceCodeMenu), "m_InputObj", "m_Inputlbl", "SetInput", typeof(CodeInputMenu), "m_InputObj", "m_Inputlbl", "SetInput",
+	};
+
+	static void WireInputs(Component menu)
+	{
+		for (int i = 0; i < InputFields.Length; i += 4)
+		{
+			if ((Type)InputFields[i] != menu.GetType()) continue;
+			UIInput input = (UIInput)menu.GetType().GetField((string)InputFields[i + 1], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+			input.label = (UILabel)menu.GetType().GetField((string)InputFields[i + 2], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+			input.onChange.Add(new EventDelegate((MonoBehaviour)menu, (string)InputFields[i + 3]));
+		}
+	}
+
+	/// <summary>Prefabs whose parts hold parts of their own one level deeper than EngineHost.PlaceholderDepth makes
+	/// (the story screen's scenario editor: its typewriter's label, its characters' textures).</summary>
+	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem) };
+
 	// A prefab: a component on a GameObject outside the scene, copied by Instantiate.
 	static Component Prefab(Type type)
 	{
-		return type == null ? null : (Component)EngineHost.MakeAsset(type.Name, type);
+		if (type == null) return null;
+		int depth = EngineHost.PlaceholderDepth;
+		if (DeepPrefabs.Contains(type)) EngineHost.PlaceholderDepth = depth + 1;
+		Component prefab = (Component)EngineHost.MakeAsset(type.Name, type);
+		SizeArrays(prefab);
+		EngineHost.PlaceholderDepth = depth;
+		SetPrefabFields(prefab);
+		SetPrefabsWithParts(prefab);
+		AddFieldParts(prefab);
+		WireInputs(prefab);
+		Type rowItem;
+		if (ListRows.TryGetValue(type, out rowItem))
+		{
+			typeof(OokamiBaseMenu).GetField("prefabItems", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prefab, Row(rowItem));
+		}
+		foreach (KeyValuePair<Type, string[]> parts in DecorationParts.Where(p => p.Key.IsAssignableFrom(type)))
+		{
+			foreach (DecorationUI frame in prefab.GetComponentsInChildren<DecorationUI>(true))
+			{
+				foreach (string name in parts.Value) new GameObject(name, typeof(global::DecorationParts)).transform.SetParent(frame.transform, false);
+			}
+		}
+		return prefab;
 	}
 
 	// A second of frames, then frames until no coroutine waits on the network.

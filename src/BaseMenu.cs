@@ -80,7 +80,8 @@ public class BaseMenu : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 表示中の画面でも、その画面の事前読み込みリストにも無ければ自身を破棄する
+	/// 表示中の画面でも、その画面の事前読み込みリストにも無く、自身の事前読み込みリストにも表示中の画面が無ければ自身を破棄する
+	/// （ギルドバトルのマップとログのように、事前読み込みし合う画面は一緒に残る）
 	/// </summary>
 	protected void CheckSelfDelete()
 	{
@@ -91,7 +92,7 @@ public class BaseMenu : MonoBehaviour
 			return;
 		}
 		BaseMenu current = scene.GetCurrentMenu();
-		if (current == null || current == this || current.GetPreLoadScreenList().Contains(m_ScreenNo))
+		if (current == null || current == this || current.GetPreLoadScreenList().Contains(m_ScreenNo) || m_PreLoadList.Contains(current.m_ScreenNo))
 		{
 			return;
 		}

@@ -159,6 +159,10 @@ public class BaseScene : MonoBehaviour
 			newMenu = SetScreen(newScreen);
 			isCreated = true;
 		}
+		// 生成した画面・隠れていた画面は、遷移前処理が済んでから有効にする（OnEnableは遷移前処理で受け取ったデータを使う）
+		if (isCreated) newMenu.gameObject.SetActive(false);
+		bool isEnableAfterPreActions = !newMenu.gameObject.activeInHierarchy;
+		newMenu.enabled = !isEnableAfterPreActions;
 		newMenu.gameObject.SetActive(true);
 
 		// 遷移前処理（通信など）を待つ
@@ -181,12 +185,14 @@ public class BaseScene : MonoBehaviour
 				else
 				{
 					newMenu.gameObject.SetActive(false);
+					newMenu.enabled = true;
 				}
 			}
 			MenuManager.Instance.CloseTapGuard();
 			m_isTransitionAnimation = false;
 			yield break;
 		}
+		newMenu.enabled = true;
 
 		// 遷移元の画面を退場させる
 		if (oldMenu != null && oldMenu != newMenu)

@@ -391,8 +391,8 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 			m_Activity.OnStart();
 		}
 
-		// スクリーン遷移
-		ScreenTransitions(SceneManager.eScreenState.GuildBattleLogMenu);
+		// スクリーン遷移（ログ画面はマップに重ねて出す：マップは隠さずに動かし続ける）
+		ScreenTransitions(SceneManager.eScreenState.GuildBattleLogMenu, false);
 
 		// ロード処理
 		while( SingletonMonoBehaviour<GuildBattleManager>.Instance.IsInitializeEnd() == false || m_creator.initFinish == false || m_MapChipArray == null )

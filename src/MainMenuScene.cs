@@ -73,6 +73,9 @@ public class MainMenuScene : BaseScene
 	{
 		if (screenNo == 0) { screenNo = (int)SceneManager.eScreenState.MyPageMenu; }
 
+		// ヘッダー（2000）・フッター（2100）はどの画面にも出るので最初の画面と一緒に生成する
+		m_Header = SetScreen((int)SceneManager.eScreenState.MainMenuHeaderMenu) as HeaderView;
+		m_Footer = SetScreen((int)SceneManager.eScreenState.MainMenuFooterMenu) as FooterView;
 		m_CurrentMenu = SetScreen(screenNo);
 		m_CurrentMenu.gameObject.SetActive(true);
 		m_CurrentMenu.InitializeEnable();

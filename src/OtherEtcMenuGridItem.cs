@@ -58,6 +58,7 @@ public class OtherEtcMenuGridItem : BaseGridItem
 	/// </summary>
 	public override void OnTapItem()
 	{
+		base.OnTapItem();
 	}
 
 	/// <summary>

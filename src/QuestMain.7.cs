@@ -65,7 +65,7 @@ public partial class QuestMain : SingletonMonoBehaviour<QuestMain>
 		m_RareBossTitle = m_ApiData.m_rare_boss_title;
 		m_RareBossMessage = m_ApiData.m_rare_boss_message;
 		m_FlagBoss = (m_ApiData.m_bossEnemyData.Count > 0);
-		m_BattleTask = QuestConstants.eKindQuestBattleTask.None;
+		m_BattleTask = QuestConstants.eKindQuestBattleTask.Normal;	// 雑魚戦から始まる（CheckEnemyAppear）
 		m_QuestResult = QuestConstants.eKindQuestResult.None;
 		m_HandMode = SingletonMonoBehaviour<PlayerManager>.Instance.GetPlayerConfigData().HandCd;
 

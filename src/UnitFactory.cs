@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// クエストのユニット生成：読み込み済みのモデル・テクスチャ・武器・モーションからユニットのGameObjectを組み立てる。
-/// The object is "名前 / model (当たり判定) / model (モデル)", as UnitBase.InitParam expects, and carries
-/// the unit class of its standing.
+/// The object is "名前 / model (当たり判定) / model (モデル)", as UnitBase.InitParam expects (a bullet unit also
+/// "名前 / cargo", as UnitDangan.InitDangan expects), and carries the unit class of its standing.
 /// </summary>
 public static class UnitFactory
 {
@@ -50,7 +50,17 @@ public static class UnitFactory
 		// モーション
 		SingletonMonoBehaviour<AnimationDataManager>.Instance.SetUnitAnimation(model, animationNo);
 
+		// 弾ユニットはカーゴを引く
+		if (standing == UnitData.eKindStanding.Dangan)
+		{
+			GameObject cargo = units.CreateCargo();
+			cargo.name = QuestConstants.CARGO_MODEL_NAME;
+			cargo.transform.parent = root.transform;
+			cargo.transform.localPosition = Vector3.zero;
+		}
+
 		UnitBase unit = AddUnit(root, standing);
+		unit.HitArea = hit.GetComponent<BoxCollider>();
 		unit.InitParam();
 		return root;
 	}

@@ -1,7 +1,8 @@
 // Stand-in for the game's server (the API, battle and download hosts of SystemManager): a plain HttpListener on
 // 127.0.0.1, not a rebuild of the server. It implements no game rule. Every answer is a file of data/ :
 //   - an API path (user/login, battle/info, ...) answers data/<path>.json, the envelope that ResponseData reads;
-//   - a download path (the download_url values of data/download/downloadList.json) answers data/<path>(.json) as it is.
+//   - a download path (the download_url values of data/download/downloadList.json) answers data/<path>(.json) as it is;
+//     one with a query (master/story?id=12) answers data/<path>_<query values>(.json) (master/story_12.json).
 // A request's parameters are read as Server sends them: the form (or query) field "p" is Util.EncryptAES of
 // key<ESCAPE_EQUALS>value pairs joined by ESCAPE_AND. In a data file, a string "{{name}}" is replaced by the request's
 // parameter "name" (a number stays a number), and "{{server_time}}" by the stand-in's clock, so that the client gets
@@ -116,7 +117,7 @@ namespace GameServer
 				lock (m_LastRequest) m_LastRequest[path] = param;
 			}
 
-			string file = DataFile(path);
+			string file = (isApi ? null : DataFileByQuery(path, ctx.Request.Url.Query)) ?? DataFile(path);
 			byte[] bytes;
 			if (file == null)
 			{
@@ -138,6 +139,15 @@ namespace GameServer
 			ctx.Response.ContentType = "application/json; charset=utf-8";
 			ctx.Response.ContentLength64 = bytes.Length;
 			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+		}
+
+		// a download named by its query (master/story?id=12): data/<path>_<values of the query> (master/story_12)
+		string DataFileByQuery(string path, string query)
+		{
+			if (query.Length <= 1) return null;
+			List<string> values = new List<string>();
+			foreach (string pair in query.Substring(1).Split('&')) values.Add(WebUtility.UrlDecode(pair.Substring(pair.IndexOf('=') + 1)));
+			return DataFile(path + "_" + string.Join("_", values));
 		}
 
 		// data/<path> そのもの、なければ data/<path>.json

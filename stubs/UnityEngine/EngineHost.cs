@@ -154,6 +154,7 @@ namespace UnityEngine
 			Time.Reset();
 			Random.Reset();
 			PlayerPrefs.Unload();
+			Resources.Reset();
 		}
 		#endregion
 
@@ -307,6 +308,7 @@ namespace UnityEngine
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null) s_Behaviours.Add(mb);
 			if (depth < PlaceholderDepth) FillPlaceholders(c, depth + 1);
+			else EmptyArrays(c);
 			if (mb != null && go.activeInHierarchy) AwakeAndEnable(mb);
 			return c;
 		}
@@ -680,7 +682,54 @@ namespace UnityEngine
 					}
 					f.SetValue(owner, l);
 				}
+				else if (ListElement(ft) != null && f.GetValue(owner) == null)
+				{
+					f.SetValue(owner, Activator.CreateInstance(ft));	// a serialized List of values is never null, even when empty
+				}
+				else if (ft.IsArray && ft.GetArrayRank() == 1 && IsSerializableClass(ft.GetElementType()) && f.GetValue(owner) != null)
+				{
+					// [Serializable] なクラスの配列: エンジン同様、要素は null にならない (中の部品もシーンのデータ)
+					Array a = (Array)f.GetValue(owner);
+					for (int i = 0; i < a.Length; i++)
+					{
+						if (a.GetValue(i) == null) a.SetValue(SerializableInstance(owner, ft.GetElementType(), f.Name + i, depth), i);
+					}
+				}
 			}
+		}
+
+		// 置き換えの部品の深さを超えた部品でも、エンジン同様に保存される配列と List は null にならない (空)
+		static void EmptyArrays(Component owner)
+		{
+			foreach (FieldInfo f in SerializedFields(owner.GetType()))
+			{
+				if (f.GetValue(owner) != null || !CanSerialize(f.FieldType, true)) continue;
+				if (f.FieldType.IsArray) f.SetValue(owner, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				else if (ListElement(f.FieldType) != null) f.SetValue(owner, Activator.CreateInstance(f.FieldType));
+			}
+		}
+
+		static bool IsSerializableClass(Type t) { return t.IsClass && !typeof(Object).IsAssignableFrom(t) && t != typeof(string) && CanSerialize(t, false); }
+
+		// [Serializable] なクラスの中身: 部品のフィールドに置き換えの部品を付ける
+		static object SerializableInstance(Component owner, Type type, string name, int depth)
+		{
+			object value = Activator.CreateInstance(type, true);
+			foreach (FieldInfo f in SerializedFields(type))
+			{
+				Type ft = f.FieldType;
+				if (IsSceneRef(ft) && f.GetValue(value) as Object == null) f.SetValue(value, Placeholder(owner, ft, name + "." + f.Name, depth));
+				else if (ft.IsArray && ft.GetArrayRank() == 1 && IsSceneRef(ft.GetElementType()))
+				{
+					Array a = (Array)f.GetValue(value) ?? Array.CreateInstance(ft.GetElementType(), depth == 1 ? NullArrayLength : 0);
+					for (int i = 0; i < a.Length; i++)
+					{
+						if (a.GetValue(i) as Object == null) a.SetValue(Placeholder(owner, ft.GetElementType(), name + "." + f.Name + i, depth), i);
+					}
+					f.SetValue(value, a);
+				}
+			}
+			return value;
 		}
 
 		static object Placeholder(Component owner, Type type, string name, int depth)

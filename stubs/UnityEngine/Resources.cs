@@ -39,6 +39,9 @@ namespace UnityEngine
 			}
 		}
 
+		// EngineHost.Reset: the parts of loaded prefabs are gone with every object, so the loads start over
+		internal static void Reset() { s_Loaded.Clear(); }
+
 		// 置き換え品はメモリを持たないので、捨てるものは無い
 		public static AsyncOperation UnloadUnusedAssets()
 		{

@@ -29,9 +29,17 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			m_Url = url;
+			Uri absolute;
+			if (!Uri.TryCreate(url, UriKind.Absolute, out absolute))
+			{
+				// Unity: an address that is no URL ends at once with an error
+				m_Error = "<url> malformed";
+				m_Done = true;
+				return;
+			}
 			if (url.StartsWith("file:", StringComparison.OrdinalIgnoreCase))
 			{
-				string path = Uri.UnescapeDataString(new Uri(url).AbsolutePath);
+				string path = "/" + Uri.UnescapeDataString(url.Substring("file:".Length).TrimStart('/'));	// file:///x and file:////x (no host) alike
 				if (File.Exists(path)) m_Bytes = File.ReadAllBytes(path);
 				else m_Error = "Couldn't open file " + path;
 				m_Done = true;

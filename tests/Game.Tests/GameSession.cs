@@ -36,6 +36,30 @@ public sealed class GameSession : IDisposable
 		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => !(c is Behaviour) || (c as Behaviour).enabled);
 	}
 
+	/// <summary>
+	/// A returning user: the account that user/regist answers is kept on the device as the program keeps it
+	/// (config file, tutorial over), the program starts again, the user taps game start, and the login and
+	/// the master download (Download scene) run until My Page shows in the MainMenu scene.
+	/// </summary>
+	public void LoginAsReturningUser()
+	{
+		PlayerManager player = SingletonMonoBehaviour<PlayerManager>.Instance;
+		player.SetLoginPlayerId("10001");
+		player.SetLoginHash("stand-in-login-hash-10001");
+		player.ConfigFirstSave();
+		SingletonMonoBehaviour<TutorialManager>.Instance.TutorialEnd();
+		// The program starts again (a new process: no backup restore pending) and reads the account back.
+		Program.Shutdown();
+		PlayerConfigData.isBuckup = false;
+		Program.Boot();
+
+		Run("tap TitleMainMenu.OnClickGameStart");
+		for (int i = 0; i < 30 && Active<MyPageMenu>() == null; i++)
+		{
+			Run("frames 60");
+		}
+	}
+
 	public void Dispose()
 	{
 		Program.Shutdown();

@@ -1,0 +1,159 @@
+using Xunit;
+
+public class GuildGardenTests
+{
+	// From My Page (no guild yet) through the information office to a new guild of that name: the guild menu.
+	static void CreateGuild(GameSession game, string name)
+	{
+		game.LoginAsReturningUser();
+		game.Run("tap MyPageMenu.OnClickGuild");
+		Assert.NotNull(game.Active<GuildMenuGuildInformationOffice>());
+		game.Run("tap GuildMenuGuildInfoOfficeGridItem.OnClickGuildCreate");
+		game.Run("tap GuildMenuCreateGuild.OnClickEditGuildName");
+		game.Run("type InputTextDialog.m_Input " + name);
+		game.Run("tap InputTextDialog.OnClickEntry");
+		game.Run("tap GuildMenuCreateGuild.OnClickCreate");
+		game.Run("tap PlaneDialog.OnClickRight");	// create it
+		game.Run("tap PlaneDialog.OnClickCenter");	// "created"
+	}
+
+	[Fact]
+	public void CreatingAGuildSendsTheTypedNameAndOpensTheGuildMenu()
+	{
+		using (GameSession game = new GameSession())
+		{
+			CreateGuild(game, "Wolves");
+
+			Assert.Equal("Wolves", Program.Server.GetLastRequest("guild/create")["guild_name"]);
+			Assert.NotNull(game.Active<GuildMenu>());
+			Assert.Contains("\"guild policy text 1\"", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void TheMemberListShowsTheServersMembersAndATapShowsTheirProfile()
+	{
+		using (GameSession game = new GameSession())
+		{
+			CreateGuild(game, "Wolves");
+			game.Run("tap GuildMenu.OnClickGuildMember");
+
+			Assert.NotNull(game.Active<GuildMenuGuildMember>());
+			string screen = game.Run("show");
+			Assert.Contains("\"Member 1\"", screen);
+			Assert.Contains("\"Member 2\"", screen);
+
+			game.Run("tap GuildMenuMemberListGridItem.OnTapItem");
+			Assert.Equal("1", Program.Server.GetLastRequest("user/profile")["target_usr_user_id"]);
+			Assert.NotNull(game.Active<UserProfileDialog>());
+		}
+	}
+
+	[Fact]
+	public void AChatLineTypedAndSentReachesGuildChatAndShowsInTheChat()
+	{
+		using (GameSession game = new GameSession())
+		{
+			CreateGuild(game, "Wolves");
+			game.Run("tap GuildMenu.OnClickChat");
+			Assert.Contains("\"message 2\"", game.Run("show"));
+
+			game.Run("tap GuildMenuChat.OnClickInput");
+			game.Run("type InputGuildBattlePopup.m_Input Hello guild");
+			game.Run("tap InputGuildBattlePopup.OnClickEntry");
+
+			Assert.Equal("Hello guild", Program.Server.GetLastRequest("guild/sendChat")["message"]);
+			Assert.Contains("\"Hello guild\"", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void SearchingGuildsByNameSendsTheNameAndListsTheGuildsFound()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.LoginAsReturningUser();
+			game.Run("tap MyPageMenu.OnClickGuild");
+			game.Run("tap GuildMenuGuildInfoOfficeGridItem.OnClickGuildSearch");
+			game.Run("tap GuildMenuSearchGuild.OnClickGuildName");
+			game.Run("type InputTextDialog.m_Input wolf");
+			game.Run("tap InputTextDialog.OnClickEntry");
+			game.Run("tap GuildMenuSearchGuild.OnClickSearch");
+
+			Assert.Equal("wolf", Program.Server.GetLastRequest("guild/search")["guild_name"]);
+			Assert.NotNull(game.Active<GuildMenuSearchGuildResult>());
+			string screen = game.Run("show");
+			Assert.Contains("\"Guild 1\"", screen);
+			Assert.Contains("\"Guild 2\"", screen);
+		}
+	}
+
+	[Fact]
+	public void AFoundGuildsDetailShowsItsProfileAndMembers()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.LoginAsReturningUser();
+			game.Run("tap MyPageMenu.OnClickGuild");
+			game.Run("tap GuildMenuGuildInfoOfficeGridItem.OnClickGuildSearch");
+			game.Run("tap GuildMenuSearchGuild.OnClickSearch");
+			game.Run("tap GuildMenuSearchGuildResultGridItem.OnClickDetail");	// the first guild found
+
+			Assert.Equal("1", Program.Server.GetLastRequest("guild/otherGuildInfo")["trn_guild_id"]);
+			Assert.NotNull(game.Active<GuildMenuGuildProfile>());
+			string screen = game.Run("show");
+			Assert.Contains("\"Stand-in Guild\"", screen);
+			Assert.Contains("\"Member 1\"", screen);
+		}
+	}
+
+	[Fact]
+	public void JoiningAFoundGuildSendsItsIdAndTellsTheResult()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.LoginAsReturningUser();
+			game.Run("tap MyPageMenu.OnClickGuild");
+			game.Run("tap GuildMenuGuildInfoOfficeGridItem.OnClickGuildSearch");
+			game.Run("tap GuildMenuSearchGuild.OnClickSearch");
+			game.Run("tap GuildMenuSearchGuildResultGridItem.OnClickAccede");	// the first guild found
+			game.Run("tap PlaneDialog.OnClickRight");	// ask to join
+
+			Assert.Equal("1", Program.Server.GetLastRequest("guild/joinMember")["trn_guild_id"]);
+			Assert.Contains("\"「Guild 1」\"", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void CorpsOrganizationFetchesTheGuildAndShowsItsCorps()
+	{
+		using (GameSession game = new GameSession())
+		{
+			CreateGuild(game, "Wolves");
+			game.Run("tap GuildMenu.OnClickCorpsOrganization");
+
+			Assert.NotNull(Program.Server.GetLastRequest("guild/info"));
+			Assert.NotNull(game.Active<GuildMenuCorpsOrganization>());
+			string screen = game.Run("show");
+			Assert.Contains("m_lblCost0 \"1/2\"", screen);	// the corps' units (hp: unit 1, atk: unit 2, def: unit 3)
+			Assert.Contains("m_lblParam3 \"6\"", screen);
+		}
+	}
+
+	[Fact]
+	public void TheGardenOpensFromMyPageAndTheCafeHandsOverItsHarvest()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.LoginAsReturningUser();
+			game.Run("tap MyPageMenu.OnClickGarden");
+			Assert.Equal("Garden", UnityEngine.Application.loadedLevelName);
+			Assert.NotNull(game.Active<GardenMenu>());
+
+			game.Run("tap GardenMenu.OnClickCafe");
+
+			Assert.NotNull(Program.Server.GetLastRequest("garden/finish"));
+			Assert.Contains("\"Gathered.\"", game.Run("show"));
+		}
+	}
+}
