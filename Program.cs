@@ -275,11 +275,13 @@ public static class Program
 		{ typeof(GuildMenuGuildInformationOffice), typeof(GuildMenuGuildInfoOfficeGridItem) },
 		{ typeof(GuildMenuGuildMember), typeof(GuildMenuMemberListGridItem) }, { typeof(GuildMenuChat), typeof(GuildMenuChatGridItem) },
 		{ typeof(GuildMenuSearchGuildResult), typeof(GuildMenuSearchGuildResultGridItem) }, { typeof(GuildMenuGuildRecommend), typeof(GuildMenuSearchGuildResultGridItem) },
+		{ typeof(GuildMenuGardenSupport), typeof(GuildMenuGardenReachPresentListGridItem) }, { typeof(GuildMenuArcanaList), typeof(GuildMenuGuildBattlePositionActivityGridItem) },
+		{ typeof(GuildMenuArcanaSetting), typeof(GuildMenuGuildBattlePositionActivityGridItem) },
 		{ typeof(QuestAreaMenu), typeof(QuestAreaMenuGridListItem) }, { typeof(QuestListMenu), typeof(QuestListGridItem) },
 		{ typeof(GuildBattleMenu), typeof(GuildBattleMapChipGridItem) }, { typeof(GuildMenuGuildBattleSchedule), typeof(GuildMenuGuildBattleScheduleActivityGridItem) }, { typeof(FrontLineAreaMenu), typeof(FrontLineAreaMenuGridListItem) }, { typeof(SingleBattlePartnerSelectMenu), typeof(PartnerUserGridItem) }, { typeof(OtherMenu), typeof(OtherMenuGridItem) },
 		{ typeof(OtherEtcMenu), typeof(OtherEtcMenuGridItem) },
 		{ typeof(UnitListMenu), typeof(UnitListGridItem) }, { typeof(ShopMenuMoon), typeof(SetShopItem) },
-		{ typeof(MessageMenu), typeof(MessageListItem) },
+		{ typeof(MessageMenu), typeof(MessageListItem) }, { typeof(FriendListMenu), typeof(UserSearchGridItem) },
 	};
 
 	/// <summary>Rows whose prefab is a container class of its own (by grid item); others are plain GridListItemContainers.</summary>
@@ -298,6 +300,7 @@ public static class Program
 		{ typeof(UnitDetailMenu), new Dictionary<string, Type[]> { { "m_UnitDetailPrefab", new[] { typeof(UnitDetailObj) } } } },
 		{ typeof(GuildMenuGuildProfile), new Dictionary<string, Type[]> { { "prefabItems", new[] { typeof(GuildMenuGridItemCreaterContainer) } } } },
 		{ typeof(MessageMenu), new Dictionary<string, Type[]> { { "m_AllGetContainer", new[] { typeof(MessageListItemAllGet), typeof(MessageListItemAllGet) } } } },
+		{ typeof(UnitPartyEditMenu), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(PartyEditCenterItem) } } } },
 		{ typeof(UnitManager), new Dictionary<string, Type[]> { { "m_prefabUnitGagugeBoss", new[] { typeof(UnitGaugeBoss) } },
 			{ "m_prefabUnitGagugeGuard", new[] { typeof(UnitGaugeGuard) } } } },
 		{ typeof(GuildBattleManager), new Dictionary<string, Type[]> { { "m_prefabChipFoothold", new[] { typeof(GuildBattleChipFoothold) } },
@@ -342,8 +345,10 @@ public static class Program
 	static readonly object[] PrefabsWithParts =
 	{
 		typeof(QuestPrepareMenu), "m_partyObj", new[] { typeof(PartyCenterItem), typeof(UnitPartyPrepareInit) },
+		typeof(UnitPartyMenu), "m_patryPrefab", new[] { typeof(PartyCenterItem), typeof(UnitPartyPrepareInit) },
 		typeof(GuildMenuGuildProfile), "m_prefabGuildInfo", new[] { typeof(GuildMenuGuildProfileDetailGridItem), typeof(BoxCollider) },
 		typeof(GuildMenuGuildProfile), "m_prefabMemberList", new[] { typeof(GuildMenuMemberListGridItem), typeof(BoxCollider) },
+		typeof(ButtonListDialog), "m_prefabButton", new[] { typeof(UIButton), typeof(UILabel) },
 	};
 
 	static void SetPrefabsWithParts(Component owner)
@@ -363,6 +368,7 @@ public static class Program
 					f.SetValue(prefab, c);
 				}
 			}
+			AddCellParts(prefab);
 			owner.GetType().GetField((string)PrefabsWithParts[i + 1], BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, prefab);
 		}
 	}
@@ -379,6 +385,7 @@ public static class Program
 		typeof(QuestMain), "m_PauseObj", false, typeof(QuestMain), "m_PauseEffect", false, typeof(QuestMain), "m_BossEffectObj", false,
 		typeof(QuestMain), "m_WinObj", false, typeof(QuestMain), "m_LoseObj", false, typeof(QuestMain), "m_TimeUpObj", false,
 		typeof(QuestMain), "m_RaidTimeUpObj", false,
+		typeof(QuestWorldMenu), "m_worldListDragScrollView", typeof(BoxCollider),
 	};
 
 	static void AddFieldParts(Component owner)
@@ -400,13 +407,14 @@ public static class Program
 	static readonly object[] ArrayLengths =
 	{
 		typeof(GuildMenuGuildInfoOfficeGridItem), "m_Labels", 7, typeof(GuildMenuGuildInfoOfficeGridItem), "m_menuSprites", 7,
-		typeof(QuestMain), "m_SpeedModeMarks", 6, typeof(DanganItem), "m_DanganItem", 3,
+		typeof(QuestMain), "m_SpeedModeMarks", 6, typeof(DanganItem), "m_DanganItem", 3, typeof(QuestLoadingTips), "m_Labels", 5,
 		typeof(GuildMenu), "m_menuSprites", 4,
 		typeof(SingleGuildBattleUnitSettingDialog), "m_unitItemsPartner", 3,
 		typeof(SingleBattlePartnerSelectMenu), "m_selectPartnerUserSelectItem", 3,
 		typeof(EffectManager), "m_UIEffectObjectList", Enum.GetValues(typeof(EffectManager.e2DEffectCode)).Length,
 		typeof(FooterView), "m_MenuList", Enum.GetValues(typeof(FooterView.eFooterMenu)).Length,
 		typeof(UnitMenu), "m_menuSprites", 5, typeof(DepotMenu), "m_menuSprites", 6,
+		typeof(FriendListMenu), "m_nPageMax", (int)FriendListMenu.eFriendTabCategory.Num, typeof(FriendListMenu), "m_nPageCurrent", (int)FriendListMenu.eFriendTabCategory.Num,
 	};
 
 	static void SizeArrays(Component component)
@@ -422,16 +430,27 @@ public static class Program
 				while (list.Count < (int)ArrayLengths[i + 2]) list.Add(Child(component.transform, field.Name + list.Count).AddComponent(field.FieldType.GetGenericArguments()[0]));
 				continue;
 			}
-			Array array = (Array)field.GetValue(component), sized = Array.CreateInstance(field.FieldType.GetElementType(), (int)ArrayLengths[i + 2]);
+			Array array = (Array)field.GetValue(component) ?? Array.CreateInstance(field.FieldType.GetElementType(), 0), sized = Array.CreateInstance(field.FieldType.GetElementType(), (int)ArrayLengths[i + 2]);
 			Array.Copy(array, sized, Math.Min(array.Length, sized.Length));
 			// a longer array: blank parts named as the field in the new places
-			for (int n = array.Length; n < sized.Length; n++) sized.SetValue(Part(Child(component.transform, field.Name + n), field.FieldType.GetElementType()), n);
+			for (int n = array.Length; n < sized.Length && !field.FieldType.GetElementType().IsValueType; n++) sized.SetValue(Part(Child(component.transform, field.Name + n), field.FieldType.GetElementType()), n);
 			field.SetValue(component, sized);
 		}
 	}
 
-	/// <summary>Parts that a grid item's cell carries beside it (grid item class, part class).</summary>
+	/// <summary>Parts that a grid item carries beside it on its object, in rows and in other prefabs (grid item class, part class).</summary>
 	static readonly Dictionary<Type, Type> CellParts = new Dictionary<Type, Type> { { typeof(UnitListGridItem), typeof(BoxCollider) } };
+
+	static void AddCellParts(Component prefab)
+	{
+		foreach (KeyValuePair<Type, Type> part in CellParts)
+		{
+			foreach (Component item in prefab.gameObject.GetComponentsInChildren(part.Key, true).Where(c => c.gameObject.GetComponent(part.Value) == null))
+			{
+				item.gameObject.AddComponent(part.Value);
+			}
+		}
+	}
 
 	// A row prefab: a grid row whose cells are grid items of that type.
 	static GridListItemContainer Row(Type item)
@@ -449,7 +468,34 @@ public static class Program
 			EngineHost.PlaceholderDepth = depth;
 			SizeArrays(cells[i]);
 		}
+		int count;
+		if (RowCells.TryGetValue(item, out count))
+		{
+			// a row of a fixed number of cells
+			foreach (BaseGridItem cell in cells.Skip(count)) UnityEngine.Object.DestroyImmediate(cell.gameObject);
+			typeof(GridListItemContainer).GetField("m_childItems", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(row, cells.Take(count).ToArray());
+		}
 		return row;
+	}
+
+	/// <summary>Rows whose cells are as many as a row of that grid item shows (grid item, cells); others have NullArrayLength.</summary>
+	static readonly Dictionary<Type, int> RowCells = new Dictionary<Type, int> { { typeof(IconListGridItem), 5 } };
+
+	/// <summary>Row prefabs that parts of a prefab hold (part class, field, grid item of the row).</summary>
+	static readonly object[] PartRows =
+	{
+		typeof(GuildMenuCorpsOrganizationItem), "m_prefabItem", typeof(IconListGridItem),
+	};
+
+	static void SetPartRows(Component prefab)
+	{
+		for (int i = 0; i < PartRows.Length; i += 3)
+		{
+			foreach (Component part in prefab.GetComponentsInChildren<Component>(true).Where(c => ((Type)PartRows[i]).IsInstanceOfType(c)))
+			{
+				((Type)PartRows[i]).GetField((string)PartRows[i + 1], BindingFlags.Instance | BindingFlags.NonPublic).SetValue(part, Row((Type)PartRows[i + 2]));
+			}
+		}
 	}
 
 	/// <summary>Text fields that the scene wires: the menu's UIInput shows its value on the menu's label and calls the menu's
@@ -472,7 +518,7 @@ public static class Program
 
 	/// <summary>Prefabs whose parts hold parts of their own one level deeper than EngineHost.PlaceholderDepth makes
 	/// (the story screen's scenario editor: its typewriter's label, its characters' textures).</summary>
-	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem) };
+	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization) };
 
 	// A prefab: a component on a GameObject outside the scene, copied by Instantiate.
 	static Component Prefab(Type type)
@@ -485,6 +531,7 @@ public static class Program
 		EngineHost.PlaceholderDepth = depth;
 		SetPrefabFields(prefab);
 		SetPrefabsWithParts(prefab);
+		SetPartRows(prefab);
 		AddFieldParts(prefab);
 		WireInputs(prefab);
 		Type rowItem;

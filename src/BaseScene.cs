@@ -120,12 +120,18 @@ public class BaseScene : MonoBehaviour
 		return new List<BaseMenu>();
 	}
 
+	private bool m_isCreateInactive;	// ChangePageCoroutine が生成する間だけ立つ
+
 	/// <summary>
 	/// 画面プレハブを親の下に生成する
 	/// </summary>
 	protected BaseMenu CreateScreen(Transform parent, BaseMenu prefab)
 	{
+		// 遷移で生成する画面は遷移前処理が済んでから有効にするので、有効にならないまま生成する（OnEnableが二度走らない）
+		bool active = prefab.gameObject.activeSelf;
+		if (m_isCreateInactive) prefab.gameObject.SetActive(false);
 		BaseMenu menu = Instantiate(prefab) as BaseMenu;
+		prefab.gameObject.SetActive(active);
 		menu.name = prefab.name;
 		menu.transform.parent = parent;
 		menu.transform.localPosition = prefab.transform.localPosition;
@@ -156,16 +162,12 @@ public class BaseScene : MonoBehaviour
 		if (!m_LoadedMenuDict.TryGetValue(newScreen, out newMenu) || newMenu == null)
 		{
 			m_LoadedMenuDict.Remove(newScreen);
+			m_isCreateInactive = true;
 			newMenu = SetScreen(newScreen);
+			m_isCreateInactive = false;
 			isCreated = true;
 		}
-		// 生成した画面・隠れていた画面は、遷移前処理が済んでから有効にする（OnEnableは遷移前処理で受け取ったデータを使う）
-		if (isCreated) newMenu.gameObject.SetActive(false);
-		bool isEnableAfterPreActions = !newMenu.gameObject.activeInHierarchy;
-		newMenu.enabled = !isEnableAfterPreActions;
-		newMenu.gameObject.SetActive(true);
-
-		// 遷移前処理（通信など）を待つ
+		// 遷移前処理（通信など）を待つ。生成した画面・隠れていた画面は、済んでから有効にする（Awake・OnEnableは遷移前処理で受け取ったデータを使う）
 		newMenu.StartPreActions();
 		while (!newMenu.IsPreActionEnd())
 		{
@@ -185,14 +187,13 @@ public class BaseScene : MonoBehaviour
 				else
 				{
 					newMenu.gameObject.SetActive(false);
-					newMenu.enabled = true;
 				}
 			}
 			MenuManager.Instance.CloseTapGuard();
 			m_isTransitionAnimation = false;
 			yield break;
 		}
-		newMenu.enabled = true;
+		newMenu.gameObject.SetActive(true);
 
 		// 遷移元の画面を退場させる
 		if (oldMenu != null && oldMenu != newMenu)

@@ -98,12 +98,13 @@ public class ScrollListCreator : MonoBehaviour
 
 	private void StartCreate(List<stListItem> list, bool reinit)
 	{
+		// 隠れているリスト（表示前の画面、表示していないタブ）も作るので、生成は常に動いているMenuManagerで進める
 		if (m_createCoroutine != null)
 		{
-			StopCoroutine(m_createCoroutine);
+			MenuManager.Instance.StopCoroutine(m_createCoroutine);
 		}
 		initFinish = false;
-		m_createCoroutine = StartCoroutine(CreateCoroutine(list, reinit));
+		m_createCoroutine = MenuManager.Instance.StartCoroutine(CreateCoroutine(list, reinit));
 	}
 
 	private IEnumerator CreateCoroutine(List<stListItem> list, bool reinit)
@@ -146,7 +147,12 @@ public class ScrollListCreator : MonoBehaviour
 			container.SetTapAction(m_tapAction, m_longTapAction);
 			container.SetSetupAnim(m_isSetupAnim);
 			container.SetInitEnd(false);
-			yield return StartCoroutine(container.Init(i, list[i].data, reinit && isReuse));
+			yield return MenuManager.Instance.StartCoroutine(container.Init(i, list[i].data, reinit && isReuse));
+			// 生成中にリストが破棄された
+			if (this == null || container == null)
+			{
+				yield break;
+			}
 			container.SetInitEnd(true);
 
 			// ページ処理の場合は1フレームに1行ずつ生成する

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 public class GuildGardenTests
@@ -64,6 +65,26 @@ public class GuildGardenTests
 
 			Assert.Equal("Hello guild", Program.Server.GetLastRequest("guild/sendChat")["message"]);
 			Assert.Contains("\"Hello guild\"", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void GardenSupportListsThePresentsAndReceivingOneTakesItFromTheList()
+	{
+		using (GameSession game = new GameSession())
+		{
+			CreateGuild(game, "Wolves");
+			game.Run("tap GuildMenu.OnClickGardenSupport");
+			string screen = game.Run("show");
+			Assert.Contains("\"user name 1\"", screen);
+			Assert.Contains("\"user name 2\"", screen);
+
+			game.Run("tap GuildMenuGardenReachPresentListGridItem.OnClickReceive");	// the first present
+
+			Assert.Equal("1", Program.Server.GetLastRequest("guild/receivePresent")["usr_user_support_message_ids"]);
+			screen = game.Run("show");
+			Assert.DoesNotContain("\"user name 1\"", screen);
+			Assert.Contains("\"user name 2\"", screen);
 		}
 	}
 
@@ -135,8 +156,52 @@ public class GuildGardenTests
 			Assert.NotNull(Program.Server.GetLastRequest("guild/info"));
 			Assert.NotNull(game.Active<GuildMenuCorpsOrganization>());
 			string screen = game.Run("show");
-			Assert.Contains("m_lblCost0 \"1/2\"", screen);	// the corps' units (hp: unit 1, atk: unit 2, def: unit 3)
-			Assert.Contains("m_lblParam3 \"6\"", screen);
+			Assert.Contains("m_lblCost0 \"1/31\"", screen);	// the corps' units (hp: unit 1, atk: unit 2, def: none)
+			Assert.Contains("m_lblParam3 \"3\"", screen);
+		}
+	}
+
+	[Fact]
+	public void TheRecommendedCorpsIsSavedOnLeavingCorpsOrganization()
+	{
+		using (GameSession game = new GameSession())
+		{
+			CreateGuild(game, "Wolves");
+			game.Run("tap GuildMenu.OnClickCorpsOrganization");
+			game.Run("tap GuildMenuCorpsOrganization.OnFeaturedOrganization");
+			// the dialog's policy buttons: hp first
+			EventDelegate.Execute(game.Active<ButtonListDialog>().GetBtnItems()[0].onClick);
+			game.Run("frames 1");
+			game.Run("tap GuildMenuCorpsOrganization.OnClickReturn");
+
+			// all three of the user's units go to the hp corps, the strongest first
+			Assert.Equal("3,2,1,0,0,", Program.Server.GetLastRequest("guild/settingCorps")["hp_user_unit_ids"]);
+			Assert.Equal("0,0,0,0,0,", Program.Server.GetLastRequest("guild/settingCorps")["atk_user_unit_ids"]);
+			Assert.NotNull(game.Active<GuildMenu>());
+		}
+	}
+
+	[Fact]
+	public void ChoosingAnotherArcanaForTheCorpsSendsItAndListsItInTheCorps()
+	{
+		using (GameSession game = new GameSession())
+		{
+			CreateGuild(game, "Wolves");
+			game.Run("tap GuildMenu.OnClickCorpsOrganization");
+			game.Run("tap GuildMenuCorpsOrganization.OnClickArcanaSet");
+			Assert.NotNull(game.Active<GuildMenuArcanaList>());
+			Assert.Contains("\"arcana name 1\"", game.Run("show"));	// unit 1's, set in the corps
+
+			game.Run("tap GuildMenuGuildBattlePositionActivityGridItem.OnClickArcana");	// its slot
+			Assert.NotNull(game.Active<GuildMenuArcanaSetting>());
+			// unit 2's arcana, not in the corps yet
+			UnityEngine.Object.FindObjectsOfType<GuildMenuGuildBattlePositionActivityGridItem>()
+				.Where(item => item.gameObject.activeInHierarchy && item.GetUsrUnitId() == 2).First().OnClickArcana();
+			game.Run("frames 1");
+
+			Assert.Equal("2", Program.Server.GetLastRequest("guild/settingArcana")["set_arcana_unit_ids"]);
+			Assert.NotNull(game.Active<GuildMenuArcanaList>());
+			Assert.Contains("\"arcana name 2\"", game.Run("show"));
 		}
 	}
 

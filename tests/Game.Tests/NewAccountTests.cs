@@ -58,6 +58,9 @@ public class NewAccountTests
 			Assert.NotNull(Program.Server.GetLastRequest("tutorial/questStart"));
 			Assert.Equal("TutorialQuest", UnityEngine.Application.loadedLevelName);
 			Assert.NotNull(game.Active<TutorialQuestMenu>());
+			// The tutorial battle starts: the step goes on to TutorialBattleStart.
+			for (int i = 0; i < 10 && Program.Server.GetLastRequest("tutorial/step")["step_cd"] == "4"; i++) game.Run("frames 60");
+			Assert.Equal("5", Program.Server.GetLastRequest("tutorial/step")["step_cd"]);
 		}
 	}
 }

@@ -36,4 +36,31 @@ public class QuestTests
 			Assert.NotNull(game.Active<StoryScenarioMenu>());
 		}
 	}
+
+	[Fact]
+	public void TheQuestPlaysOnFramesAndGivingUpSendsQuestGiveUpAndReturnsToMyPage()
+	{
+		using (GameSession game = new GameSession())
+		{
+			OpenFirstQuest(game);
+			game.Run("tap QuestPrepareMenu.OnClickGoToQuest");
+			game.Run("tap StoryScenarioMenu.OnClickSkip");
+			Assert.Equal("Quest", Application.loadedLevelName);
+
+			game.Run("frames 600");
+			Assert.Equal(QuestConstants.eKindQuestTask.Battle, QuestMain.Instance.Task);
+			Assert.Single(UnitManager.Instance.EnemyManagerClass.Enemys);	// the first wave's enemy has come on
+
+			game.Run("tap QuestMain.OnClickPause");
+			Assert.Contains("QuestPause/m_QuestName \"quest name 1\"", game.Run("show"));
+			game.Run("tap QuestMain.OnClickEndQuest");
+			game.Run("tap PlaneDialog.OnClickRight");
+
+			Assert.Equal("1", Program.Server.GetLastRequest("quest/giveUp")["mst_quest_id"]);
+			Assert.Equal(((int)QuestConstants.eKindFinishCd.GiveUp).ToString(), Program.Server.GetLastRequest("quest/giveUp")["finish_cd"]);
+			game.Run("frames 300");
+			Assert.Equal("MainMenu", Application.loadedLevelName);
+			Assert.NotNull(game.Active<MyPageMenu>());
+		}
+	}
 }

@@ -1,0 +1,97 @@
+using Xunit;
+
+/// <summary>The main-menu screens reached from My Page by a returning user.</summary>
+public class MainMenuTests
+{
+	[Fact]
+	public void UnitListShowsTheUsersUnitsAndATapOpensTheUnitsDetail()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.LoginAsReturningUser();
+
+			game.Run("tap FooterView.OnClickUnitList");
+			game.Run("tap UnitMenu.OnClickUnitList");
+			string list = game.Run("show");
+			Assert.Contains("UnitListMenu/m_unitNum \"3/100\"", list);
+			Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(list, @"\[UnitListGridItem: ").Count);
+
+			game.Run("tap UnitListGridItem.OnTapItem");
+			Assert.NotNull(game.Active<UnitDetailMenu>());
+			Assert.Contains("m_lblUnitName \"unit name 3\"", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void GachaDrawWithCoinSendsGachaExecAndShowsTheDrawnUnit()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.LoginAsReturningUser();
+
+			game.Run("tap FooterView.OnClickGacha");
+			game.Run("tap GachaExecBtn2.OnClickGachaStart");
+			game.Run("tap PlaneDialog.OnClickRight");
+
+			Assert.Equal("1", Program.Server.GetLastRequest("gacha/exec")["mst_gacha_id"]);
+			Assert.NotNull(game.Active<GachaResultDetailMenu>());
+			Assert.Contains("GachaResultDetailMenu/m_unitName \"unit name 2\"", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void MoonShopPurchaseStaysUnpaidShowsTheFailureAndGrantsNoMoon()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.LoginAsReturningUser();
+
+			game.Run("tap HeaderView.OnClickShop");
+			game.Run("tap PlaneDialog.OnClickRight");	// 18歳以上です
+			Assert.Contains("m_ItemName \"goods name 1\"", game.Run("show"));
+
+			game.Run("tap SetShopItem.OnClickButton");
+
+			Assert.NotNull(Program.Server.GetLastRequest("purchase/check"));
+			Assert.Null(Program.Server.GetLastRequest("purchase/buyMoon"));
+			Assert.Contains("nothing was paid", game.Run("show"));
+			Assert.Equal(0, SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetMoon());
+		}
+	}
+
+	[Fact]
+	public void PresentBoxListsThePresentsAndReceivesOne()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.LoginAsReturningUser();
+
+			game.Run("tap MyPageMenu.OnClickPresentGet");
+			Assert.Contains("m_Detail \"present 2\"", game.Run("show"));
+
+			game.Run("tap MessageListItem.OnClickButton");
+			game.Run("tap MessageDialog.OnClickCenter");
+
+			Assert.Equal("1", Program.Server.GetLastRequest("message/receivePresent")["usr_user_message_id"]);
+			Assert.Contains("lbMessage \"Received.\"", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void FriendListAsksTheServerForTheUsersFriendsAndListsThem()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.LoginAsReturningUser();
+
+			game.Run("tap MyPageMenu.OnClickPresentGet");
+			game.Run("tap MessageMenu.OnClickFollowUserList");
+
+			Assert.NotNull(Program.Server.GetLastRequest("user/friendSearch"));
+			Assert.NotNull(game.Active<FriendListMenu>());
+			string screen = game.Run("show");
+			Assert.Contains("m_ValUserName \"user name 1\"", screen);
+			Assert.Contains("m_ValUserName \"user name 2\"", screen);
+		}
+	}
+}
