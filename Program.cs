@@ -76,17 +76,17 @@ public static class Program
 			"m_ScreenHeaderPrefabList", new[] { typeof(HeaderView) },
 			"m_ScreenFooterPrefabList", new[] { typeof(FooterView) },
 			"m_ScreenMyPagePrefabList", new[] { typeof(MyPageMenu), typeof(MessageMenu), typeof(BiginerMissionMenu), typeof(FollowUserListMenu),
-				typeof(UserProfileMenu), typeof(WebViewMenu), null, typeof(WantedScreenMenu) },
-			"m_ScreenUnitPrefabList", new[] { typeof(UnitMenu), null, typeof(UnitGradeUpMenu), typeof(UnitPartyMenu), typeof(UnitListMenu),
+				typeof(UserProfileMenu), typeof(WebViewMenu), null, typeof(WantedScreenMenu), null, typeof(MyPageMissionMenu) },
+			"m_ScreenUnitPrefabList", new[] { typeof(UnitMenu), typeof(UnitPowerUpMenu), typeof(UnitGradeUpMenu), typeof(UnitPartyMenu), typeof(UnitListMenu),
 				typeof(UnitDetailMenu), typeof(UnitTradeInMenu), typeof(UnitSelectBasePowerUpMenu), typeof(UnitPreResultPowerUpMenu),
 				typeof(UnitSelectBaseGradeUpMenu), typeof(UnitPreResultGradeUpMenu), typeof(UnitEffectPowerUpMenu), typeof(UnitEffectGradeUpMenu),
 				null, null, typeof(UnitSelectMultiPowerUpMenu), typeof(UnitExpandUnitMenu), typeof(UnitSelectMultiGradeUpMenu),
 				typeof(UnitFoodListMenu), typeof(UnitFoodTradeInMenu), typeof(UnitFoodDetailMenu), typeof(UnitSelectMultiMenu),
 				typeof(UnitPartyEditMenu), typeof(UnitSelectWallUnitMenu), typeof(UnitCoreEquipSelectUnit), typeof(UnitCoreEquipSelectCore) },
 			"m_ScreenGachaPrefabList", new[] { typeof(GachaMenu), null, typeof(GachaResultDetailMenu), typeof(GachaMenu2) },
-			"m_ScreenShopPrefabList", new[] { null, typeof(ShopMenuMoon), typeof(ShopMenuItem), null, typeof(ShopMenuEvent) },
-			"m_ScreenOtherPrefabList", new[] { typeof(OtherMenu), null, typeof(AchievementMenu), typeof(ItemMenu), typeof(OtherUnitBookMenu),
-				typeof(CodeInputMenu), null, typeof(IssuanceCodeMenu), typeof(IssuanceCodeCompleteMenu), typeof(OtherUserSearchMenu), null,
+			"m_ScreenShopPrefabList", new[] { typeof(ShopMainMenu), typeof(ShopMenuMoon), typeof(ShopMenuItem), null, typeof(ShopMenuEvent) },
+			"m_ScreenOtherPrefabList", new[] { typeof(OtherMenu), typeof(OtherProfileMenu), typeof(AchievementMenu), typeof(ItemMenu), typeof(OtherUnitBookMenu),
+				typeof(CodeInputMenu), null, typeof(IssuanceCodeMenu), typeof(IssuanceCodeCompleteMenu), typeof(OtherUserSearchMenu), typeof(OtherUserSearchResultMenu),
 				typeof(OtherThumbnailSetting), typeof(OtherEtcMenu), typeof(FriendListMenu), typeof(SingleBattlePartnerSelectMenu),
 				typeof(SingleBattlePresetSelectMenu) },
 			"m_ScreenQuestPrefabList", new[] { typeof(QuestWorldMenu), typeof(QuestAreaMenu), typeof(QuestListMenu), null, null,
@@ -280,8 +280,10 @@ public static class Program
 		{ typeof(QuestAreaMenu), typeof(QuestAreaMenuGridListItem) }, { typeof(QuestListMenu), typeof(QuestListGridItem) },
 		{ typeof(GuildBattleMenu), typeof(GuildBattleMapChipGridItem) }, { typeof(GuildMenuGuildBattleSchedule), typeof(GuildMenuGuildBattleScheduleActivityGridItem) }, { typeof(FrontLineAreaMenu), typeof(FrontLineAreaMenuGridListItem) }, { typeof(SingleBattlePartnerSelectMenu), typeof(PartnerUserGridItem) }, { typeof(OtherMenu), typeof(OtherMenuGridItem) },
 		{ typeof(OtherEtcMenu), typeof(OtherEtcMenuGridItem) },
-		{ typeof(UnitListMenu), typeof(UnitListGridItem) }, { typeof(ShopMenuMoon), typeof(SetShopItem) },
+		{ typeof(UnitListMenu), typeof(UnitListGridItem) }, { typeof(UnitSelectBasePowerUpMenu), typeof(UnitListGridItem) }, { typeof(UnitSelectMultiPowerUpMenu), typeof(FoodListGridItem) }, { typeof(ShopMenuMoon), typeof(SetShopItem) }, { typeof(ShopMainMenu), typeof(SetShopMainItem) }, { typeof(MyPageMissionMenu), typeof(MissionListItem) },
 		{ typeof(MessageMenu), typeof(MessageListItem) }, { typeof(FriendListMenu), typeof(UserSearchGridItem) },
+		{ typeof(UnitPartyEditMenu), typeof(IconListGridItem) }, { typeof(UnitSelectWallUnitMenu), typeof(UnitListGridItem) },
+		{ typeof(ItemMenu), typeof(SetItemItem) }, { typeof(OtherUserSearchResultMenu), typeof(UserSearchGridItem) },
 	};
 
 	/// <summary>Rows whose prefab is a container class of its own (by grid item); others are plain GridListItemContainers.</summary>
@@ -298,6 +300,7 @@ public static class Program
 	{
 		{ typeof(GuildBattleMenu), new Dictionary<string, Type[]> { { "m_prefabMapChipChange", new[] { typeof(GuildBattleMapChipChangeGridListItemContainer) } } } },
 		{ typeof(UnitDetailMenu), new Dictionary<string, Type[]> { { "m_UnitDetailPrefab", new[] { typeof(UnitDetailObj) } } } },
+		{ typeof(UnitSelectMultiPowerUpMenu), new Dictionary<string, Type[]> { { "m_unitPrefabItems", new[] { typeof(UnitListGridItemInPowerUp) } } } },
 		{ typeof(GuildMenuGuildProfile), new Dictionary<string, Type[]> { { "prefabItems", new[] { typeof(GuildMenuGridItemCreaterContainer) } } } },
 		{ typeof(MessageMenu), new Dictionary<string, Type[]> { { "m_AllGetContainer", new[] { typeof(MessageListItemAllGet), typeof(MessageListItemAllGet) } } } },
 		{ typeof(UnitPartyEditMenu), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(PartyEditCenterItem) } } } },
@@ -414,6 +417,7 @@ public static class Program
 		typeof(EffectManager), "m_UIEffectObjectList", Enum.GetValues(typeof(EffectManager.e2DEffectCode)).Length,
 		typeof(FooterView), "m_MenuList", Enum.GetValues(typeof(FooterView.eFooterMenu)).Length,
 		typeof(UnitMenu), "m_menuSprites", 5, typeof(DepotMenu), "m_menuSprites", 6,
+		typeof(UnitPartyEditUnit), "m_shot.m_lblTopLabels", 5,
 		typeof(FriendListMenu), "m_nPageMax", (int)FriendListMenu.eFriendTabCategory.Num, typeof(FriendListMenu), "m_nPageCurrent", (int)FriendListMenu.eFriendTabCategory.Num,
 	};
 
@@ -422,7 +426,11 @@ public static class Program
 		for (int i = 0; i < ArrayLengths.Length; i += 3)
 		{
 			if (!((Type)ArrayLengths[i]).IsInstanceOfType(component)) continue;
-			FieldInfo field = ((Type)ArrayLengths[i]).GetField((string)ArrayLengths[i + 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			// "part.field": a field of a [Serializable] part that the component holds
+			object owner = component;
+			string[] path = ((string)ArrayLengths[i + 1]).Split('.');
+			for (int p = 0; p < path.Length - 1; p++) owner = owner.GetType().GetField(path[p]).GetValue(owner);
+			FieldInfo field = owner.GetType().GetField(path[path.Length - 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (!field.FieldType.IsArray)
 			{
 				// a List: grows by blank parts named as the field
@@ -430,11 +438,11 @@ public static class Program
 				while (list.Count < (int)ArrayLengths[i + 2]) list.Add(Child(component.transform, field.Name + list.Count).AddComponent(field.FieldType.GetGenericArguments()[0]));
 				continue;
 			}
-			Array array = (Array)field.GetValue(component) ?? Array.CreateInstance(field.FieldType.GetElementType(), 0), sized = Array.CreateInstance(field.FieldType.GetElementType(), (int)ArrayLengths[i + 2]);
+			Array array = (Array)field.GetValue(owner) ?? Array.CreateInstance(field.FieldType.GetElementType(), 0), sized = Array.CreateInstance(field.FieldType.GetElementType(), (int)ArrayLengths[i + 2]);
 			Array.Copy(array, sized, Math.Min(array.Length, sized.Length));
 			// a longer array: blank parts named as the field in the new places
 			for (int n = array.Length; n < sized.Length && !field.FieldType.GetElementType().IsValueType; n++) sized.SetValue(Part(Child(component.transform, field.Name + n), field.FieldType.GetElementType()), n);
-			field.SetValue(component, sized);
+			field.SetValue(owner, sized);
 		}
 	}
 
@@ -452,10 +460,13 @@ public static class Program
 		}
 	}
 
+	/// <summary>Menus whose list rows are a container class of their own (menu, container), whatever their grid item.</summary>
+	static readonly Dictionary<Type, Type> MenuRowContainers = new Dictionary<Type, Type> { { typeof(UnitPartyEditMenu), typeof(GridItemUnitListHorizontal) } };
+
 	// A row prefab: a grid row whose cells are grid items of that type.
-	static GridListItemContainer Row(Type item)
+	static GridListItemContainer Row(Type item, Type container = null)
 	{
-		GridListItemContainer row = (GridListItemContainer)EngineHost.MakeAsset(item.Name + "Row", RowContainers.ContainsKey(item) ? RowContainers[item] : typeof(GridListItemContainer));
+		GridListItemContainer row = (GridListItemContainer)EngineHost.MakeAsset(item.Name + "Row", container ?? (RowContainers.ContainsKey(item) ? RowContainers[item] : typeof(GridListItemContainer)));
 		BaseGridItem[] cells = (BaseGridItem[])typeof(GridListItemContainer).GetField("m_childItems", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(row);
 		for (int i = 0; i < cells.Length; i++)
 		{
@@ -517,27 +528,29 @@ public static class Program
 	}
 
 	/// <summary>Prefabs whose parts hold parts of their own one level deeper than EngineHost.PlaceholderDepth makes
-	/// (the story screen's scenario editor: its typewriter's label, its characters' textures).</summary>
-	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization) };
+	/// (the story screen's scenario editor: its typewriter's label, its characters' textures; a prefab listed twice is two levels
+	/// deeper: the party edit page's wall slots' icons).</summary>
+	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem) };
 
 	// A prefab: a component on a GameObject outside the scene, copied by Instantiate.
 	static Component Prefab(Type type)
 	{
 		if (type == null) return null;
 		int depth = EngineHost.PlaceholderDepth;
-		if (DeepPrefabs.Contains(type)) EngineHost.PlaceholderDepth = depth + 1;
+		EngineHost.PlaceholderDepth = depth + DeepPrefabs.Count(t => t == type);
 		Component prefab = (Component)EngineHost.MakeAsset(type.Name, type);
-		SizeArrays(prefab);
+		foreach (Component part in prefab.GetComponentsInChildren<Component>(true)) SizeArrays(part);
 		EngineHost.PlaceholderDepth = depth;
 		SetPrefabFields(prefab);
 		SetPrefabsWithParts(prefab);
 		SetPartRows(prefab);
 		AddFieldParts(prefab);
+		AddCellParts(prefab);
 		WireInputs(prefab);
 		Type rowItem;
 		if (ListRows.TryGetValue(type, out rowItem))
 		{
-			typeof(OokamiBaseMenu).GetField("prefabItems", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prefab, Row(rowItem));
+			typeof(OokamiBaseMenu).GetField("prefabItems", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prefab, Row(rowItem, MenuRowContainers.ContainsKey(type) ? MenuRowContainers[type] : null));
 		}
 		foreach (KeyValuePair<Type, string[]> parts in DecorationParts.Where(p => p.Key.IsAssignableFrom(type)))
 		{

@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// クエストのユニット生成：読み込み済みのモデル・テクスチャ・武器・モーションからユニットのGameObjectを組み立てる。
-/// The object is "名前 / model (当たり判定) / model (モデル)", as UnitBase.InitParam expects (a bullet unit also
-/// "名前 / cargo", as UnitDangan.InitDangan expects), and carries the unit class of its standing.
+/// The object is "立場 / model (体の当たり判定) / model (モデル)" and "立場 / hitArea (攻撃範囲)", as UnitBase.InitParam and
+/// the collision handlers expect (a bullet unit also "立場 / cargo", as UnitDangan.InitDangan expects), and carries the unit
+/// class of its standing. Each collider relays its contacts to the unit through CheckHit; the body has the Rigidbody.
 /// </summary>
 public static class UnitFactory
 {
@@ -11,7 +12,7 @@ public static class UnitFactory
 	{
 		QuestResourceManager resource = SingletonMonoBehaviour<QuestResourceManager>.Instance;
 
-		GameObject root = new GameObject(modelName);
+		GameObject root = new GameObject(standing.ToString());
 		root.transform.parent = parent;
 		root.transform.localPosition = Vector3.zero;
 		root.transform.localScale = Vector3.one;
@@ -21,6 +22,17 @@ public static class UnitFactory
 		hit.transform.parent = root.transform;
 		hit.transform.localPosition = Vector3.zero;
 		hit.AddComponent<BoxCollider>();
+		hit.AddComponent<CheckHit>().parent = root;
+		Rigidbody body = hit.AddComponent<Rigidbody>();
+		body.useGravity = false;
+		body.constraints = RigidbodyConstraints.FreezeAll;
+
+		// 攻撃範囲
+		GameObject area = new GameObject("hitArea");
+		area.transform.parent = root.transform;
+		area.transform.localPosition = Vector3.zero;
+		area.AddComponent<BoxCollider>();
+		area.AddComponent<CheckHit>().parent = root;
 
 		// モデル
 		GameObject model = resource.GetInstanceObj(QuestResourceManager.eKindQuestResource.UnitModel, uint.Parse(modelName));
@@ -60,7 +72,8 @@ public static class UnitFactory
 		}
 
 		UnitBase unit = AddUnit(root, standing);
-		unit.HitArea = hit.GetComponent<BoxCollider>();
+		unit.MyStanding = standing;
+		unit.HitArea = area.GetComponent<BoxCollider>();
 		unit.InitParam();
 		return root;
 	}
@@ -75,7 +88,7 @@ public static class UnitFactory
 		return horse;
 	}
 
-	/// <summary>弾（スペクトラム）を出す親：当たり判定つき</summary>
+	/// <summary>弾（スペクトラム）を出す親：当たり判定つき (当たりは弾ユニットへ知らせる)</summary>
 	public static GameObject CreateSpectrums(Transform parent)
 	{
 		GameObject spectrum = new GameObject(QuestConstants.SPECTRUM_MODEL_NAME);
@@ -83,6 +96,7 @@ public static class UnitFactory
 		spectrum.transform.localPosition = Vector3.zero;
 		spectrum.transform.localScale = Vector3.one;
 		spectrum.AddComponent<BoxCollider>();
+		spectrum.AddComponent<CheckHit>().parent = parent.GetComponentInParent<UnitBase>().gameObject;
 		return spectrum;
 	}
 

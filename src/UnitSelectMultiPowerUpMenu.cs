@@ -164,6 +164,7 @@ public class UnitSelectMultiPowerUpMenu : UnitFoodListMenu
 	{
 		// Restores the kind from transfer data, with food as the default.
 		m_isFood = (bool) SceneManager.Instance.GetTransferData("IsFood",false);
+		m_baseUnit = SceneManager.Instance.GetTransferData("BaseUnit",false) as UserUnitListData;
 		SetupTitleBar(OnClickReturn, OnClickChangeLayout);
 	}
 

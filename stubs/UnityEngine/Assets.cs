@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: the asset types (textures, materials, sounds, meshes, bundles…) as blank placeholders
-// that hold the values the code gives them. A bundle hands out blank assets by name (EngineHost.MakeAsset).
+// that hold the values the code gives them. A bundle hands out blank assets by name (EngineHost.MakeAsset); its file
+// lists what it holds, one "Type name" a line (e.g. "AnimationClip 6"), which LoadAll hands out (other lines are skipped).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -152,9 +153,17 @@ namespace UnityEngine
 			return o;
 		}
 
-		// 中身の一覧は無いので、読み出し済みのものだけ
+		internal string m_Contents = "";	// バンドルのファイルの中身 (一行に "型 名前")
+
+		// ファイルに載っているもの (読み出し済みのものと同じ物) と、読み出し済みのもの
 		public Object[] LoadAll()
 		{
+			foreach (string line in m_Contents.Split('\n'))
+			{
+				string[] entry = line.Trim().Split(' ');
+				Type type = entry.Length == 2 ? typeof(Object).Assembly.GetType("UnityEngine." + entry[0]) : null;
+				if (type != null && typeof(Object).IsAssignableFrom(type)) Load(entry[1], type);
+			}
 			List<Object> all = new List<Object>();
 			if (m_MainAsset != null) all.Add(m_MainAsset);
 			foreach (Object o in m_Loaded.Values) if (o != null) all.Add(o);

@@ -6,12 +6,27 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
+
+		// ワールド座標で軸に沿った箱 (物理の接触判定用)
+		internal virtual void GetBounds(out Vector3 min, out Vector3 max) { min = max = transform.position; }
 	}
 
 	public class BoxCollider : Collider
 	{
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
+
+		internal override void GetBounds(out Vector3 min, out Vector3 max)
+		{
+			min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+			max = new Vector3(float.MinValue, float.MinValue, float.MinValue);
+			for (int i = 0; i < 8; i++)
+			{
+				Vector3 corner = transform.TransformPoint(center + Vector3.Scale(size, new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f)));
+				min = new Vector3(Mathf.Min(min.x, corner.x), Mathf.Min(min.y, corner.y), Mathf.Min(min.z, corner.z));
+				max = new Vector3(Mathf.Max(max.x, corner.x), Mathf.Max(max.y, corner.y), Mathf.Max(max.z, corner.z));
+			}
+		}
 	}
 
 	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }

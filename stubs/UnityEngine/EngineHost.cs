@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: the player loop that the real engine runs. This file is the host API for the start
 // (Program.cs) and the tests; nothing in the game calls it.
 //
-//   EngineHost.RunFrame()             one frame: time += 1/60 s × timeScale; resume WaitForFixedUpdate; Start (once, before
+//   EngineHost.RunFrame()             one frame: time += 1/60 s × timeScale; contacts (Physics); resume WaitForFixedUpdate; Start (once, before
 //                                     the first Update); Update; Invokes; resume coroutines (null, WaitForSeconds, nested
 //                                     routines, WWW, AsyncOperation); LateUpdate; resume WaitForEndOfFrame; due Destroys;
 //                                     a requested scene load. Before the frame it waits for the HTTP requests in flight,
@@ -67,6 +67,7 @@ namespace UnityEngine
 		{
 			foreach (WWW w in s_Requests.ToArray()) w.WaitDone();
 			Time.Step();
+			Physics.Step();
 			Resume(Coroutine.Wake.Fixed);
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 			{
@@ -685,6 +686,10 @@ namespace UnityEngine
 				else if (ListElement(ft) != null && f.GetValue(owner) == null)
 				{
 					f.SetValue(owner, Activator.CreateInstance(ft));	// a serialized List of values is never null, even when empty
+				}
+				else if (IsSerializableClass(ft) && f.GetValue(owner) == null)
+				{
+					f.SetValue(owner, SerializableInstance(owner, ft, f.Name, depth));	// [Serializable] なクラスのフィールドも null にならない
 				}
 				else if (ft.IsArray && ft.GetArrayRank() == 1 && IsSerializableClass(ft.GetElementType()) && f.GetValue(owner) != null)
 				{

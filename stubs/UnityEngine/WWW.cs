@@ -112,7 +112,7 @@ namespace UnityEngine
 		public string text { get { return new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF'); } }
 		public Texture2D texture { get { return new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(new Uri(m_Url).AbsolutePath) }; } }
 		public Texture2D textureNonReadable { get { return texture; } }
-		public AssetBundle assetBundle { get { return m_Error == null ? new AssetBundle { name = Path.GetFileNameWithoutExtension(new Uri(m_Url).AbsolutePath) } : null; } }
+		public AssetBundle assetBundle { get { return m_Error == null ? new AssetBundle { name = Path.GetFileNameWithoutExtension(new Uri(m_Url).AbsolutePath), m_Contents = text } : null; } }
 
 		public void Dispose() { EngineHost.s_Requests.Remove(this); }
 

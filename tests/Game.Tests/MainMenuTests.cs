@@ -94,4 +94,60 @@ public class MainMenuTests
 			Assert.Contains("m_ValUserName \"user name 2\"", screen);
 		}
 	}
+
+	[Fact]
+	public void ShopTopListsTheServersShopsAndABannerOpensThatShop()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.LoginAsReturningUser();
+
+			game.Run("tap FooterView.OnClickShop");
+			Assert.NotNull(Program.Server.GetLastRequest("shop/shopList"));
+			Assert.NotNull(game.Active<ShopMainMenu>());
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(game.Run("show"), @"\[SetShopMainItem: "));
+
+			game.Run("tap SetShopMainItem.OnClickButton");
+			game.Run("tap PlaneDialog.OnClickRight");	// 18歳以上です
+			Assert.NotNull(game.Active<ShopMenuMoon>());
+			Assert.Contains("m_ItemName \"goods name 1\"", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void MissionMenuListsTheServersMissionsAndReceivesAClearedOnesReward()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.LoginAsReturningUser();
+
+			game.Run("tap MyPageMenu.OnClickMission");
+			Assert.NotNull(game.Active<MyPageMissionMenu>());
+			string screen = game.Run("show");
+			Assert.Contains("mission desc 1\"", screen);
+			Assert.Contains("mission desc 2\"", screen);
+
+			game.Run("tap MissionListItem.OnClickButton");	// 達成済み・未受領が先頭に並ぶ
+			Assert.Equal("2", Program.Server.GetLastRequest("mission/receiveMission")["usr_user_reg_mission_id"]);
+		}
+	}
+
+	[Fact]
+	public void ProfileShowsTheUsersOwnProfileAndSavesAnEditedName()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.LoginAsReturningUser();
+
+			game.Run("tap HeaderView.OnClickProfile");
+			Assert.NotNull(game.Active<OtherProfileMenu>());
+			Assert.Equal("10001", Program.Server.GetLastRequest("user/profile")["target_usr_user_id"]);
+			Assert.Contains("m_lblComment \"user comment 1\"", game.Run("show"));
+
+			game.Run("type OtherProfileMenu.m_InputName New Name");
+			game.Run("tap OtherProfileMenu.OnClickSave");
+			Assert.Equal("New Name", Program.Server.GetLastRequest("user/profileUpdate")["user_name"]);
+			Assert.Equal("New Name", SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserName);
+		}
+	}
 }
