@@ -305,7 +305,7 @@ public static class Program
 		{ typeof(MessageMenu), new Dictionary<string, Type[]> { { "m_AllGetContainer", new[] { typeof(MessageListItemAllGet), typeof(MessageListItemAllGet) } } } },
 		{ typeof(UnitPartyEditMenu), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(PartyEditCenterItem) } } } },
 		{ typeof(UnitManager), new Dictionary<string, Type[]> { { "m_prefabUnitGagugeBoss", new[] { typeof(UnitGaugeBoss) } },
-			{ "m_prefabUnitGagugeGuard", new[] { typeof(UnitGaugeGuard) } } } },
+			{ "m_prefabUnitGagugeGuard", new[] { typeof(UnitGaugeGuard) } }, { "m_UnitDamagePrefab", new[] { typeof(UnitDamage) } } } },
 		{ typeof(GuildBattleManager), new Dictionary<string, Type[]> { { "m_prefabChipFoothold", new[] { typeof(GuildBattleChipFoothold) } },
 			{ "m_prefabChipFootholdSingle", new[] { typeof(GuildBattleChipFootholdSingle) } }, { "m_prefabChipUnit", new[] { typeof(GuildBattleChipUnit) } },
 			{ "m_prefabChipObject", new[] { typeof(GuildBattleChipObject) } }, { "m_prefabChipFort", new[] { typeof(GuildBattleChipFort) } },
@@ -329,13 +329,18 @@ public static class Program
 			if (!(asset ? PrefabFields : SceneParts).TryGetValue(owner.GetType(), out fields)) continue;
 			foreach (KeyValuePair<string, Type[]> field in fields)
 			{
-				FieldInfo f = owner.GetType().GetField(field.Key, BindingFlags.Instance | BindingFlags.NonPublic);
+				FieldInfo f = owner.GetType().GetField(field.Key, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 				object placeholders = f.GetValue(owner);
-				foreach (Component placeholder in (f.FieldType.IsArray ? ((Array)placeholders).OfType<Component>() : new[] { placeholders as Component }).Where(c => c != null))
+				foreach (Component placeholder in (f.FieldType.IsArray ? ((Array)placeholders).OfType<Component>() : new[] { placeholders as Component ?? (placeholders as GameObject)?.transform }).Where(c => c != null))
 				{
 					UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
 				}
 				Component[] parts = field.Value.Select(t => asset ? (typeof(BaseGridItem).IsAssignableFrom(t) ? Row(t) : Prefab(t)) : Child(owner.transform, t.Name).AddComponent(t)).ToArray();
+				if (f.FieldType == typeof(GameObject))
+				{
+					f.SetValue(owner, parts[0].gameObject);
+					continue;
+				}
 				Array array = Array.CreateInstance(f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType, parts.Length);
 				Array.Copy(parts, array, parts.Length);
 				f.SetValue(owner, f.FieldType.IsArray ? array : array.GetValue(0));
@@ -387,7 +392,7 @@ public static class Program
 		typeof(DanganManager), "m_CargoModel", typeof(Cargo),
 		typeof(QuestMain), "m_PauseObj", false, typeof(QuestMain), "m_PauseEffect", false, typeof(QuestMain), "m_BossEffectObj", false,
 		typeof(QuestMain), "m_WinObj", false, typeof(QuestMain), "m_LoseObj", false, typeof(QuestMain), "m_TimeUpObj", false,
-		typeof(QuestMain), "m_RaidTimeUpObj", false,
+		typeof(QuestMain), "m_RaidTimeUpObj", false, typeof(QuestWin), "m_Background", typeof(UISprite),
 		typeof(QuestWorldMenu), "m_worldListDragScrollView", typeof(BoxCollider),
 	};
 

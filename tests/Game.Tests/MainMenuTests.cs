@@ -150,4 +150,30 @@ public class MainMenuTests
 			Assert.Equal("New Name", SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserName);
 		}
 	}
+
+	[Fact]
+	public void PowerUpFeedsTheChosenFoodToTheChosenBaseAndShowsTheResult()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.LoginAsReturningUser();
+
+			game.Run("tap FooterView.OnClickUnitList");
+			game.Run("tap UnitMenu.OnClickPowerUp");
+			game.Run("tap UnitPowerUpMenu.OnClickSelectBase");
+			game.Run("tap UnitListGridItem.OnTapItem");
+			Assert.Contains("UnitPowerUpMenu/m_lblBaseUnitName \"unit name 3\"", game.Run("show"));
+
+			game.Run("tap UnitPowerUpMenu.OnClickSelectFood");
+			game.Run("tap FoodListGridItem.OnTapItem");
+			game.Run("tap UnitSelectMultiPowerUpMenu.OnClickOK");
+			game.Run("tap UnitPowerUpMenu.OnClickPowerUp");
+
+			System.Collections.Generic.Dictionary<string, string> request = Program.Server.GetLastRequest("composite/enhancement");
+			Assert.Equal("3", request["base_user_unit_id"]);
+			Assert.Equal("1", request["mst_enhancement_ids"]);
+			Assert.NotNull(game.Active<UnitPreResultPowerUpMenu>());
+			Assert.Contains("UnitPreResultPowerUpMenu/m_unitName \"unit name 3\"", game.Run("show"));
+		}
+	}
 }
