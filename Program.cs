@@ -3,6 +3,8 @@
 // the Title scene and runs the frame loop. Building a scene creates the real objects that the scene would hold: its
 // scene class, the resident managers, and the screen prefab lists that the scene class indexes (screen number % 100),
 // filled with the real menu classes in SceneManager.eScreenState order (null where no class holds that screen).
+// The scene files and prefabs are not here, so the tables below the scene table hold the scene data that the code
+// reads from them (list-row classes, prefab fields, parts beside a field's object, array lengths); art stays blank.
 // Between frames it reads commands on standard input, one a line, standing in for the screen and the touch panel:
 //   show                       the active objects of the screen: UILabel texts and the On… handlers of their components
 //   tap Type.Method            calls that public handler on the active component of that type, as its button would

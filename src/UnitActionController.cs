@@ -63,7 +63,7 @@ public class UnitActionController : SingletonMonoBehaviour<UnitActionController>
     }
 
     public void CalcAndUpdate(int kindAtk, UnitBase me, List<UnitBase> targets)
-    {System.Console.Error.WriteLine("DBGCALC " + me.name + " " + targets.Count + " end=" + SingletonMonoBehaviour<QuestMain>.Instance.IsEndBattle() + " ct=" + (targets.Count>0 ? SingletonMonoBehaviour<UnitManager>.Instance.CheckTarget(targets[0]).ToString() : "-"));
+    {
         switch(kindAtk) 
         {
             case 0:
@@ -353,7 +353,7 @@ public class UnitActionController : SingletonMonoBehaviour<UnitActionController>
 
     //オリジナル武器エフェクト
     public void PlayEffect(int kindAtk, UnitBase me, List<UnitBase> targets)
-    {System.Console.Error.WriteLine("DBGPLAY " + me.name + " need=" + CheckNeedEffect(me.UnitData.Data.WeaponCd));
+    {
         if (CheckNeedEffect(me.UnitData.Data.WeaponCd))
         {
             List<GameObject> list = new List<GameObject>();
@@ -634,7 +634,7 @@ public class UnitActionController : SingletonMonoBehaviour<UnitActionController>
         {
             if(SingletonMonoBehaviour<UnitManager>.Instance.CheckTarget(targets[i])) {
                 DrawInfo di = CalcDamage(me, targets[i], false, paramReverse);
-System.Console.Error.WriteLine("DBGDMG " + di.damage + " hp=" + targets[i].NowHp + "/" + targets[i].HpRest);
+
                 ReflectionDamage(targets[i], di.damage);
 
                 DrawDamage(di.damage, targets[i], di.size, false, di.color);

@@ -74,7 +74,6 @@ namespace UnityEngine
 
 		static void Send(KeyValuePair<Collider, Collider> pair, string message)
 		{
-			System.Console.Error.WriteLine("PHYS " + message + " " + pair.Key.transform.parent?.name + "/" + pair.Key.name + " x " + pair.Value.transform.parent?.name + "/" + pair.Value.name);
 			EngineHost.SendMessageTo(pair.Key.gameObject, message, new Collision { collider = pair.Value });
 			EngineHost.SendMessageTo(pair.Value.gameObject, message, new Collision { collider = pair.Key });
 		}

@@ -63,4 +63,30 @@ public class QuestTests
 			Assert.NotNull(game.Active<MyPageMenu>());
 		}
 	}
+
+	[Fact]
+	public void AQuestWonOnFramesSendsQuestResultAndTheResultScreenShowsTheServersScore()
+	{
+		using (GameSession game = new GameSession())
+		{
+			OpenFirstQuest(game);
+			game.Run("tap QuestPrepareMenu.OnClickGoToQuest");
+			game.Run("tap StoryScenarioMenu.OnClickSkip");
+
+			// the units beat the wave and the boss on their own; the win sends quest/result and plays the epilogue
+			for (int i = 0; i < 60 && Application.loadedLevelName == "Quest"; i++)
+			{
+				game.Run("frames 60");
+			}
+			Assert.Equal("1", Program.Server.GetLastRequest("quest/result")["mst_quest_id"]);
+			Assert.Equal("Story", Application.loadedLevelName);
+
+			game.Run("tap StoryScenarioMenu.OnClickSkip");
+			game.Run("frames 120");
+			Assert.NotNull(game.Active<QuestResultScoreMenu>());
+			string screen = game.Run("show");
+			Assert.Contains("QuestResultScoreMenu/m_totalScore \"2,000\"", screen);
+			Assert.Contains("QuestResultScoreMenu/m_coin \"150\"", screen);
+		}
+	}
 }
