@@ -1,26 +1,6 @@
-using System.IO;
-using System.Text;
-
 /// <summary>
-/// バイナリの書き込み
+/// バイナリの書き込み（書き込み先のメモリは FileStreamWriter と同じ）
 /// </summary>
-public class FileBinaryWriter : FileIO.IFileWriter
+public class FileBinaryWriter : FileStreamWriter
 {
-	private MemoryStream m_stream = new MemoryStream();
-
-	public void Write(string str)
-	{
-		byte[] bytes = Encoding.UTF8.GetBytes(str);
-		m_stream.Write(bytes, 0, bytes.Length);
-	}
-
-	public void Write(byte[] bytes)
-	{
-		m_stream.Write(bytes, 0, bytes.Length);
-	}
-
-	public byte[] GetBytes()
-	{
-		return m_stream.ToArray();
-	}
 }

@@ -168,6 +168,16 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		return code;
 	}
 
+	/// <summary>
+	/// Init が exParam だけを読むダイアログを表示して番号を返す
+	/// </summary>
+	public int ShowPopup(eDialogType type, Hashtable exParam)
+	{
+		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
+		entity.exParam = exParam;
+		return ShowPopup(type, entity);
+	}
+
 	/// <summary>プレハブからダイアログを作る</summary>
 	private BasePopup CreatePopup(BasePopup prefab)
 	{
@@ -815,9 +825,7 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		exParam["closeCallback"] = closeCallback;
 		exParam["CloseBtnEnable"] = closeBtnEnable;
 
-		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
-		entity.exParam = exParam;
-		return ShowPopup(eDialogType.InputText, entity);
+		return ShowPopup(eDialogType.InputText, exParam);
 	}
 
 	/// <summary>メッセージ送信の入力（宛先はユーザー名）</summary>
@@ -861,9 +869,7 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 	{
 		Hashtable exParam = new Hashtable();
 		exParam["callback"] = callback;
-		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
-		entity.exParam = exParam;
-		return ShowPopup(eDialogType.BattlePolicy, entity);
+		return ShowPopup(eDialogType.BattlePolicy, exParam);
 	}
 
 	/// <summary>ギルドチャットの入力（スタンプ・定型文を開ける）</summary>
@@ -880,9 +886,7 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		exParam["desc"] = string.Empty;
 		exParam["defaultText"] = defaultText;
 		exParam["selectInput"] = selectInput;
-		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
-		entity.exParam = exParam;
-		return ShowPopup(eDialogType.InputGuildBattle, entity);
+		return ShowPopup(eDialogType.InputGuildBattle, exParam);
 	}
 
 	/// <summary>引継ぎコード・パスワードの入力</summary>
@@ -890,9 +894,7 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 	{
 		Hashtable exParam = new Hashtable();
 		exParam["callback"] = callback;
-		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
-		entity.exParam = exParam;
-		return ShowPopup(eDialogType.InputTextDataTakeover, entity);
+		return ShowPopup(eDialogType.InputTextDataTakeover, exParam);
 	}
 	#endregion
 
@@ -972,9 +974,7 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		exParam["MessageData"] = data;
 		exParam["btnText"] = btnText;
 		exParam["callback"] = callback;
-		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
-		entity.exParam = exParam;
-		return ShowPopup(eDialogType.Message, entity);
+		return ShowPopup(eDialogType.Message, exParam);
 	}
 
 	/// <summary>ユーザーのプロフィール</summary>
@@ -1006,9 +1006,7 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		exParam["callback1"] = callback1;
 		exParam["callback2"] = callback2;
 		exParam["callback3"] = callback3;
-		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
-		entity.exParam = exParam;
-		return ShowPopup(eDialogType.ItemBoost, entity);
+		return ShowPopup(eDialogType.ItemBoost, exParam);
 	}
 
 	/// <summary>使用中のアイテムと残り時間</summary>
@@ -1084,9 +1082,7 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		exParam["mst_achievement_id"] = mstAchievementId;
 		exParam["isSelectAchieve"] = isSelectAchieve;
 		exParam["callback"] = callback;
-		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
-		entity.exParam = exParam;
-		return ShowPopup(eDialogType.AchievementSetting, entity);
+		return ShowPopup(eDialogType.AchievementSetting, exParam);
 	}
 	#endregion
 
@@ -1101,9 +1097,7 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		exParam["ScrollBarPoint"] = barPoint;
 		exParam["Index"] = index;
 		exParam["GetRewardAfter"] = isGetRewardAfter;
-		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
-		entity.exParam = exParam;
-		return ShowPopup(eDialogType.RaidDefeatSuccessFailure, entity);
+		return ShowPopup(eDialogType.RaidDefeatSuccessFailure, exParam);
 	}
 
 	/// <summary>レイドボスの討伐状況</summary>
@@ -1116,9 +1110,7 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		exParam["UserCallback"] = userCallback;
 		exParam["ScrollBarPoint"] = barPoint;
 		exParam["Index"] = index;
-		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
-		entity.exParam = exParam;
-		return ShowPopup(eDialogType.RaidDefeatStatus, entity);
+		return ShowPopup(eDialogType.RaidDefeatStatus, exParam);
 	}
 
 	/// <summary>レイドの報酬（演出付き）</summary>
@@ -1193,9 +1185,7 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		exParam["ArcanaDataList"] = arcanaDataList;
 		exParam["Callback"] = callback;
 		exParam["ScrollBarPoint"] = barPoint;
-		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
-		entity.exParam = exParam;
-		return ShowPopup(eDialogType.PartnerCorpsPreset, entity);
+		return ShowPopup(eDialogType.PartnerCorpsPreset, exParam);
 	}
 
 	/// <summary>
@@ -1281,9 +1271,7 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		exParam["isRegular2"] = isRegular2;
 		exParam["isRegular3"] = isRegular3;
 		exParam["callback"] = callback;
-		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
-		entity.exParam = exParam;
-		return ShowPopup(eDialogType.GuildMenuSettingRegular, entity);
+		return ShowPopup(eDialogType.GuildMenuSettingRegular, exParam);
 	}
 
 	/// <summary>フレンド一覧かユーザー検索かを選ぶ</summary>
@@ -1312,9 +1300,7 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		exParam["Callback"] = callback;
 		exParam["MissionNum"] = (int)missionNum;
 		exParam["FinishMissionCallback"] = finishMissionCallback;
-		BaseDialog.stDialogEntity entity = new BaseDialog.stDialogEntity();
-		entity.exParam = exParam;
-		return ShowPopup(eDialogType.GuildBattleMission, entity);
+		return ShowPopup(eDialogType.GuildBattleMission, exParam);
 	}
 
 	/// <summary>
