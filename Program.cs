@@ -3,11 +3,16 @@
 // the Title scene and runs the frame loop. Building a scene creates the real objects that the scene would hold: its
 // scene class, the resident managers, and the screen prefab lists that the scene class indexes (screen number % 100),
 // filled with the real menu classes in SceneManager.eScreenState order (null where no class holds that screen).
-// The scene files and prefabs are not here, so the tables below the scene table hold the scene data that the code
-// reads from them (list-row classes, prefab fields, parts beside a field's object, array lengths); art stays blank.
+// The scene files and prefabs are not here, so rules read the scene data that the code tells (a list screen's row class
+// from the menu's own code, a BoxCollider on every grid item), and the tables below the scene table hold the rest (prefab
+// fields, parts beside a field's object, array lengths); art stays blank.
 // Between frames it reads commands on standard input, one a line, standing in for the screen and the touch panel:
-//   show                       the active objects of the screen: UILabel texts and the On… handlers of their components
-//   tap Type.Method            calls that public handler on the active component of that type, as its button would
+//   show                       the active objects of the screen: UILabel texts and the handlers of their components (public
+//                              On… methods, and the touch messages OnPress / OnClick / OnDoubleClick that NGUI sends); the
+//                              first component of a type is named Type, the later ones Type#2, Type#3…
+//   tap Type.Method [label]    calls that method (any public one) of the component that show names so, as its button would;
+//                              with a label, of the first one of that type whose object shows that text; a touch message
+//                              is sent as a touch (OnPress true, OnPress false, then OnClick or OnDoubleClick)
 //   type Type.field text       sets the value of that UIInput field, as the keyboard would
 //   frames N                   runs N frames (every command also runs frames until no coroutine waits on the network)
 //   quit                       (or end of input)
@@ -271,29 +276,93 @@ public static class Program
 		{ typeof(GuildBattleChip), new[] { "CutIn", "ProgressBar", "sprSymbolSupport" } }, { typeof(GuildBattleMenu), new[] { "CutIn" } },
 	};
 
-	/// <summary>The grid item that the rows of a menu's list hold (the row prefab that the scene gives OokamiBaseMenu.prefabItems).</summary>
+	/// <summary>The grid item that the rows of a menu's list hold, where the menu's own code can't tell it (RowItem): the menu
+	/// names its rows' data only by a class of another kind, or names another grid item more often.</summary>
 	static readonly Dictionary<Type, Type> ListRows = new Dictionary<Type, Type>
 	{
-		{ typeof(GuildMenuGuildInformationOffice), typeof(GuildMenuGuildInfoOfficeGridItem) },
-		{ typeof(GuildMenuGuildMember), typeof(GuildMenuMemberListGridItem) }, { typeof(GuildMenuChat), typeof(GuildMenuChatGridItem) },
-		{ typeof(GuildMenuSearchGuildResult), typeof(GuildMenuSearchGuildResultGridItem) }, { typeof(GuildMenuGuildRecommend), typeof(GuildMenuSearchGuildResultGridItem) },
-		{ typeof(GuildMenuGardenSupport), typeof(GuildMenuGardenReachPresentListGridItem) }, { typeof(GuildMenuArcanaList), typeof(GuildMenuGuildBattlePositionActivityGridItem) },
-		{ typeof(GuildMenuArcanaSetting), typeof(GuildMenuGuildBattlePositionActivityGridItem) },
-		{ typeof(QuestAreaMenu), typeof(QuestAreaMenuGridListItem) }, { typeof(QuestListMenu), typeof(QuestListGridItem) },
-		{ typeof(GuildBattleMenu), typeof(GuildBattleMapChipGridItem) }, { typeof(GuildMenuGuildBattleSchedule), typeof(GuildMenuGuildBattleScheduleActivityGridItem) }, { typeof(FrontLineAreaMenu), typeof(FrontLineAreaMenuGridListItem) }, { typeof(SingleBattlePartnerSelectMenu), typeof(PartnerUserGridItem) }, { typeof(OtherMenu), typeof(OtherMenuGridItem) },
-		{ typeof(OtherEtcMenu), typeof(OtherEtcMenuGridItem) },
-		{ typeof(UnitListMenu), typeof(UnitListGridItem) }, { typeof(UnitSelectBasePowerUpMenu), typeof(UnitListGridItem) }, { typeof(UnitSelectMultiPowerUpMenu), typeof(FoodListGridItem) }, { typeof(ShopMenuMoon), typeof(SetShopItem) }, { typeof(ShopMainMenu), typeof(SetShopMainItem) }, { typeof(MyPageMissionMenu), typeof(MissionListItem) },
-		{ typeof(MessageMenu), typeof(MessageListItem) }, { typeof(FriendListMenu), typeof(UserSearchGridItem) },
-		{ typeof(UnitPartyEditMenu), typeof(IconListGridItem) }, { typeof(UnitSelectWallUnitMenu), typeof(UnitListGridItem) },
-		{ typeof(ItemMenu), typeof(SetItemItem) }, { typeof(OtherUserSearchResultMenu), typeof(UserSearchGridItem) },
+		{ typeof(GuildMenuGuildMember), typeof(GuildMenuMemberListGridItem) }, { typeof(QuestAreaMenu), typeof(QuestAreaMenuGridListItem) },
+		{ typeof(QuestListMenu), typeof(QuestListGridItem) }, { typeof(FrontLineAreaMenu), typeof(FrontLineAreaMenuGridListItem) },
+		{ typeof(FriendListMenu), typeof(UserSearchGridItem) }, { typeof(OtherUserSearchResultMenu), typeof(UserSearchGridItem) },
+		{ typeof(UnitFoodListMenu), typeof(FoodListGridItem) }, { typeof(GardenEnhancementListMenu), typeof(EnhancementListGridItem) },
 	};
 
-	/// <summary>Rows whose prefab is a container class of its own (by grid item); others are plain GridListItemContainers.</summary>
-	static readonly Dictionary<Type, Type> RowContainers = new Dictionary<Type, Type>
+	/// <summary>The grid item of a list screen's rows (the row prefab that the scene gives OokamiBaseMenu.prefabItems): a
+	/// ListRows line, else, for a menu whose code builds its list, the grid item that its code names most (the one whose
+	/// InitData it creates, the one it casts its cells to).</summary>
+	static Type RowItem(Type menu)
 	{
-		{ typeof(QuestAreaMenuGridListItem), typeof(QuestAreaMenuContainer) }, { typeof(GuildMenuChatGridItem), typeof(GuildMenuChatGridItemContainer) },
-		{ typeof(GuildBattleMapChipGridItem), typeof(GuildBattleMapChipGridListItemContainer) },
-	};
+		Type item;
+		if (ListRows.TryGetValue(menu, out item) || !menu.IsSubclassOf(typeof(OokamiBaseMenu))) return item;
+		List<MemberInfo> code = new List<MemberInfo>();
+		for (Type t = menu; t != typeof(OokamiBaseMenu); t = t.BaseType) code.AddRange(CodeMembers(t));
+		if (!code.Any(m => m.DeclaringType == typeof(OokamiBaseMenu) && (m.Name == "prefabItems" || m.Name.StartsWith("CreateList")))) return null;
+		return code.OfType<Type>().Select(t => t.DeclaringType != null && IsGridItem(t.DeclaringType) && !IsGridItem(t) ? t.DeclaringType : t)
+			.Where(IsGridItem).GroupBy(t => t).OrderByDescending(g => g.Count()).Select(g => g.Key).FirstOrDefault();
+	}
+
+	static bool IsGridItem(Type t) { return typeof(BaseGridItem).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(BaseGridItem); }
+
+	static readonly Type[] s_RowContainers = typeof(GridListItemContainer).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(GridListItemContainer))).ToArray();
+
+	/// <summary>The container class of a row of that grid item: the container whose code names the grid item, else the
+	/// container that the menu's code casts its rows to (one that names no grid item), else a plain GridListItemContainer.</summary>
+	static Type RowContainer(Type item, Type menu)
+	{
+		return s_RowContainers.FirstOrDefault(c => CodeMembers(c).Contains(item))
+			?? (menu == null ? null : s_RowContainers.FirstOrDefault(c => CodeMembers(menu).Contains(c) && !CodeMembers(c).OfType<Type>().Any(IsGridItem)))
+			?? typeof(GridListItemContainer);
+	}
+
+	static readonly Dictionary<short, System.Reflection.Emit.OpCode> s_OpCodes = typeof(System.Reflection.Emit.OpCodes).GetFields()
+		.Select(f => (System.Reflection.Emit.OpCode)f.GetValue(null)).ToDictionary(o => o.Value);
+
+	static readonly Dictionary<Type, MemberInfo[]> s_Code = new Dictionary<Type, MemberInfo[]>();
+
+	/// <summary>The types, methods and fields that a class's own code names (its methods' IL, its lambdas' and iterators'),
+	/// each as often as it is named; a method also names its class, a field its type, and both their type arguments.</summary>
+	static MemberInfo[] CodeMembers(Type type)
+	{
+		MemberInfo[] code;
+		if (!s_Code.TryGetValue(type, out code)) s_Code[type] = code = ReadCode(type).ToArray();
+		return code;
+	}
+
+	static IEnumerable<MemberInfo> ReadCode(Type type)
+	{
+		const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		foreach (Type t in new[] { type }.Concat(type.GetNestedTypes(BindingFlags.NonPublic)))
+		{
+			foreach (MethodBase method in t.GetMethods(all).Cast<MethodBase>().Concat(t.GetConstructors(all)))
+			{
+				byte[] il = method.GetMethodBody() == null ? new byte[0] : method.GetMethodBody().GetILAsByteArray();
+				for (int i = 0; i < il.Length;)
+				{
+					System.Reflection.Emit.OpCode op = s_OpCodes[il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i]];
+					i += op.Size;
+					switch (op.OperandType)
+					{
+						case System.Reflection.Emit.OperandType.InlineType: case System.Reflection.Emit.OperandType.InlineTok:
+						case System.Reflection.Emit.OperandType.InlineMethod: case System.Reflection.Emit.OperandType.InlineField:
+							MemberInfo member = null;
+							try { member = t.Module.ResolveMember(BitConverter.ToInt32(il, i), t.IsGenericType ? t.GetGenericArguments() : null, method.IsGenericMethod ? method.GetGenericArguments() : null); }
+							catch (ArgumentException) { }
+							if (member == null) break;
+							yield return member;
+							if (member is MethodBase) yield return member.DeclaringType;
+							if (member is FieldInfo) yield return ((FieldInfo)member).FieldType;
+							foreach (Type arg in member is MethodInfo && ((MethodInfo)member).IsGenericMethod ? ((MethodInfo)member).GetGenericArguments()
+								: member is FieldInfo && ((FieldInfo)member).FieldType.IsGenericType ? ((FieldInfo)member).FieldType.GetGenericArguments() : Type.EmptyTypes) yield return arg;
+							break;
+					}
+					i += op.OperandType == System.Reflection.Emit.OperandType.InlineNone ? 0
+						: op.OperandType == System.Reflection.Emit.OperandType.ShortInlineBrTarget || op.OperandType == System.Reflection.Emit.OperandType.ShortInlineI || op.OperandType == System.Reflection.Emit.OperandType.ShortInlineVar ? 1
+						: op.OperandType == System.Reflection.Emit.OperandType.InlineVar ? 2
+						: op.OperandType == System.Reflection.Emit.OperandType.InlineI8 || op.OperandType == System.Reflection.Emit.OperandType.InlineR ? 8
+						: op.OperandType == System.Reflection.Emit.OperandType.InlineSwitch ? 4 + 4 * BitConverter.ToInt32(il, i) : 4;
+				}
+			}
+		}
+	}
 
 	/// <summary>Prefab fields that the scene points at prefabs of their own (a subclass of the field's type, a whole prefab
 	/// that the code instantiates where a placeholder part would be too shallow, or an array as long as the scene makes it;
@@ -453,27 +522,19 @@ public static class Program
 		}
 	}
 
-	/// <summary>Parts that a grid item carries beside it on its object, in rows and in other prefabs (grid item class, part class).</summary>
-	static readonly Dictionary<Type, Type> CellParts = new Dictionary<Type, Type> { { typeof(UnitListGridItem), typeof(BoxCollider) } };
-
+	// Every grid item carries a BoxCollider beside it on its object (its touch area), in rows and in other prefabs.
 	static void AddCellParts(Component prefab)
 	{
-		foreach (KeyValuePair<Type, Type> part in CellParts)
+		foreach (BaseGridItem item in prefab.gameObject.GetComponentsInChildren<BaseGridItem>(true).Where(c => c.gameObject.GetComponent<BoxCollider>() == null))
 		{
-			foreach (Component item in prefab.gameObject.GetComponentsInChildren(part.Key, true).Where(c => c.gameObject.GetComponent(part.Value) == null))
-			{
-				item.gameObject.AddComponent(part.Value);
-			}
+			item.gameObject.AddComponent<BoxCollider>();
 		}
 	}
 
-	/// <summary>Menus whose list rows are a container class of their own (menu, container), whatever their grid item.</summary>
-	static readonly Dictionary<Type, Type> MenuRowContainers = new Dictionary<Type, Type> { { typeof(UnitPartyEditMenu), typeof(GridItemUnitListHorizontal) } };
-
 	// A row prefab: a grid row whose cells are grid items of that type.
-	static GridListItemContainer Row(Type item, Type container = null)
+	static GridListItemContainer Row(Type item, Type menu = null)
 	{
-		GridListItemContainer row = (GridListItemContainer)EngineHost.MakeAsset(item.Name + "Row", container ?? (RowContainers.ContainsKey(item) ? RowContainers[item] : typeof(GridListItemContainer)));
+		GridListItemContainer row = (GridListItemContainer)EngineHost.MakeAsset(item.Name + "Row", RowContainer(item, menu));
 		BaseGridItem[] cells = (BaseGridItem[])typeof(GridListItemContainer).GetField("m_childItems", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(row);
 		for (int i = 0; i < cells.Length; i++)
 		{
@@ -481,7 +542,7 @@ public static class Program
 			UnityEngine.Object.DestroyImmediate(cells[i]);
 			int depth = EngineHost.PlaceholderDepth;
 			if (DeepPrefabs.Contains(item)) EngineHost.PlaceholderDepth = depth + 1;
-			foreach (KeyValuePair<Type, Type> part in CellParts.Where(p => p.Key.IsAssignableFrom(item))) cell.AddComponent(part.Value);
+			cell.AddComponent<BoxCollider>();
 			cells[i] = (BaseGridItem)cell.AddComponent(item);
 			EngineHost.PlaceholderDepth = depth;
 			SizeArrays(cells[i]);
@@ -548,17 +609,17 @@ public static class Program
 		Component prefab = (Component)EngineHost.MakeAsset(type.Name, type);
 		foreach (Component part in prefab.GetComponentsInChildren<Component>(true)) SizeArrays(part);
 		EngineHost.PlaceholderDepth = depth;
+		Type rowItem = RowItem(type);
+		if (rowItem != null)
+		{
+			typeof(OokamiBaseMenu).GetField("prefabItems", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prefab, Row(rowItem, type));
+		}
 		SetPrefabFields(prefab);
 		SetPrefabsWithParts(prefab);
 		SetPartRows(prefab);
 		AddFieldParts(prefab);
 		AddCellParts(prefab);
 		WireInputs(prefab);
-		Type rowItem;
-		if (ListRows.TryGetValue(type, out rowItem))
-		{
-			typeof(OokamiBaseMenu).GetField("prefabItems", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prefab, Row(rowItem, MenuRowContainers.ContainsKey(type) ? MenuRowContainers[type] : null));
-		}
 		foreach (KeyValuePair<Type, string[]> parts in DecorationParts.Where(p => p.Key.IsAssignableFrom(type)))
 		{
 			foreach (DecorationUI frame in prefab.GetComponentsInChildren<DecorationUI>(true))
@@ -590,7 +651,7 @@ public static class Program
 				Show(output);
 				break;
 			case "tap":
-				if (words.Length < 2 || !Tap(words[1], output)) output.WriteLine("no active handler " + (words.Length > 1 ? words[1] : ""));
+				if (words.Length < 2 || !Tap(words[1], words.Length > 2 ? words[2] : null, output)) output.WriteLine("no active handler " + (words.Length > 1 ? words[1] : ""));
 				break;
 			case "type":
 				if (words.Length < 2 || !TypeText(words[1], words.Length > 2 ? words[2] : "", output)) output.WriteLine("no active input " + (words.Length > 1 ? words[1] : ""));
@@ -600,7 +661,7 @@ public static class Program
 				EngineHost.RunFrames(words.Length > 1 && int.TryParse(words[1], out count) ? count : 1);
 				break;
 			default:
-				output.WriteLine("commands: show, tap Type.Method, type Type.field text, frames N, quit");
+				output.WriteLine("commands: show, tap Type[#n].Method [label], type Type[#n].field text, frames N, quit");
 				return;
 		}
 		Settle();
@@ -611,6 +672,9 @@ public static class Program
 		"OnEnable", "OnDisable", "OnDestroy", "OnGUI", "OnValidate", "OnApplicationPause", "OnApplicationQuit", "OnApplicationFocus",
 	};
 
+	/// <summary>The messages that NGUI's UICamera sends to a touched object, also to private handlers.</summary>
+	static readonly string[] s_TouchMessages = { "OnPress", "OnClick", "OnDoubleClick" };
+
 	// The project's own components (not the engine's or the UI toolkit's stand-ins).
 	static bool IsOwn(Type type)
 	{
@@ -618,13 +682,23 @@ public static class Program
 			&& type.Name != "iTween" && type.Name != "AnimatedAlpha";
 	}
 
-	/// <summary>The public On… handlers of a component, as its buttons would call them.</summary>
+	/// <summary>The handlers of a component that show lists: its public On… methods, as its buttons would call them, and
+	/// the touch messages that NGUI sends to its object.</summary>
 	public static IEnumerable<MethodInfo> Handlers(Type type)
 	{
-		return type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
-			.Where(m => m.Name.StartsWith("On") && !s_Lifecycle.Contains(m.Name) && !m.IsSpecialName && IsOwn(m.DeclaringType)
-				&& typeof(MonoBehaviour).IsAssignableFrom(m.DeclaringType))
-			.GroupBy(m => m.Name).Select(g => g.First());
+		return Methods(type).Where(m => m.IsPublic ? m.Name.StartsWith("On") : s_TouchMessages.Contains(m.Name));
+	}
+
+	// The methods of a component that a button or a touch can reach: any public method of its own classes, and the touch messages.
+	static IEnumerable<MethodInfo> Methods(Type type)
+	{
+		List<MethodInfo> methods = new List<MethodInfo>();
+		for (Type t = type; t != typeof(MonoBehaviour); t = t.BaseType)
+		{
+			methods.AddRange(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+				.Where(m => ((m.IsPublic && IsOwn(t)) || s_TouchMessages.Contains(m.Name)) && !s_Lifecycle.Contains(m.Name) && !m.IsSpecialName && !m.IsGenericMethodDefinition));
+		}
+		return methods.GroupBy(m => m.Name).Select(g => g.First());
 	}
 
 	// The active objects, each tree depth first.
@@ -635,10 +709,33 @@ public static class Program
 		return all.Where(go => go.activeInHierarchy);
 	}
 
+	/// <summary>The active own components with handlers (and the toolkit's wired buttons), in the order show prints them, each with the name that show
+	/// prints: its type, and Type#2, Type#3… for the later ones of a type.</summary>
+	static List<KeyValuePair<string, MonoBehaviour>> Named()
+	{
+		List<KeyValuePair<string, MonoBehaviour>> named = new List<KeyValuePair<string, MonoBehaviour>>();
+		Dictionary<Type, int> counts = new Dictionary<Type, int>();
+		foreach (MonoBehaviour mb in ActiveObjects().SelectMany(go => go.GetComponents<MonoBehaviour>()))
+		{
+			if (mb == null || !mb.enabled || !(IsOwn(mb.GetType()) ? Handlers(mb.GetType()).Any() : Wired(mb))) continue;
+			int n;
+			counts[mb.GetType()] = n = (counts.TryGetValue(mb.GetType(), out n) ? n : 0) + 1;
+			named.Add(new KeyValuePair<string, MonoBehaviour>(mb.GetType().Name + (n > 1 ? "#" + n : ""), mb));
+		}
+		return named;
+	}
+
+	// A toolkit button or listener that the code wired to its own handlers at run time.
+	static bool Wired(MonoBehaviour mb)
+	{
+		return (mb is UIButton && ((UIButton)mb).onClick.Count > 0) || (mb is UIEventListener && ((UIEventListener)mb).onClick != null);
+	}
+
 	static void Show(TextWriter output)
 	{
 		string scene = Application.loadedLevelName;
 		output.WriteLine("scene " + scene);
+		ILookup<GameObject, KeyValuePair<string, MonoBehaviour>> named = Named().ToLookup(c => c.Value.gameObject);
 		foreach (GameObject go in ActiveObjects())
 		{
 			List<string> parts = new List<string>();
@@ -646,11 +743,9 @@ public static class Program
 			{
 				if (label.enabled && !string.IsNullOrEmpty(label.text)) parts.Add("\"" + label.text.Replace("\n", "\\n") + "\"");
 			}
-			foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+			foreach (KeyValuePair<string, MonoBehaviour> c in named[go])
 			{
-				if (mb == null || !mb.enabled || !IsOwn(mb.GetType())) continue;
-				string handlers = string.Join(", ", Handlers(mb.GetType()).Select(m => m.Name));
-				if (handlers.Length > 0) parts.Add("[" + mb.GetType().Name + ": " + handlers + "]");
+				parts.Add("[" + c.Key + ": " + string.Join(", ", Handlers(c.Value.GetType()).Select(m => m.Name)) + "]");
 			}
 			if (parts.Count > 0) output.WriteLine("  " + PathOf(go.transform) + " " + string.Join(" ", parts));
 		}
@@ -661,26 +756,35 @@ public static class Program
 		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 	}
 
-	static MonoBehaviour FindActive(string typeName)
+	/// <summary>The component that show names so ("Type" or "Type#n"); with a label, the first of that type whose object
+	/// or its children show that label text.</summary>
+	static MonoBehaviour FindActive(string name, string label = null)
 	{
-		foreach (GameObject go in ActiveObjects())
+		if (label != null)
 		{
-			foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-			{
-				if (mb != null && mb.enabled && mb.GetType().Name == typeName) return mb;
-			}
+			return Named().Select(c => c.Value).FirstOrDefault(mb => mb.GetType().Name == name
+				&& mb.GetComponentsInChildren<UILabel>().Any(l => l.enabled && l.text == label));
 		}
-		return null;
+		return Named().Where(c => c.Key == name).Select(c => c.Value).FirstOrDefault()
+			?? ActiveObjects().SelectMany(go => go.GetComponents<MonoBehaviour>()).FirstOrDefault(mb => mb != null && mb.enabled && mb.GetType().Name == name);
 	}
 
-	static bool Tap(string target, TextWriter output)
+	static bool Tap(string target, string label, TextWriter output)
 	{
 		int dot = target.LastIndexOf('.');
 		if (dot < 0) return false;
-		MonoBehaviour mb = FindActive(target.Substring(0, dot));
+		MonoBehaviour mb = FindActive(target.Substring(0, dot), label);
 		if (mb == null) return false;
-		MethodInfo method = Handlers(mb.GetType()).FirstOrDefault(m => m.Name == target.Substring(dot + 1));
+		MethodInfo method = Methods(mb.GetType()).FirstOrDefault(m => m.Name == target.Substring(dot + 1));
 		if (method == null) return false;
+		if (s_TouchMessages.Contains(method.Name))
+		{
+			// a touch: UICamera sends press, release and click to every component of the touched object
+			mb.gameObject.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			mb.gameObject.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			mb.gameObject.SendMessage(method.Name == "OnDoubleClick" ? "OnDoubleClick" : "OnClick", SendMessageOptions.DontRequireReceiver);
+			return true;
+		}
 		object[] args = method.GetParameters().Select(p => p.HasDefaultValue ? p.DefaultValue
 			: p.ParameterType == typeof(GameObject) ? mb.gameObject : p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray();
 		try

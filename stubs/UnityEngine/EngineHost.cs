@@ -23,7 +23,8 @@
 //
 // Serialized-field placeholders: when a component is added, every null field that the engine would serialize (public or
 // [SerializeField], not readonly/[NonSerialized]) whose type is a Component or GameObject, or an array / List of them,
-// gets a blank child GameObject (named as the field) carrying a component of that type, as scene data would give.
+// gets a blank child GameObject (named as the field) carrying a component of that type, as scene data would give; a field
+// named as a prefab gets a blank asset outside the scene instead (a template that the code copies).
 // Arrays keep their declared length, each null element filled; a null array gets NullArrayLength elements (the scene
 // sizes it; the code indexes such arrays with constants below 10), or none on a placeholder's own components. Components made for
 // placeholders fill their own fields too, down to PlaceholderDepth levels.
@@ -742,7 +743,13 @@ namespace UnityEngine
 			if (type.IsAbstract) return null;
 			GameObject child = new GameObject(name);
 			child.layer = owner.m_GameObject.layer;
-			child.transform.SetParent(owner.transform, false);
+			if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0)
+			{
+				// a prefab that the component copies: an asset outside the scene, as the inspector points it
+				s_Objects.Remove(child);
+				child.m_IsAsset = true;
+			}
+			else child.transform.SetParent(owner.transform, false);
 			if (type == typeof(GameObject)) return child;
 			if (type == typeof(Transform)) return child.transform;
 			return AddComponent(child, type, depth);

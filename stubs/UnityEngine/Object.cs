@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.Object, the base of every engine object.
-// A destroyed object compares equal to null, as in the engine; Destroy takes effect at the end of the frame (EngineHost).
+// A destroyed object, or a component made with new, compares equal to null, as in the engine; Destroy takes effect at the end of the frame (EngineHost).
 using System;
 using System.Collections.Generic;
 
@@ -18,10 +18,11 @@ namespace UnityEngine
 		internal void ResetInstanceID() { m_InstanceID = ++s_NextInstanceID; }
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-		public override bool Equals(object other) { return other is Object ? this == (Object)other : (other == null && m_Destroyed); }
+		public override bool Equals(object other) { return other is Object ? this == (Object)other : (other == null && IsNull(this)); }
 		public override int GetHashCode() { return m_InstanceID; }
 
-		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
+		// A component made with new (on no GameObject) has no engine object behind it and compares equal to null too.
+		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed || (o is Component && ((Component)o).m_GameObject == null); }
 
 		public static bool operator ==(Object a, Object b)
 		{

@@ -91,9 +91,7 @@ public class BattleTests
 			Assert.NotNull(game.Active<SingleGuildBattleUnitSettingDialog>());
 
 			// the first vanguard slot of the stage's team
-			Object.FindObjectsOfType<UnitStatusItem>().First(u => u.GetPosition() == SingleGuildBattleUnitSettingDialog.eSingleBattleMenberPosition.Vanguard1)
-				.GetComponentInChildren<TapController>().OnClick();
-			game.Run("frames 1");
+			game.Run("tap TapController#2.OnClick");
 
 			Assert.NotNull(game.Active<SingleBattlePartnerSelectMenu>());
 			Assert.Equal("1", Program.Server.GetLastRequest("singleBattle/getFrontLineDetail")["mst_front_line_id"]);

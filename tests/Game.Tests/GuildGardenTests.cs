@@ -170,8 +170,7 @@ public class GuildGardenTests
 			game.Run("tap GuildMenu.OnClickCorpsOrganization");
 			game.Run("tap GuildMenuCorpsOrganization.OnFeaturedOrganization");
 			// the dialog's policy buttons: hp first
-			EventDelegate.Execute(game.Active<ButtonListDialog>().GetBtnItems()[0].onClick);
-			game.Run("frames 1");
+			game.Run("tap UIButton.OnClick");	// the first
 			game.Run("tap GuildMenuCorpsOrganization.OnClickReturn");
 
 			// all three of the user's units go to the hp corps, the strongest first
@@ -195,9 +194,7 @@ public class GuildGardenTests
 			game.Run("tap GuildMenuGuildBattlePositionActivityGridItem.OnClickArcana");	// its slot
 			Assert.NotNull(game.Active<GuildMenuArcanaSetting>());
 			// unit 2's arcana, not in the corps yet
-			UnityEngine.Object.FindObjectsOfType<GuildMenuGuildBattlePositionActivityGridItem>()
-				.Where(item => item.gameObject.activeInHierarchy && item.GetUsrUnitId() == 2).First().OnClickArcana();
-			game.Run("frames 1");
+			game.Run("tap GuildMenuGuildBattlePositionActivityGridItem#2.OnClickArcana");
 
 			Assert.Equal("2", Program.Server.GetLastRequest("guild/settingArcana")["set_arcana_unit_ids"]);
 			Assert.NotNull(game.Active<GuildMenuArcanaList>());

@@ -4,14 +4,6 @@ using Xunit;
 /// <summary>Party editing, the item list and the user search of a returning user.</summary>
 public class PartyItemTests
 {
-	// Taps the button of that type that shows this text (the buttons of a list are alike but for their labels).
-	static void Tap<T>(GameSession game, string text, System.Action<T> handler) where T : UnityEngine.Component
-	{
-		handler(UnityEngine.Object.FindObjectsOfType<T>()
-			.First(c => c.gameObject.activeInHierarchy && c.GetComponentsInChildren<UILabel>().Any(l => l.text == text)));
-		game.Run("frames 1");
-	}
-
 	[Fact]
 	public void ChangingAWallUnitOfTheFirstDeckSendsTheDeckUpdateWithTheChosenUnit()
 	{
@@ -23,12 +15,10 @@ public class PartyItemTests
 			game.Run("tap UnitPartyPrepareInit.OnClickWall");
 			Assert.NotNull(game.Active<UnitPartyEditMenu>());
 
-			// The first wall slot of deck 1 (unit 1) is tapped, as the touch panel sends the tap to it.
-			UnityEngine.Object.FindObjectsOfType<UnitPartyEditUnit>().First(u => u.m_party != null && u.m_party.PartyNo == 1).m_wall.m_wallUnits[1].gameObject.SendMessage("OnClick");
-			game.Run("frames 1");
+			// The first wall slot of deck 1 (unit 1) is touched: its private OnClick is NGUI's touch message.
+			game.Run("tap UnitPartyWallUnit#4.OnClick");
 			Assert.NotNull(game.Active<UnitSelectWallUnitMenu>());
-			UnityEngine.Object.FindObjectsOfType<UnitListGridItem>().First(i => i.gameObject.activeInHierarchy && i.m_param != null && i.m_param.UserUnitId == 3).OnTapItem();
-			game.Run("frames 1");
+			game.Run("tap UnitListGridItem.OnTapItem");	// unit 3 (★★★), listed first
 			Assert.NotNull(game.Active<UnitPartyEditMenu>());
 			game.Run("tap UnitPartyEditMenu.OnClickReturn");
 
@@ -44,7 +34,7 @@ public class PartyItemTests
 		{
 			game.LoginAsReturningUser();
 			game.Run("tap FooterView.OnClickMenuList");
-			Tap<OtherMenuGridItem>(game, "Items", item => item.OnTapItem());
+			game.Run("tap OtherMenuGridItem.OnTapItem Items");
 
 			Assert.NotNull(game.Active<ItemMenu>());
 			string screen = game.Run("show");
@@ -60,7 +50,7 @@ public class PartyItemTests
 		{
 			game.LoginAsReturningUser();
 			game.Run("tap FooterView.OnClickMenuList");
-			Tap<OtherMenuGridItem>(game, "User search", item => item.OnTapItem());
+			game.Run("tap OtherMenuGridItem.OnTapItem User search");
 			game.Run("tap FriendSearchSelectDialog.OnClickUserSearch");
 			game.Run("type OtherUserSearchMenu.m_Input 10002");
 			game.Run("tap OtherUserSearchMenu.OnClickSearch");

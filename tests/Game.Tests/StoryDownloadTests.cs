@@ -5,14 +5,6 @@ using Xunit;
 
 public class StoryDownloadTests
 {
-	// Taps the button of that type that shows this text (the buttons of a list are alike but for their labels).
-	static void Tap<T>(GameSession game, string text, System.Action<T> handler) where T : UnityEngine.Component
-	{
-		handler(UnityEngine.Object.FindObjectsOfType<T>()
-			.First(c => c.gameObject.activeInHierarchy && c.GetComponentsInChildren<UILabel>().Any(l => l.text == text)));
-		game.Run("frames 1");
-	}
-
 	[Fact]
 	public void AQuestsPrologueStoryPlaysLineByLineToItsEndAndTheQuestBegins()
 	{
@@ -21,7 +13,7 @@ public class StoryDownloadTests
 			game.LoginAsReturningUser();
 			game.Run("tap MyPageMenu.OnClickQuest");
 			game.Run("tap PlaneDialog.OnClickLeft");
-			Tap<WorldItem>(game, "world name 1", w => w.OnClickItem());
+			game.Run("tap WorldItem.OnClickItem");
 			game.Run("tap QuestAreaMenuGridListItem.OnTapItem");
 			game.Run("tap QuestListGridItem.OnClickEasy");
 			game.Run("tap QuestPrepareMenu.OnClickGoToQuest");
@@ -54,7 +46,7 @@ public class StoryDownloadTests
 			Directory.Delete(masterData, true);
 
 			game.Run("tap FooterView.OnClickMenuList");
-			Tap<OtherMenuGridItem>(game, "Data download", item => item.OnTapItem());
+			game.Run("tap OtherMenuGridItem#9.OnTapItem");	// Data download
 			game.Run("tap PlaneDialog.OnClickRight");
 
 			Assert.Equal("0", Program.Server.GetLastRequest("download/downloadList")["master_version"]);
@@ -72,7 +64,7 @@ public class StoryDownloadTests
 		{
 			game.LoginAsReturningUser();
 			game.Run("tap FooterView.OnClickMenuList");
-			Tap<OtherMenuGridItem>(game, "Data transfer", item => item.OnTapItem());
+			game.Run("tap OtherMenuGridItem#10.OnTapItem");	// Data transfer
 
 			game.Run("type IssuanceCodeMenu.m_InputObj pass1234");
 			game.Run("tap IssuanceCodeMenu.OnClickSendPass");
@@ -90,8 +82,8 @@ public class StoryDownloadTests
 		{
 			game.LoginAsReturningUser();
 			game.Run("tap FooterView.OnClickMenuList");
-			Tap<OtherMenuGridItem>(game, "Others", item => item.OnTapItem());
-			Tap<OtherEtcMenuGridItem>(game, "Enter a code", item => item.OnTapItem());
+			game.Run("tap OtherMenuGridItem.OnTapItem Others");
+			game.Run("tap OtherEtcMenuGridItem.OnTapItem Enter a code");
 
 			game.Run("type CodeInputMenu.m_InputObj CAMP2026");
 			game.Run("tap CodeInputMenu.OnClickSendCode");
