@@ -550,15 +550,17 @@ public static class Program
 		int count;
 		if (RowCells.TryGetValue(item, out count))
 		{
-			// a row of a fixed number of cells
+			// a row of a fixed number of cells; none: the row's own object is its one cell
 			foreach (BaseGridItem cell in cells.Skip(count)) UnityEngine.Object.DestroyImmediate(cell.gameObject);
-			typeof(GridListItemContainer).GetField("m_childItems", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(row, cells.Take(count).ToArray());
+			typeof(GridListItemContainer).GetField("m_childItems", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(row,
+				count > 0 ? cells.Take(count).ToArray() : new[] { (BaseGridItem)row.gameObject.AddComponent(item) });
 		}
 		return row;
 	}
 
-	/// <summary>Rows whose cells are as many as a row of that grid item shows (grid item, cells); others have NullArrayLength.</summary>
-	static readonly Dictionary<Type, int> RowCells = new Dictionary<Type, int> { { typeof(IconListGridItem), 5 } };
+	/// <summary>Rows whose cells are as many as a row of that grid item shows (grid item, cells); others have NullArrayLength.
+	/// 0: the grid item sits on the row's own object (MessageMenu's "receive all" row, which the menu shows itself).</summary>
+	static readonly Dictionary<Type, int> RowCells = new Dictionary<Type, int> { { typeof(IconListGridItem), 5 }, { typeof(MessageListItemAllGet), 0 } };
 
 	/// <summary>Row prefabs that parts of a prefab hold (part class, field, grid item of the row).</summary>
 	static readonly object[] PartRows =
