@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -11,9 +10,7 @@ public class QuestTests
 		game.Run("tap MyPageMenu.OnClickQuest");
 		Assert.NotNull(game.Active<QuestWorldMenu>());
 		game.Run("tap PlaneDialog.OnClickLeft");	// the quest notice (quest/message): not now
-		// the world buttons are copies of the prefab, one for each world the user has
-		Object.FindObjectsOfType<WorldItem>().First(w => w.gameObject.activeInHierarchy && w.name.EndsWith("(Clone)")).OnClickItem();
-		game.Run("frames 1");
+		game.Run("tap WorldItem.OnClickItem");	// the first world
 		game.Run("tap QuestAreaMenuGridListItem.OnTapItem");
 		Assert.NotNull(game.Active<QuestListMenu>());
 		game.Run("tap QuestListGridItem.OnClickEasy");
