@@ -18,7 +18,7 @@
 //   EngineHost.NullArrayLength        the length a null serialized array of scene objects gets (see below).
 //   EngineHost.AssetTypeOf            Func<string, Type>: the type of the asset at a path or bundle name, for untyped
 //                                     Resources.Load / AssetBundle.mainAsset; unset or null means a prefab GameObject.
-//   EngineHost.Reset()                destroys every object, drops coroutines/Invokes/loads, restarts time, the random
+//   EngineHost.Reset()                destroys every object (the scene, then the kept ones), drops coroutines/Invokes/loads, restarts time, the random
 //                                     seed and the PlayerPrefs cache (tests).
 //
 // Serialized-field placeholders: when a component is added, every null field that the engine would serialize (public or
@@ -136,9 +136,13 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (GameObject go in s_Objects.ToArray())
+			// As the player quits: the loaded scene first, then the objects that DontDestroyOnLoad keeps.
+			foreach (bool kept in new[] { false, true })
 			{
-				if (!go.m_Destroyed && go.transform.m_Parent == null) DestroyGameObject(go);
+				foreach (GameObject go in s_Objects.ToArray())
+				{
+					if (!go.m_Destroyed && go.transform.m_Parent == null && go.m_KeepOnLoad == kept) DestroyGameObject(go);
+				}
 			}
 			foreach (GameObject go in s_Objects.ToArray())
 			{
