@@ -93,7 +93,7 @@ public static class Program
 			"m_ScreenGachaPrefabList", new[] { typeof(GachaMenu), null, typeof(GachaResultDetailMenu), typeof(GachaMenu2) },
 			"m_ScreenShopPrefabList", new[] { typeof(ShopMainMenu), typeof(ShopMenuMoon), typeof(ShopMenuItem), null, typeof(ShopMenuEvent) },
 			"m_ScreenOtherPrefabList", new[] { typeof(OtherMenu), typeof(OtherProfileMenu), typeof(AchievementMenu), typeof(ItemMenu), typeof(OtherUnitBookMenu),
-				typeof(CodeInputMenu), null, typeof(IssuanceCodeMenu), typeof(IssuanceCodeCompleteMenu), typeof(OtherUserSearchMenu), typeof(OtherUserSearchResultMenu),
+				typeof(CodeInputMenu), typeof(OtherSettingMenu), typeof(IssuanceCodeMenu), typeof(IssuanceCodeCompleteMenu), typeof(OtherUserSearchMenu), typeof(OtherUserSearchResultMenu),
 				typeof(OtherThumbnailSetting), typeof(OtherEtcMenu), typeof(FriendListMenu), typeof(SingleBattlePartnerSelectMenu),
 				typeof(SingleBattlePresetSelectMenu) },
 			"m_ScreenQuestPrefabList", new[] { typeof(QuestWorldMenu), typeof(QuestAreaMenu), typeof(QuestListMenu), null, null,

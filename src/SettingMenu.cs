@@ -26,16 +26,19 @@ public class SettingMenu : MonoBehaviour
 	public void OnChangeBgm()
 	{
 		SingletonMonoBehaviour<PlayerManager>.Instance.SetVolumeBGMEnabled(m_BgmSlider.value);
+		OokamiSoundManager.SetMasterVolume(eSoundKind.BGM, m_BgmSlider.value);
 	}
 
 	public void OnChangeSe()
 	{
 		SingletonMonoBehaviour<PlayerManager>.Instance.SetVolumeSEEnabled(m_SeSlider.value);
+		OokamiSoundManager.SetMasterVolume(eSoundKind.ENABLE_INDEX_START, m_SeSlider.value);
 	}
 
 	public void OnChangeVoice()
 	{
 		SingletonMonoBehaviour<PlayerManager>.Instance.SetVolumeVoiceEnabled(m_VoiceSlider.value);
+		OokamiSoundManager.SetMasterVolume(eSoundKind.VOICE, m_VoiceSlider.value);
 	}
 
 	/// <summary>閉じる：設定を保存し、クエスト中ならポーズ画面に戻す</summary>
