@@ -13,7 +13,8 @@
 //   tap Type.Method [label]    calls that method (any public one) of the component that show names so, as its button would;
 //                              with a label, of the first one of that type whose object shows that text; a touch message
 //                              is sent as a touch (OnPress true, OnPress false, then OnClick or OnDoubleClick)
-//   type Type.field text       sets the value of that UIInput field, as the keyboard would
+//   type Type.field text       sets the value of that UIInput field, as the keyboard would (of a UISlider: a number from 0 to
+//                              1, as a drag would)
 //   frames N                   runs N frames (every command also runs frames until no coroutine waits on the network)
 //   quit                       (or end of input)
 using System;
@@ -807,9 +808,12 @@ public static class Program
 		MonoBehaviour mb = FindActive(target.Substring(0, dot));
 		if (mb == null) return false;
 		FieldInfo field = mb.GetType().GetField(target.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-		UIInput input = field == null ? null : field.GetValue(mb) as UIInput;
-		if (input == null) return false;
-		input.value = text;
+		object part = field == null ? null : field.GetValue(mb);
+		float value;
+		if (part is UIInput) ((UIInput)part).value = text;
+		// a slider (UISlider): dragged to that value
+		else if (part is UIProgressBar && float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value)) ((UIProgressBar)part).value = value;
+		else return false;
 		return true;
 	}
 }

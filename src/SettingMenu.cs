@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// 設定メニュー（音量）。クエスト中はポーズ画面のオプションとして開き、閉じるとポーズ画面に戻る
+/// 設定メニュー（音量）。設定画面（OtherSettingMenu）に置かれ、クエスト中はポーズ画面のオプションとして開き、閉じるとポーズ画面に戻る。
+/// スライダーを動かすと、その音量を PlayerConfigData とサウンドのマスターボリュームに設定する
 /// </summary>
 public class SettingMenu : MonoBehaviour
 {
@@ -14,6 +15,13 @@ public class SettingMenu : MonoBehaviour
 
 	/// <summary>クエスト中に開いている</summary>
 	public bool FlagQuestScene { get; set; }
+
+	void Awake()
+	{
+		EventDelegate.Set(m_BgmSlider.onChange, OnChangeBgm);
+		EventDelegate.Set(m_SeSlider.onChange, OnChangeSe);
+		EventDelegate.Set(m_VoiceSlider.onChange, OnChangeVoice);
+	}
 
 	void OnEnable()
 	{

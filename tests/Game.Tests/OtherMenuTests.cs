@@ -16,6 +16,7 @@ public class OtherMenuTests
 			Assert.Contains("OtherSettingMenu/m_lblPush \"ON\"", game.Run("show"));
 
 			game.Run("type SettingMenu.m_BgmSlider 0.5");
+			Assert.Equal(0.5f, OokamiSoundManager.GetMasterVolume(eSoundKind.BGM));
 			game.Run("tap OtherSettingMenu.OnClickPush");
 			Assert.Equal("0", Program.Server.GetLastRequest("push/registPushFlag")["push_flag"]);
 			game.Run("tap OtherSettingMenu.OnClickReturn");
@@ -26,7 +27,6 @@ public class OtherMenuTests
 			Program.Boot();
 			PlayerConfigData config = SingletonMonoBehaviour<PlayerManager>.Instance.GetPlayerConfigData();
 			Assert.Equal(0.5f, config.VolBGM);
-			Assert.Equal(0.5f, OokamiSoundManager.GetMasterVolume(eSoundKind.BGM));
 			Assert.False(config.IsPush);
 		}
 	}
