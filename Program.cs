@@ -61,7 +61,7 @@ public static class Program
 	{
 		typeof(PlaneDialog), typeof(PlaneCloseDialog), typeof(ScrollTextDialog), typeof(TradeInDialog), typeof(TradeInEnhancementDialog),
 		typeof(ItemPopup), typeof(ShopPopup), typeof(ShopItemDetailDialog), typeof(SortDialog), typeof(SortCoreDialog),
-		typeof(PartnerCorpsSortDialog), typeof(OtherFriendSearchSortDialog), typeof(PlaneDialog), typeof(ContinuePopup), null,
+		typeof(PartnerCorpsSortDialog), typeof(OtherFriendSearchSortDialog), typeof(PlaneDialog), typeof(ContinuePopup), typeof(FrontLineBattleSkipDialog),
 		typeof(MypageBannerDialog), typeof(LoginBonusNormalDialog), typeof(LoginBonusEventDialog), typeof(TutorialSetHandsDialog),
 		typeof(TutorialSettingConfirmDialog), typeof(TitleHelpDialog), typeof(TitleCacheClearDialog), null, null, null,
 		typeof(ButtonListDialog), typeof(TournamentGroupDialog), typeof(ArcanaDetailDialog), typeof(GuildCorpsPresetDialog),
@@ -72,8 +72,9 @@ public static class Program
 		typeof(AchievementSettingDialog), typeof(RaidDefeatSuccessFailureDialog), typeof(RaidDefeatStatusDialog), typeof(RaidRewardDialog),
 		typeof(MypageMessageDialog), typeof(PartnerCorpsPresetDialog), typeof(SingleGuildBattleUnitSettingDialog), typeof(EquipCoreDialog),
 		typeof(EquipUnitDialog), typeof(LeaderSkillListDialog), typeof(AbilityListDialog), typeof(PhraseSetDialog),
-		typeof(MultiSkillListDialog), typeof(GuildMenuSettingRegularDialog), typeof(FriendSearchSelectDialog), typeof(FilterSortDialog),
-		typeof(GuildBattleMissionDialog),
+		typeof(MultiSkillListDialog), typeof(GuildMenuSettingRegularDialog), typeof(FriendSearchSelectDialog), typeof(GuildBattleGPRecoveryDialog),
+		typeof(FilterSortDialog), typeof(GuildBattleMissionDialog), typeof(SingleBattleMenuDialog), typeof(SingleBattleContinueDialog),
+		typeof(SingleBattleBattleResult),
 	};
 
 	/// <summary>Each scene name that SceneManager loads, and what the scene holds.</summary>
@@ -130,7 +131,7 @@ public static class Program
 		{ "Download", new SceneSetup(typeof(DownloadScene), "m_ScreenTitlePrefabList", new[] { typeof(DataDownloadMenu) }) },
 		{ "Story", new SceneSetup(typeof(StoryScene), "m_ScreenStoryPrefabList", new[] { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu) }) },
 		{ "TutorialQuest", new SceneSetup(typeof(TutorialQuestScene), "m_ScreenTutorialQuestPrefabList", new[] { typeof(TutorialQuestMenu) }) { Objects = QuestObjects } },
-		{ "SingleBattle", new SceneSetup(typeof(SingleBattleScene), "m_ScreenPrefabList", new[] { null, typeof(SingleBattleLogMenu) }) { Objects = BattleObjects } },
+		{ "SingleBattle", new SceneSetup(typeof(SingleBattleScene), "m_ScreenPrefabList", new[] { typeof(SingleBattleMenu), typeof(SingleBattleLogMenu) }) { Objects = BattleObjects } },
 	};
 
 	static GameServer.StandInServer s_Server;
@@ -275,6 +276,7 @@ public static class Program
 	{
 		{ typeof(InputTextDialog), new[] { "BtnClose", "LabelToFromUser", "Title", "Input" } },
 		{ typeof(GuildBattleChip), new[] { "CutIn", "ProgressBar", "sprSymbolSupport" } }, { typeof(GuildBattleMenu), new[] { "CutIn" } },
+		{ typeof(SingleBattleMenu), new[] { "No" } },
 	};
 
 	/// <summary>The grid item that the rows of a menu's list hold, where the menu's own code can't tell it (RowItem): the menu
@@ -305,11 +307,13 @@ public static class Program
 
 	static readonly Type[] s_RowContainers = typeof(GridListItemContainer).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(GridListItemContainer))).ToArray();
 
-	/// <summary>The container class of a row of that grid item: the container whose code names the grid item, else the
-	/// container that the menu's code casts its rows to (one that names no grid item), else a plain GridListItemContainer.</summary>
+	/// <summary>The container class of a row of that grid item: the container whose code names the grid item (or the subclass
+	/// of it that the menu's code casts its rows to), else the container that the menu's code casts its rows to (one that
+	/// names no grid item), else a plain GridListItemContainer.</summary>
 	static Type RowContainer(Type item, Type menu)
 	{
-		return s_RowContainers.FirstOrDefault(c => CodeMembers(c).Contains(item))
+		Type named = s_RowContainers.FirstOrDefault(c => CodeMembers(c).Contains(item));
+		return (named == null || menu == null ? null : s_RowContainers.FirstOrDefault(c => c.IsSubclassOf(named) && CodeMembers(menu).Contains(c))) ?? named
 			?? (menu == null ? null : s_RowContainers.FirstOrDefault(c => CodeMembers(menu).Contains(c) && !CodeMembers(c).OfType<Type>().Any(IsGridItem)))
 			?? typeof(GridListItemContainer);
 	}
@@ -466,6 +470,9 @@ public static class Program
 		typeof(QuestMain), "m_WinObj", false, typeof(QuestMain), "m_LoseObj", false, typeof(QuestMain), "m_TimeUpObj", false,
 		typeof(QuestMain), "m_RaidTimeUpObj", false, typeof(QuestWin), "m_Background", typeof(UISprite),
 		typeof(QuestWorldMenu), "m_worldListDragScrollView", typeof(BoxCollider),
+		typeof(SingleBattleTutorialManager), "m_tutorialCollider", typeof(TutorialCollider), typeof(TutorialCollider), "m_colliderUp", typeof(UISprite),
+		typeof(TutorialCollider), "m_colliderDown", typeof(UISprite), typeof(TutorialCollider), "m_colliderLeft", typeof(UISprite),
+		typeof(TutorialCollider), "m_colliderRight", typeof(UISprite),
 	};
 
 	static void AddFieldParts(Component owner)
@@ -490,7 +497,9 @@ public static class Program
 		typeof(QuestMain), "m_SpeedModeMarks", 6, typeof(DanganItem), "m_DanganItem", 3, typeof(QuestLoadingTips), "m_Labels", 5,
 		typeof(GuildMenu), "m_menuSprites", 4,
 		typeof(SingleGuildBattleUnitSettingDialog), "m_unitItemsPartner", 3,
-		typeof(SingleBattlePartnerSelectMenu), "m_selectPartnerUserSelectItem", 3,
+		typeof(SingleBattlePartnerSelectMenu), "m_selectPartnerUserSelectItem", 3, typeof(SelectPartnerUserSelectItem), "m_sprPositions", 2,
+		typeof(SingleBattleBattleResult), "m_unitStatusFollowItem", 3, typeof(SingleBattleActionPanel), "m_layouts", (int)SingleBattleActionPanel.eLayoutType.Num,
+		typeof(EffectController), "m_ParticleSystems", 0, typeof(EffectController), "m_AnimatorCtrls", 0,
 		typeof(EffectManager), "m_UIEffectObjectList", Enum.GetValues(typeof(EffectManager.e2DEffectCode)).Length,
 		typeof(FooterView), "m_MenuList", Enum.GetValues(typeof(FooterView.eFooterMenu)).Length,
 		typeof(UnitMenu), "m_menuSprites", 5, typeof(DepotMenu), "m_menuSprites", 6,
@@ -507,7 +516,7 @@ public static class Program
 			object owner = component;
 			string[] path = ((string)ArrayLengths[i + 1]).Split('.');
 			for (int p = 0; p < path.Length - 1; p++) owner = owner.GetType().GetField(path[p]).GetValue(owner);
-			FieldInfo field = owner.GetType().GetField(path[path.Length - 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			FieldInfo field = (path.Length == 1 ? (Type)ArrayLengths[i] : owner.GetType()).GetField(path[path.Length - 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (!field.FieldType.IsArray)
 			{
 				// a List: grows by blank parts named as the field
@@ -518,9 +527,31 @@ public static class Program
 			Array array = (Array)field.GetValue(owner) ?? Array.CreateInstance(field.FieldType.GetElementType(), 0), sized = Array.CreateInstance(field.FieldType.GetElementType(), (int)ArrayLengths[i + 2]);
 			Array.Copy(array, sized, Math.Min(array.Length, sized.Length));
 			// a longer array: blank parts named as the field in the new places
-			for (int n = array.Length; n < sized.Length && !field.FieldType.GetElementType().IsValueType; n++) sized.SetValue(Part(Child(component.transform, field.Name + n), field.FieldType.GetElementType()), n);
+			Type element = field.FieldType.GetElementType();
+			// a shorter array: the dropped blank parts go too
+			for (int n = sized.Length; n < array.Length; n++)
+			{
+				Component dropped = array.GetValue(n) as Component ?? (array.GetValue(n) as GameObject)?.transform;
+				if (dropped != null && dropped.transform.parent == component.transform) UnityEngine.Object.DestroyImmediate(dropped.gameObject);
+			}
+			for (int n = array.Length; n < sized.Length && !element.IsValueType; n++)
+			{
+				sized.SetValue(element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element) ? Part(Child(component.transform, field.Name + n), element) : SerializablePart(component, element, field.Name + n), n);
+			}
 			field.SetValue(owner, sized);
 		}
+	}
+
+	// A [Serializable] part of a component (not a component itself): its scene parts are blank parts beside the component.
+	static object SerializablePart(Component owner, Type type, string name)
+	{
+		object part = Activator.CreateInstance(type);
+		foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+			.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
+		{
+			f.SetValue(part, Part(Child(owner.transform, name + "." + f.Name), f.FieldType));
+		}
+		return part;
 	}
 
 	// Every grid item carries a BoxCollider beside it on its object (its touch area), in rows and in other prefabs.
@@ -601,7 +632,25 @@ public static class Program
 	/// <summary>Prefabs whose parts hold parts of their own one level deeper than EngineHost.PlaceholderDepth makes
 	/// (the story screen's scenario editor: its typewriter's label, its characters' textures; a prefab listed twice is two levels
 	/// deeper: the party edit page's wall slots' icons).</summary>
-	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem) };
+	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(SingleBattleMenu) };
+
+	// A part's field of the project's own type that a part above it has is the scene's reference back to that part (the
+	// status list panel's action select panel points at the status list panel), not a placeholder of its own.
+	static void PointBack(Component prefab)
+	{
+		foreach (Component part in prefab.GetComponentsInChildren<Component>(true))
+		{
+			if (part == null || part.transform.parent == null) continue;
+			foreach (FieldInfo f in part.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => IsOwn(f.FieldType)))
+			{
+				Component placeholder = f.GetValue(part) as Component;
+				Component above = placeholder == null || placeholder.transform.parent != part.transform ? null : part.transform.parent.gameObject.GetComponentInParent(f.FieldType);
+				if (above == null) continue;
+				UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
+				f.SetValue(part, above);
+			}
+		}
+	}
 
 	// A prefab: a component on a GameObject outside the scene, copied by Instantiate.
 	static Component Prefab(Type type)
@@ -612,6 +661,7 @@ public static class Program
 		Component prefab = (Component)EngineHost.MakeAsset(type.Name, type);
 		foreach (Component part in prefab.GetComponentsInChildren<Component>(true)) SizeArrays(part);
 		EngineHost.PlaceholderDepth = depth;
+		PointBack(prefab);
 		Type rowItem = RowItem(type);
 		if (rowItem != null)
 		{

@@ -273,7 +273,7 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 	/// <summary>
 	/// バトル開始情報と最初のバトル情報で初期化する（ミッション中はローカルのデータを使う）
 	/// </summary>
-	public IEnumerator Initialize(NetworkAPI_BattleInfo info_api, NetworkAPI_BattleStart start_api, bool is_mission, GuildBattleConst.eMissionList mission_number)
+	public IEnumerator Initialize(NetworkAPI_Base info_api, NetworkAPI_Base start_api, bool is_mission, GuildBattleConst.eMissionList mission_number)
 	{
 		m_isInitializeEnd	= false;
 		m_BattleMissionInfo	= new BattleMissionInfo(is_mission, mission_number);
@@ -756,6 +756,7 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 
 	public bool GetIsPlayingEffect()	{ return m_fSingleBattleWaitTime > 0.0f; }
 	public Action<bool> GetSingleBattleFullScreenBtnCallback()	{ return m_SingleBattleFullScreenBtnCallback; }
+	public void SetSingleBattleFullScreenBtnCallback(Action<bool> callback)	{ m_SingleBattleFullScreenBtnCallback = callback; }
 	public GameObject GetSingleBattleTreasureBoxObject()		{ return m_objSingleBattleTreasureBox; }
 	public string GetBattleCastleSingleImgName()				{ return m_strBattleCastleSingleImg; }
 	#endregion

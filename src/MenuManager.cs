@@ -76,6 +76,9 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		GuildBattleGPRecovery,			// ギルドバトルのGP回復（GuildBattleGPRecoveryDialog）
 		FilterSortUnit,					// ユニットの絞り込み（FilterSortDialog）
 		GuildBattleMission,				// ギルドバトルのミッション（GuildBattleMissionDialog）
+		SingleBattleMenu,				// シングルバトルのメニュー（SingleBattleMenuDialog）
+		SingleBattleContinue,			// シングルバトルの継続（SingleBattleContinueDialog）
+		SingleBattleResult,				// シングルバトルの結果（SingleBattleBattleResult）
 		Max,
 	}
 

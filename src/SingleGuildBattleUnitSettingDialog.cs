@@ -1239,6 +1239,8 @@ public class SingleGuildBattleUnitSettingDialog : SubDialog
 
             // シングルバトル開始時のルームIDを遷移データ引き渡し用にStoreに格納
             SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("SingleBattleRoomId", setup.GetBattleRoomId());
+            // 出撃したので閉じる（バトル終了後は結果ダイアログが開き直す）
+            SingletonMonoBehaviour<MenuManager>.Instance.ClosePopup(this.code);
             // シーン遷移
             SingletonMonoBehaviour<SceneManager>.Instance.ScreenTransitions(SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo(), 13000, true);
         }
