@@ -287,6 +287,7 @@ public static class Program
 		{ typeof(QuestListMenu), typeof(QuestListGridItem) }, { typeof(FrontLineAreaMenu), typeof(FrontLineAreaMenuGridListItem) },
 		{ typeof(FriendListMenu), typeof(UserSearchGridItem) }, { typeof(OtherUserSearchResultMenu), typeof(UserSearchGridItem) },
 		{ typeof(UnitFoodListMenu), typeof(FoodListGridItem) }, { typeof(GardenEnhancementListMenu), typeof(EnhancementListGridItem) },
+		{ typeof(SingleBattleMenu), typeof(GuildBattleMapChipGridItem) },
 	};
 
 	/// <summary>The grid item of a list screen's rows (the row prefab that the scene gives OokamiBaseMenu.prefabItems): a
@@ -634,17 +635,19 @@ public static class Program
 	/// deeper: the party edit page's wall slots' icons).</summary>
 	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(SingleBattleMenu) };
 
-	// A part's field of the project's own type that a part above it has is the scene's reference back to that part (the
-	// status list panel's action select panel points at the status list panel), not a placeholder of its own.
+	/// <summary>Fields of a part that the scene points back at the part above it of the field's type, not at a part of their own
+	/// (part class, field): the status list panel's action select panel names the status list panel that holds it.</summary>
+	static readonly object[] BackReferences = { typeof(GuildBattleActionSelectPanel), "m_StatusListPanel" };
+
 	static void PointBack(Component prefab)
 	{
-		foreach (Component part in prefab.GetComponentsInChildren<Component>(true))
+		for (int i = 0; i < BackReferences.Length; i += 2)
 		{
-			if (part == null || part.transform.parent == null) continue;
-			foreach (FieldInfo f in part.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => IsOwn(f.FieldType)))
+			FieldInfo f = ((Type)BackReferences[i]).GetField((string)BackReferences[i + 1], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			foreach (Component part in prefab.gameObject.GetComponentsInChildren((Type)BackReferences[i], true))
 			{
 				Component placeholder = f.GetValue(part) as Component;
-				Component above = placeholder == null || placeholder.transform.parent != part.transform ? null : part.transform.parent.gameObject.GetComponentInParent(f.FieldType);
+				Component above = placeholder == null || placeholder.transform.parent != part.transform || part.transform.parent == null ? null : part.transform.parent.gameObject.GetComponentInParent(f.FieldType);
 				if (above == null) continue;
 				UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
 				f.SetValue(part, above);
