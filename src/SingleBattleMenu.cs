@@ -43,6 +43,7 @@ public class SingleBattleMenu : OokamiBaseMenu
 
 	private StateController m_StateCtrl;
 	private int m_nRoomId;
+	private bool m_isSaveStart;			// 中断したバトルの再開
 	private bool m_isRefreshDisp;
 	private bool m_isApiRun;
 	private int m_nSelectIndex;
@@ -83,7 +84,7 @@ public class SingleBattleMenu : OokamiBaseMenu
 		}
 		if (SingletonMonoBehaviour<SceneManager>.Instance.IsTransferDataEnabled("SingleBattleSaveStart"))
 		{
-			SingletonMonoBehaviour<SceneManager>.Instance.GetTransferData("SingleBattleSaveStart", true);
+			m_isSaveStart = (bool)SingletonMonoBehaviour<SceneManager>.Instance.GetTransferData("SingleBattleSaveStart", true);
 		}
 	}
 
@@ -192,7 +193,7 @@ public class SingleBattleMenu : OokamiBaseMenu
 		if (m_AreaData != null && m_AreaData.fl_tutorial_class > 0)
 		{
 			SingleBattleTutorialManager tutorial = SingletonMonoBehaviour<SingleBattleTutorialManager>.Instance;
-			tutorial.SetupCallbackEndTutorial((screen) => { if (screen > 0) ReturnToArea(); });
+			tutorial.SetupCallbackEndTutorial(ReturnToArea);
 			tutorial.SetupCallbackUnitChange(SelectUnit);
 			tutorial.SetupCallbackAutoAction((action_id) => RunApiEnemyReserveAction(action_id));
 			tutorial.TutorialStart(m_AreaData.fl_tutorial_class, m_AreaData.win_condition_text);
@@ -249,10 +250,14 @@ public class SingleBattleMenu : OokamiBaseMenu
 	#region state
 	private void StateBattleSetupCtor()
 	{
-		GetEffectMan().PlaySingleBattleStart();
-		if (m_AreaData != null)
+		// 再開・継続では開始演出を出さない
+		if (!m_isSaveStart && m_StateCtrl.GetPrevState() == (int)eState.Init)
 		{
-			GetEffectMan().PlayWinCondition(m_AreaData.win_condition_text);
+			GetEffectMan().PlaySingleBattleStart();
+			if (m_AreaData != null)
+			{
+				GetEffectMan().PlayWinCondition(m_AreaData.win_condition_text);
+			}
 		}
 		m_fLocalTime = 1.0f;
 	}
@@ -750,12 +755,12 @@ public class SingleBattleMenu : OokamiBaseMenu
 		});
 	}
 
-	// フロントラインのエリア画面へ戻る
-	private void ReturnToArea()
+	// フロントラインのエリア画面へ戻る（チュートリアルの終わりは指定の画面へ）
+	private void ReturnToArea(int screen = (int)SceneManager.eScreenState.QuestFrontLineAreaMenu)
 	{
 		ChangeState(eState.Wait);
 		GuildBattleMapChip.SetClickCallback(null);
-		ScreenTransitions(SceneManager.eScreenState.QuestFrontLineAreaMenu, true);
+		ScreenTransitions((screen > 0) ? (SceneManager.eScreenState)screen : SceneManager.eScreenState.QuestFrontLineAreaMenu, true);
 	}
 	#endregion
 
