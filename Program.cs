@@ -635,7 +635,7 @@ public static class Program
 
 	/// <summary>Prefabs whose parts hold parts of their own one level deeper than EngineHost.PlaceholderDepth makes
 	/// (the story screen's scenario editor: its typewriter's label, its characters' textures; a prefab listed twice is two levels
-	/// deeper: the party edit page's wall slots' icons).</summary>
+	/// deeper: the party edit page's wall slots' icons; the single battle's status panel's action select panel).</summary>
 	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(SingleBattleMenu) };
 
 	/// <summary>Fields of a part that the scene points back at the part above it of the field's type, not at a part of their own
