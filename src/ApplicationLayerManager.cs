@@ -76,6 +76,11 @@ public static class ApplicationLayerManager
 		}
 		SceneManager sceneManager = SingletonMonoBehaviour<SceneManager>.Instance;
 		sceneManager.SetTransferData(TRANSFER_DATA_KEY, layer);
+		// 合戦結果集計はリンクのキー（バトルルームID）を自分の転送データとして読む
+		if (layer.ScreenState == SceneManager.eScreenState.GuildMenuGuildBattleResultAggregate)
+		{
+			GuildMenuGuildBattleResultAggregate.SetTransferData(long.Parse(layer.Key));
+		}
 		sceneManager.ScreenTransitions(sceneManager.m_CurrentScene.GetCurrentScreenNo(), (int)layer.ScreenState, true);
 	}
 
