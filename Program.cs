@@ -382,6 +382,7 @@ public static class Program
 			{ "m_prefabChipFootholdSingle", new[] { typeof(GuildBattleChipFootholdSingle) } }, { "m_prefabChipUnit", new[] { typeof(GuildBattleChipUnit) } },
 			{ "m_prefabChipObject", new[] { typeof(GuildBattleChipObject) } }, { "m_prefabChipFort", new[] { typeof(GuildBattleChipFort) } },
 			{ "m_prefabChipGimmick", new[] { typeof(GuildBattleChipGimmick) } } } },
+		{ typeof(SingleBattleTutorialManager), new Dictionary<string, Type[]> { { "m_tutorialCollider", new[] { typeof(TutorialCollider) } } } },
 		{ typeof(GuildBattleEffectManager), new Dictionary<string, Type[]> { { "m_EffectPrefabs", Enumerable.Range(0, (int)GuildBattleEffectManager.eEffectCtrl.Num)
 			.Select(i => i == (int)GuildBattleEffectManager.eEffectCtrl.MyUnitMark ? typeof(GBChainTileMyUnitEffect) : typeof(EffectController)).ToArray() } } },
 	};
@@ -455,9 +456,12 @@ public static class Program
 
 	/// <summary>Parts that the scene puts beside the part of a serialized field, on its object (owner type, also below the
 	/// object given, field, part class, the object's named child parts with their part classes, or false for a part that
-	/// the scene holds inactive until the code shows it).</summary>
+	/// the scene holds inactive until the code shows it, or "holder": the field points back at the part above that holds it).</summary>
 	static readonly object[] FieldParts =
 	{
+		typeof(GuildBattleStatusListPanel), "m_actionSelectPanel", "holder", typeof(GuildBattleStatusListPanel), "m_baseActionSelectPanel", "holder",
+		typeof(TutorialCollider), "m_colliderUp", typeof(UISprite), typeof(TutorialCollider), "m_colliderDown", typeof(UISprite),
+		typeof(TutorialCollider), "m_colliderLeft", typeof(UISprite), typeof(TutorialCollider), "m_colliderRight", typeof(UISprite),
 		typeof(QuestMain), "m_SpeedButton", typeof(UIButton),
 		typeof(QuestMain), "m_ParentStage", typeof(Stage), typeof(DanganManager), "m_StatusIcon", typeof(UISprite),
 		typeof(DanganManager), "m_HorseModel", new Dictionary<string, Type> { { "unit1", typeof(Animation) }, { "unit2", typeof(Animation) } },
@@ -476,7 +480,12 @@ public static class Program
 			foreach (Component part in owner.gameObject.GetComponentsInChildren((Type)FieldParts[i], true).Where(p => field.GetValue(p) != null))
 			{
 				GameObject go = field.GetValue(part) as GameObject ?? ((Component)field.GetValue(part)).gameObject;
-				if (FieldParts[i + 2] is bool) go.SetActive((bool)FieldParts[i + 2]);
+				if (FieldParts[i + 2] is string)
+				{
+					UnityEngine.Object.DestroyImmediate(go);
+					field.SetValue(part, part.transform.parent.gameObject.GetComponentInParent(field.FieldType));
+				}
+				else if (FieldParts[i + 2] is bool) go.SetActive((bool)FieldParts[i + 2]);
 				else if (FieldParts[i + 2] is Type) go.AddComponent((Type)FieldParts[i + 2]);
 				else foreach (KeyValuePair<string, Type> child in (Dictionary<string, Type>)FieldParts[i + 2]) Part(Child(go.transform, child.Key), child.Value);
 			}
@@ -496,6 +505,9 @@ public static class Program
 		typeof(UnitMenu), "m_menuSprites", 5, typeof(DepotMenu), "m_menuSprites", 6,
 		typeof(UnitPartyEditUnit), "m_shot.m_lblTopLabels", 5,
 		typeof(FriendListMenu), "m_nPageMax", (int)FriendListMenu.eFriendTabCategory.Num, typeof(FriendListMenu), "m_nPageCurrent", (int)FriendListMenu.eFriendTabCategory.Num,
+		typeof(EffectController), "m_ParticleSystems", 0, typeof(EffectController), "m_AnimatorCtrls", 0,
+		typeof(GuildBattleActionSelectPanel), "m_uiButtons", Enum.GetValues(typeof(GuildBattleActionSelectPanel).GetNestedType("eButton", BindingFlags.NonPublic)).Length - 1,
+		typeof(GuildBattleStatusListPanel), "m_uiButtons", Enum.GetValues(typeof(GuildBattleStatusListPanel).GetNestedType("eButton", BindingFlags.NonPublic)).Length - 1,
 	};
 
 	static void SizeArrays(Component component)
@@ -507,7 +519,7 @@ public static class Program
 			object owner = component;
 			string[] path = ((string)ArrayLengths[i + 1]).Split('.');
 			for (int p = 0; p < path.Length - 1; p++) owner = owner.GetType().GetField(path[p]).GetValue(owner);
-			FieldInfo field = owner.GetType().GetField(path[path.Length - 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			FieldInfo field = (path.Length == 1 ? (Type)ArrayLengths[i] : owner.GetType()).GetField(path[path.Length - 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (!field.FieldType.IsArray)
 			{
 				// a List: grows by blank parts named as the field
@@ -601,7 +613,7 @@ public static class Program
 	/// <summary>Prefabs whose parts hold parts of their own one level deeper than EngineHost.PlaceholderDepth makes
 	/// (the story screen's scenario editor: its typewriter's label, its characters' textures; a prefab listed twice is two levels
 	/// deeper: the party edit page's wall slots' icons).</summary>
-	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem) };
+	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(GuildBattleMenu) };
 
 	// A prefab: a component on a GameObject outside the scene, copied by Instantiate.
 	static Component Prefab(Type type)

@@ -1086,24 +1086,24 @@ public class GuildBattleManager : SingletonMonoBehaviour<GuildBattleManager>
 	}
 
 	/// <summary>
-	/// 移動できるマス（周囲のマスのうち、敵のいるマスを除く）
+	/// 移動できるマス：ユニットの種類の移動範囲（GuildDataManager.GetMoveArea、5x5）をユニットのマスを中心に置いたもの（マップ外は CONST_DUMMY_ID）。
+	/// 敵のいるマスも含む（攻撃範囲として読まれる）。
 	/// </summary>
 	public int[] GetMoveAreaChipIdx(GuildBattleUnitList unit, bool is_exclude_enemy = false)
 	{
-		int[] result = GetAroundChipIdx(unit.m_nThipNo);
-		if (is_exclude_enemy)
+		bool[] area = GuildDataManager.GetMoveArea(unit.m_eUnitType);
+		int wide = (int)Mathf.Sqrt(area.Length);
+		int row = ConvertThipNoToRowIdx(unit.m_nThipNo);
+		int column = ConvertThipNoToColumnIdx(unit.m_nThipNo);
+		List<int> result = new List<int>();
+		for (int i = 0; i < area.Length; ++i)
 		{
-			for (int i = 0; i < result.Length; ++i)
-			{
-				if (result[i] == CONST_DUMMY_ID) continue;
-				GuildBattleUnitList placed = SearchPlacementUnit(result[i]);
-				if (placed != null && placed.m_nTrnGuildId != unit.m_nTrnGuildId)
-				{
-					result[i] = CONST_DUMMY_ID;
-				}
-			}
+			if (!area[i]) continue;
+			int y = row + i / wide - wide / 2;
+			int x = column + i % wide - wide / 2;
+			result.Add((0 <= x && x < s_MapCellX2 && 0 <= y && y < s_MapCellY2) ? (x + y * s_MapCellX2) : CONST_DUMMY_ID);
 		}
-		return result;
+		return result.ToArray();
 	}
 
 	public void SetMapChipList(GuildBattleMapChip[] chips)	{ m_MapChipArray = chips; }

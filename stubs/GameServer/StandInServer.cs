@@ -1,6 +1,7 @@
 // Stand-in for the game's server (the API, battle and download hosts of SystemManager): a plain HttpListener on
 // 127.0.0.1, not a rebuild of the server. It implements no game rule. Every answer is a file of data/ :
-//   - an API path (user/login, battle/info, ...) answers data/<path>.json, the envelope that ResponseData reads;
+//   - an API path (user/login, battle/info, ...) answers data/<path>.json, the envelope that ResponseData reads, or
+//     data/<path>_<name>_<value>.json where one is there for a parameter of the request (battle/reserveAction_act_cd_1.json);
 //   - a download path (the download_url values of data/download/downloadList.json) answers data/<path>(.json) as it is;
 //     one with a query (master/story?id=12) answers data/<path>_<query values>(.json) (master/story_12.json).
 // A request's parameters are read as Server sends them: the form (or query) field "p" is Util.EncryptAES of
@@ -12,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -117,7 +119,7 @@ namespace GameServer
 				lock (m_LastRequest) m_LastRequest[path] = param;
 			}
 
-			string file = (isApi ? null : DataFileByQuery(path, ctx.Request.Url.Query)) ?? DataFile(path);
+			string file = (isApi ? param.Select(kv => DataFile(path + "_" + kv.Key + "_" + kv.Value)).FirstOrDefault(f => f != null) : DataFileByQuery(path, ctx.Request.Url.Query)) ?? DataFile(path);
 			byte[] bytes;
 			if (file == null)
 			{
