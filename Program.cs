@@ -383,6 +383,7 @@ public static class Program
 			{ "m_prefabChipObject", new[] { typeof(GuildBattleChipObject) } }, { "m_prefabChipFort", new[] { typeof(GuildBattleChipFort) } },
 			{ "m_prefabChipGimmick", new[] { typeof(GuildBattleChipGimmick) } } } },
 		{ typeof(SingleBattleTutorialManager), new Dictionary<string, Type[]> { { "m_tutorialCollider", new[] { typeof(TutorialCollider) } } } },
+		{ typeof(GuildBattleArcanaPanel), new Dictionary<string, Type[]> { { "m_prefabItem", new[] { typeof(GuildBattleArcanaPanelCenterItem) } } } },
 		{ typeof(GuildBattleEffectManager), new Dictionary<string, Type[]> { { "m_EffectPrefabs", Enumerable.Range(0, (int)GuildBattleEffectManager.eEffectCtrl.Num)
 			.Select(i => i == (int)GuildBattleEffectManager.eEffectCtrl.MyUnitMark ? typeof(GBChainTileMyUnitEffect) : typeof(EffectController)).ToArray() } } },
 	};
@@ -613,7 +614,7 @@ public static class Program
 	/// <summary>Prefabs whose parts hold parts of their own one level deeper than EngineHost.PlaceholderDepth makes
 	/// (the story screen's scenario editor: its typewriter's label, its characters' textures; a prefab listed twice is two levels
 	/// deeper: the party edit page's wall slots' icons).</summary>
-	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(GuildBattleMenu) };
+	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(GuildBattleMenu), typeof(GuildBattleArcanaPanelCenterItem) };
 
 	// A prefab: a component on a GameObject outside the scene, copied by Instantiate.
 	static Component Prefab(Type type)
@@ -629,7 +630,7 @@ public static class Program
 		{
 			typeof(OokamiBaseMenu).GetField("prefabItems", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prefab, Row(rowItem, type));
 		}
-		SetPrefabFields(prefab);
+		foreach (Component part in prefab.GetComponentsInChildren<Component>(true).ToList()) SetPrefabFields(part);
 		SetPrefabsWithParts(prefab);
 		SetPartRows(prefab);
 		AddFieldParts(prefab);
