@@ -546,9 +546,9 @@ public static class Program
 	}
 
 	// A row prefab: a grid row whose cells are grid items of that type.
-	static GridListItemContainer Row(Type item, Type menu = null)
+	static GridListItemContainer Row(Type item, Type menu = null, Type container = null)
 	{
-		GridListItemContainer row = (GridListItemContainer)EngineHost.MakeAsset(item.Name + "Row", RowContainer(item, menu));
+		GridListItemContainer row = (GridListItemContainer)EngineHost.MakeAsset(item.Name + "Row", container ?? RowContainer(item, menu));
 		BaseGridItem[] cells = (BaseGridItem[])typeof(GridListItemContainer).GetField("m_childItems", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(row);
 		for (int i = 0; i < cells.Length; i++)
 		{
@@ -576,10 +576,12 @@ public static class Program
 	/// 0: the grid item sits on the row's own object (MessageMenu's "receive all" row, which the menu shows itself).</summary>
 	static readonly Dictionary<Type, int> RowCells = new Dictionary<Type, int> { { typeof(IconListGridItem), 5 }, { typeof(MessageListItemAllGet), 0 } };
 
-	/// <summary>Row prefabs that parts of a prefab hold (part class, field, grid item of the row).</summary>
+	/// <summary>Row prefabs that parts of a prefab hold (part class, field, grid item of the row), in the container class of the field.</summary>
 	static readonly object[] PartRows =
 	{
 		typeof(GuildMenuCorpsOrganizationItem), "m_prefabItem", typeof(IconListGridItem),
+		typeof(GuildBattleLogMenu), "m_prefabActivityNormalContainer", typeof(GuildBattleMenuNormalLogListItem),
+		typeof(GuildBattleLogMenu), "m_prefabActivityContainer", typeof(GuildBattleMenuLogListItem),
 	};
 
 	static void SetPartRows(Component prefab)
@@ -588,7 +590,8 @@ public static class Program
 		{
 			foreach (Component part in prefab.GetComponentsInChildren<Component>(true).Where(c => ((Type)PartRows[i]).IsInstanceOfType(c)))
 			{
-				((Type)PartRows[i]).GetField((string)PartRows[i + 1], BindingFlags.Instance | BindingFlags.NonPublic).SetValue(part, Row((Type)PartRows[i + 2]));
+				FieldInfo field = ((Type)PartRows[i]).GetField((string)PartRows[i + 1], BindingFlags.Instance | BindingFlags.NonPublic);
+				field.SetValue(part, Row((Type)PartRows[i + 2], null, field.FieldType.IsSubclassOf(typeof(GridListItemContainer)) ? field.FieldType : null));
 			}
 		}
 	}
