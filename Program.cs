@@ -285,6 +285,7 @@ public static class Program
 		{ typeof(QuestListMenu), typeof(QuestListGridItem) }, { typeof(FrontLineAreaMenu), typeof(FrontLineAreaMenuGridListItem) },
 		{ typeof(FriendListMenu), typeof(UserSearchGridItem) }, { typeof(OtherUserSearchResultMenu), typeof(UserSearchGridItem) },
 		{ typeof(UnitFoodListMenu), typeof(FoodListGridItem) }, { typeof(GardenEnhancementListMenu), typeof(EnhancementListGridItem) },
+		{ typeof(GuildMenuGuildBattleResult), typeof(GuildMenuGuildBattleResultListGridItem) },
 	};
 
 	/// <summary>The grid item of a list screen's rows (the row prefab that the scene gives OokamiBaseMenu.prefabItems): a
@@ -384,6 +385,10 @@ public static class Program
 			{ "m_prefabChipGimmick", new[] { typeof(GuildBattleChipGimmick) } } } },
 		{ typeof(SingleBattleTutorialManager), new Dictionary<string, Type[]> { { "m_tutorialCollider", new[] { typeof(TutorialCollider) } } } },
 		{ typeof(GuildBattleArcanaPanel), new Dictionary<string, Type[]> { { "m_prefabItem", new[] { typeof(GuildBattleArcanaPanelCenterItem) } } } },
+		{ typeof(GuildMenuGuildBattlePosition), new Dictionary<string, Type[]> { { "m_MainContainer", new[] { typeof(GuildMenuGuildBattlePositionMainGridItem) } } } },
+		{ typeof(GuildMenuGuildBattleResult), new Dictionary<string, Type[]> { { "m_prefabArray", new[] { typeof(GuildMenuGuildBattleResultTopInfoListGridItem),
+			typeof(GuildMenuGuildBattleResultRewardListGridItem), typeof(GuildMenuGuildBattleResultMvpBarListGridItem), typeof(GuildMenuGuildBattleResultMvpInfoListGridItem),
+			typeof(GuildMenuGuildBattleResultInfoButtonsGridItem) } } } },
 		{ typeof(GuildBattleEffectManager), new Dictionary<string, Type[]> { { "m_EffectPrefabs", Enumerable.Range(0, (int)GuildBattleEffectManager.eEffectCtrl.Num)
 			.Select(i => i == (int)GuildBattleEffectManager.eEffectCtrl.MyUnitMark ? typeof(GBChainTileMyUnitEffect) : typeof(EffectController)).ToArray() } } },
 	};
@@ -409,13 +414,14 @@ public static class Program
 				{
 					UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
 				}
-				Component[] parts = field.Value.Select(t => asset ? (typeof(BaseGridItem).IsAssignableFrom(t) ? Row(t) : Prefab(t)) : Child(owner.transform, t.Name).AddComponent(t)).ToArray();
+				Type element = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+				Component[] parts = field.Value.Select(t => asset ? (typeof(BaseGridItem).IsAssignableFrom(t) && !element.IsAssignableFrom(t) ? Row(t) : Prefab(t)) : Child(owner.transform, t.Name).AddComponent(t)).ToArray();
 				if (f.FieldType == typeof(GameObject))
 				{
 					f.SetValue(owner, parts[0].gameObject);
 					continue;
 				}
-				Array array = Array.CreateInstance(f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType, parts.Length);
+				Array array = Array.CreateInstance(element, parts.Length);
 				Array.Copy(parts, array, parts.Length);
 				f.SetValue(owner, f.FieldType.IsArray ? array : array.GetValue(0));
 			}
@@ -508,6 +514,7 @@ public static class Program
 		typeof(FriendListMenu), "m_nPageMax", (int)FriendListMenu.eFriendTabCategory.Num, typeof(FriendListMenu), "m_nPageCurrent", (int)FriendListMenu.eFriendTabCategory.Num,
 		typeof(EffectController), "m_ParticleSystems", 0, typeof(EffectController), "m_AnimatorCtrls", 0,
 		typeof(GuildBattleActionSelectPanel), "m_uiButtons", Enum.GetValues(typeof(GuildBattleActionSelectPanel).GetNestedType("eButton", BindingFlags.NonPublic)).Length - 1,
+		typeof(GuildMenuGuildBattleResultTopInfoListGridItem), "m_uiGuilds", 2,
 		typeof(GuildBattleStatusListPanel), "m_uiButtons", Enum.GetValues(typeof(GuildBattleStatusListPanel).GetNestedType("eButton", BindingFlags.NonPublic)).Length - 1,
 	};
 
@@ -531,7 +538,13 @@ public static class Program
 			Array array = (Array)field.GetValue(owner) ?? Array.CreateInstance(field.FieldType.GetElementType(), 0), sized = Array.CreateInstance(field.FieldType.GetElementType(), (int)ArrayLengths[i + 2]);
 			Array.Copy(array, sized, Math.Min(array.Length, sized.Length));
 			// a longer array: blank parts named as the field in the new places
-			for (int n = array.Length; n < sized.Length && !field.FieldType.GetElementType().IsValueType; n++) sized.SetValue(Part(Child(component.transform, field.Name + n), field.FieldType.GetElementType()), n);
+			// ([Serializable] parts: their own placeholders)
+			Type element = field.FieldType.GetElementType();
+			for (int n = array.Length; n < sized.Length && !element.IsValueType; n++)
+			{
+				sized.SetValue(element == typeof(GameObject) || element.IsSubclassOf(typeof(Component)) ? Part(Child(component.transform, field.Name + n), element)
+					: EngineHost.SerializableInstance(component, element, field.Name + n, 1), n);
+			}
 			field.SetValue(owner, sized);
 		}
 	}
@@ -617,7 +630,8 @@ public static class Program
 	/// <summary>Prefabs whose parts hold parts of their own one level deeper than EngineHost.PlaceholderDepth makes
 	/// (the story screen's scenario editor: its typewriter's label, its characters' textures; a prefab listed twice is two levels
 	/// deeper: the party edit page's wall slots' icons).</summary>
-	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(GuildBattleMenu), typeof(GuildBattleArcanaPanelCenterItem) };
+	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(GuildBattleMenu), typeof(GuildBattleArcanaPanelCenterItem),
+		typeof(GuildMenuGuildBattleResultMvpInfoListGridItem) };
 
 	// A prefab: a component on a GameObject outside the scene, copied by Instantiate.
 	static Component Prefab(Type type)
