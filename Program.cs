@@ -469,6 +469,8 @@ public static class Program
 		typeof(GuildBattleStatusListPanel), "m_actionSelectPanel", "holder", typeof(GuildBattleStatusListPanel), "m_baseActionSelectPanel", "holder",
 		typeof(TutorialCollider), "m_colliderUp", typeof(UISprite), typeof(TutorialCollider), "m_colliderDown", typeof(UISprite),
 		typeof(TutorialCollider), "m_colliderLeft", typeof(UISprite), typeof(TutorialCollider), "m_colliderRight", typeof(UISprite),
+		typeof(GuildMenuTournamentTable), "m_MemberItemList", typeof(UISprite), typeof(GuildMenuTournamentTable), "m_MemberItemList", typeof(UIButton),
+		typeof(GuildMenuTournamentTable), "m_MemberItemList", new Dictionary<string, Type> { { "GuildNameLabel", typeof(UILabel) }, { "MyGuildLabel", typeof(UILabel) } },
 		typeof(QuestMain), "m_SpeedButton", typeof(UIButton),
 		typeof(QuestMain), "m_ParentStage", typeof(Stage), typeof(DanganManager), "m_StatusIcon", typeof(UISprite),
 		typeof(DanganManager), "m_HorseModel", new Dictionary<string, Type> { { "unit1", typeof(Animation) }, { "unit2", typeof(Animation) } },
@@ -485,8 +487,10 @@ public static class Program
 		{
 			FieldInfo field = ((Type)FieldParts[i]).GetField((string)FieldParts[i + 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			foreach (Component part in owner.gameObject.GetComponentsInChildren((Type)FieldParts[i], true).Where(p => field.GetValue(p) != null))
+			// (each part of an array field)
+			foreach (object value in field.GetValue(part) as Array ?? new[] { field.GetValue(part) })
 			{
-				GameObject go = field.GetValue(part) as GameObject ?? ((Component)field.GetValue(part)).gameObject;
+				GameObject go = value as GameObject ?? ((Component)value).gameObject;
 				if (FieldParts[i + 2] is string)
 				{
 					UnityEngine.Object.DestroyImmediate(go);
