@@ -5,7 +5,7 @@ using Xunit;
 public class BattleTests
 {
 	// From My Page, the footer's guild battle button: the battle scene reads battle/start, battle/info and battle/status.
-	static void EnterGuildBattle(GameSession game)
+	internal static void EnterGuildBattle(GameSession game)
 	{
 		game.LoginAsReturningUser();
 		game.Run("tap FooterView.OnClickGuildBattle");
@@ -58,19 +58,7 @@ public class BattleTests
 	{
 		using (GameSession game = new GameSession())
 		{
-			game.LoginAsReturningUser();
-			// a user without a guild founds one first
-			game.Run("tap HeaderView.OnClickGuild");
-			game.Run("tap GuildMenuGuildInfoOfficeGridItem.OnClickGuildCreate");
-			game.Run("tap GuildMenuCreateGuild.OnClickEditGuildName");
-			game.Run("type InputTextDialog.m_Input Wolves");
-			game.Run("tap InputTextDialog.OnClickEntry");
-			game.Run("tap GuildMenuCreateGuild.OnClickCreate");
-			game.Run("tap PlaneDialog.OnClickRight");
-			game.Run("tap PlaneDialog.OnClickCenter");
-			Assert.NotNull(game.Active<GuildMenu>());
-
-			game.Run("tap GuildMenu.OnClickSchedule");
+			GuildBattleTests.OpenSchedule(game);
 
 			Assert.NotNull(game.Active<GuildMenuGuildBattleSchedule>());
 			Assert.NotNull(Program.Server.GetLastRequest("battle/schedule"));
