@@ -383,7 +383,6 @@ public static class Program
 			{ "m_prefabChipFootholdSingle", new[] { typeof(GuildBattleChipFootholdSingle) } }, { "m_prefabChipUnit", new[] { typeof(GuildBattleChipUnit) } },
 			{ "m_prefabChipObject", new[] { typeof(GuildBattleChipObject) } }, { "m_prefabChipFort", new[] { typeof(GuildBattleChipFort) } },
 			{ "m_prefabChipGimmick", new[] { typeof(GuildBattleChipGimmick) } } } },
-		{ typeof(SingleBattleTutorialManager), new Dictionary<string, Type[]> { { "m_tutorialCollider", new[] { typeof(TutorialCollider) } } } },
 		{ typeof(GuildBattleArcanaPanel), new Dictionary<string, Type[]> { { "m_prefabItem", new[] { typeof(GuildBattleArcanaPanelCenterItem) } } } },
 		{ typeof(GuildMenuGuildBattlePosition), new Dictionary<string, Type[]> { { "m_MainContainer", new[] { typeof(GuildMenuGuildBattlePositionMainGridItem) } } } },
 		{ typeof(GuildMenuGuildBattleResult), new Dictionary<string, Type[]> { { "m_prefabArray", new[] { typeof(GuildMenuGuildBattleResultTopInfoListGridItem),
@@ -463,12 +462,9 @@ public static class Program
 
 	/// <summary>Parts that the scene puts beside the part of a serialized field, on its object (owner type, also below the
 	/// object given, field, part class, the object's named child parts with their part classes, or false for a part that
-	/// the scene holds inactive until the code shows it, or "holder": the field points back at the part above that holds it).</summary>
+	/// the scene holds inactive until the code shows it).</summary>
 	static readonly object[] FieldParts =
 	{
-		typeof(GuildBattleStatusListPanel), "m_actionSelectPanel", "holder", typeof(GuildBattleStatusListPanel), "m_baseActionSelectPanel", "holder",
-		typeof(TutorialCollider), "m_colliderUp", typeof(UISprite), typeof(TutorialCollider), "m_colliderDown", typeof(UISprite),
-		typeof(TutorialCollider), "m_colliderLeft", typeof(UISprite), typeof(TutorialCollider), "m_colliderRight", typeof(UISprite),
 		typeof(GuildMenuTournamentTable), "m_MemberItemList", typeof(UISprite), typeof(GuildMenuTournamentTable), "m_MemberItemList", typeof(UIButton),
 		typeof(GuildMenuTournamentTable), "m_MemberItemList", new Dictionary<string, Type> { { "GuildNameLabel", typeof(UILabel) }, { "MyGuildLabel", typeof(UILabel) } },
 		typeof(QuestMain), "m_SpeedButton", typeof(UIButton),
@@ -479,6 +475,9 @@ public static class Program
 		typeof(QuestMain), "m_WinObj", false, typeof(QuestMain), "m_LoseObj", false, typeof(QuestMain), "m_TimeUpObj", false,
 		typeof(QuestMain), "m_RaidTimeUpObj", false, typeof(QuestWin), "m_Background", typeof(UISprite),
 		typeof(QuestWorldMenu), "m_worldListDragScrollView", typeof(BoxCollider),
+		typeof(SingleBattleTutorialManager), "m_tutorialCollider", typeof(TutorialCollider), typeof(TutorialCollider), "m_colliderUp", typeof(UISprite),
+		typeof(TutorialCollider), "m_colliderDown", typeof(UISprite), typeof(TutorialCollider), "m_colliderLeft", typeof(UISprite),
+		typeof(TutorialCollider), "m_colliderRight", typeof(UISprite),
 	};
 
 	static void AddFieldParts(Component owner)
@@ -491,12 +490,7 @@ public static class Program
 			foreach (object value in field.GetValue(part) as Array ?? new[] { field.GetValue(part) })
 			{
 				GameObject go = value as GameObject ?? ((Component)value).gameObject;
-				if (FieldParts[i + 2] is string)
-				{
-					UnityEngine.Object.DestroyImmediate(go);
-					field.SetValue(part, part.transform.parent.gameObject.GetComponentInParent(field.FieldType));
-				}
-				else if (FieldParts[i + 2] is bool) go.SetActive((bool)FieldParts[i + 2]);
+				if (FieldParts[i + 2] is bool) go.SetActive((bool)FieldParts[i + 2]);
 				else if (FieldParts[i + 2] is Type) go.AddComponent((Type)FieldParts[i + 2]);
 				else foreach (KeyValuePair<string, Type> child in (Dictionary<string, Type>)FieldParts[i + 2]) Part(Child(go.transform, child.Key), child.Value);
 			}
@@ -511,12 +505,12 @@ public static class Program
 		typeof(GuildMenu), "m_menuSprites", 4,
 		typeof(SingleGuildBattleUnitSettingDialog), "m_unitItemsPartner", 3,
 		typeof(SingleBattlePartnerSelectMenu), "m_selectPartnerUserSelectItem", 3,
+		typeof(EffectController), "m_ParticleSystems", 0, typeof(EffectController), "m_AnimatorCtrls", 0,
 		typeof(EffectManager), "m_UIEffectObjectList", Enum.GetValues(typeof(EffectManager.e2DEffectCode)).Length,
 		typeof(FooterView), "m_MenuList", Enum.GetValues(typeof(FooterView.eFooterMenu)).Length,
 		typeof(UnitMenu), "m_menuSprites", 5, typeof(DepotMenu), "m_menuSprites", 6,
 		typeof(UnitPartyEditUnit), "m_shot.m_lblTopLabels", 5,
 		typeof(FriendListMenu), "m_nPageMax", (int)FriendListMenu.eFriendTabCategory.Num, typeof(FriendListMenu), "m_nPageCurrent", (int)FriendListMenu.eFriendTabCategory.Num,
-		typeof(EffectController), "m_ParticleSystems", 0, typeof(EffectController), "m_AnimatorCtrls", 0,
 		typeof(GuildBattleActionSelectPanel), "m_uiButtons", Enum.GetValues(typeof(GuildBattleActionSelectPanel).GetNestedType("eButton", BindingFlags.NonPublic)).Length - 1,
 		typeof(GuildMenuGuildBattleResultTopInfoListGridItem), "m_uiGuilds", 2,
 		typeof(GuildBattleStatusListPanel), "m_uiButtons", Enum.GetValues(typeof(GuildBattleStatusListPanel).GetNestedType("eButton", BindingFlags.NonPublic)).Length - 1,
@@ -542,15 +536,37 @@ public static class Program
 			Array array = (Array)field.GetValue(owner) ?? Array.CreateInstance(field.FieldType.GetElementType(), 0), sized = Array.CreateInstance(field.FieldType.GetElementType(), (int)ArrayLengths[i + 2]);
 			Array.Copy(array, sized, Math.Min(array.Length, sized.Length));
 			// a longer array: blank parts named as the field in the new places
-			// ([Serializable] parts: their own placeholders)
 			Type element = field.FieldType.GetElementType();
+			// a shorter array: the dropped blank parts go too
+			for (int n = sized.Length; n < array.Length; n++)
+			{
+				Component dropped = array.GetValue(n) as Component ?? (array.GetValue(n) as GameObject)?.transform;
+				if (dropped != null && dropped.transform.parent == component.transform) UnityEngine.Object.DestroyImmediate(dropped.gameObject);
+			}
 			for (int n = array.Length; n < sized.Length && !element.IsValueType; n++)
 			{
-				sized.SetValue(element == typeof(GameObject) || element.IsSubclassOf(typeof(Component)) ? Part(Child(component.transform, field.Name + n), element)
-					: EngineHost.SerializableInstance(component, element, field.Name + n, 1), n);
+				sized.SetValue(element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element) ? Part(Child(component.transform, field.Name + n), element) : SerializablePart(component, element, field.Name + n), n);
 			}
 			field.SetValue(owner, sized);
 		}
+	}
+
+	// A [Serializable] part of a component (not a component itself): its scene parts are blank parts beside the component.
+	static object SerializablePart(Component owner, Type type, string name)
+	{
+		object part = Activator.CreateInstance(type);
+		foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+			.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
+		{
+			f.SetValue(part, Part(Child(owner.transform, name + "." + f.Name), f.FieldType));
+		}
+		// its serialized arrays are empty, never null, as the engine keeps them
+		foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+			.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && f.FieldType.IsArray && f.GetValue(part) == null))
+		{
+			f.SetValue(part, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+		}
+		return part;
 	}
 
 	// Every grid item carries a BoxCollider beside it on its object (its touch area), in rows and in other prefabs.
@@ -637,6 +653,24 @@ public static class Program
 	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(GuildBattleMenu), typeof(GuildBattleArcanaPanelCenterItem),
 		typeof(GuildMenuGuildBattleResultMvpInfoListGridItem) };
 
+	// A part's field of the project's own type that a part above it has is the scene's reference back to that part (the
+	// status list panel's action select panel points at the status list panel), not a placeholder of its own.
+	static void PointBack(Component prefab)
+	{
+		foreach (Component part in prefab.GetComponentsInChildren<Component>(true))
+		{
+			if (part == null || part.transform.parent == null) continue;
+			foreach (FieldInfo f in part.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => IsOwn(f.FieldType)))
+			{
+				Component placeholder = f.GetValue(part) as Component;
+				Component above = placeholder == null || placeholder.transform.parent != part.transform ? null : part.transform.parent.gameObject.GetComponentInParent(f.FieldType);
+				if (above == null) continue;
+				UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
+				f.SetValue(part, above);
+			}
+		}
+	}
+
 	// A prefab: a component on a GameObject outside the scene, copied by Instantiate.
 	static Component Prefab(Type type)
 	{
@@ -646,6 +680,7 @@ public static class Program
 		Component prefab = (Component)EngineHost.MakeAsset(type.Name, type);
 		foreach (Component part in prefab.GetComponentsInChildren<Component>(true)) SizeArrays(part);
 		EngineHost.PlaceholderDepth = depth;
+		PointBack(prefab);
 		Type rowItem = RowItem(type);
 		if (rowItem != null)
 		{

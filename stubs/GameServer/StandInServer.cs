@@ -1,7 +1,8 @@
 // Stand-in for the game's server (the API, battle and download hosts of SystemManager): a plain HttpListener on
 // 127.0.0.1, not a rebuild of the server. It implements no game rule. Every answer is a file of data/ :
-//   - an API path (user/login, battle/info, ...) answers data/<path>.json, the envelope that ResponseData reads, or
-//     data/<path>_<name>_<value>.json where one is there for a parameter of the request (battle/reserveAction_act_cd_1.json);
+//   - an API path (user/login, battle/info, ...) answers data/<path>.json, the envelope that ResponseData reads;
+//     where the answer depends on what the request asks for, data/<path>@<name>=<value>.json answers the requests whose
+//     parameter <name> is <value> (singleBattle/teamReserveAction@act_cd=2.json: an attack);
 //   - a download path (the download_url values of data/download/downloadList.json) answers data/<path>(.json) as it is;
 //     one with a query (master/story?id=12) answers data/<path>_<query values>(.json) (master/story_12.json).
 // A request's parameters are read as Server sends them: the form (or query) field "p" is Util.EncryptAES of
@@ -13,7 +14,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -28,6 +28,7 @@ namespace GameServer
 		public const int NO_DATA_CODE = 99999;
 
 		static readonly Regex s_Placeholder = new Regex("\"\\{\\{([A-Za-z0-9_]+)\\}\\}\"|\\{\\{([A-Za-z0-9_]+)\\}\\}");
+		static readonly Regex s_Name = new Regex("^[A-Za-z0-9_-]+$");
 		static readonly Regex s_Number = new Regex("^-?(0|[1-9][0-9]*)(\\.[0-9]+)?$");
 
 		readonly string m_DataDir;
@@ -119,7 +120,7 @@ namespace GameServer
 				lock (m_LastRequest) m_LastRequest[path] = param;
 			}
 
-			string file = (isApi ? param.Select(kv => DataFile(path + "_" + kv.Key + "_" + kv.Value)).FirstOrDefault(f => f != null) : DataFileByQuery(path, ctx.Request.Url.Query)) ?? DataFile(path);
+			string file = (isApi ? DataFileByParam(path, param) : DataFileByQuery(path, ctx.Request.Url.Query)) ?? DataFile(path);
 			byte[] bytes;
 			if (file == null)
 			{
@@ -150,6 +151,17 @@ namespace GameServer
 			List<string> values = new List<string>();
 			foreach (string pair in query.Substring(1).Split('&')) values.Add(WebUtility.UrlDecode(pair.Substring(pair.IndexOf('=') + 1)));
 			return DataFile(path + "_" + string.Join("_", values));
+		}
+
+		// an API answer chosen by one parameter of the request: data/<path>@<name>=<value>.json
+		string DataFileByParam(string path, Dictionary<string, string> param)
+		{
+			foreach (KeyValuePair<string, string> pair in param)
+			{
+				string file = s_Name.IsMatch(pair.Value) ? DataFile(path + "@" + pair.Key + "=" + pair.Value) : null;
+				if (file != null) return file;
+			}
+			return null;
 		}
 
 		// data/<path> そのもの、なければ data/<path>.json

@@ -722,7 +722,7 @@ namespace UnityEngine
 		static bool IsSerializableClass(Type t) { return t.IsClass && !typeof(Object).IsAssignableFrom(t) && t != typeof(string) && CanSerialize(t, false); }
 
 		// [Serializable] なクラスの中身: 部品のフィールドに置き換えの部品を付ける
-		internal static object SerializableInstance(Component owner, Type type, string name, int depth)
+		static object SerializableInstance(Component owner, Type type, string name, int depth)
 		{
 			object value = Activator.CreateInstance(type, true);
 			foreach (FieldInfo f in SerializedFields(type))
