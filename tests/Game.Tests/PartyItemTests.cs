@@ -16,7 +16,7 @@ public class PartyItemTests
 			Assert.NotNull(game.Active<UnitPartyEditMenu>());
 
 			// The first wall slot of deck 1 (unit 1) is touched: its private OnClick is NGUI's touch message.
-			game.Run("tap UnitPartyWallUnit#4.OnClick");
+			game.Run("tap UnitPartyWallUnit#3.OnClick");
 			Assert.NotNull(game.Active<UnitSelectWallUnitMenu>());
 			game.Run("tap UnitListGridItem.OnTapItem");	// unit 3 (★★★), listed first
 			Assert.NotNull(game.Active<UnitPartyEditMenu>());
