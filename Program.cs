@@ -288,6 +288,7 @@ public static class Program
 		{ typeof(FriendListMenu), typeof(UserSearchGridItem) }, { typeof(OtherUserSearchResultMenu), typeof(UserSearchGridItem) },
 		{ typeof(UnitFoodListMenu), typeof(FoodListGridItem) }, { typeof(GardenEnhancementListMenu), typeof(EnhancementListGridItem) },
 		{ typeof(SingleBattleMenu), typeof(GuildBattleMapChipGridItem) },
+		{ typeof(GuildMenuGuildBattleResult), typeof(GuildMenuGuildBattleResultListGridItem) },
 	};
 
 	/// <summary>The grid item of a list screen's rows (the row prefab that the scene gives OokamiBaseMenu.prefabItems): a
@@ -390,6 +391,11 @@ public static class Program
 			{ "m_prefabChipFootholdSingle", new[] { typeof(GuildBattleChipFootholdSingle) } }, { "m_prefabChipUnit", new[] { typeof(GuildBattleChipUnit) } },
 			{ "m_prefabChipObject", new[] { typeof(GuildBattleChipObject) } }, { "m_prefabChipFort", new[] { typeof(GuildBattleChipFort) } },
 			{ "m_prefabChipGimmick", new[] { typeof(GuildBattleChipGimmick) } } } },
+		{ typeof(GuildBattleArcanaPanel), new Dictionary<string, Type[]> { { "m_prefabItem", new[] { typeof(GuildBattleArcanaPanelCenterItem) } } } },
+		{ typeof(GuildMenuGuildBattlePosition), new Dictionary<string, Type[]> { { "m_MainContainer", new[] { typeof(GuildMenuGuildBattlePositionMainGridItem) } } } },
+		{ typeof(GuildMenuGuildBattleResult), new Dictionary<string, Type[]> { { "m_prefabArray", new[] { typeof(GuildMenuGuildBattleResultTopInfoListGridItem),
+			typeof(GuildMenuGuildBattleResultRewardListGridItem), typeof(GuildMenuGuildBattleResultMvpBarListGridItem), typeof(GuildMenuGuildBattleResultMvpInfoListGridItem),
+			typeof(GuildMenuGuildBattleResultInfoButtonsGridItem) } } } },
 		{ typeof(GuildBattleEffectManager), new Dictionary<string, Type[]> { { "m_EffectPrefabs", Enumerable.Range(0, (int)GuildBattleEffectManager.eEffectCtrl.Num)
 			.Select(i => i == (int)GuildBattleEffectManager.eEffectCtrl.MyUnitMark ? typeof(GBChainTileMyUnitEffect) : typeof(EffectController)).ToArray() } } },
 	};
@@ -415,13 +421,14 @@ public static class Program
 				{
 					UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
 				}
-				Component[] parts = field.Value.Select(t => asset ? (typeof(BaseGridItem).IsAssignableFrom(t) ? Row(t) : Prefab(t)) : Child(owner.transform, t.Name).AddComponent(t)).ToArray();
+				Type element = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+				Component[] parts = field.Value.Select(t => asset ? (typeof(BaseGridItem).IsAssignableFrom(t) && !element.IsAssignableFrom(t) ? Row(t) : Prefab(t)) : Child(owner.transform, t.Name).AddComponent(t)).ToArray();
 				if (f.FieldType == typeof(GameObject))
 				{
 					f.SetValue(owner, parts[0].gameObject);
 					continue;
 				}
-				Array array = Array.CreateInstance(f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType, parts.Length);
+				Array array = Array.CreateInstance(element, parts.Length);
 				Array.Copy(parts, array, parts.Length);
 				f.SetValue(owner, f.FieldType.IsArray ? array : array.GetValue(0));
 			}
@@ -466,6 +473,8 @@ public static class Program
 	/// the scene holds inactive until the code shows it).</summary>
 	static readonly object[] FieldParts =
 	{
+		typeof(GuildMenuTournamentTable), "m_MemberItemList", typeof(UISprite), typeof(GuildMenuTournamentTable), "m_MemberItemList", typeof(UIButton),
+		typeof(GuildMenuTournamentTable), "m_MemberItemList", new Dictionary<string, Type> { { "GuildNameLabel", typeof(UILabel) }, { "MyGuildLabel", typeof(UILabel) } },
 		typeof(QuestMain), "m_SpeedButton", typeof(UIButton),
 		typeof(QuestMain), "m_ParentStage", typeof(Stage), typeof(DanganManager), "m_StatusIcon", typeof(UISprite),
 		typeof(DanganManager), "m_HorseModel", new Dictionary<string, Type> { { "unit1", typeof(Animation) }, { "unit2", typeof(Animation) } },
@@ -485,8 +494,10 @@ public static class Program
 		{
 			FieldInfo field = ((Type)FieldParts[i]).GetField((string)FieldParts[i + 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			foreach (Component part in owner.gameObject.GetComponentsInChildren((Type)FieldParts[i], true).Where(p => field.GetValue(p) != null))
+			// (each part of an array field)
+			foreach (object value in field.GetValue(part) as Array ?? new[] { field.GetValue(part) })
 			{
-				GameObject go = field.GetValue(part) as GameObject ?? ((Component)field.GetValue(part)).gameObject;
+				GameObject go = value as GameObject ?? ((Component)value).gameObject;
 				if (FieldParts[i + 2] is bool) go.SetActive((bool)FieldParts[i + 2]);
 				else if (FieldParts[i + 2] is Type) go.AddComponent((Type)FieldParts[i + 2]);
 				else foreach (KeyValuePair<string, Type> child in (Dictionary<string, Type>)FieldParts[i + 2]) Part(Child(go.transform, child.Key), child.Value);
@@ -509,6 +520,9 @@ public static class Program
 		typeof(UnitMenu), "m_menuSprites", 5, typeof(DepotMenu), "m_menuSprites", 6,
 		typeof(UnitPartyEditUnit), "m_shot.m_lblTopLabels", 5,
 		typeof(FriendListMenu), "m_nPageMax", (int)FriendListMenu.eFriendTabCategory.Num, typeof(FriendListMenu), "m_nPageCurrent", (int)FriendListMenu.eFriendTabCategory.Num,
+		typeof(GuildBattleActionSelectPanel), "m_uiButtons", Enum.GetValues(typeof(GuildBattleActionSelectPanel).GetNestedType("eButton", BindingFlags.NonPublic)).Length - 1,
+		typeof(GuildMenuGuildBattleResultTopInfoListGridItem), "m_uiGuilds", 2,
+		typeof(GuildBattleStatusListPanel), "m_uiButtons", Enum.GetValues(typeof(GuildBattleStatusListPanel).GetNestedType("eButton", BindingFlags.NonPublic)).Length - 1,
 	};
 
 	static void SizeArrays(Component component)
@@ -555,6 +569,12 @@ public static class Program
 		{
 			f.SetValue(part, Part(Child(owner.transform, name + "." + f.Name), f.FieldType));
 		}
+		// its serialized arrays are empty, never null, as the engine keeps them
+		foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+			.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && f.FieldType.IsArray && f.GetValue(part) == null))
+		{
+			f.SetValue(part, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+		}
 		return part;
 	}
 
@@ -568,9 +588,9 @@ public static class Program
 	}
 
 	// A row prefab: a grid row whose cells are grid items of that type.
-	static GridListItemContainer Row(Type item, Type menu = null)
+	static GridListItemContainer Row(Type item, Type menu = null, Type container = null)
 	{
-		GridListItemContainer row = (GridListItemContainer)EngineHost.MakeAsset(item.Name + "Row", RowContainer(item, menu));
+		GridListItemContainer row = (GridListItemContainer)EngineHost.MakeAsset(item.Name + "Row", container ?? RowContainer(item, menu));
 		BaseGridItem[] cells = (BaseGridItem[])typeof(GridListItemContainer).GetField("m_childItems", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(row);
 		for (int i = 0; i < cells.Length; i++)
 		{
@@ -598,10 +618,12 @@ public static class Program
 	/// 0: the grid item sits on the row's own object (MessageMenu's "receive all" row, which the menu shows itself).</summary>
 	static readonly Dictionary<Type, int> RowCells = new Dictionary<Type, int> { { typeof(IconListGridItem), 5 }, { typeof(MessageListItemAllGet), 0 } };
 
-	/// <summary>Row prefabs that parts of a prefab hold (part class, field, grid item of the row).</summary>
+	/// <summary>Row prefabs that parts of a prefab hold (part class, field, grid item of the row), in the container class of the field.</summary>
 	static readonly object[] PartRows =
 	{
 		typeof(GuildMenuCorpsOrganizationItem), "m_prefabItem", typeof(IconListGridItem),
+		typeof(GuildBattleLogMenu), "m_prefabActivityNormalContainer", typeof(GuildBattleMenuNormalLogListItem),
+		typeof(GuildBattleLogMenu), "m_prefabActivityContainer", typeof(GuildBattleMenuLogListItem),
 	};
 
 	static void SetPartRows(Component prefab)
@@ -610,7 +632,8 @@ public static class Program
 		{
 			foreach (Component part in prefab.GetComponentsInChildren<Component>(true).Where(c => ((Type)PartRows[i]).IsInstanceOfType(c)))
 			{
-				((Type)PartRows[i]).GetField((string)PartRows[i + 1], BindingFlags.Instance | BindingFlags.NonPublic).SetValue(part, Row((Type)PartRows[i + 2]));
+				FieldInfo field = ((Type)PartRows[i]).GetField((string)PartRows[i + 1], BindingFlags.Instance | BindingFlags.NonPublic);
+				field.SetValue(part, Row((Type)PartRows[i + 2], null, field.FieldType.IsSubclassOf(typeof(GridListItemContainer)) ? field.FieldType : null));
 			}
 		}
 	}
@@ -636,21 +659,20 @@ public static class Program
 	/// <summary>Prefabs whose parts hold parts of their own one level deeper than EngineHost.PlaceholderDepth makes
 	/// (the story screen's scenario editor: its typewriter's label, its characters' textures; a prefab listed twice is two levels
 	/// deeper: the party edit page's wall slots' icons; the single battle's status panel's action select panel).</summary>
-	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(SingleBattleMenu) };
+	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(SingleBattleMenu), typeof(GuildBattleMenu), typeof(GuildBattleArcanaPanelCenterItem),
+		typeof(GuildMenuGuildBattleResultMvpInfoListGridItem) };
 
-	/// <summary>Fields of a part that the scene points back at the part above it of the field's type, not at a part of their own
-	/// (part class, field): the status list panel's action select panel names the status list panel that holds it.</summary>
-	static readonly object[] BackReferences = { typeof(GuildBattleActionSelectPanel), "m_StatusListPanel" };
-
+	// A part's field of the project's own type that a part above it has is the scene's reference back to that part (the
+	// status list panel's action select panel points at the status list panel), not a placeholder of its own.
 	static void PointBack(Component prefab)
 	{
-		for (int i = 0; i < BackReferences.Length; i += 2)
+		foreach (Component part in prefab.GetComponentsInChildren<Component>(true))
 		{
-			FieldInfo f = ((Type)BackReferences[i]).GetField((string)BackReferences[i + 1], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-			foreach (Component part in prefab.gameObject.GetComponentsInChildren((Type)BackReferences[i], true))
+			if (part == null || part.transform.parent == null) continue;
+			foreach (FieldInfo f in part.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => IsOwn(f.FieldType)))
 			{
 				Component placeholder = f.GetValue(part) as Component;
-				Component above = placeholder == null || placeholder.transform.parent != part.transform || part.transform.parent == null ? null : part.transform.parent.gameObject.GetComponentInParent(f.FieldType);
+				Component above = placeholder == null || placeholder.transform.parent != part.transform ? null : part.transform.parent.gameObject.GetComponentInParent(f.FieldType);
 				if (above == null) continue;
 				UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
 				f.SetValue(part, above);
@@ -673,7 +695,7 @@ public static class Program
 		{
 			typeof(OokamiBaseMenu).GetField("prefabItems", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prefab, Row(rowItem, type));
 		}
-		SetPrefabFields(prefab);
+		foreach (Component part in prefab.GetComponentsInChildren<Component>(true).ToList()) SetPrefabFields(part);
 		SetPrefabsWithParts(prefab);
 		SetPartRows(prefab);
 		AddFieldParts(prefab);
