@@ -386,9 +386,11 @@ public static class Program
 			.Select(i => i == (int)GuildBattleEffectManager.eEffectCtrl.MyUnitMark ? typeof(GBChainTileMyUnitEffect) : typeof(EffectController)).ToArray() } } },
 	};
 
-	/// <summary>Arrays of scene parts that the scene makes as long as an enum of the code (owner, field: the part classes).</summary>
+	/// <summary>Arrays of scene parts that the scene makes as long as an enum of the code, and parts of a subclass of the
+	/// field's type that the code casts them to (owner, field: the part classes).</summary>
 	static readonly Dictionary<Type, Dictionary<string, Type[]>> SceneParts = new Dictionary<Type, Dictionary<string, Type[]>>
 	{
+		{ typeof(SortDialog), new Dictionary<string, Type[]> { { "window", new[] { typeof(DecorationUI) } } } },
 		{ typeof(GuildBattleEffectManager), new Dictionary<string, Type[]> { { "m_PoolGenerators", Enumerable.Repeat(typeof(PoolGenerator),
 			Enum.GetValues(typeof(GuildBattleEffectManager).GetNestedType("eGeneratorType", BindingFlags.NonPublic)).Length - 1).ToArray() } } },
 	};
@@ -496,6 +498,7 @@ public static class Program
 		typeof(UnitMenu), "m_menuSprites", 5, typeof(DepotMenu), "m_menuSprites", 6,
 		typeof(UnitPartyEditUnit), "m_shot.m_lblTopLabels", 5,
 		typeof(FriendListMenu), "m_nPageMax", (int)FriendListMenu.eFriendTabCategory.Num, typeof(FriendListMenu), "m_nPageCurrent", (int)FriendListMenu.eFriendTabCategory.Num,
+		typeof(SortDialog), "buttons", 14, typeof(SortDialog), "buttonsLabel", 14,
 	};
 
 	static void SizeArrays(Component component)

@@ -189,7 +189,7 @@ public class UnitListMenu : OokamiBaseMenu
 	public virtual void OnClickSort()
 	{
 		OokamiSoundManager.PlaySeOk(0f);
-		BaseDialog.stDialogEntity stDialogEntity = default(BaseDialog.stDialogEntity);
+		BaseDialog.stDialogEntity stDialogEntity = new BaseDialog.stDialogEntity();
 		stDialogEntity.title = TextGetter.Get("Title_UnitSort");
 		stDialogEntity.message = string.Empty;
 		stDialogEntity.btnFunc = new DialogCallback(this.SortInit);
