@@ -373,6 +373,7 @@ public static class Program
 		{ typeof(GuildBattleMenu), new Dictionary<string, Type[]> { { "m_prefabMapChipChange", new[] { typeof(GuildBattleMapChipChangeGridListItemContainer) } } } },
 		{ typeof(UnitDetailMenu), new Dictionary<string, Type[]> { { "m_UnitDetailPrefab", new[] { typeof(UnitDetailObj) } } } },
 		{ typeof(UnitSelectMultiPowerUpMenu), new Dictionary<string, Type[]> { { "m_unitPrefabItems", new[] { typeof(UnitListGridItemInPowerUp) } } } },
+		{ typeof(UnitSelectMultiGradeUpMenu), new Dictionary<string, Type[]> { { "m_foodPrefab", new[] { typeof(SetItemItem) } } } },
 		{ typeof(GuildMenuGuildProfile), new Dictionary<string, Type[]> { { "prefabItems", new[] { typeof(GuildMenuGridItemCreaterContainer) } } } },
 		{ typeof(MessageMenu), new Dictionary<string, Type[]> { { "m_AllGetContainer", new[] { typeof(MessageListItemAllGet), typeof(MessageListItemAllGet) } } } },
 		{ typeof(UnitPartyEditMenu), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(PartyEditCenterItem) } } } },
@@ -550,6 +551,7 @@ public static class Program
 			cells[i] = (BaseGridItem)cell.AddComponent(item);
 			EngineHost.PlaceholderDepth = depth;
 			SizeArrays(cells[i]);
+			DropManagerFields(cells[i]);
 		}
 		int count;
 		if (RowCells.TryGetValue(item, out count))
@@ -604,7 +606,29 @@ public static class Program
 	/// <summary>Prefabs whose parts hold parts of their own one level deeper than EngineHost.PlaceholderDepth makes
 	/// (the story screen's scenario editor: its typewriter's label, its characters' textures; a prefab listed twice is two levels
 	/// deeper: the party edit page's wall slots' icons).</summary>
-	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(UnitGradeUpMenu) };
+	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(UnitGradeUpMenu), typeof(UnitPreResultGradeUpMenu) };
+
+	// A prefab points at no object of a scene: a field that would hold a scene's manager (a SingletonMonoBehaviour) stays
+	// empty, and the code finds the manager itself.
+	static void DropManagerFields(Component prefab)
+	{
+		foreach (Component part in prefab.GetComponentsInChildren<Component>(true).ToList().Where(c => c != null))
+		{
+			foreach (FieldInfo f in part.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => IsManager(f.FieldType)))
+			{
+				Component placeholder = f.GetValue(part) as Component;
+				if (placeholder == null || placeholder.transform.parent != part.transform) continue;
+				UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
+				f.SetValue(part, null);
+			}
+		}
+	}
+
+	static bool IsManager(Type type)
+	{
+		for (; type != null; type = type.BaseType) if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(SingletonMonoBehaviour<>)) return true;
+		return false;
+	}
 
 	// A prefab: a component on a GameObject outside the scene, copied by Instantiate.
 	static Component Prefab(Type type)
@@ -625,6 +649,7 @@ public static class Program
 		SetPartRows(prefab);
 		AddFieldParts(prefab);
 		AddCellParts(prefab);
+		DropManagerFields(prefab);
 		WireInputs(prefab);
 		foreach (KeyValuePair<Type, string[]> parts in DecorationParts.Where(p => p.Key.IsAssignableFrom(type)))
 		{
