@@ -374,6 +374,7 @@ public static class Program
 		{ typeof(UnitDetailMenu), new Dictionary<string, Type[]> { { "m_UnitDetailPrefab", new[] { typeof(UnitDetailObj) } } } },
 		{ typeof(UnitSelectMultiPowerUpMenu), new Dictionary<string, Type[]> { { "m_unitPrefabItems", new[] { typeof(UnitListGridItemInPowerUp) } } } },
 		{ typeof(UnitSelectMultiGradeUpMenu), new Dictionary<string, Type[]> { { "m_foodPrefab", new[] { typeof(SetItemItem) } } } },
+		{ typeof(TradeInDialog), new Dictionary<string, Type[]> { { "m_UnitPrefab", new[] { typeof(UnitListGridItem) } }, { "m_FoodPrefab", new[] { typeof(FoodListGridItem) } } } },
 		{ typeof(GuildMenuGuildProfile), new Dictionary<string, Type[]> { { "prefabItems", new[] { typeof(GuildMenuGridItemCreaterContainer) } } } },
 		{ typeof(MessageMenu), new Dictionary<string, Type[]> { { "m_AllGetContainer", new[] { typeof(MessageListItemAllGet), typeof(MessageListItemAllGet) } } } },
 		{ typeof(UnitPartyEditMenu), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(PartyEditCenterItem) } } } },
