@@ -197,8 +197,8 @@ public class UnitFoodTradeInMenu : UnitFoodListMenu
 			var item = new TradeInDialog.stTradeInItem();
 			var und = key.GetParameter() as UserFoodData;
 			item.item = und.MasterData;
-			item.usrItem = und;
-			item.cd = (int)OokamiConst.ePresentCd.Unit;
+			item.usrItem = new Hashtable { { "param", und } };
+			item.cd = (int)OokamiConst.ePresentCd.Food;
 			item.coin = und.MasterData.sell_coin;
 			list.Add(item);
 		}
