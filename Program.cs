@@ -393,6 +393,7 @@ public static class Program
 	static readonly Dictionary<Type, Dictionary<string, Type[]>> SceneParts = new Dictionary<Type, Dictionary<string, Type[]>>
 	{
 		{ typeof(SortDialog), new Dictionary<string, Type[]> { { "window", new[] { typeof(DecorationUI) } } } },
+		{ typeof(EquipUnitDialog), new Dictionary<string, Type[]> { { "window", new[] { typeof(UISprite) } } } },
 		{ typeof(GuildBattleEffectManager), new Dictionary<string, Type[]> { { "m_PoolGenerators", Enumerable.Repeat(typeof(PoolGenerator),
 			Enum.GetValues(typeof(GuildBattleEffectManager).GetNestedType("eGeneratorType", BindingFlags.NonPublic)).Length - 1).ToArray() } } },
 	};
@@ -470,6 +471,11 @@ public static class Program
 		typeof(QuestMain), "m_WinObj", false, typeof(QuestMain), "m_LoseObj", false, typeof(QuestMain), "m_TimeUpObj", false,
 		typeof(QuestMain), "m_RaidTimeUpObj", false, typeof(QuestWin), "m_Background", typeof(UISprite),
 		typeof(QuestWorldMenu), "m_worldListDragScrollView", typeof(BoxCollider),
+		typeof(UnitListGridItem), "m_updateLabel", typeof(UILabel),
+		typeof(EquipUnitDialog), "m_coreLayout1", typeof(UISprite), typeof(EquipUnitDialog), "m_coreLayout2", typeof(UISprite),
+		typeof(EquipUnitDialog), "m_setCoreSetSkillLayout1", typeof(SetCoreSetSkillLayout), typeof(EquipUnitDialog), "m_setCoreSetSkillLayout2", typeof(SetCoreSetSkillLayout),
+		typeof(EquipUnitDialog), "m_setCoreSetNotSkillLayout1", typeof(SetCoreSetNotSkillLayout), typeof(EquipUnitDialog), "m_setCoreSetNotSkillLayout2", typeof(SetCoreSetNotSkillLayout),
+		typeof(CoreSkillInfoPrefab), "m_skillDescBg", typeof(UISprite),
 	};
 
 	static void AddFieldParts(Component owner)
@@ -607,7 +613,7 @@ public static class Program
 	/// <summary>Prefabs whose parts hold parts of their own one level deeper than EngineHost.PlaceholderDepth makes
 	/// (the story screen's scenario editor: its typewriter's label, its characters' textures; a prefab listed twice is two levels
 	/// deeper: the party edit page's wall slots' icons).</summary>
-	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(UnitGradeUpMenu), typeof(UnitPreResultGradeUpMenu) };
+	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem) };
 
 	// A prefab points at no object of a scene: a field that would hold a scene's manager (a SingletonMonoBehaviour) stays
 	// empty, and the code finds the manager itself.

@@ -13,8 +13,8 @@ public class MainMenuTests
 			game.Run("tap FooterView.OnClickUnitList");
 			game.Run("tap UnitMenu.OnClickUnitList");
 			string list = game.Run("show");
-			Assert.Contains("UnitListMenu/m_unitNum \"3/100\"", list);
-			Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(list, @"\[UnitListGridItem(#\d)?: ").Count);
+			Assert.Contains("UnitListMenu/m_unitNum \"6/100\"", list);
+			Assert.Equal(6, System.Text.RegularExpressions.Regex.Matches(list, @"\[UnitListGridItem(#\d)?: ").Count);
 
 			game.Run("tap UnitListGridItem.OnTapItem");
 			Assert.NotNull(game.Active<UnitDetailMenu>());
