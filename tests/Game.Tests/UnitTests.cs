@@ -88,7 +88,7 @@ public class UnitTests
 			Assert.Null(game.Active<TradeInDialog>());
 			game.Run("tap PlaneDialog.OnClickCenter");
 
-			game.Run("tap UnitListGridItem#1.OnTapItem");
+			game.Run("tap UnitListGridItem.OnTapItem");
 			game.Run("tap UnitListGridItem#2.OnTapItem");
 			game.Run("tap UnitListGridItem#3.OnTapItem");	// in a party: not chosen
 			Assert.Contains("UnitTradeInMenu/m_lblSelectCount \"2/100\"", game.Run("show"));
@@ -110,7 +110,7 @@ public class UnitTests
 			Assert.Null(game.Active<TradeInDialog>());
 			game.Run("tap PlaneDialog.OnClickCenter");
 
-			game.Run("tap FoodListGridItem#1.OnTapItem");
+			game.Run("tap FoodListGridItem.OnTapItem");
 			game.Run("tap FoodListGridItem#4.OnTapItem");
 			game.Run("tap UnitFoodTradeInMenu.OnClickTradeIn");
 			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(game.Run("show"), @"TradeInDialog/m_creator/FoodListGridItemRow/m_childItems\d \[").Count);
