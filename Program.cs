@@ -471,7 +471,6 @@ public static class Program
 		typeof(QuestMain), "m_WinObj", false, typeof(QuestMain), "m_LoseObj", false, typeof(QuestMain), "m_TimeUpObj", false,
 		typeof(QuestMain), "m_RaidTimeUpObj", false, typeof(QuestWin), "m_Background", typeof(UISprite),
 		typeof(QuestWorldMenu), "m_worldListDragScrollView", typeof(BoxCollider),
-		typeof(UnitListGridItem), "m_updateLabel", typeof(UILabel),
 		typeof(EquipUnitDialog), "m_coreLayout1", typeof(UISprite), typeof(EquipUnitDialog), "m_coreLayout2", typeof(UISprite),
 		typeof(EquipUnitDialog), "m_setCoreSetSkillLayout1", typeof(SetCoreSetSkillLayout), typeof(EquipUnitDialog), "m_setCoreSetSkillLayout2", typeof(SetCoreSetSkillLayout),
 		typeof(EquipUnitDialog), "m_setCoreSetNotSkillLayout1", typeof(SetCoreSetNotSkillLayout), typeof(EquipUnitDialog), "m_setCoreSetNotSkillLayout2", typeof(SetCoreSetNotSkillLayout),
@@ -534,12 +533,17 @@ public static class Program
 		}
 	}
 
-	// Every grid item carries a BoxCollider beside it on its object (its touch area), in rows and in other prefabs.
+	// Every grid item carries a BoxCollider beside it on its object (its touch area), in rows and in other prefabs; an
+	// UpdateIconLabel carries the UILabel that its Awake takes from its object.
 	static void AddCellParts(Component prefab)
 	{
 		foreach (BaseGridItem item in prefab.gameObject.GetComponentsInChildren<BaseGridItem>(true).Where(c => c.gameObject.GetComponent<BoxCollider>() == null))
 		{
 			item.gameObject.AddComponent<BoxCollider>();
+		}
+		foreach (UpdateIconLabel label in prefab.gameObject.GetComponentsInChildren<UpdateIconLabel>(true).Where(c => c.gameObject.GetComponent<UILabel>() == null))
+		{
+			label.gameObject.AddComponent<UILabel>();
 		}
 	}
 
@@ -612,8 +616,8 @@ public static class Program
 
 	/// <summary>Prefabs whose parts hold parts of their own one level deeper than EngineHost.PlaceholderDepth makes
 	/// (the story screen's scenario editor: its typewriter's label, its characters' textures; a prefab listed twice is two levels
-	/// deeper: the party edit page's wall slots' icons).</summary>
-	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem) };
+	/// deeper: the party edit page's wall slots' icons, three times three: the icons of the slots' pairs).</summary>
+	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem) };
 
 	// A prefab points at no object of a scene: a field that would hold a scene's manager (a SingletonMonoBehaviour) stays
 	// empty, and the code finds the manager itself.

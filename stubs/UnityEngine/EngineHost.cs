@@ -27,7 +27,8 @@
 // named as a prefab gets a blank asset outside the scene instead (a template that the code copies).
 // Arrays keep their declared length, each null element filled; a null array gets NullArrayLength elements (the scene
 // sizes it; the code indexes such arrays with constants below 10), or none on a placeholder's own components. Components made for
-// placeholders fill their own fields too, down to PlaceholderDepth levels.
+// placeholders fill their own fields too, down to PlaceholderDepth levels; one made for a field of its owner's own type
+// (the owner's pair) leaves its own field of that type empty.
 // Instantiate copies a GameObject tree with its components; serialized fields are copied (for engine components all
 // fields), references into the copied tree are pointed at the copy, arrays, Lists and [Serializable] classes are copied.
 using System;
@@ -668,7 +669,9 @@ namespace UnityEngine
 				Type ft = f.FieldType;
 				if (IsSceneRef(ft))
 				{
-					if (f.GetValue(owner) as Object == null) f.SetValue(owner, Placeholder(owner, ft, f.Name, depth));
+					// a placeholder made for a field of its owner's own type (the owner's pair) points at no third of that type
+					bool pair = ft.IsInstanceOfType(owner) && owner.transform.parent != null && owner.transform.parent.gameObject.GetComponent(owner.GetType()) != null;
+					if (f.GetValue(owner) as Object == null && !pair) f.SetValue(owner, Placeholder(owner, ft, f.Name, depth));
 				}
 				else if (ft.IsArray && ft.GetArrayRank() == 1 && IsSceneRef(ft.GetElementType()))
 				{
