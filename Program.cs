@@ -477,16 +477,30 @@ public static class Program
 		typeof(CoreSkillInfoPrefab), "m_skillDescBg", typeof(UISprite),
 	};
 
+	// The owner's parts, and those of the prefab templates outside its tree that its parts hold.
+	static Component[] PartsAndTemplates(Component owner)
+	{
+		Component[] own = owner.gameObject.GetComponentsInChildren<Component>(true);
+		return own.Concat(own.SelectMany(c => c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Select(f => f.GetValue(c) as Component))
+			.Where(a => a != null && !own.Contains(a)).SelectMany(a => a.gameObject.GetComponentsInChildren<Component>(true))).Distinct().ToArray();
+	}
+
 	static void AddFieldParts(Component owner)
 	{
+		Component[] tree = null;
 		for (int i = 0; i < FieldParts.Length; i += 3)
 		{
 			FieldInfo field = ((Type)FieldParts[i]).GetField((string)FieldParts[i + 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			foreach (Component part in owner.gameObject.GetComponentsInChildren((Type)FieldParts[i], true).Where(p => field.GetValue(p) != null))
+			tree = tree ?? PartsAndTemplates(owner);
+			foreach (Component part in tree.Where(p => ((Type)FieldParts[i]).IsInstanceOfType(p) && field.GetValue(p) != null))
 			{
 				GameObject go = field.GetValue(part) as GameObject ?? ((Component)field.GetValue(part)).gameObject;
 				if (FieldParts[i + 2] is bool) go.SetActive((bool)FieldParts[i + 2]);
-				else if (FieldParts[i + 2] is Type) go.AddComponent((Type)FieldParts[i + 2]);
+				else if (FieldParts[i + 2] is Type)
+				{
+					go.AddComponent((Type)FieldParts[i + 2]);
+					tree = null;	// the new part may hold parts of its own
+				}
 				else foreach (KeyValuePair<string, Type> child in (Dictionary<string, Type>)FieldParts[i + 2]) Part(Child(go.transform, child.Key), child.Value);
 			}
 		}
