@@ -173,8 +173,8 @@ public class GuildGardenTests
 			game.Run("tap UIButton.OnClick");	// the first
 			game.Run("tap GuildMenuCorpsOrganization.OnClickReturn");
 
-			// all three of the user's units go to the hp corps, the strongest first
-			Assert.Equal("3,2,1,0,0,", Program.Server.GetLastRequest("guild/settingCorps")["hp_user_unit_ids"]);
+			// a unit of each of the user's three kinds goes to the hp corps, the strongest first
+			Assert.Equal("4,5,1,0,0,", Program.Server.GetLastRequest("guild/settingCorps")["hp_user_unit_ids"]);
 			Assert.Equal("0,0,0,0,0,", Program.Server.GetLastRequest("guild/settingCorps")["atk_user_unit_ids"]);
 			Assert.NotNull(game.Active<GuildMenu>());
 		}

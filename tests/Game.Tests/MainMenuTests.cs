@@ -170,7 +170,7 @@ public class MainMenuTests
 			game.Run("tap UnitPowerUpMenu.OnClickPowerUp");
 
 			System.Collections.Generic.Dictionary<string, string> request = Program.Server.GetLastRequest("composite/enhancement");
-			Assert.Equal("3", request["base_user_unit_id"]);
+			Assert.Equal("4", request["base_user_unit_id"]);	// unit name 3's spare, listed first
 			Assert.Equal("1", request["mst_enhancement_ids"]);
 			Assert.NotNull(game.Active<UnitPreResultPowerUpMenu>());
 			Assert.Contains("UnitPreResultPowerUpMenu/m_unitName \"unit name 3\"", game.Run("show"));
