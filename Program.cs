@@ -379,6 +379,8 @@ public static class Program
 		{ typeof(GuildBattleMenu), new Dictionary<string, Type[]> { { "m_prefabMapChipChange", new[] { typeof(GuildBattleMapChipChangeGridListItemContainer) } } } },
 		{ typeof(UnitDetailMenu), new Dictionary<string, Type[]> { { "m_UnitDetailPrefab", new[] { typeof(UnitDetailObj) } } } },
 		{ typeof(UnitSelectMultiPowerUpMenu), new Dictionary<string, Type[]> { { "m_unitPrefabItems", new[] { typeof(UnitListGridItemInPowerUp) } } } },
+		{ typeof(UnitSelectMultiGradeUpMenu), new Dictionary<string, Type[]> { { "m_foodPrefab", new[] { typeof(SetItemItem) } } } },
+		{ typeof(TradeInDialog), new Dictionary<string, Type[]> { { "m_UnitPrefab", new[] { typeof(UnitListGridItem) } }, { "m_FoodPrefab", new[] { typeof(FoodListGridItem) } } } },
 		{ typeof(GuildMenuGuildProfile), new Dictionary<string, Type[]> { { "prefabItems", new[] { typeof(GuildMenuGridItemCreaterContainer) } } } },
 		{ typeof(MessageMenu), new Dictionary<string, Type[]> { { "m_AllGetContainer", new[] { typeof(MessageListItemAllGet), typeof(MessageListItemAllGet) } } } },
 		{ typeof(UnitPartyEditMenu), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(PartyEditCenterItem) } } } },
@@ -400,9 +402,12 @@ public static class Program
 			.Select(i => i == (int)GuildBattleEffectManager.eEffectCtrl.MyUnitMark ? typeof(GBChainTileMyUnitEffect) : typeof(EffectController)).ToArray() } } },
 	};
 
-	/// <summary>Arrays of scene parts that the scene makes as long as an enum of the code (owner, field: the part classes).</summary>
+	/// <summary>Arrays of scene parts that the scene makes as long as an enum of the code, and parts of a subclass of the
+	/// field's type that the code casts them to (owner, field: the part classes).</summary>
 	static readonly Dictionary<Type, Dictionary<string, Type[]>> SceneParts = new Dictionary<Type, Dictionary<string, Type[]>>
 	{
+		{ typeof(SortDialog), new Dictionary<string, Type[]> { { "window", new[] { typeof(DecorationUI) } } } },
+		{ typeof(EquipUnitDialog), new Dictionary<string, Type[]> { { "window", new[] { typeof(UISprite) } } } },
 		{ typeof(GuildBattleEffectManager), new Dictionary<string, Type[]> { { "m_PoolGenerators", Enumerable.Repeat(typeof(PoolGenerator),
 			Enum.GetValues(typeof(GuildBattleEffectManager).GetNestedType("eGeneratorType", BindingFlags.NonPublic)).Length - 1).ToArray() } } },
 	};
@@ -486,20 +491,38 @@ public static class Program
 		typeof(SingleBattleTutorialManager), "m_tutorialCollider", typeof(TutorialCollider), typeof(TutorialCollider), "m_colliderUp", typeof(UISprite),
 		typeof(TutorialCollider), "m_colliderDown", typeof(UISprite), typeof(TutorialCollider), "m_colliderLeft", typeof(UISprite),
 		typeof(TutorialCollider), "m_colliderRight", typeof(UISprite),
+		typeof(EquipUnitDialog), "m_coreLayout1", typeof(UISprite), typeof(EquipUnitDialog), "m_coreLayout2", typeof(UISprite),
+		typeof(EquipUnitDialog), "m_setCoreSetSkillLayout1", typeof(SetCoreSetSkillLayout), typeof(EquipUnitDialog), "m_setCoreSetSkillLayout2", typeof(SetCoreSetSkillLayout),
+		typeof(EquipUnitDialog), "m_setCoreSetNotSkillLayout1", typeof(SetCoreSetNotSkillLayout), typeof(EquipUnitDialog), "m_setCoreSetNotSkillLayout2", typeof(SetCoreSetNotSkillLayout),
+		typeof(CoreSkillInfoPrefab), "m_skillDescBg", typeof(UISprite),
 	};
+
+	// The owner's parts, and those of the prefab templates outside its tree that its parts hold.
+	static Component[] PartsAndTemplates(Component owner)
+	{
+		Component[] own = owner.gameObject.GetComponentsInChildren<Component>(true);
+		return own.Concat(own.SelectMany(c => c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Select(f => f.GetValue(c) as Component))
+			.Where(a => a != null && !own.Contains(a)).SelectMany(a => a.gameObject.GetComponentsInChildren<Component>(true))).Distinct().ToArray();
+	}
 
 	static void AddFieldParts(Component owner)
 	{
+		Component[] tree = null;
 		for (int i = 0; i < FieldParts.Length; i += 3)
 		{
 			FieldInfo field = ((Type)FieldParts[i]).GetField((string)FieldParts[i + 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			foreach (Component part in owner.gameObject.GetComponentsInChildren((Type)FieldParts[i], true).Where(p => field.GetValue(p) != null))
+			tree = tree ?? PartsAndTemplates(owner);
+			foreach (Component part in tree.Where(p => ((Type)FieldParts[i]).IsInstanceOfType(p) && field.GetValue(p) != null))
 			// (each part of an array field)
 			foreach (object value in field.GetValue(part) as Array ?? new[] { field.GetValue(part) })
 			{
 				GameObject go = value as GameObject ?? ((Component)value).gameObject;
 				if (FieldParts[i + 2] is bool) go.SetActive((bool)FieldParts[i + 2]);
-				else if (FieldParts[i + 2] is Type) go.AddComponent((Type)FieldParts[i + 2]);
+				else if (FieldParts[i + 2] is Type)
+				{
+					go.AddComponent((Type)FieldParts[i + 2]);
+					tree = null;	// the new part may hold parts of its own
+				}
 				else foreach (KeyValuePair<string, Type> child in (Dictionary<string, Type>)FieldParts[i + 2]) Part(Child(go.transform, child.Key), child.Value);
 			}
 		}
@@ -523,6 +546,7 @@ public static class Program
 		typeof(GuildBattleActionSelectPanel), "m_uiButtons", Enum.GetValues(typeof(GuildBattleActionSelectPanel).GetNestedType("eButton", BindingFlags.NonPublic)).Length - 1,
 		typeof(GuildMenuGuildBattleResultTopInfoListGridItem), "m_uiGuilds", 2,
 		typeof(GuildBattleStatusListPanel), "m_uiButtons", Enum.GetValues(typeof(GuildBattleStatusListPanel).GetNestedType("eButton", BindingFlags.NonPublic)).Length - 1,
+		typeof(SortDialog), "buttons", 14, typeof(SortDialog), "buttonsLabel", 14,
 	};
 
 	static void SizeArrays(Component component)
@@ -578,12 +602,17 @@ public static class Program
 		return part;
 	}
 
-	// Every grid item carries a BoxCollider beside it on its object (its touch area), in rows and in other prefabs.
+	// Every grid item carries a BoxCollider beside it on its object (its touch area), in rows and in other prefabs; an
+	// UpdateIconLabel carries the UILabel that its Awake takes from its object.
 	static void AddCellParts(Component prefab)
 	{
 		foreach (BaseGridItem item in prefab.gameObject.GetComponentsInChildren<BaseGridItem>(true).Where(c => c.gameObject.GetComponent<BoxCollider>() == null))
 		{
 			item.gameObject.AddComponent<BoxCollider>();
+		}
+		foreach (UpdateIconLabel label in prefab.gameObject.GetComponentsInChildren<UpdateIconLabel>(true).Where(c => c.gameObject.GetComponent<UILabel>() == null))
+		{
+			label.gameObject.AddComponent<UILabel>();
 		}
 	}
 
@@ -602,6 +631,7 @@ public static class Program
 			cells[i] = (BaseGridItem)cell.AddComponent(item);
 			EngineHost.PlaceholderDepth = depth;
 			SizeArrays(cells[i]);
+			DropManagerFields(cells[i]);
 		}
 		int count;
 		if (RowCells.TryGetValue(item, out count))
@@ -658,8 +688,8 @@ public static class Program
 
 	/// <summary>Prefabs whose parts hold parts of their own one level deeper than EngineHost.PlaceholderDepth makes
 	/// (the story screen's scenario editor: its typewriter's label, its characters' textures; a prefab listed twice is two levels
-	/// deeper: the party edit page's wall slots' icons; the single battle's status panel's action select panel).</summary>
-	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(SingleBattleMenu), typeof(GuildBattleMenu), typeof(GuildBattleArcanaPanelCenterItem),
+	/// deeper: the party edit page's wall slots' icons, three times three: the icons of the slots' pairs; the single battle's status panel's action select panel).</summary>
+	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(SingleBattleMenu), typeof(GuildBattleMenu), typeof(GuildBattleArcanaPanelCenterItem),
 		typeof(GuildMenuGuildBattleResultMvpInfoListGridItem) };
 
 	// A part's field of the project's own type that a part above it has is the scene's reference back to that part (the
@@ -678,6 +708,28 @@ public static class Program
 				f.SetValue(part, above);
 			}
 		}
+	}
+
+	// A prefab points at no object of a scene: a field that would hold a scene's manager (a SingletonMonoBehaviour) stays
+	// empty, and the code finds the manager itself.
+	static void DropManagerFields(Component prefab)
+	{
+		foreach (Component part in prefab.GetComponentsInChildren<Component>(true).ToList().Where(c => c != null))
+		{
+			foreach (FieldInfo f in part.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => IsManager(f.FieldType)))
+			{
+				Component placeholder = f.GetValue(part) as Component;
+				if (placeholder == null || placeholder.transform.parent != part.transform) continue;
+				UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
+				f.SetValue(part, null);
+			}
+		}
+	}
+
+	static bool IsManager(Type type)
+	{
+		for (; type != null; type = type.BaseType) if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(SingletonMonoBehaviour<>)) return true;
+		return false;
 	}
 
 	// A prefab: a component on a GameObject outside the scene, copied by Instantiate.
@@ -700,6 +752,7 @@ public static class Program
 		SetPartRows(prefab);
 		AddFieldParts(prefab);
 		AddCellParts(prefab);
+		DropManagerFields(prefab);
 		WireInputs(prefab);
 		foreach (KeyValuePair<Type, string[]> parts in DecorationParts.Where(p => p.Key.IsAssignableFrom(type)))
 		{

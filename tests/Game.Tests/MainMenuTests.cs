@@ -13,8 +13,8 @@ public class MainMenuTests
 			game.Run("tap FooterView.OnClickUnitList");
 			game.Run("tap UnitMenu.OnClickUnitList");
 			string list = game.Run("show");
-			Assert.Contains("UnitListMenu/m_unitNum \"3/100\"", list);
-			Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(list, @"\[UnitListGridItem(#\d)?: ").Count);
+			Assert.Contains("UnitListMenu/m_unitNum \"6/100\"", list);
+			Assert.Equal(6, System.Text.RegularExpressions.Regex.Matches(list, @"\[UnitListGridItem(#\d)?: ").Count);
 
 			game.Run("tap UnitListGridItem.OnTapItem");
 			Assert.NotNull(game.Active<UnitDetailMenu>());
@@ -170,7 +170,7 @@ public class MainMenuTests
 			game.Run("tap UnitPowerUpMenu.OnClickPowerUp");
 
 			System.Collections.Generic.Dictionary<string, string> request = Program.Server.GetLastRequest("composite/enhancement");
-			Assert.Equal("3", request["base_user_unit_id"]);
+			Assert.Equal("4", request["base_user_unit_id"]);	// unit name 3's spare, listed first
 			Assert.Equal("1", request["mst_enhancement_ids"]);
 			Assert.NotNull(game.Active<UnitPreResultPowerUpMenu>());
 			Assert.Contains("UnitPreResultPowerUpMenu/m_unitName \"unit name 3\"", game.Run("show"));
