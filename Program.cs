@@ -486,6 +486,7 @@ public static class Program
 		typeof(SingleBattleTutorialManager), "m_tutorialCollider", typeof(TutorialCollider), typeof(TutorialCollider), "m_colliderUp", typeof(UISprite),
 		typeof(TutorialCollider), "m_colliderDown", typeof(UISprite), typeof(TutorialCollider), "m_colliderLeft", typeof(UISprite),
 		typeof(TutorialCollider), "m_colliderRight", typeof(UISprite),
+		typeof(UnitListGridItem), "m_updateLabel", typeof(UILabel),
 	};
 
 	static void AddFieldParts(Component owner)

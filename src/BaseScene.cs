@@ -155,6 +155,8 @@ public class BaseScene : MonoBehaviour
 		m_isTransitionAnimation = true;
 		// 遷移が終わるまで（新しい画面のInitializeEnableまで）タップを止める
 		MenuManager.Instance.ShowTapGuard();
+		// 次の画面は次のフレームから（遷移を頼んだ後に渡すデータ（DepotCoreResultMenu.Prepare など）も Awake・遷移前処理に届く）
+		yield return null;
 
 		BaseMenu oldMenu = m_CurrentMenu;
 		BaseMenu newMenu = null;
