@@ -378,6 +378,7 @@ public static class Program
 	{
 		{ typeof(GuildBattleMenu), new Dictionary<string, Type[]> { { "m_prefabMapChipChange", new[] { typeof(GuildBattleMapChipChangeGridListItemContainer) } } } },
 		{ typeof(UnitDetailMenu), new Dictionary<string, Type[]> { { "m_UnitDetailPrefab", new[] { typeof(UnitDetailObj) } } } },
+		{ typeof(EquipCoreDialog), new Dictionary<string, Type[]> { { "m_coreSkillPrefab", new[] { typeof(CoreSkillInfoPrefab) } } } },
 		{ typeof(UnitSelectMultiPowerUpMenu), new Dictionary<string, Type[]> { { "m_unitPrefabItems", new[] { typeof(UnitListGridItemInPowerUp) } } } },
 		{ typeof(GuildMenuGuildProfile), new Dictionary<string, Type[]> { { "prefabItems", new[] { typeof(GuildMenuGridItemCreaterContainer) } } } },
 		{ typeof(MessageMenu), new Dictionary<string, Type[]> { { "m_AllGetContainer", new[] { typeof(MessageListItemAllGet), typeof(MessageListItemAllGet) } } } },
@@ -486,7 +487,7 @@ public static class Program
 		typeof(SingleBattleTutorialManager), "m_tutorialCollider", typeof(TutorialCollider), typeof(TutorialCollider), "m_colliderUp", typeof(UISprite),
 		typeof(TutorialCollider), "m_colliderDown", typeof(UISprite), typeof(TutorialCollider), "m_colliderLeft", typeof(UISprite),
 		typeof(TutorialCollider), "m_colliderRight", typeof(UISprite),
-		typeof(UnitListGridItem), "m_updateLabel", typeof(UILabel),
+		typeof(UnitListGridItem), "m_updateLabel", typeof(UILabel), typeof(CoreSkillInfoPrefab), "m_skillDescBg", typeof(UISprite),
 	};
 
 	static void AddFieldParts(Component owner)
