@@ -118,7 +118,7 @@ public static class Program
 			"m_ScreenDepotPrefabList", new[] { typeof(DepotMenu), typeof(GardenAccessoryCreateMenu), typeof(GardenAccessoryCreateConfirmMenu),
 				typeof(DepotCoreCreateSelectBaseMenu), typeof(DepotCoreCreateMenu), typeof(DepotCoreResultMenu), typeof(DepotCoreAccessoryListMenu),
 				typeof(DepotCoreListMenu), typeof(DepotCoreDetailMenu), typeof(DepotMaterialListMenu), typeof(DepotMaterialDetailMenu),
-				typeof(DepotEnhancementListMenu), typeof(DepotEnhancementDetailMenu), typeof(DepotCoreAccessoryDetailMenu) })
+				typeof(DepotEnhancementListMenu), typeof(DepotEnhancementDetailMenu), typeof(DepotCoreAccessoryDetailMenu), typeof(DepotOtherCreateConfirmMenu) })
 			{ Objects = new[] { typeof(QuestResourceManager) } } },
 		{ "Quest", new SceneSetup(typeof(QuestScene), "m_ScreenQuestPrefabList", new[] { typeof(QuestMenu) }) { Objects = QuestObjects } },
 		{ "Garden", new SceneSetup(typeof(GardenScene), "m_ScreenGardenPrefabList", new[] { typeof(GardenMenu), null,
@@ -521,6 +521,7 @@ public static class Program
 		typeof(FooterView), "m_MenuList", Enum.GetValues(typeof(FooterView.eFooterMenu)).Length,
 		typeof(UnitMenu), "m_menuSprites", 5, typeof(DepotMenu), "m_menuSprites", 6,
 		typeof(GachaResulteItemContainer), "m_childItems", 10, typeof(GachaResulteItemContainer), "m_tmpIconList", 10,
+		typeof(DepotCoreAccessoryListMenu), "m_Labels", 18,
 		typeof(UnitPartyEditUnit), "m_shot.m_lblTopLabels", 5,
 		typeof(FriendListMenu), "m_nPageMax", (int)FriendListMenu.eFriendTabCategory.Num, typeof(FriendListMenu), "m_nPageCurrent", (int)FriendListMenu.eFriendTabCategory.Num,
 		typeof(GuildBattleActionSelectPanel), "m_uiButtons", Enum.GetValues(typeof(GuildBattleActionSelectPanel).GetNestedType("eButton", BindingFlags.NonPublic)).Length - 1,
