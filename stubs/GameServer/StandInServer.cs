@@ -9,7 +9,8 @@
 // key<ESCAPE_EQUALS>value pairs joined by ESCAPE_AND. In a data file, a string "{{name}}" is replaced by the request's
 // parameter "name" (a number stays a number), and "{{server_time}}" by the stand-in's clock, so that the client gets
 // back what it sent. A path without a data file answers an error envelope (code 99999) that the client shows.
-// Purchases answer unpaid: their data files say so.
+// Purchases answer unpaid: purchase/check passes, the store stand-in (stubs/Store) answers unpaid, and purchase/buyMoon's
+// data file answers unpaid too.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

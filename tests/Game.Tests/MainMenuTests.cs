@@ -40,7 +40,7 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void MoonShopPurchaseStaysUnpaidShowsTheFailureAndGrantsNoMoon()
+	public void MoonShopPurchasePassesTheCheckButTheStoreAnswersUnpaidAndNoMoonIsGranted()
 	{
 		using (GameSession game = new GameSession())
 		{
@@ -52,10 +52,11 @@ public class MainMenuTests
 
 			game.Run("tap SetShopItem.OnClickButton");
 
-			Assert.NotNull(Program.Server.GetLastRequest("purchase/check"));
+			// purchase/check passes (no error dialog); the store stand-in answers unpaid, so no receipt reaches purchase/buyMoon.
+			Assert.Equal("10001", Program.Server.GetLastRequest("purchase/check")["usr_user_id"]);
+			Assert.Null(game.Active<PlaneDialog>());
 			Assert.Null(Program.Server.GetLastRequest("purchase/buyMoon"));
-			Assert.Contains("nothing was paid", game.Run("show"));
-			Assert.Equal(0, SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetMoon());
+			Assert.Contains("HeaderView/m_highCoinNum \"0\"", game.Run("show"));
 		}
 	}
 
