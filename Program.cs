@@ -92,7 +92,7 @@ public static class Program
 				null, null, typeof(UnitSelectMultiPowerUpMenu), typeof(UnitExpandUnitMenu), typeof(UnitSelectMultiGradeUpMenu),
 				typeof(UnitFoodListMenu), typeof(UnitFoodTradeInMenu), typeof(UnitFoodDetailMenu), typeof(UnitSelectMultiMenu),
 				typeof(UnitPartyEditMenu), typeof(UnitSelectWallUnitMenu), typeof(UnitCoreEquipSelectUnit), typeof(UnitCoreEquipSelectCore) },
-			"m_ScreenGachaPrefabList", new[] { typeof(GachaMenu), null, typeof(GachaResultDetailMenu), typeof(GachaMenu2) },
+			"m_ScreenGachaPrefabList", new[] { typeof(GachaMenu), typeof(GachaResultMenu), typeof(GachaResultDetailMenu), typeof(GachaMenu2) },
 			"m_ScreenShopPrefabList", new[] { typeof(ShopMainMenu), typeof(ShopMenuMoon), typeof(ShopMenuItem), null, typeof(ShopMenuEvent) },
 			"m_ScreenOtherPrefabList", new[] { typeof(OtherMenu), typeof(OtherProfileMenu), typeof(AchievementMenu), typeof(ItemMenu), typeof(OtherUnitBookMenu),
 				typeof(CodeInputMenu), typeof(OtherSettingMenu), typeof(IssuanceCodeMenu), typeof(IssuanceCodeCompleteMenu), typeof(OtherUserSearchMenu), typeof(OtherUserSearchResultMenu),
@@ -118,7 +118,7 @@ public static class Program
 			"m_ScreenDepotPrefabList", new[] { typeof(DepotMenu), typeof(GardenAccessoryCreateMenu), typeof(GardenAccessoryCreateConfirmMenu),
 				typeof(DepotCoreCreateSelectBaseMenu), typeof(DepotCoreCreateMenu), typeof(DepotCoreResultMenu), typeof(DepotCoreAccessoryListMenu),
 				typeof(DepotCoreListMenu), typeof(DepotCoreDetailMenu), typeof(DepotMaterialListMenu), typeof(DepotMaterialDetailMenu),
-				typeof(DepotEnhancementListMenu), typeof(DepotEnhancementDetailMenu), typeof(DepotCoreAccessoryDetailMenu) })
+				typeof(DepotEnhancementListMenu), typeof(DepotEnhancementDetailMenu), typeof(DepotCoreAccessoryDetailMenu), typeof(DepotOtherCreateConfirmMenu) })
 			{ Objects = new[] { typeof(QuestResourceManager) } } },
 		{ "Quest", new SceneSetup(typeof(QuestScene), "m_ScreenQuestPrefabList", new[] { typeof(QuestMenu) }) { Objects = QuestObjects } },
 		{ "Garden", new SceneSetup(typeof(GardenScene), "m_ScreenGardenPrefabList", new[] { typeof(GardenMenu), null,
@@ -378,6 +378,7 @@ public static class Program
 	{
 		{ typeof(GuildBattleMenu), new Dictionary<string, Type[]> { { "m_prefabMapChipChange", new[] { typeof(GuildBattleMapChipChangeGridListItemContainer) } } } },
 		{ typeof(UnitDetailMenu), new Dictionary<string, Type[]> { { "m_UnitDetailPrefab", new[] { typeof(UnitDetailObj) } } } },
+		{ typeof(EquipCoreDialog), new Dictionary<string, Type[]> { { "m_coreSkillPrefab", new[] { typeof(CoreSkillInfoPrefab) } } } },
 		{ typeof(UnitSelectMultiPowerUpMenu), new Dictionary<string, Type[]> { { "m_unitPrefabItems", new[] { typeof(UnitListGridItemInPowerUp) } } } },
 		{ typeof(UnitSelectMultiGradeUpMenu), new Dictionary<string, Type[]> { { "m_foodPrefab", new[] { typeof(SetItemItem) } } } },
 		{ typeof(TradeInDialog), new Dictionary<string, Type[]> { { "m_UnitPrefab", new[] { typeof(UnitListGridItem) } }, { "m_FoodPrefab", new[] { typeof(FoodListGridItem) } } } },
@@ -495,6 +496,7 @@ public static class Program
 		typeof(EquipUnitDialog), "m_setCoreSetSkillLayout1", typeof(SetCoreSetSkillLayout), typeof(EquipUnitDialog), "m_setCoreSetSkillLayout2", typeof(SetCoreSetSkillLayout),
 		typeof(EquipUnitDialog), "m_setCoreSetNotSkillLayout1", typeof(SetCoreSetNotSkillLayout), typeof(EquipUnitDialog), "m_setCoreSetNotSkillLayout2", typeof(SetCoreSetNotSkillLayout),
 		typeof(CoreSkillInfoPrefab), "m_skillDescBg", typeof(UISprite),
+		typeof(UnitListGridItem), "m_updateLabel", typeof(UILabel),
 	};
 
 	// The owner's parts, and those of the prefab templates outside its tree that its parts hold.
@@ -541,6 +543,8 @@ public static class Program
 		typeof(EffectManager), "m_UIEffectObjectList", Enum.GetValues(typeof(EffectManager.e2DEffectCode)).Length,
 		typeof(FooterView), "m_MenuList", Enum.GetValues(typeof(FooterView.eFooterMenu)).Length,
 		typeof(UnitMenu), "m_menuSprites", 5, typeof(DepotMenu), "m_menuSprites", 6,
+		typeof(GachaResulteItemContainer), "m_childItems", 10, typeof(GachaResulteItemContainer), "m_tmpIconList", 10,
+		typeof(DepotCoreAccessoryListMenu), "m_Labels", 18,
 		typeof(UnitPartyEditUnit), "m_shot.m_lblTopLabels", 5,
 		typeof(FriendListMenu), "m_nPageMax", (int)FriendListMenu.eFriendTabCategory.Num, typeof(FriendListMenu), "m_nPageCurrent", (int)FriendListMenu.eFriendTabCategory.Num,
 		typeof(GuildBattleActionSelectPanel), "m_uiButtons", Enum.GetValues(typeof(GuildBattleActionSelectPanel).GetNestedType("eButton", BindingFlags.NonPublic)).Length - 1,
@@ -689,7 +693,7 @@ public static class Program
 	/// <summary>Prefabs whose parts hold parts of their own one level deeper than EngineHost.PlaceholderDepth makes
 	/// (the story screen's scenario editor: its typewriter's label, its characters' textures; a prefab listed twice is two levels
 	/// deeper: the party edit page's wall slots' icons, three times three: the icons of the slots' pairs; the single battle's status panel's action select panel).</summary>
-	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(SingleBattleMenu), typeof(GuildBattleMenu), typeof(GuildBattleArcanaPanelCenterItem),
+	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(SingleBattleMenu), typeof(GuildBattleMenu), typeof(GuildBattleArcanaPanelCenterItem),
 		typeof(GuildMenuGuildBattleResultMvpInfoListGridItem) };
 
 	// A part's field of the project's own type that a part above it has is the scene's reference back to that part (the
