@@ -18,12 +18,12 @@ public class DepotTests
 		using (GameSession game = OpenDepot())
 		{
 			game.Run("tap DepotMenu.OnClickCoreCreate");
-			game.Run("tap UnitListGridItem.OnTapItem");	// unit 3 (★★★), in no deck
+			game.Run("tap UnitListGridItem.OnTapItem");	// unit 4 (★★★), in no deck
 			game.Run("tap DepotCoreCreateMenu.OnClickCreateStart");
 			game.Run("tap PlaneDialog.OnClickRight");
 
 			System.Collections.Generic.Dictionary<string, string> request = Program.Server.GetLastRequest("core/createCore");
-			Assert.Equal("3", request["base_user_unit_id"]);
+			Assert.Equal("4", request["base_user_unit_id"]);
 			Assert.Equal("3", request["mst_core_id"]);
 			Assert.NotNull(game.Active<DepotCoreResultMenu>());
 			Assert.Contains("m_lblCoreName \"core name 3\"", game.Run("show"));
