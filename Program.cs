@@ -75,6 +75,7 @@ public static class Program
 		typeof(MultiSkillListDialog), typeof(GuildMenuSettingRegularDialog), typeof(FriendSearchSelectDialog), typeof(GuildBattleGPRecoveryDialog),
 		typeof(FilterSortDialog), typeof(GuildBattleMissionDialog), typeof(SingleBattleMenuDialog), typeof(SingleBattleContinueDialog),
 		typeof(SingleBattleBattleResult),
+		typeof(InvestDialog),
 	};
 
 	/// <summary>Each scene name that SceneManager loads, and what the scene holds.</summary>
@@ -121,11 +122,12 @@ public static class Program
 				typeof(DepotEnhancementListMenu), typeof(DepotEnhancementDetailMenu), typeof(DepotCoreAccessoryDetailMenu) })
 			{ Objects = new[] { typeof(QuestResourceManager) } } },
 		{ "Quest", new SceneSetup(typeof(QuestScene), "m_ScreenQuestPrefabList", new[] { typeof(QuestMenu) }) { Objects = QuestObjects } },
-		{ "Garden", new SceneSetup(typeof(GardenScene), "m_ScreenGardenPrefabList", new[] { typeof(GardenMenu), null,
+		{ "Garden", new SceneSetup(typeof(GardenScene), "m_ScreenGardenPrefabList", new[] { typeof(GardenMenu), typeof(GardenPowerUpMenu),
 			typeof(GardenCastleStatusMenu), typeof(GardenWarehouseMenu), null, null, typeof(GardenAccessoryListMenu),
 			typeof(GardenAccessoryDetailMenu), typeof(GardenAccessorySellListMenu), null, typeof(GardenMaterialListMenu),
 			typeof(GardenMaterialDetailMenu), typeof(GardenMaterialSellListMenu), null, typeof(GardenGuildMemberProfileMenu),
-			typeof(GardenEnhancementListMenu), typeof(GardenEnhancementDetailMenu), typeof(GardenEnhancementSellListMenu), typeof(UnitDetailMenu) }) },
+			typeof(GardenEnhancementListMenu), typeof(GardenEnhancementDetailMenu), typeof(GardenEnhancementSellListMenu), typeof(UnitDetailMenu) })
+			{ Objects = new[] { typeof(HeaderView), typeof(FooterView) } } },
 		{ "GuildBattle", new SceneSetup(typeof(GuildBattleScene), "m_ScreenPrefabList", new[] { typeof(GuildBattleMenu), typeof(GuildBattleLogMenu) }) { Objects = BattleObjects } },
 		{ "Tutorial", new SceneSetup(typeof(TutorialScene), "m_ScreenTitlePrefabList", new[] { typeof(CreateAccountMenu), typeof(PrologueMenu) }) },
 		{ "Download", new SceneSetup(typeof(DownloadScene), "m_ScreenTitlePrefabList", new[] { typeof(DataDownloadMenu) }) },
@@ -202,6 +204,8 @@ public static class Program
 		if (((List<BasePopup>)dialogs.GetValue(menuManager)).Count == 0)
 		{
 			dialogs.SetValue(menuManager, Dialogs.Select(t => (BasePopup)Prefab(t)).ToList());
+			// A dialog prefab is saved inactive: BasePopup.Show wakes the copy after Init (InvestDialog's OnEnable reads what Init set).
+			foreach (BasePopup prefab in ((List<BasePopup>)dialogs.GetValue(menuManager)).Where(p => p != null)) prefab.gameObject.SetActive(false);
 		}
 
 		GameObject sceneObject = Inactive(name, setup.Scene);
@@ -215,14 +219,17 @@ public static class Program
 		foreach (KeyValuePair<string, Type[]> list in setup.Lists)
 		{
 			setup.Scene.GetField(list.Key).SetValue(scene, list.Value.Select(t => (BaseMenu)Prefab(t)).ToList());
-			// A scene's footer knows the scene that holds it and has effects that draw (set on the prefab, as the inspector does).
-			foreach (FooterView footer in ((List<BaseMenu>)setup.Scene.GetField(list.Key).GetValue(scene)).OfType<FooterView>())
+		}
+		// A header and footer that the scene holds itself (not screens of its lists): the scene class points at them.
+		scene.m_Header = objects.Select(go => go.GetComponent<HeaderView>()).FirstOrDefault(c => c != null);
+		scene.m_Footer = objects.Select(go => go.GetComponent<FooterView>()).FirstOrDefault(c => c != null);
+		// A scene's footer knows the scene that holds it and has effects that draw (set on the prefab, as the inspector does).
+		foreach (FooterView footer in setup.Lists.Keys.SelectMany(list => ((List<BaseMenu>)setup.Scene.GetField(list).GetValue(scene)).OfType<FooterView>()).Concat(new[] { scene.m_Footer }).Where(f => f != null))
+		{
+			footer.m_FooterSceneNo = (SceneManager.eSceneState)Enum.Parse(typeof(SceneManager.eSceneState), name);
+			foreach (GameObject effect in (GameObject[])typeof(FooterView).GetField("m_eff", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(footer))
 			{
-				footer.m_FooterSceneNo = (SceneManager.eSceneState)Enum.Parse(typeof(SceneManager.eSceneState), name);
-				foreach (GameObject effect in (GameObject[])typeof(FooterView).GetField("m_eff", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(footer))
-				{
-					effect.AddComponent<Renderer>();
-				}
+				effect.AddComponent<Renderer>();
 			}
 		}
 		objects.Add(sceneObject);

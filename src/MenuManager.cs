@@ -79,6 +79,7 @@ public partial class MenuManager : SingletonMonoBehaviour<MenuManager>
 		SingleBattleMenu,				// シングルバトルのメニュー（SingleBattleMenuDialog）
 		SingleBattleContinue,			// シングルバトルの継続（SingleBattleContinueDialog）
 		SingleBattleResult,				// シングルバトルの結果（SingleBattleBattleResult）
+		Invest,							// 庭の施設への投資（InvestDialog）
 		Max,
 	}
 

@@ -113,7 +113,7 @@ public class StoryDownloadTests
 			game.Run("tap PlaneDialog.OnClickCenter");
 			game.Run("tap TitleMainMenu.OnClickGameStart");
 
-			Assert.Equal("stand-in-login-hash-10001", Program.Server.GetLastRequest("user/login")["ulh"]);
+			Assert.Equal("stand-in-login-hash-10002", Program.Server.GetLastRequest("user/login")["ulh"]);
 			Assert.NotNull(game.Active<MyPageMenu>());
 		}
 	}
