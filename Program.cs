@@ -78,6 +78,8 @@ public static class Program
 		typeof(InvestDialog),
 	};
 
+	static readonly Type[] InactiveDialogs = { typeof(InvestDialog) };
+
 	/// <summary>Each scene name that SceneManager loads, and what the scene holds.</summary>
 	public static readonly Dictionary<string, SceneSetup> Scenes = new Dictionary<string, SceneSetup>
 	{
@@ -204,8 +206,8 @@ public static class Program
 		if (((List<BasePopup>)dialogs.GetValue(menuManager)).Count == 0)
 		{
 			dialogs.SetValue(menuManager, Dialogs.Select(t => (BasePopup)Prefab(t)).ToList());
-			// A dialog prefab is saved inactive: BasePopup.Show wakes the copy after Init (InvestDialog's OnEnable reads what Init set).
-			foreach (BasePopup prefab in ((List<BasePopup>)dialogs.GetValue(menuManager)).Where(p => p != null)) prefab.gameObject.SetActive(false);
+			// Dialog prefabs saved inactive: BasePopup.Show wakes the copy after Init (their OnEnable reads what Init set).
+			foreach (BasePopup prefab in ((List<BasePopup>)dialogs.GetValue(menuManager)).Where(p => InactiveDialogs.Contains(p?.GetType()))) prefab.gameObject.SetActive(false);
 		}
 
 		GameObject sceneObject = Inactive(name, setup.Scene);
