@@ -556,6 +556,7 @@ public static class Program
 		typeof(GuildMenuGuildBattleResultTopInfoListGridItem), "m_uiGuilds", 2,
 		typeof(GuildBattleStatusListPanel), "m_uiButtons", Enum.GetValues(typeof(GuildBattleStatusListPanel).GetNestedType("eButton", BindingFlags.NonPublic)).Length - 1,
 		typeof(SortDialog), "buttons", 14, typeof(SortDialog), "buttonsLabel", 14,
+		typeof(GardenEnhancementSellListMenu), "m_Labels", Enum.GetNames(typeof(GardenEnhancementSellListMenu).GetNestedType("eLabelKind", BindingFlags.NonPublic)).Length,
 	};
 
 	static void SizeArrays(Component component)

@@ -116,6 +116,24 @@ public class GardenEnhancementSellListMenu : OokamiBaseMenu
         ScreenTransitions(SceneManager.eScreenState.GardenWarehouseMenu);
 	}
 
+	/// <summary>
+	/// 売却ボタン：選んだ強化素材を売る
+	/// </summary>
+	public void OnClickSell()
+	{
+		OokamiSoundManager.PlaySeOk();
+		if (m_count == 0)
+		{
+			return;
+		}
+		List<int> ids = new List<int>();
+		foreach (EnhancementListGridItem item in m_selectedIcon.Keys)
+		{
+			ids.Add(((UserFoodData)item.GetParameter()).MstFoodId);
+		}
+		new NetworkAPI_EnhancementSell().Run(ids.ToArray(), OnSuccessEnhancementSell);
+	}
+
 	public void OnClickClear()
 	{
 		OokamiSoundManager.PlaySeCancel();
