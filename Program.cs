@@ -742,6 +742,37 @@ public static class Program
 		return false;
 	}
 
+	/// <summary>The pages that the chat's stamp and fixed-phrase dialogs hold, in GuildChatStampDialog.eCategory order: the
+	/// component that builds each page list beside its center root (its page prefab is the center item whose InitData it makes).</summary>
+	static readonly Type[] ChatCategories =
+	{
+		typeof(GuildChatSetupStampComponent), typeof(GuildChatSetupFixedPhraseComponent), typeof(GuildChatSetupStampHistoryComponent),
+		typeof(GuildChatSetupFaboriteStampComponent),
+	};
+
+	// A dialog's serialized Category parts (a class of its own, which the engine leaves empty): a scroll panel, its center root
+	// with the page builder, and the page prefab.
+	static void SetChatCategories(Component prefab)
+	{
+		FieldInfo field = prefab.GetType().GetField("m_Categorys", BindingFlags.Instance | BindingFlags.NonPublic);
+		if (!(prefab is GuildChatStampDialog || prefab is GuildChatFixedPhraseDialog) || field == null) return;
+		Array categories = Array.CreateInstance(field.FieldType.GetElementType(), ChatCategories.Length);
+		for (int i = 0; i < ChatCategories.Length; i++)
+		{
+			object category = Activator.CreateInstance(field.FieldType.GetElementType(), true);
+			GameObject panel = Child(prefab.transform, field.Name + i), root = Child(panel.transform, "m_CenterRoot");
+			Type page = CodeMembers(ChatCategories[i]).OfType<Type>().Select(t => t.DeclaringType ?? t).First(t => t.IsSubclassOf(typeof(ICenterItem)));
+			root.AddComponent(ChatCategories[i]);
+			foreach (KeyValuePair<string, object> part in new Dictionary<string, object> { { "m_panelScrollView", panel.AddComponent<UIPanel>() },
+				{ "m_CenterRoot", root.AddComponent<CenterRoot>() }, { "m_prefabItem", Prefab(page) } })
+			{
+				category.GetType().GetField(part.Key, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(category, part.Value);
+			}
+			categories.SetValue(category, i);
+		}
+		field.SetValue(prefab, categories);
+	}
+
 	// A prefab: a component on a GameObject outside the scene, copied by Instantiate.
 	static Component Prefab(Type type)
 	{
@@ -764,6 +795,7 @@ public static class Program
 		AddCellParts(prefab);
 		DropManagerFields(prefab);
 		WireInputs(prefab);
+		SetChatCategories(prefab);
 		foreach (KeyValuePair<Type, string[]> parts in DecorationParts.Where(p => p.Key.IsAssignableFrom(type)))
 		{
 			foreach (DecorationUI frame in prefab.GetComponentsInChildren<DecorationUI>(true))
