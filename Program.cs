@@ -396,6 +396,7 @@ public static class Program
 		{ typeof(SingleBattleBattleResult), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
 		{ typeof(SingleBattleContinueDialog), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
 		{ typeof(SingleBattleMenuDialog), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
+		{ typeof(GuildMenuCorpsPreset), new Dictionary<string, Type[]> { { "m_prefabItemFrontLine", new[] { typeof(GuildMenuCorpsPresetListGridItem) } } } },
 		{ typeof(UnitManager), new Dictionary<string, Type[]> { { "m_prefabUnitGagugeBoss", new[] { typeof(UnitGaugeBoss) } },
 			{ "m_prefabUnitGagugeGuard", new[] { typeof(UnitGaugeGuard) } }, { "m_UnitDamagePrefab", new[] { typeof(UnitDamage) } } } },
 		{ typeof(GuildBattleManager), new Dictionary<string, Type[]> { { "m_prefabChipFoothold", new[] { typeof(GuildBattleChipFoothold) } },
