@@ -680,10 +680,11 @@ public static class Program
 	}
 
 	/// <summary>Text fields that the scene wires: the menu's UIInput shows its value on the menu's label and calls the menu's
-	/// method when it changes (menu type, input field, label field, method).</summary>
+	/// method when it changes (menu type, input field, label field, method); a slider (no label) calls the method when it moves.</summary>
 	static readonly object[] InputFields =
 	{
 		typeof(IssuanceCodeMenu), "m_InputObj", "m_Inputlbl", "SetInput", typeof(CodeInputMenu), "m_InputObj", "m_Inputlbl", "SetInput",
+		typeof(InvestDialog), "m_PowerUpSlider", null, "SliderUpdate",
 	};
 
 	static void WireInputs(Component menu)
@@ -691,9 +692,14 @@ public static class Program
 		for (int i = 0; i < InputFields.Length; i += 4)
 		{
 			if ((Type)InputFields[i] != menu.GetType()) continue;
-			UIInput input = (UIInput)menu.GetType().GetField((string)InputFields[i + 1], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
-			input.label = (UILabel)menu.GetType().GetField((string)InputFields[i + 2], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
-			input.onChange.Add(new EventDelegate((MonoBehaviour)menu, (string)InputFields[i + 3]));
+			object input = menu.GetType().GetField((string)InputFields[i + 1], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+			if (input is UIProgressBar)
+			{
+				((UIProgressBar)input).onChange.Add(new EventDelegate((MonoBehaviour)menu, (string)InputFields[i + 3]));
+				continue;
+			}
+			((UIInput)input).label = (UILabel)menu.GetType().GetField((string)InputFields[i + 2], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+			((UIInput)input).onChange.Add(new EventDelegate((MonoBehaviour)menu, (string)InputFields[i + 3]));
 		}
 	}
 
