@@ -18,6 +18,176 @@ public class GuildGardenTests
 		game.Run("tap PlaneDialog.OnClickCenter");	// "created"
 	}
 
+	// The transfer code entered on the title logs the device in to the stand-in's guild master (user 10002 of
+	// "Stand-in Guild"); game start reaches My Page.
+	static void LoginAsGuildMaster(GameSession game)
+	{
+		game.Run("tap TitleMainMenu.OnClickInherit");
+		game.Run("type InputTextDataTakeoverDialog.m_Input1 ABCD1234");
+		game.Run("type InputTextDataTakeoverDialog.m_Input2 pass99");
+		game.Run("tap InputTextDataTakeoverDialog.OnClickEntry");
+		game.Run("tap PlaneDialog.OnClickRight");
+		game.Run("tap PlaneDialog.OnClickCenter");
+		game.Run("tap TitleMainMenu.OnClickGameStart");
+		for (int i = 0; i < 30 && game.Active<MyPageMenu>() == null; i++)
+		{
+			game.Run("frames 60");
+		}
+	}
+
+	[Fact]
+	public void TheGuildManagerRenamesTheGuildAndLeavingItOpensTheInformationOffice()
+	{
+		using (GameSession game = new GameSession())
+		{
+			LoginAsGuildMaster(game);
+			game.Run("tap MyPageMenu.OnClickGuild");
+			game.Run("tap GuildMenu.OnClickGuildManager");
+			game.Run("tap GuildMenuGuildManagerGridItem.OnClickGuildName");
+			game.Run("type InputTextDialog.m_Input Wolves Den");
+			game.Run("tap InputTextDialog.OnClickEntry");
+
+			Assert.Equal("Wolves Den", Program.Server.GetLastRequest("guild/editProfile")["guild_name"]);
+			Assert.Contains("m_lblLabels0 \"Wolves Den\"", game.Run("show"));
+
+			game.Run("tap ScrollTextDialog.OnClickCenter");
+			game.Run("tap GuildMenuGuildManagerGridItem.OnClickGuildWithdrawal");
+			game.Run("tap PlaneDialog.OnClickRight");	// leave
+			Assert.NotNull(Program.Server.GetLastRequest("guild/leave"));
+			game.Run("tap PlaneDialog.OnClickCenter");	// "left"
+			Assert.NotNull(game.Active<GuildMenuGuildInformationOffice>());
+		}
+	}
+
+	[Fact]
+	public void TheScoutingCheckListsTheUsersWhoAskedToJoin()
+	{
+		using (GameSession game = new GameSession())
+		{
+			LoginAsGuildMaster(game);
+			game.Run("tap MyPageMenu.OnClickGuild");
+			game.Run("tap GuildMenu.OnClickGuildManager");
+			game.Run("tap GuildMenuGuildManagerGridItem.OnClickGuildMembershipBid");
+			game.Run("tap GuildMenuGuildScoutRequest.OnClickScoutingCheck");
+
+			Assert.Equal("1", Program.Server.GetLastRequest("guild/requestList")["guild_join_request_cd"]);
+			string screen = game.Run("show");
+			Assert.Contains("m_ValUserName \"user name 1\"", screen);
+			Assert.Contains("m_ValUserName \"user name 2\"", screen);
+		}
+	}
+
+	[Fact]
+	public void AStampAndAFixedPhraseChosenInTheChatAreSent()
+	{
+		using (GameSession game = new GameSession())
+		{
+			LoginAsGuildMaster(game);
+			game.Run("tap MyPageMenu.OnClickGuild");
+			game.Run("tap GuildMenu.OnClickChat");
+			game.Run("tap GuildMenuChat.OnClickIcon");
+			game.Run("tap GuildChatStampDialog.OnClickSelectCategoryStamp");
+			game.Run("tap GuildChatCenterItem.OnClick1");	// the stamp master's second stamp
+
+			Assert.Equal("[STAMP_CD]1002", Program.Server.GetLastRequest("guild/sendChat")["message"]);
+
+			game.Run("tap GuildMenuChat.OnClickFixedPhrase");
+			game.Run("tap GuildChatFixedPhraseCenterItem.OnClick0");	// the user's own first phrase
+
+			Assert.Equal("Phrase 1", Program.Server.GetLastRequest("guild/sendChat")["message"]);
+		}
+	}
+
+	[Fact]
+	public void TheCorpsPresetsListTheServersPresetsAndOneIsRegistered()
+	{
+		using (GameSession game = new GameSession())
+		{
+			LoginAsGuildMaster(game);
+			game.Run("tap MyPageMenu.OnClickGuild");
+			game.Run("tap GuildMenu.OnClickCorpsOrganization");
+			game.Run("tap GuildMenuCorpsOrganization.OnClickTitleRightButton");
+			string screen = game.Run("show");
+			Assert.Contains("\"Rental\"", screen);	// the top row: preset 99
+			Assert.Contains("\"Preset 2\"", screen);
+
+			game.Run("tap GuildMenuCorpsPresetListGridItem.OnClickRegistPreset Preset 1");
+			game.Run("tap PlaneDialog.OnClickRight");
+
+			Assert.Equal("1", Program.Server.GetLastRequest("guild/registPreset")["preset_no"]);
+		}
+	}
+
+	[Fact]
+	public void InvestingInTheFarmSendsTheSlidersShareAndShowsItsNewLevel()
+	{
+		using (GameSession game = new GameSession())
+		{
+			LoginAsGuildMaster(game);
+			game.Run("tap MyPageMenu.OnClickGarden");
+			game.Run("tap GardenMenu.OnClickGoToGardenPowerUp");
+			game.Run("tap GardenPowerUpMenu.OnClickFarm");
+			game.Run("type InvestDialog.m_PowerUpSlider 0.5");	// half of the 100 the farm needs (of 500 owned)
+			game.Run("tap InvestDialog.OnClicInvest");
+
+			Assert.Equal("2", Program.Server.GetLastRequest("garden/levelUp")["usr_user_garden_id"]);
+			Assert.Equal("50", Program.Server.GetLastRequest("garden/levelUp")["use_build"]);
+			string screen = game.Run("show");
+			Assert.Contains("\"Farm reached Lv2.\"", screen);
+			Assert.Contains("m_LblBuild \"450\"", screen);
+		}
+	}
+
+	[Fact]
+	public void TheWarehouseSellsAnAccessoryAMaterialAndAnEnhancement()
+	{
+		using (GameSession game = new GameSession())
+		{
+			LoginAsGuildMaster(game);
+			game.Run("tap MyPageMenu.OnClickGarden");
+			game.Run("tap GardenMenu.OnClickGoToGardenPowerUp");
+			game.Run("tap GardenPowerUpMenu.OnClickGoToWarehouse");
+			game.Run("tap GardenWarehouseMenu.OnClickGoToAccessorySellList");
+			game.Run("tap EquipListGridItem#2.OnTapItem");	// accessory 2, not worn
+			game.Run("tap GardenAccessorySellListMenu.OnClickSell");
+			game.Run("tap TradeInDialog.OnClickOk");
+			Assert.Equal("2", Program.Server.GetLastRequest("garden/sellAccessory")["usr_user_accessory_ids"]);
+
+			game.Run("tap GardenAccessorySellListMenu.OnClickReturn");
+			game.Run("tap GardenWarehouseMenu.OnClickGoToMaterialSellList");
+			game.Run("tap MaterialListGridItem.OnTapItem");
+			game.Run("tap GardenMaterialSellListMenu.OnClickSell");
+			game.Run("tap TradeInDialog.OnClickOk");
+			Assert.Equal("1", Program.Server.GetLastRequest("material/sell")["sell_mst_material_ids"]);
+
+			game.Run("tap GardenMaterialSellListMenu.OnClickReturn");
+			game.Run("tap GardenWarehouseMenu.OnClickGoToEnhancementSellList");
+			game.Run("tap EnhancementListGridItem.OnTapItem");
+			game.Run("tap GardenEnhancementSellListMenu.OnClickSell");
+			Assert.Equal("1", Program.Server.GetLastRequest("enhancement/sell")["sell_mst_enhance_ids"]);
+		}
+	}
+
+	[Fact]
+	public void CastleStatusShowsTheGuildsCastleAndAMembersProfile()
+	{
+		using (GameSession game = new GameSession())
+		{
+			LoginAsGuildMaster(game);
+			game.Run("tap MyPageMenu.OnClickGarden");
+			game.Run("tap GardenMenu.OnClickGoToGardenCastle");
+
+			Assert.NotNull(game.Active<GardenCastleStatusMenu>());
+			string screen = game.Run("show");
+			Assert.Contains("\"Stand-in Guild\"", screen);
+			Assert.Contains("m_ValUserName \"Member 2\"", screen);
+
+			game.Run("tap GardenGuildMemberListGridItem#2.OnTapItem");
+			Assert.Equal("2", Program.Server.GetLastRequest("user/profile")["target_usr_user_id"]);
+			Assert.NotNull(game.Active<UserProfileDialog>());
+		}
+	}
+
 	[Fact]
 	public void CreatingAGuildSendsTheTypedNameAndOpensTheGuildMenu()
 	{
