@@ -75,7 +75,10 @@ public static class Program
 		typeof(MultiSkillListDialog), typeof(GuildMenuSettingRegularDialog), typeof(FriendSearchSelectDialog), typeof(GuildBattleGPRecoveryDialog),
 		typeof(FilterSortDialog), typeof(GuildBattleMissionDialog), typeof(SingleBattleMenuDialog), typeof(SingleBattleContinueDialog),
 		typeof(SingleBattleBattleResult),
+		typeof(InvestDialog),
 	};
+
+	static readonly Type[] InactiveDialogs = { typeof(InvestDialog) };
 
 	/// <summary>Each scene name that SceneManager loads, and what the scene holds.</summary>
 	public static readonly Dictionary<string, SceneSetup> Scenes = new Dictionary<string, SceneSetup>
@@ -121,11 +124,12 @@ public static class Program
 				typeof(DepotEnhancementListMenu), typeof(DepotEnhancementDetailMenu), typeof(DepotCoreAccessoryDetailMenu), typeof(DepotOtherCreateConfirmMenu) })
 			{ Objects = new[] { typeof(QuestResourceManager) } } },
 		{ "Quest", new SceneSetup(typeof(QuestScene), "m_ScreenQuestPrefabList", new[] { typeof(QuestMenu) }) { Objects = QuestObjects } },
-		{ "Garden", new SceneSetup(typeof(GardenScene), "m_ScreenGardenPrefabList", new[] { typeof(GardenMenu), null,
+		{ "Garden", new SceneSetup(typeof(GardenScene), "m_ScreenGardenPrefabList", new[] { typeof(GardenMenu), typeof(GardenPowerUpMenu),
 			typeof(GardenCastleStatusMenu), typeof(GardenWarehouseMenu), null, null, typeof(GardenAccessoryListMenu),
 			typeof(GardenAccessoryDetailMenu), typeof(GardenAccessorySellListMenu), null, typeof(GardenMaterialListMenu),
 			typeof(GardenMaterialDetailMenu), typeof(GardenMaterialSellListMenu), null, typeof(GardenGuildMemberProfileMenu),
-			typeof(GardenEnhancementListMenu), typeof(GardenEnhancementDetailMenu), typeof(GardenEnhancementSellListMenu), typeof(UnitDetailMenu) }) },
+			typeof(GardenEnhancementListMenu), typeof(GardenEnhancementDetailMenu), typeof(GardenEnhancementSellListMenu), typeof(UnitDetailMenu) })
+			{ Objects = new[] { typeof(HeaderView), typeof(FooterView) } } },
 		{ "GuildBattle", new SceneSetup(typeof(GuildBattleScene), "m_ScreenPrefabList", new[] { typeof(GuildBattleMenu), typeof(GuildBattleLogMenu) }) { Objects = BattleObjects } },
 		{ "Tutorial", new SceneSetup(typeof(TutorialScene), "m_ScreenTitlePrefabList", new[] { typeof(CreateAccountMenu), typeof(PrologueMenu) }) },
 		{ "Download", new SceneSetup(typeof(DownloadScene), "m_ScreenTitlePrefabList", new[] { typeof(DataDownloadMenu) }) },
@@ -202,6 +206,8 @@ public static class Program
 		if (((List<BasePopup>)dialogs.GetValue(menuManager)).Count == 0)
 		{
 			dialogs.SetValue(menuManager, Dialogs.Select(t => (BasePopup)Prefab(t)).ToList());
+			// Dialog prefabs saved inactive: BasePopup.Show wakes the copy after Init (their OnEnable reads what Init set).
+			foreach (BasePopup prefab in ((List<BasePopup>)dialogs.GetValue(menuManager)).Where(p => InactiveDialogs.Contains(p?.GetType()))) prefab.gameObject.SetActive(false);
 		}
 
 		GameObject sceneObject = Inactive(name, setup.Scene);
@@ -215,14 +221,17 @@ public static class Program
 		foreach (KeyValuePair<string, Type[]> list in setup.Lists)
 		{
 			setup.Scene.GetField(list.Key).SetValue(scene, list.Value.Select(t => (BaseMenu)Prefab(t)).ToList());
-			// A scene's footer knows the scene that holds it and has effects that draw (set on the prefab, as the inspector does).
-			foreach (FooterView footer in ((List<BaseMenu>)setup.Scene.GetField(list.Key).GetValue(scene)).OfType<FooterView>())
+		}
+		// A header and footer that the scene holds itself (not screens of its lists): the scene class points at them.
+		scene.m_Header = objects.Select(go => go.GetComponent<HeaderView>()).FirstOrDefault(c => c != null);
+		scene.m_Footer = objects.Select(go => go.GetComponent<FooterView>()).FirstOrDefault(c => c != null);
+		// A scene's footer knows the scene that holds it and has effects that draw (set on the prefab, as the inspector does).
+		foreach (FooterView footer in setup.Lists.Keys.SelectMany(list => ((List<BaseMenu>)setup.Scene.GetField(list).GetValue(scene)).OfType<FooterView>()).Concat(new[] { scene.m_Footer }).Where(f => f != null))
+		{
+			footer.m_FooterSceneNo = (SceneManager.eSceneState)Enum.Parse(typeof(SceneManager.eSceneState), name);
+			foreach (GameObject effect in (GameObject[])typeof(FooterView).GetField("m_eff", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(footer))
 			{
-				footer.m_FooterSceneNo = (SceneManager.eSceneState)Enum.Parse(typeof(SceneManager.eSceneState), name);
-				foreach (GameObject effect in (GameObject[])typeof(FooterView).GetField("m_eff", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(footer))
-				{
-					effect.AddComponent<Renderer>();
-				}
+				effect.AddComponent<Renderer>();
 			}
 		}
 		objects.Add(sceneObject);
@@ -388,6 +397,7 @@ public static class Program
 		{ typeof(SingleBattleBattleResult), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
 		{ typeof(SingleBattleContinueDialog), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
 		{ typeof(SingleBattleMenuDialog), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
+		{ typeof(GuildMenuCorpsPreset), new Dictionary<string, Type[]> { { "m_prefabItemFrontLine", new[] { typeof(GuildMenuCorpsPresetListGridItem) } } } },
 		{ typeof(UnitManager), new Dictionary<string, Type[]> { { "m_prefabUnitGagugeBoss", new[] { typeof(UnitGaugeBoss) } },
 			{ "m_prefabUnitGagugeGuard", new[] { typeof(UnitGaugeGuard) } }, { "m_UnitDamagePrefab", new[] { typeof(UnitDamage) } } } },
 		{ typeof(GuildBattleManager), new Dictionary<string, Type[]> { { "m_prefabChipFoothold", new[] { typeof(GuildBattleChipFoothold) } },
@@ -551,6 +561,7 @@ public static class Program
 		typeof(GuildMenuGuildBattleResultTopInfoListGridItem), "m_uiGuilds", 2,
 		typeof(GuildBattleStatusListPanel), "m_uiButtons", Enum.GetValues(typeof(GuildBattleStatusListPanel).GetNestedType("eButton", BindingFlags.NonPublic)).Length - 1,
 		typeof(SortDialog), "buttons", 14, typeof(SortDialog), "buttonsLabel", 14,
+		typeof(GardenEnhancementSellListMenu), "m_Labels", Enum.GetNames(typeof(GardenEnhancementSellListMenu).GetNestedType("eLabelKind", BindingFlags.NonPublic)).Length,
 	};
 
 	static void SizeArrays(Component component)
@@ -673,10 +684,11 @@ public static class Program
 	}
 
 	/// <summary>Text fields that the scene wires: the menu's UIInput shows its value on the menu's label and calls the menu's
-	/// method when it changes (menu type, input field, label field, method).</summary>
+	/// method when it changes (menu type, input field, label field, method); a slider (no label) calls the method when it moves.</summary>
 	static readonly object[] InputFields =
 	{
 		typeof(IssuanceCodeMenu), "m_InputObj", "m_Inputlbl", "SetInput", typeof(CodeInputMenu), "m_InputObj", "m_Inputlbl", "SetInput",
+		typeof(InvestDialog), "m_PowerUpSlider", null, "SliderUpdate",
 	};
 
 	static void WireInputs(Component menu)
@@ -684,17 +696,22 @@ public static class Program
 		for (int i = 0; i < InputFields.Length; i += 4)
 		{
 			if ((Type)InputFields[i] != menu.GetType()) continue;
-			UIInput input = (UIInput)menu.GetType().GetField((string)InputFields[i + 1], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
-			input.label = (UILabel)menu.GetType().GetField((string)InputFields[i + 2], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
-			input.onChange.Add(new EventDelegate((MonoBehaviour)menu, (string)InputFields[i + 3]));
+			object input = menu.GetType().GetField((string)InputFields[i + 1], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+			if (input is UIProgressBar)
+			{
+				((UIProgressBar)input).onChange.Add(new EventDelegate((MonoBehaviour)menu, (string)InputFields[i + 3]));
+				continue;
+			}
+			((UIInput)input).label = (UILabel)menu.GetType().GetField((string)InputFields[i + 2], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+			((UIInput)input).onChange.Add(new EventDelegate((MonoBehaviour)menu, (string)InputFields[i + 3]));
 		}
 	}
 
 	/// <summary>Prefabs whose parts hold parts of their own one level deeper than EngineHost.PlaceholderDepth makes
 	/// (the story screen's scenario editor: its typewriter's label, its characters' textures; a prefab listed twice is two levels
-	/// deeper: the party edit page's wall slots' icons, three times three: the icons of the slots' pairs; the single battle's status panel's action select panel).</summary>
+	/// deeper: the party edit page's wall slots' icons, three times three: the icons of the slots' pairs; the single battle's status panel's action select panel; the guild detail's badges' labels).</summary>
 	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(SingleBattleMenu), typeof(GuildBattleMenu), typeof(GuildBattleArcanaPanelCenterItem),
-		typeof(GuildMenuGuildBattleResultMvpInfoListGridItem) };
+		typeof(GuildMenuGuildBattleResultMvpInfoListGridItem), typeof(GuildMenuGuildManagerGridItem), typeof(GuildMenuGuildProfileDetailGridItem), typeof(GuildMenuGuildJoinRequestGridItem) };
 
 	// A part's field of the project's own type that a part above it has is the scene's reference back to that part (the
 	// status list panel's action select panel points at the status list panel), not a placeholder of its own.
@@ -736,6 +753,37 @@ public static class Program
 		return false;
 	}
 
+	/// <summary>The pages that the chat's stamp and fixed-phrase dialogs hold, in GuildChatStampDialog.eCategory order: the
+	/// component that builds each page list beside its center root (its page prefab is the center item whose InitData it makes).</summary>
+	static readonly Type[] ChatCategories =
+	{
+		typeof(GuildChatSetupStampComponent), typeof(GuildChatSetupFixedPhraseComponent), typeof(GuildChatSetupStampHistoryComponent),
+		typeof(GuildChatSetupFaboriteStampComponent),
+	};
+
+	// A dialog's serialized Category parts (a class of its own, which the engine leaves empty): a scroll panel, its center root
+	// with the page builder, and the page prefab.
+	static void SetChatCategories(Component prefab)
+	{
+		FieldInfo field = prefab.GetType().GetField("m_Categorys", BindingFlags.Instance | BindingFlags.NonPublic);
+		if (!(prefab is GuildChatStampDialog || prefab is GuildChatFixedPhraseDialog) || field == null) return;
+		Array categories = Array.CreateInstance(field.FieldType.GetElementType(), ChatCategories.Length);
+		for (int i = 0; i < ChatCategories.Length; i++)
+		{
+			object category = Activator.CreateInstance(field.FieldType.GetElementType(), true);
+			GameObject panel = Child(prefab.transform, field.Name + i), root = Child(panel.transform, "m_CenterRoot");
+			Type page = CodeMembers(ChatCategories[i]).OfType<Type>().Select(t => t.DeclaringType ?? t).First(t => t.IsSubclassOf(typeof(ICenterItem)));
+			root.AddComponent(ChatCategories[i]);
+			foreach (KeyValuePair<string, object> part in new Dictionary<string, object> { { "m_panelScrollView", panel.AddComponent<UIPanel>() },
+				{ "m_CenterRoot", root.AddComponent<CenterRoot>() }, { "m_prefabItem", Prefab(page) } })
+			{
+				category.GetType().GetField(part.Key, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(category, part.Value);
+			}
+			categories.SetValue(category, i);
+		}
+		field.SetValue(prefab, categories);
+	}
+
 	// A prefab: a component on a GameObject outside the scene, copied by Instantiate.
 	static Component Prefab(Type type)
 	{
@@ -758,6 +806,7 @@ public static class Program
 		AddCellParts(prefab);
 		DropManagerFields(prefab);
 		WireInputs(prefab);
+		SetChatCategories(prefab);
 		foreach (KeyValuePair<Type, string[]> parts in DecorationParts.Where(p => p.Key.IsAssignableFrom(type)))
 		{
 			foreach (DecorationUI frame in prefab.GetComponentsInChildren<DecorationUI>(true))
