@@ -191,7 +191,7 @@ public static class Program
 			if (UnityEngine.Object.FindObjectOfType(manager) == null)
 			{
 				objects.Add(Inactive(manager.Name, manager));
-				SetPrefabFields(objects[objects.Count - 1].GetComponent(manager));
+				foreach (Component part in objects[objects.Count - 1].GetComponentsInChildren<Component>(true)) SetPrefabFields(part);
 				foreach (Component part in objects[objects.Count - 1].GetComponentsInChildren<Component>(true)) SizeArrays(part);
 				AddFieldParts(objects[objects.Count - 1].GetComponent(manager));
 			}
@@ -387,6 +387,7 @@ public static class Program
 		{ typeof(SingleBattleBattleResult), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
 		{ typeof(SingleBattleContinueDialog), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
 		{ typeof(SingleBattleMenuDialog), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
+		{ typeof(DanganManager), new Dictionary<string, Type[]> { { "m_CargoModel", new[] { typeof(Cargo) } } } },
 		{ typeof(UnitManager), new Dictionary<string, Type[]> { { "m_prefabUnitGagugeBoss", new[] { typeof(UnitGaugeBoss) } },
 			{ "m_prefabUnitGagugeGuard", new[] { typeof(UnitGaugeGuard) } }, { "m_UnitDamagePrefab", new[] { typeof(UnitDamage) } } } },
 		{ typeof(GuildBattleManager), new Dictionary<string, Type[]> { { "m_prefabChipFoothold", new[] { typeof(GuildBattleChipFoothold) } },
@@ -483,7 +484,6 @@ public static class Program
 		typeof(QuestMain), "m_SpeedButton", typeof(UIButton),
 		typeof(QuestMain), "m_ParentStage", typeof(Stage), typeof(DanganManager), "m_StatusIcon", typeof(UISprite),
 		typeof(DanganManager), "m_HorseModel", new Dictionary<string, Type> { { "unit1", typeof(Animation) }, { "unit2", typeof(Animation) } },
-		typeof(DanganManager), "m_CargoModel", typeof(Cargo),
 		typeof(QuestMain), "m_PauseObj", false, typeof(QuestMain), "m_PauseEffect", false, typeof(QuestMain), "m_BossEffectObj", false,
 		typeof(QuestMain), "m_WinObj", false, typeof(QuestMain), "m_LoseObj", false, typeof(QuestMain), "m_TimeUpObj", false,
 		typeof(QuestMain), "m_RaidTimeUpObj", false, typeof(QuestWin), "m_Background", typeof(UISprite),
@@ -495,6 +495,7 @@ public static class Program
 		typeof(EquipUnitDialog), "m_setCoreSetSkillLayout1", typeof(SetCoreSetSkillLayout), typeof(EquipUnitDialog), "m_setCoreSetSkillLayout2", typeof(SetCoreSetSkillLayout),
 		typeof(EquipUnitDialog), "m_setCoreSetNotSkillLayout1", typeof(SetCoreSetNotSkillLayout), typeof(EquipUnitDialog), "m_setCoreSetNotSkillLayout2", typeof(SetCoreSetNotSkillLayout),
 		typeof(CoreSkillInfoPrefab), "m_skillDescBg", typeof(UISprite),
+		typeof(TitleMainMenu), "m_subLogo", typeof(AnimatedAlpha),
 	};
 
 	// The owner's parts, and those of the prefab templates outside its tree that its parts hold.

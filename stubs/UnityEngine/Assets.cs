@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the asset types (textures, materials, sounds, meshes, bundles…) as blank placeholders
 // that hold the values the code gives them. A bundle hands out blank assets by name (EngineHost.MakeAsset); its file
-// lists what it holds, one "Type name" a line (e.g. "AnimationClip 6"), which LoadAll hands out (other lines are skipped).
+// lists what it holds, one "Type name" a line (e.g. "AnimationClip 6"), which LoadAll hands out (other lines are skipped);
+// a line of a component type (e.g. "SkinnedMeshRenderer ch_body") is a child of that name on the main prefab, carrying it.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -139,7 +140,12 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (m_MainAsset == null) m_MainAsset = EngineHost.MakeAsset(name, null);
+				if (m_MainAsset != null) return m_MainAsset;
+				m_MainAsset = EngineHost.MakeAsset(name, null);
+				foreach (KeyValuePair<Type, string> part in Entries())
+				{
+					if (typeof(Component).IsAssignableFrom(part.Key) && m_MainAsset is GameObject) new GameObject(part.Value, part.Key).transform.SetParent(((GameObject)m_MainAsset).transform, false);
+				}
 				return m_MainAsset;
 			}
 		}
@@ -158,16 +164,25 @@ namespace UnityEngine
 		// ファイルに載っているもの (読み出し済みのものと同じ物) と、読み出し済みのもの
 		public Object[] LoadAll()
 		{
-			foreach (string line in m_Contents.Split('\n'))
+			foreach (KeyValuePair<Type, string> entry in Entries())
 			{
-				string[] entry = line.Trim().Split(' ');
-				Type type = entry.Length == 2 ? typeof(Object).Assembly.GetType("UnityEngine." + entry[0]) : null;
-				if (type != null && typeof(Object).IsAssignableFrom(type)) Load(entry[1], type);
+				if (!typeof(Component).IsAssignableFrom(entry.Key)) Load(entry.Value, entry.Key);
 			}
 			List<Object> all = new List<Object>();
 			if (m_MainAsset != null) all.Add(m_MainAsset);
 			foreach (Object o in m_Loaded.Values) if (o != null) all.Add(o);
 			return all.ToArray();
+		}
+
+		// the file's "Type name" lines
+		IEnumerable<KeyValuePair<Type, string>> Entries()
+		{
+			foreach (string line in m_Contents.Split('\n'))
+			{
+				string[] entry = line.Trim().Split(' ');
+				Type type = entry.Length == 2 ? typeof(Object).Assembly.GetType("UnityEngine." + entry[0]) : null;
+				if (type != null && typeof(Object).IsAssignableFrom(type)) yield return new KeyValuePair<Type, string>(type, entry[1]);
+			}
 		}
 
 		public void Unload(bool unloadAllLoadedObjects)
