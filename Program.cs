@@ -388,6 +388,7 @@ public static class Program
 		{ typeof(SingleBattleContinueDialog), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
 		{ typeof(SingleBattleMenuDialog), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
 		{ typeof(DanganManager), new Dictionary<string, Type[]> { { "m_CargoModel", new[] { typeof(Cargo) } } } },
+		{ typeof(WantedPopup), new Dictionary<string, Type[]> { { "m_prefWantedPopup", new[] { typeof(WantedPopupCenterItem) } } } },
 		{ typeof(UnitManager), new Dictionary<string, Type[]> { { "m_prefabUnitGagugeBoss", new[] { typeof(UnitGaugeBoss) } },
 			{ "m_prefabUnitGagugeGuard", new[] { typeof(UnitGaugeGuard) } }, { "m_UnitDamagePrefab", new[] { typeof(UnitDamage) } } } },
 		{ typeof(GuildBattleManager), new Dictionary<string, Type[]> { { "m_prefabChipFoothold", new[] { typeof(GuildBattleChipFoothold) } },
@@ -755,6 +756,11 @@ public static class Program
 		AddCellParts(prefab);
 		DropManagerFields(prefab);
 		WireInputs(prefab);
+		// A CenterRoot sits in the panel of its scroll view (it reads its parent's UIPanel).
+		foreach (CenterRoot center in prefab.GetComponentsInChildren<CenterRoot>(true).Where(c => c.transform.parent.GetComponent<UIPanel>() == null))
+		{
+			center.transform.parent.gameObject.AddComponent<UIPanel>();
+		}
 		foreach (KeyValuePair<Type, string[]> parts in DecorationParts.Where(p => p.Key.IsAssignableFrom(type)))
 		{
 			foreach (DecorationUI frame in prefab.GetComponentsInChildren<DecorationUI>(true))
