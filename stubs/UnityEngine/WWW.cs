@@ -40,9 +40,10 @@ namespace UnityEngine
 			if (url.StartsWith("file:", StringComparison.OrdinalIgnoreCase))
 			{
 				string path = "/" + Uri.UnescapeDataString(url.Substring("file:".Length).TrimStart('/'));	// file:///x and file:////x (no host) alike
-				if (File.Exists(path)) m_Bytes = File.ReadAllBytes(path);
-				else m_Error = "Couldn't open file " + path;
-				m_Done = true;
+				// Unity: a file read too is done at a later frame, never at once
+				m_Task = Task.FromResult(File.Exists(path) ? new KeyValuePair<byte[], string>(File.ReadAllBytes(path), null)
+					: new KeyValuePair<byte[], string>(new byte[0], "Couldn't open file " + path));
+				EngineHost.s_Requests.Add(this);
 				return;
 			}
 			string target = Redirect(url);
