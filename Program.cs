@@ -63,7 +63,8 @@ public static class Program
 		typeof(ItemPopup), typeof(ShopPopup), typeof(ShopItemDetailDialog), typeof(SortDialog), typeof(SortCoreDialog),
 		typeof(PartnerCorpsSortDialog), typeof(OtherFriendSearchSortDialog), typeof(PlaneDialog), typeof(ContinuePopup), typeof(FrontLineBattleSkipDialog),
 		typeof(MypageBannerDialog), typeof(LoginBonusNormalDialog), typeof(LoginBonusEventDialog), typeof(TutorialSetHandsDialog),
-		typeof(TutorialSettingConfirmDialog), typeof(TitleHelpDialog), typeof(TitleCacheClearDialog), null, null, null,
+		typeof(TutorialSettingConfirmDialog), typeof(TitleHelpDialog), typeof(TitleCacheClearDialog), typeof(TitleLocalDataDeleteDialog),
+		typeof(TitleIssuanceCodeDialog), typeof(TitleIssuanceCodeCompleteDialog),
 		typeof(ButtonListDialog), typeof(TournamentGroupDialog), typeof(ArcanaDetailDialog), typeof(GuildCorpsPresetDialog),
 		typeof(GuildChatStampDialog), typeof(GuildChatFixedPhraseDialog), typeof(GuildInfoOfficeDescDialog), typeof(GuildInspirationDialog),
 		typeof(WantedPopup), typeof(InputTextDialog), typeof(InputGuildBattlePopup), typeof(InputTextDataTakeoverDialog),
@@ -884,6 +885,9 @@ public static class Program
 			{
 				if (label.enabled && !string.IsNullOrEmpty(label.text)) parts.Add("\"" + label.text.Replace("\n", "\\n") + "\"");
 			}
+			// the address that a web view shows (the page itself is not drawn here)
+			WebViewWindow web = go.GetComponent<WebViewWindow>();
+			if (web != null && !string.IsNullOrEmpty(web.GetLastLoadUrl())) parts.Add("<" + web.GetLastLoadUrl() + ">");
 			foreach (KeyValuePair<string, MonoBehaviour> c in named[go])
 			{
 				parts.Add("[" + c.Key + ": " + string.Join(", ", Handlers(c.Value.GetType()).Select(m => m.Name)) + "]");

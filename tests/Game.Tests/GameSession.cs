@@ -39,9 +39,10 @@ public sealed class GameSession : IDisposable
 	/// <summary>
 	/// A returning user: the account that user/regist answers is kept on the device as the program keeps it
 	/// (config file, tutorial over), the program starts again, the user taps game start, and the login and
-	/// the master download (Download scene) run until My Page shows in the MainMenu scene.
+	/// the master download (Download scene) run until My Page shows in the MainMenu scene. The day's login bonus and
+	/// My Page's messages show there first; the user closes them ("later" for a message) unless keepMyPagePopups.
 	/// </summary>
-	public void LoginAsReturningUser()
+	public void LoginAsReturningUser(bool keepMyPagePopups = false)
 	{
 		PlayerManager player = SingletonMonoBehaviour<PlayerManager>.Instance;
 		player.SetLoginPlayerId("10001");
@@ -57,6 +58,13 @@ public sealed class GameSession : IDisposable
 		for (int i = 0; i < 30 && Active<MyPageMenu>() == null; i++)
 		{
 			Run("frames 60");
+		}
+		for (int i = 0; i < 10 && !keepMyPagePopups; i++)
+		{
+			if (Active<LoginBonusNormalDialog>() != null) Run("tap LoginBonusNormalDialog.OnClickCenter");
+			else if (Active<LoginBonusEventDialog>() != null) Run("tap LoginBonusEventDialog.OnClickCenter");
+			else if (Active<PlaneDialog>() != null) Run("tap PlaneDialog.OnClickLeft");
+			else break;
 		}
 	}
 
