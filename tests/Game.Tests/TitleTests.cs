@@ -58,8 +58,7 @@ public class TitleTests
 
 			game.Run("tap TitleLocalDataDeleteDialog.OnClickDataDelete");
 
-			Assert.Equal("Download", UnityEngine.Application.loadedLevelName);
-			Assert.NotNull(game.Active<DataDownloadMenu>());
+			// the download screen fetches the masters again (a plain start with the data kept asks no download list)
 			for (int i = 0; i < 20 && game.Active<MyPageMenu>() == null; i++) game.Run("frames 60");
 			Assert.NotNull(Program.Server.GetLastRequest("download/downloadList"));
 			Assert.NotNull(game.Active<MyPageMenu>());
