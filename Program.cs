@@ -63,7 +63,8 @@ public static class Program
 		typeof(ItemPopup), typeof(ShopPopup), typeof(ShopItemDetailDialog), typeof(SortDialog), typeof(SortCoreDialog),
 		typeof(PartnerCorpsSortDialog), typeof(OtherFriendSearchSortDialog), typeof(PlaneDialog), typeof(ContinuePopup), typeof(FrontLineBattleSkipDialog),
 		typeof(MypageBannerDialog), typeof(LoginBonusNormalDialog), typeof(LoginBonusEventDialog), typeof(TutorialSetHandsDialog),
-		typeof(TutorialSettingConfirmDialog), typeof(TitleHelpDialog), typeof(TitleCacheClearDialog), null, null, null,
+		typeof(TutorialSettingConfirmDialog), typeof(TitleHelpDialog), typeof(TitleCacheClearDialog), typeof(TitleLocalDataDeleteDialog),
+		typeof(TitleIssuanceCodeDialog), typeof(TitleIssuanceCodeCompleteDialog),
 		typeof(ButtonListDialog), typeof(TournamentGroupDialog), typeof(ArcanaDetailDialog), typeof(GuildCorpsPresetDialog),
 		typeof(GuildChatStampDialog), typeof(GuildChatFixedPhraseDialog), typeof(GuildInfoOfficeDescDialog), typeof(GuildInspirationDialog),
 		typeof(WantedPopup), typeof(InputTextDialog), typeof(InputGuildBattlePopup), typeof(InputTextDataTakeoverDialog),
@@ -195,7 +196,7 @@ public static class Program
 			if (UnityEngine.Object.FindObjectOfType(manager) == null)
 			{
 				objects.Add(Inactive(manager.Name, manager));
-				SetPrefabFields(objects[objects.Count - 1].GetComponent(manager));
+				foreach (Component part in objects[objects.Count - 1].GetComponentsInChildren<Component>(true)) SetPrefabFields(part);
 				foreach (Component part in objects[objects.Count - 1].GetComponentsInChildren<Component>(true)) SizeArrays(part);
 				AddFieldParts(objects[objects.Count - 1].GetComponent(manager));
 			}
@@ -398,6 +399,8 @@ public static class Program
 		{ typeof(SingleBattleContinueDialog), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
 		{ typeof(SingleBattleMenuDialog), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
 		{ typeof(GuildMenuCorpsPreset), new Dictionary<string, Type[]> { { "m_prefabItemFrontLine", new[] { typeof(GuildMenuCorpsPresetListGridItem) } } } },
+		{ typeof(DanganManager), new Dictionary<string, Type[]> { { "m_CargoModel", new[] { typeof(Cargo) } } } },
+		{ typeof(WantedPopup), new Dictionary<string, Type[]> { { "m_prefWantedPopup", new[] { typeof(WantedPopupCenterItem) } } } },
 		{ typeof(UnitManager), new Dictionary<string, Type[]> { { "m_prefabUnitGagugeBoss", new[] { typeof(UnitGaugeBoss) } },
 			{ "m_prefabUnitGagugeGuard", new[] { typeof(UnitGaugeGuard) } }, { "m_UnitDamagePrefab", new[] { typeof(UnitDamage) } } } },
 		{ typeof(GuildBattleManager), new Dictionary<string, Type[]> { { "m_prefabChipFoothold", new[] { typeof(GuildBattleChipFoothold) } },
@@ -494,7 +497,6 @@ public static class Program
 		typeof(QuestMain), "m_SpeedButton", typeof(UIButton),
 		typeof(QuestMain), "m_ParentStage", typeof(Stage), typeof(DanganManager), "m_StatusIcon", typeof(UISprite),
 		typeof(DanganManager), "m_HorseModel", new Dictionary<string, Type> { { "unit1", typeof(Animation) }, { "unit2", typeof(Animation) } },
-		typeof(DanganManager), "m_CargoModel", typeof(Cargo),
 		typeof(QuestMain), "m_PauseObj", false, typeof(QuestMain), "m_PauseEffect", false, typeof(QuestMain), "m_BossEffectObj", false,
 		typeof(QuestMain), "m_WinObj", false, typeof(QuestMain), "m_LoseObj", false, typeof(QuestMain), "m_TimeUpObj", false,
 		typeof(QuestMain), "m_RaidTimeUpObj", false, typeof(QuestWin), "m_Background", typeof(UISprite),
@@ -507,6 +509,7 @@ public static class Program
 		typeof(EquipUnitDialog), "m_setCoreSetNotSkillLayout1", typeof(SetCoreSetNotSkillLayout), typeof(EquipUnitDialog), "m_setCoreSetNotSkillLayout2", typeof(SetCoreSetNotSkillLayout),
 		typeof(CoreSkillInfoPrefab), "m_skillDescBg", typeof(UISprite),
 		typeof(UnitListGridItem), "m_updateLabel", typeof(UILabel),
+		typeof(TitleMainMenu), "m_subLogo", typeof(AnimatedAlpha),
 	};
 
 	// The owner's parts, and those of the prefab templates outside its tree that its parts hold.
@@ -807,6 +810,11 @@ public static class Program
 		DropManagerFields(prefab);
 		WireInputs(prefab);
 		SetChatCategories(prefab);
+		// A CenterRoot sits in the panel of its scroll view (it reads its parent's UIPanel).
+		foreach (CenterRoot center in prefab.GetComponentsInChildren<CenterRoot>(true).Where(c => c.transform.parent.GetComponent<UIPanel>() == null))
+		{
+			center.transform.parent.gameObject.AddComponent<UIPanel>();
+		}
 		foreach (KeyValuePair<Type, string[]> parts in DecorationParts.Where(p => p.Key.IsAssignableFrom(type)))
 		{
 			foreach (DecorationUI frame in prefab.GetComponentsInChildren<DecorationUI>(true))
@@ -930,6 +938,9 @@ public static class Program
 			{
 				if (label.enabled && !string.IsNullOrEmpty(label.text)) parts.Add("\"" + label.text.Replace("\n", "\\n") + "\"");
 			}
+			// the address that a web view shows (the page itself is not drawn here)
+			WebViewWindow web = go.GetComponent<WebViewWindow>();
+			if (web != null && !string.IsNullOrEmpty(web.GetLastLoadUrl())) parts.Add("<" + web.GetLastLoadUrl() + ">");
 			foreach (KeyValuePair<string, MonoBehaviour> c in named[go])
 			{
 				parts.Add("[" + c.Key + ": " + string.Join(", ", Handlers(c.Value.GetType()).Select(m => m.Name)) + "]");
