@@ -551,6 +551,9 @@ public static class Program
 		typeof(GuildMenuGuildBattleResultTopInfoListGridItem), "m_uiGuilds", 2,
 		typeof(GuildBattleStatusListPanel), "m_uiButtons", Enum.GetValues(typeof(GuildBattleStatusListPanel).GetNestedType("eButton", BindingFlags.NonPublic)).Length - 1,
 		typeof(SortDialog), "buttons", 14, typeof(SortDialog), "buttonsLabel", 14,
+		typeof(QuestMain), "m_TutorialObject", Enum.GetValues(typeof(QuestMain.eTutorialIndex)).Length,
+		typeof(QuestMain), "m_TutorialMessage", Enum.GetValues(typeof(QuestMain.eTutorialIndex)).Length,
+		typeof(QuestMain), "m_MessageDialog", Enum.GetValues(typeof(QuestMain.eTutorialIndex)).Length,
 	};
 
 	static void SizeArrays(Component component)

@@ -206,6 +206,8 @@ public partial class QuestMain : SingletonMonoBehaviour<QuestMain>
 		// The task becomes Battle before any tutorial pop-up, so the Stop speed set below is what
 		// holds the battle while a tip is open.
 		this.m_Task = QuestConstants.eKindQuestTask.Battle;
+		// 弾ユニットの列を動かし始める
+		SingletonMonoBehaviour<UnitManager>.Instance.StartDanganMove();
 		if (TutorialManager.Instance.IsTutorial)
 		{
 			// int.Parse throws if any of these texts is not a plain integer, and the rest of the

@@ -6,7 +6,7 @@ using UnityEngine;
 public class UnitSpectrum : UnitBase
 {
 	/// <summary>撃ったユニット</summary>
-	public UnitDangan ParentDangan;
+	public UnitDangan ParentDangan { get; set; }
 	/// <summary>軌跡エフェクト（通常・ハーフチャージ・マックスチャージ）</summary>
 	public GameObject WalkEffect;
 	public GameObject WalkEffectHalf;
