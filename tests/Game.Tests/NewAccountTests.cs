@@ -63,4 +63,33 @@ public class NewAccountTests
 			Assert.Equal("5", Program.Server.GetLastRequest("tutorial/step")["step_cd"]);
 		}
 	}
+
+	[Fact]
+	public void TheTutorialBattleLeadsThroughItsTipsToTheSlayersShot()
+	{
+		using (GameSession game = new GameSession())
+		{
+			PlayPrologue(game);
+			game.Run("tap PlaneDialog.OnClickRight");	// play the tutorial
+			for (int i = 0; i < 20 && game.Active<TutorialScenarioMenu>() != null; i++) game.Run("tap ScenarioEditor.OnClickText");
+			game.Run("frames 120");
+			// the first two tips, then the tutorial's flow in a dialog; its OK lets the battle go on
+			game.Run("tap QuestMain.CallbackNextTutorial");
+			game.Run("tap QuestMain.CallbackNextTutorial");
+			game.Run("tap PlaneDialog.OnClickCenter");
+			Assert.Equal(QuestConstants.eKindQuestTask.Battle, game.Active<QuestMain>().Task);
+
+			// the bullet units ride along the rail until the slayer (the seventh) is in the centre: the battle stops for its tips
+			game.Run("frames 60");
+			Assert.Equal(QuestConstants.eKindQuestTask.Tutorial, game.Active<QuestMain>().Task);
+			game.Run("tap QuestMain.CallbackNextTutorial");
+			game.Run("tap QuestMain.CallbackNextTutorial");
+			Assert.Equal((int)QuestMain.eTutorialIndex.BattleTutorial06, game.Active<QuestMain>().m_TutorialIndex);
+
+			// tapping the slayer, as the tip asks, fires it and the battle goes on to its next tip
+			game.Run("tap QuestMain.HideTutorialBattle06");
+			Assert.Equal(QuestConstants.eKindQuestTask.Battle, game.Active<QuestMain>().Task);
+			Assert.Equal((int)QuestMain.eTutorialIndex.BattleTutorial08, game.Active<QuestMain>().m_TutorialIndex);
+		}
+	}
 }
