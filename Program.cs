@@ -565,6 +565,9 @@ public static class Program
 		typeof(GuildBattleStatusListPanel), "m_uiButtons", Enum.GetValues(typeof(GuildBattleStatusListPanel).GetNestedType("eButton", BindingFlags.NonPublic)).Length - 1,
 		typeof(SortDialog), "buttons", 14, typeof(SortDialog), "buttonsLabel", 14,
 		typeof(GardenEnhancementSellListMenu), "m_Labels", Enum.GetNames(typeof(GardenEnhancementSellListMenu).GetNestedType("eLabelKind", BindingFlags.NonPublic)).Length,
+		typeof(QuestMain), "m_TutorialObject", Enum.GetValues(typeof(QuestMain.eTutorialIndex)).Length,
+		typeof(QuestMain), "m_TutorialMessage", Enum.GetValues(typeof(QuestMain.eTutorialIndex)).Length,
+		typeof(QuestMain), "m_MessageDialog", Enum.GetValues(typeof(QuestMain.eTutorialIndex)).Length,
 	};
 
 	static void SizeArrays(Component component)
