@@ -714,9 +714,9 @@ public static class Program
 	}
 
 	/// <summary>Prefabs whose parts hold parts of their own one level deeper than EngineHost.PlaceholderDepth makes
-	/// (the story screen's scenario editor: its typewriter's label, its characters' textures; a prefab listed twice is two levels
+	/// (the unit detail's sub menus: their core, gauge and arcana parts; the story screen's scenario editor: its typewriter's label, its characters' textures; a prefab listed twice is two levels
 	/// deeper: the party edit page's wall slots' icons, three times three: the icons of the slots' pairs; the single battle's status panel's action select panel; the guild detail's badges' labels).</summary>
-	static readonly Type[] DeepPrefabs = { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(SingleBattleMenu), typeof(GuildBattleMenu), typeof(GuildBattleArcanaPanelCenterItem),
+	static readonly Type[] DeepPrefabs = { typeof(UnitDetailObj), typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu), typeof(GachaMenu), typeof(GachaMenu2), typeof(GuildMenuSearchGuildResultGridItem), typeof(GuildMenuCorpsOrganization), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(PartyEditCenterItem), typeof(SingleBattleMenu), typeof(GuildBattleMenu), typeof(GuildBattleArcanaPanelCenterItem),
 		typeof(GuildMenuGuildBattleResultMvpInfoListGridItem), typeof(GuildMenuGuildManagerGridItem), typeof(GuildMenuGuildProfileDetailGridItem), typeof(GuildMenuGuildJoinRequestGridItem) };
 
 	// A part's field of the project's own type that a part above it has is the scene's reference back to that part (the
