@@ -510,6 +510,7 @@ public static class Program
 		typeof(CoreSkillInfoPrefab), "m_skillDescBg", typeof(UISprite),
 		typeof(UnitListGridItem), "m_updateLabel", typeof(UILabel),
 		typeof(TitleMainMenu), "m_subLogo", typeof(AnimatedAlpha),
+		typeof(QuestPrepareMenu), "m_root", typeof(UIScrollView),
 	};
 
 	// The owner's parts, and those of the prefab templates outside its tree that its parts hold.
