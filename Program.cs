@@ -510,7 +510,7 @@ public static class Program
 		typeof(CoreSkillInfoPrefab), "m_skillDescBg", typeof(UISprite),
 		typeof(UnitListGridItem), "m_updateLabel", typeof(UILabel),
 		typeof(TitleMainMenu), "m_subLogo", typeof(AnimatedAlpha),
-		typeof(QuestPrepareMenu), "m_root", typeof(UIScrollView),
+		typeof(QuestPrepareMenu), "m_root", typeof(UIScrollView), typeof(QuestMain), "m_PrincessTalk", typeof(PrincessTalk),
 	};
 
 	// The owner's parts, and those of the prefab templates outside its tree that its parts hold.
@@ -549,7 +549,7 @@ public static class Program
 	{
 		typeof(GuildMenuGuildInfoOfficeGridItem), "m_Labels", 7, typeof(GuildMenuGuildInfoOfficeGridItem), "m_menuSprites", 7,
 		typeof(QuestMain), "m_SpeedModeMarks", 6, typeof(DanganItem), "m_DanganItem", 3, typeof(QuestLoadingTips), "m_Labels", 5,
-		typeof(GuildMenu), "m_menuSprites", 4,
+		typeof(GuildMenu), "m_menuSprites", 4, typeof(QuestPause), "m_leaderSkills", 3,
 		typeof(SingleGuildBattleUnitSettingDialog), "m_unitItemsPartner", 3,
 		typeof(SingleBattlePartnerSelectMenu), "m_selectPartnerUserSelectItem", 3, typeof(SelectPartnerUserSelectItem), "m_sprPositions", 2,
 		typeof(SingleBattleBattleResult), "m_unitStatusFollowItem", 3, typeof(SingleBattleActionPanel), "m_layouts", (int)SingleBattleActionPanel.eLayoutType.Num,
@@ -598,9 +598,11 @@ public static class Program
 				Component dropped = array.GetValue(n) as Component ?? (array.GetValue(n) as GameObject)?.transform;
 				if (dropped != null && dropped.transform.parent == component.transform) UnityEngine.Object.DestroyImmediate(dropped.gameObject);
 			}
-			for (int n = array.Length; n < sized.Length && !element.IsValueType; n++)
+			for (int n = array.Length; n < sized.Length && !element.IsPrimitive; n++)
 			{
-				sized.SetValue(element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element) ? Part(Child(component.transform, field.Name + n), element) : SerializablePart(component, element, field.Name + n), n);
+				// a struct's parts sit below an object of their own (the slot that holds them)
+				sized.SetValue(element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element) ? Part(Child(component.transform, field.Name + n), element)
+					: SerializablePart(element.IsValueType ? Child(component.transform, field.Name + n).transform : component, element, element.IsValueType ? "slot" : field.Name + n), n);
 			}
 			field.SetValue(owner, sized);
 		}
