@@ -550,6 +550,8 @@ public static class Program
 		typeof(GuildMenuGuildInfoOfficeGridItem), "m_Labels", 7, typeof(GuildMenuGuildInfoOfficeGridItem), "m_menuSprites", 7,
 		typeof(QuestMain), "m_SpeedModeMarks", 6, typeof(DanganItem), "m_DanganItem", 3, typeof(QuestLoadingTips), "m_Labels", 5,
 		typeof(GuildMenu), "m_menuSprites", 4, typeof(QuestPause), "m_leaderSkills", 3,
+		typeof(QuestResultUnitExpMenu), "m_icons", OokamiConst.CNT_PARTY_LENGTH, typeof(QuestResultUnitExpMenu), "m_gauges", OokamiConst.CNT_PARTY_LENGTH,
+		typeof(QuestResultUnitExpMenu), "m_levels", OokamiConst.CNT_PARTY_LENGTH, typeof(QuestResultUnitExpMenu), "m_exps", OokamiConst.CNT_PARTY_LENGTH,
 		typeof(SingleGuildBattleUnitSettingDialog), "m_unitItemsPartner", 3,
 		typeof(SingleBattlePartnerSelectMenu), "m_selectPartnerUserSelectItem", 3, typeof(SelectPartnerUserSelectItem), "m_sprPositions", 2,
 		typeof(SingleBattleBattleResult), "m_unitStatusFollowItem", 3, typeof(SingleBattleActionPanel), "m_layouts", (int)SingleBattleActionPanel.eLayoutType.Num,

@@ -65,7 +65,8 @@ public static class ApplicationLayerManager
 			OpenUrlMenu(layer.Url, layer.Url, null, null, null, layer.GetBackScreen());
 			return;
 		}
-		if (!layer.IsApplicationLayer())
+		// an empty link opens its screen (My Page), as ApplicationLayerObject resolves it
+		if (!layer.IsApplicationLayer() && !string.IsNullOrEmpty(layer.Url))
 		{
 			Application.OpenURL(layer.Url);
 			return;
