@@ -199,6 +199,7 @@ public static class Program
 				foreach (Component part in objects[objects.Count - 1].GetComponentsInChildren<Component>(true)) SetPrefabFields(part);
 				foreach (Component part in objects[objects.Count - 1].GetComponentsInChildren<Component>(true)) SizeArrays(part);
 				AddFieldParts(objects[objects.Count - 1].GetComponent(manager));
+				WireTweens(objects[objects.Count - 1].GetComponent(manager));
 			}
 		}
 		MenuManager menuManager = objects.Select(go => go.GetComponent<MenuManager>()).FirstOrDefault(m => m != null)
@@ -497,6 +498,7 @@ public static class Program
 		typeof(QuestMain), "m_SpeedButton", typeof(UIButton),
 		typeof(QuestMain), "m_ParentStage", typeof(Stage), typeof(DanganManager), "m_StatusIcon", typeof(UISprite),
 		typeof(DanganManager), "m_HorseModel", new Dictionary<string, Type> { { "unit1", typeof(Animation) }, { "unit2", typeof(Animation) } },
+		typeof(DanganManager), "m_CargoModel", typeof(Animation),
 		typeof(QuestMain), "m_PauseObj", false, typeof(QuestMain), "m_PauseEffect", false, typeof(QuestMain), "m_BossEffectObj", false,
 		typeof(QuestMain), "m_WinObj", false, typeof(QuestMain), "m_LoseObj", false, typeof(QuestMain), "m_TimeUpObj", false,
 		typeof(QuestMain), "m_RaidTimeUpObj", false, typeof(QuestWin), "m_Background", typeof(UISprite),
@@ -544,12 +546,28 @@ public static class Program
 		}
 	}
 
+	/// <summary>Tweens that the scene plays when their object shows, whose end calls a method of the object that holds them
+	/// (holder type, the tweened object as a path of fields, method): the lose screen's fade calls QuestMain.LoseEffectFadeStart.</summary>
+	static readonly object[] FinishedTweens = { typeof(QuestMain), "m_LoseObj.m_Background", "LoseEffectFadeStart" };
+
+	static void WireTweens(Component holder)
+	{
+		for (int i = 0; i < FinishedTweens.Length; i += 3)
+		{
+			if (!((Type)FinishedTweens[i]).IsInstanceOfType(holder)) continue;
+			object part = holder;
+			foreach (string name in ((string)FinishedTweens[i + 1]).Split('.')) part = part.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(part);
+			TweenAlpha tween = (part as GameObject ?? ((Component)part).gameObject).AddComponent<TweenAlpha>();
+			tween.onFinished.Add(new EventDelegate((MonoBehaviour)holder, (string)FinishedTweens[i + 2]));
+		}
+	}
+
 	/// <summary>Serialized arrays (and Lists, which the engine leaves empty) that the scene sizes otherwise than EngineHost.NullArrayLength: type, field, length.</summary>
 	static readonly object[] ArrayLengths =
 	{
 		typeof(GuildMenuGuildInfoOfficeGridItem), "m_Labels", 7, typeof(GuildMenuGuildInfoOfficeGridItem), "m_menuSprites", 7,
 		typeof(QuestMain), "m_SpeedModeMarks", 6, typeof(DanganItem), "m_DanganItem", 3, typeof(QuestLoadingTips), "m_Labels", 5,
-		typeof(GuildMenu), "m_menuSprites", 4, typeof(QuestPause), "m_leaderSkills", 3,
+		typeof(GuildMenu), "m_menuSprites", 4, typeof(QuestPause), "m_leaderSkills", 3, typeof(QuestContinue), "m_TreasureLabels", 3,
 		typeof(QuestResultUnitExpMenu), "m_icons", OokamiConst.CNT_PARTY_LENGTH, typeof(QuestResultUnitExpMenu), "m_gauges", OokamiConst.CNT_PARTY_LENGTH,
 		typeof(QuestResultUnitExpMenu), "m_levels", OokamiConst.CNT_PARTY_LENGTH, typeof(QuestResultUnitExpMenu), "m_exps", OokamiConst.CNT_PARTY_LENGTH,
 		typeof(SingleGuildBattleUnitSettingDialog), "m_unitItemsPartner", 3,
