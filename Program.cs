@@ -460,6 +460,7 @@ public static class Program
 	static readonly object[] PrefabsWithParts =
 	{
 		typeof(QuestPrepareMenu), "m_partyObj", new[] { typeof(PartyCenterItem), typeof(UnitPartyPrepareInit) },
+		typeof(QuestRaidPrepareMenu), "m_partyObj", new[] { typeof(PartyCenterItem), typeof(UnitPartyPrepareInit) },
 		typeof(UnitPartyMenu), "m_patryPrefab", new[] { typeof(PartyCenterItem), typeof(UnitPartyPrepareInit) },
 		typeof(GuildMenuGuildProfile), "m_prefabGuildInfo", new[] { typeof(GuildMenuGuildProfileDetailGridItem), typeof(BoxCollider) },
 		typeof(GuildMenuGuildProfile), "m_prefabMemberList", new[] { typeof(GuildMenuMemberListGridItem), typeof(BoxCollider) },
@@ -513,6 +514,7 @@ public static class Program
 		typeof(UnitListGridItem), "m_updateLabel", typeof(UILabel),
 		typeof(TitleMainMenu), "m_subLogo", typeof(AnimatedAlpha),
 		typeof(QuestPrepareMenu), "m_root", typeof(UIScrollView), typeof(QuestMain), "m_PrincessTalk", typeof(PrincessTalk),
+		typeof(QuestPrepareMenu), "m_root", typeof(UIScrollView), typeof(QuestRaidPrepareMenu), "m_root", typeof(UIScrollView), typeof(QuestMain), "m_PrincessTalk", typeof(PrincessTalk),
 	};
 
 	// The owner's parts, and those of the prefab templates outside its tree that its parts hold.

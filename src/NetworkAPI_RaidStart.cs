@@ -307,8 +307,8 @@ public class NetworkAPI_RaidStart : NetworkAPI_Base{
 		query["trn_raid_boss_id"]   = trn_raid_boss_id;
 		query["nRaidLv"]        	= m_nRaidLv;
 		query["quest_type"]         = 1;// 1:レイド
-		// This direct cast throws if "ReturnRaidMainIndex" is missing or not an int.
-		query["ReturnRaidMainIndex"] = ( int )SingletonMonoBehaviour<SceneManager>.Instance.GetTransferData( "ReturnRaidMainIndex" );
+		// This direct cast throws if "ReturnRaidMainIndex" is missing or not an int. It stays for the raid main, which reads it back on return.
+		query["ReturnRaidMainIndex"] = ( int )SingletonMonoBehaviour<SceneManager>.Instance.GetTransferData( "ReturnRaidMainIndex", false );
 		
 		//	礼装データを保存する
 		if ( !isRestart ) {

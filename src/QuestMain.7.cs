@@ -185,7 +185,7 @@ public partial class QuestMain : SingletonMonoBehaviour<QuestMain>
 		CheckEnemyAppear();
 
 		// ボスは雑魚の後に一度だけ出る
-		if (m_FlagBoss && !m_IsBossDead)
+		if (m_FlagBoss && !m_IsBossDead && !m_OnceBossEffect)
 		{
 			CheckAppearBossEnemy();
 		}

@@ -810,6 +810,7 @@ public class QuestRaidMainMenu : OokamiBaseMenu
         // container when the player comes back.
         SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("PrepareRaidList", raid_list);
         SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("ReturnRaidMainIndex", index);
+        SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("ReturnRaidMainScrollBarPoint", m_fBarPoint);
         TransferScreen((int)SceneManager.eScreenState.QuestRaidPrepareMenu);
     }
 

@@ -117,6 +117,6 @@ public class QuestRaidReliefListGridItem : BaseGridItem
 
 	public override object GetParameter()
 	{
-		return m_InitData;
+		return m_InitData.m_RaidBossList;
 	}
 }

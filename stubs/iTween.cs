@@ -85,12 +85,23 @@ public class iTween : MonoBehaviour
 			if( !key.EndsWith( "params" ) && ( v is int || v is double || v is long || v is short ) ) v = Convert.ToSingle( v );
 			clean[key] = v;
 		}
-		// 同じ種類の動きは新しいものに置き換わる
+		// 同じ種類の動きは新しいものに置き換わる (iTween's conflict check: the same call again, while its twin runs, is dropped)
 		foreach( iTween old in target.GetComponents<iTween>() ) {
-			if( old.mType == type && !old.mDisposed ) old.Dispose();
+			if( old.mType != type || old.mDisposed ) continue;
+			if( type != "value" && old.mMethod == method && SameArgs( old.mArgs, clean ) ) return;
+			old.Dispose();
 		}
 		iTween tween = target.AddComponent<iTween>();
 		tween.Setup( type, method, clean );
+	}
+
+	static bool SameArgs( Hashtable a, Hashtable b )
+	{
+		if( a.Count != b.Count ) return false;
+		foreach( DictionaryEntry e in b ) {
+			if( (string)e.Key != "id" && ( !a.Contains( e.Key ) || !Equals( a[e.Key], e.Value ) ) ) return false;
+		}
+		return true;
 	}
 
 	void Setup( string type, string method, Hashtable args )
