@@ -197,7 +197,7 @@ public static class Program
 			{
 				objects.Add(Inactive(manager.Name, manager));
 				foreach (Component part in objects[objects.Count - 1].GetComponentsInChildren<Component>(true)) SetPrefabFields(part);
-				foreach (Component part in objects[objects.Count - 1].GetComponentsInChildren<Component>(true)) SizeArrays(part);
+				foreach (Component part in PartsAndTemplates(objects[objects.Count - 1].GetComponent(manager))) SizeArrays(part);
 				AddFieldParts(objects[objects.Count - 1].GetComponent(manager));
 				WireTweens(objects[objects.Count - 1].GetComponent(manager));
 			}
@@ -396,6 +396,7 @@ public static class Program
 		{ typeof(GuildMenuGuildProfile), new Dictionary<string, Type[]> { { "prefabItems", new[] { typeof(GuildMenuGridItemCreaterContainer) } } } },
 		{ typeof(MessageMenu), new Dictionary<string, Type[]> { { "m_AllGetContainer", new[] { typeof(MessageListItemAllGet), typeof(MessageListItemAllGet) } } } },
 		{ typeof(UnitPartyEditMenu), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(PartyEditCenterItem) } } } },
+		{ typeof(WildHuntMap), new Dictionary<string, Type[]> { { "m_prefWanted", new[] { typeof(WantedCenterItem) } } } },
 		{ typeof(SingleBattleBattleResult), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
 		{ typeof(SingleBattleContinueDialog), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
 		{ typeof(SingleBattleMenuDialog), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
@@ -570,6 +571,7 @@ public static class Program
 		typeof(GuildMenuGuildInfoOfficeGridItem), "m_Labels", 7, typeof(GuildMenuGuildInfoOfficeGridItem), "m_menuSprites", 7,
 		typeof(QuestMain), "m_SpeedModeMarks", 6, typeof(DanganItem), "m_DanganItem", 3, typeof(QuestLoadingTips), "m_Labels", 5,
 		typeof(GuildMenu), "m_menuSprites", 4, typeof(QuestPause), "m_leaderSkills", 3, typeof(QuestContinue), "m_TreasureLabels", 3,
+		typeof(WildHuntMap), "m_lHuntMapLbl", 6, typeof(WildHuntMap), "m_EventNameBgList", 6, typeof(WildHuntMap), "m_EventNameLabelList", 6, typeof(WildHuntMap), "m_arrowList", 6,
 		typeof(QuestResultUnitExpMenu), "m_icons", OokamiConst.CNT_PARTY_LENGTH, typeof(QuestResultUnitExpMenu), "m_gauges", OokamiConst.CNT_PARTY_LENGTH,
 		typeof(QuestResultUnitExpMenu), "m_levels", OokamiConst.CNT_PARTY_LENGTH, typeof(QuestResultUnitExpMenu), "m_exps", OokamiConst.CNT_PARTY_LENGTH,
 		typeof(SingleGuildBattleUnitSettingDialog), "m_unitItemsPartner", 3,
@@ -607,7 +609,7 @@ public static class Program
 			{
 				// a List: grows by blank parts named as the field
 				System.Collections.IList list = (System.Collections.IList)field.GetValue(component);
-				while (list.Count < (int)ArrayLengths[i + 2]) list.Add(Child(component.transform, field.Name + list.Count).AddComponent(field.FieldType.GetGenericArguments()[0]));
+				while (list.Count < (int)ArrayLengths[i + 2]) list.Add(Part(Child(component.transform, field.Name + list.Count), field.FieldType.GetGenericArguments()[0]));
 				continue;
 			}
 			Array array = (Array)field.GetValue(owner) ?? Array.CreateInstance(field.FieldType.GetElementType(), 0), sized = Array.CreateInstance(field.FieldType.GetElementType(), (int)ArrayLengths[i + 2]);
