@@ -2,7 +2,8 @@
 // the target; after "delay" it moves position, scale, rotation or a value from where it is to the target over
 // "time" seconds of the engine's scaled time, eased by "easetype", looping by "looptype". It sends "onstart",
 // "onupdate" (a value tween's current value) and "oncomplete" by SendMessage to their targets (the tweened object
-// unless "…target" names another), with "…params" as the message's value.
+// unless "…target" names another), with "…params" as the message's value. A call of the same kind replaces the running
+// one, but the same call again (same arguments) while its twin runs is dropped, as iTween's conflict check does.
 using System;
 using System.Collections;
 using UnityEngine;
