@@ -491,8 +491,8 @@ public static class Program
 	}
 
 	/// <summary>Parts that the scene puts beside the part of a serialized field, on its object (owner type, also below the
-	/// object given, field, part class, the object's named child parts with their part classes, or false for a part that
-	/// the scene holds inactive until the code shows it).</summary>
+	/// object given, field, part class, the object's named child parts with their part classes, false for a part that
+	/// the scene holds inactive until the code shows it, or a number: a model's renderer with that many blank materials).</summary>
 	static readonly object[] FieldParts =
 	{
 		typeof(GuildMenuTournamentTable), "m_MemberItemList", typeof(UISprite), typeof(GuildMenuTournamentTable), "m_MemberItemList", typeof(UIButton),
@@ -500,7 +500,7 @@ public static class Program
 		typeof(QuestMain), "m_SpeedButton", typeof(UIButton),
 		typeof(QuestMain), "m_ParentStage", typeof(Stage), typeof(DanganManager), "m_StatusIcon", typeof(UISprite),
 		typeof(DanganManager), "m_HorseModel", new Dictionary<string, Type> { { "unit1", typeof(Animation) }, { "unit2", typeof(Animation) } },
-		typeof(DanganManager), "m_CargoModel", typeof(Animation),
+		typeof(DanganManager), "m_CargoModel", typeof(Animation), typeof(Cargo), "m_ChildRoot", 3,
 		typeof(QuestMain), "m_PauseObj", false, typeof(QuestMain), "m_PauseEffect", false, typeof(QuestMain), "m_BossEffectObj", false,
 		typeof(QuestMain), "m_WinObj", false, typeof(QuestMain), "m_LoseObj", false, typeof(QuestMain), "m_TimeUpObj", false,
 		typeof(QuestMain), "m_RaidTimeUpObj", false, typeof(QuestWin), "m_Background", typeof(UISprite), typeof(QuestMain), "m_QuestResultTotalDamage", false,
@@ -539,6 +539,7 @@ public static class Program
 			{
 				GameObject go = value as GameObject ?? ((Component)value).gameObject;
 				if (FieldParts[i + 2] is bool) go.SetActive((bool)FieldParts[i + 2]);
+				else if (FieldParts[i + 2] is int) go.AddComponent<SkinnedMeshRenderer>().materials = Enumerable.Range(0, (int)FieldParts[i + 2]).Select(n => new Material((Shader)null)).ToArray();
 				else if (FieldParts[i + 2] is Type)
 				{
 					go.AddComponent((Type)FieldParts[i + 2]);
