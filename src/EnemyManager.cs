@@ -315,11 +315,11 @@ public class EnemyManager : UnitManagerBase
 		return free[Random.Range(0, free.Count)];
 	}
 
-	/// <summary>チュートリアルの出現位置X：出現順に左から決まった位置</summary>
+	/// <summary>チュートリアルの出現位置X：最初の敵は中央（チュートリアルがスレイヤーを止めて撃たせる列）、以降は出現順に2列ずつ右へ</summary>
 	public float TutorialSetPosX(int appearTime)
 	{
 		int width = POS_X_MAX - POS_X_MIN + 1;
-		return POS_X_MIN + ((appearTime * 2) % width);
+		return POS_X_MIN + ((appearTime * 2 + width / 2) % width);
 	}
 
 	private List<UnitEnemy> GetBattleChildList()

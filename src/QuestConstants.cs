@@ -352,7 +352,7 @@ public static class QuestConstants
 	/// </summary>
 	public enum eKindTutorial
 	{
-		EnemyAppearTutorial		= 15,	// ボス出現の段階
+		EnemyAppearTutorial		= 14,	// ボス出現の段階
 		DialogEnemyRare			= (int)UnitPrincess.eKind_PrincessMsg.EnemyRare,
 		DialogEnemyLunaticism	= (int)UnitPrincess.eKind_PrincessMsg.EnemyLunaticism,
 		DialogEnemyBigBody		= (int)UnitPrincess.eKind_PrincessMsg.EnemyBigBody,

@@ -1,24 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// チュートリアルクエスト画面（チュートリアルバトル）
+/// チュートリアルクエスト画面（チュートリアルバトル）。クエスト画面の一つ（終了時の QuestEnd が QuestMenu として次の画面へ移る）
 /// </summary>
-public class TutorialQuestMenu : OokamiBaseMenu
+public class TutorialQuestMenu : QuestMenu
 {
 	private void Awake()
 	{
 		SetScreenNo(SceneManager.eScreenState.TutorialQuestMenu);
 		m_PreLoadList.Add(m_ScreenNo);
-	}
-
-	private void Start()
-	{
-		BaseMenuStart();
-	}
-
-	private void Update()
-	{
-		CheckSelfDelete();
 	}
 
 	/// <summary>
@@ -28,15 +18,5 @@ public class TutorialQuestMenu : OokamiBaseMenu
 	{
 		TutorialScenarioMenu.Prepare((int)SceneManager.eScreenState.MyPageMenu, TutorialScenarioMenu.TUTORIAL_1011, QuestStoryMenu.eStoryType.Tutorial);
 		SingletonMonoBehaviour<QuestMain>.Instance.CreateEndQuest(SceneManager.eScreenState.TutorialScenarioMenu);
-	}
-
-	public void OnClickReturn()
-	{
-		SingletonMonoBehaviour<QuestMain>.Instance.CreateEndQuest(SceneManager.eScreenState.MyPageMenu);
-	}
-
-	public void GotoTitle()
-	{
-		SingletonMonoBehaviour<QuestMain>.Instance.CreateEndQuest(SceneManager.eScreenState.TitleMainMenu);
 	}
 }

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: the asset types (textures, materials, sounds, meshes, bundles…) as blank placeholders
 // that hold the values the code gives them. A bundle hands out blank assets by name (EngineHost.MakeAsset); its file
 // lists what it holds, one "Type name" a line (e.g. "AnimationClip 6"), which LoadAll hands out (other lines are skipped);
-// a line of a component type (e.g. "SkinnedMeshRenderer ch_body") is a child of that name on the main prefab, carrying it.
+// a line of a component type (e.g. "SkinnedMeshRenderer ch_body") is a child of that name on the main prefab, carrying it
+// (a path "obj1/mesh" is a child "mesh" of a child "obj1").
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -144,7 +145,16 @@ namespace UnityEngine
 				m_MainAsset = EngineHost.MakeAsset(name, null);
 				foreach (KeyValuePair<Type, string> part in Entries())
 				{
-					if (typeof(Component).IsAssignableFrom(part.Key) && m_MainAsset is GameObject) new GameObject(part.Value, part.Key).transform.SetParent(((GameObject)m_MainAsset).transform, false);
+					if (!typeof(Component).IsAssignableFrom(part.Key) || !(m_MainAsset is GameObject)) continue;
+					Transform parent = ((GameObject)m_MainAsset).transform;
+					string[] path = part.Value.Split('/');
+					for (int i = 0; i < path.Length - 1; i++)
+					{
+						Transform next = parent.Find(path[i]);
+						if (next == null) (next = new GameObject(path[i]).transform).SetParent(parent, false);
+						parent = next;
+					}
+					new GameObject(path[path.Length - 1], part.Key).transform.SetParent(parent, false);
 				}
 				return m_MainAsset;
 			}
