@@ -33,6 +33,8 @@ public static class Program
 		public Dictionary<string, Type[]> Lists = new Dictionary<string, Type[]>();
 		/// <summary>Scene objects other than the scene class (managers that live in this scene only).</summary>
 		public Type[] Objects = new Type[0];
+		/// <summary>Arrays that this scene's objects hold otherwise than ArrayLengths gives (type, field, length).</summary>
+		public object[] ArrayLengths = new object[0];
 		public SceneSetup(Type scene, params object[] listAndScreens)
 		{
 			Scene = scene;
@@ -52,6 +54,13 @@ public static class Program
 	{
 		typeof(QuestMain), typeof(TimeUpManager), typeof(QuestEnvironment), typeof(QuestResourceManager), typeof(UnitActionController),
 		typeof(NuboboManager), typeof(QuestEffectManager), typeof(QuestPause), typeof(SkillDialogManager),
+	};
+
+	/// <summary>The tutorial battle's tips, one a QuestMain.eTutorialIndex.</summary>
+	static readonly object[] TutorialBattleTips =
+	{
+		typeof(QuestMain), "m_TutorialObject", Enum.GetValues(typeof(QuestMain.eTutorialIndex)).Length,
+		typeof(QuestMain), "m_TutorialMessage", Enum.GetValues(typeof(QuestMain.eTutorialIndex)).Length,
 	};
 
 	static readonly Type[] BattleObjects = { typeof(GuildBattleEffectManager), typeof(SingleBattleTutorialManager) };
@@ -135,7 +144,7 @@ public static class Program
 		{ "Tutorial", new SceneSetup(typeof(TutorialScene), "m_ScreenTitlePrefabList", new[] { typeof(CreateAccountMenu), typeof(PrologueMenu) }) },
 		{ "Download", new SceneSetup(typeof(DownloadScene), "m_ScreenTitlePrefabList", new[] { typeof(DataDownloadMenu) }) },
 		{ "Story", new SceneSetup(typeof(StoryScene), "m_ScreenStoryPrefabList", new[] { typeof(StoryScenarioMenu), typeof(TutorialScenarioMenu) }) },
-		{ "TutorialQuest", new SceneSetup(typeof(TutorialQuestScene), "m_ScreenTutorialQuestPrefabList", new[] { typeof(TutorialQuestMenu) }) { Objects = QuestObjects } },
+		{ "TutorialQuest", new SceneSetup(typeof(TutorialQuestScene), "m_ScreenTutorialQuestPrefabList", new[] { typeof(TutorialQuestMenu) }) { Objects = QuestObjects, ArrayLengths = TutorialBattleTips } },
 		{ "SingleBattle", new SceneSetup(typeof(SingleBattleScene), "m_ScreenPrefabList", new[] { typeof(SingleBattleMenu), typeof(SingleBattleLogMenu) }) { Objects = BattleObjects } },
 	};
 
@@ -198,6 +207,7 @@ public static class Program
 				objects.Add(Inactive(manager.Name, manager));
 				foreach (Component part in objects[objects.Count - 1].GetComponentsInChildren<Component>(true)) SetPrefabFields(part);
 				foreach (Component part in PartsAndTemplates(objects[objects.Count - 1].GetComponent(manager))) SizeArrays(part);
+				foreach (Component part in PartsAndTemplates(objects[objects.Count - 1].GetComponent(manager))) SizeArrays(part, setup.ArrayLengths);
 				AddFieldParts(objects[objects.Count - 1].GetComponent(manager));
 				WireTweens(objects[objects.Count - 1].GetComponent(manager));
 			}
@@ -591,29 +601,30 @@ public static class Program
 		typeof(GuildBattleStatusListPanel), "m_uiButtons", Enum.GetValues(typeof(GuildBattleStatusListPanel).GetNestedType("eButton", BindingFlags.NonPublic)).Length - 1,
 		typeof(SortDialog), "buttons", 14, typeof(SortDialog), "buttonsLabel", 14,
 		typeof(GardenEnhancementSellListMenu), "m_Labels", Enum.GetNames(typeof(GardenEnhancementSellListMenu).GetNestedType("eLabelKind", BindingFlags.NonPublic)).Length,
-		typeof(QuestMain), "m_TutorialObject", Enum.GetValues(typeof(QuestMain.eTutorialIndex)).Length,
-		typeof(QuestMain), "m_TutorialMessage", Enum.GetValues(typeof(QuestMain.eTutorialIndex)).Length,
+		// a quest's QuestMain holds no battle tips (LoadTutorial finds none and the battle goes on); the TutorialQuest scene's does
+		typeof(QuestMain), "m_TutorialObject", 0, typeof(QuestMain), "m_TutorialMessage", 0,
 		typeof(QuestMain), "m_MessageDialog", Enum.GetValues(typeof(QuestMain.eTutorialIndex)).Length,
 	};
 
-	static void SizeArrays(Component component)
+	static void SizeArrays(Component component, object[] lengths = null)
 	{
-		for (int i = 0; i < ArrayLengths.Length; i += 3)
+		lengths = lengths ?? ArrayLengths;
+		for (int i = 0; i < lengths.Length; i += 3)
 		{
-			if (!((Type)ArrayLengths[i]).IsInstanceOfType(component)) continue;
+			if (!((Type)lengths[i]).IsInstanceOfType(component)) continue;
 			// "part.field": a field of a [Serializable] part that the component holds
 			object owner = component;
-			string[] path = ((string)ArrayLengths[i + 1]).Split('.');
+			string[] path = ((string)lengths[i + 1]).Split('.');
 			for (int p = 0; p < path.Length - 1; p++) owner = owner.GetType().GetField(path[p]).GetValue(owner);
-			FieldInfo field = (path.Length == 1 ? (Type)ArrayLengths[i] : owner.GetType()).GetField(path[path.Length - 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			FieldInfo field = (path.Length == 1 ? (Type)lengths[i] : owner.GetType()).GetField(path[path.Length - 1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (!field.FieldType.IsArray)
 			{
 				// a List: grows by blank parts named as the field
 				System.Collections.IList list = (System.Collections.IList)field.GetValue(component);
-				while (list.Count < (int)ArrayLengths[i + 2]) list.Add(Part(Child(component.transform, field.Name + list.Count), field.FieldType.GetGenericArguments()[0]));
+				while (list.Count < (int)lengths[i + 2]) list.Add(Part(Child(component.transform, field.Name + list.Count), field.FieldType.GetGenericArguments()[0]));
 				continue;
 			}
-			Array array = (Array)field.GetValue(owner) ?? Array.CreateInstance(field.FieldType.GetElementType(), 0), sized = Array.CreateInstance(field.FieldType.GetElementType(), (int)ArrayLengths[i + 2]);
+			Array array = (Array)field.GetValue(owner) ?? Array.CreateInstance(field.FieldType.GetElementType(), 0), sized = Array.CreateInstance(field.FieldType.GetElementType(), (int)lengths[i + 2]);
 			Array.Copy(array, sized, Math.Min(array.Length, sized.Length));
 			// a longer array: blank parts named as the field in the new places
 			Type element = field.FieldType.GetElementType();

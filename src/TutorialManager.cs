@@ -38,12 +38,13 @@ public class TutorialManager : SingletonMonoBehaviour<TutorialManager>
 		ThirdStoryEnd			= 18,	// クエスト3ストーリー終了
 		TutorialDataDownloadStart	= 18,	// データダウンロード（開始と終了は同じステップ）
 		TutorialDataDownloadEnd		= 18,
-		MYPAGE_UPGRADE_MSG1		= 19,	// マイページ案内
-		MYPAGE_MISSION_MSG2		= 20,
-		MYPAGE_MISSION_MSG3		= 21,
-		MYPAGE_MISSION_MSG4		= 22,
-		TUTORIAL_MSGRAID_MSG1	= 23,
-		TUTORIAL_MSGRAID_MSG3	= 24,
+		// マイページ案内：各段の案内が始まるステップ（MyPageMenu はこの区切りで案内の組を選ぶ）
+		MYPAGE_UPGRADE_MSG1		= 6,	// 名前登録後：クエスト1へ
+		MYPAGE_MISSION_MSG2		= 9,	// クエスト1終了後：ガチャへ
+		MYPAGE_MISSION_MSG3		= 11,	// 初ガチャ後：クエスト2へ
+		MYPAGE_MISSION_MSG4		= 14,	// クエスト2終了後：ユニット・部隊編成へ
+		TUTORIAL_MSGRAID_MSG1	= 15,	// 部隊編成後：クエスト3へ
+		TUTORIAL_MSGRAID_MSG3	= 17,	// クエスト3終了後：案内終了
 		TutorialSkip			= 98,	// チュートリアルスキップ
 		TUTORIAL_END			= 99,	// チュートリアル終了
 	}
