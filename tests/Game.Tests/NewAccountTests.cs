@@ -64,32 +64,48 @@ public class NewAccountTests
 		}
 	}
 
+	// Taps the battle's tip (or the tutorial's dialog) that shows now; runs frames while neither shows.
+	static void NextTip(GameSession game)
+	{
+		for (int i = 0; i < 20 && game.Active<QuestMain>().Task != QuestConstants.eKindQuestTask.Tutorial; i++) game.Run("frames 60");
+		game.Run(game.Active<PlaneDialog>() != null ? "tap PlaneDialog.OnClickCenter" : "tap QuestMain.CallbackNextTutorial");
+	}
+
 	[Fact]
-	public void TheTutorialBattleLeadsThroughItsTipsToTheSlayersShot()
+	public void TheTutorialBattleIsWonThroughItsTipsAndTheNameIsRegisteredOnTheWayToMyPage()
 	{
 		using (GameSession game = new GameSession())
 		{
 			PlayPrologue(game);
 			game.Run("tap PlaneDialog.OnClickRight");	// play the tutorial
 			for (int i = 0; i < 20 && game.Active<TutorialScenarioMenu>() != null; i++) game.Run("tap ScenarioEditor.OnClickText");
-			game.Run("frames 120");
-			// the first two tips, then the tutorial's flow in a dialog; its OK lets the battle go on
-			game.Run("tap QuestMain.CallbackNextTutorial");
-			game.Run("tap QuestMain.CallbackNextTutorial");
-			game.Run("tap PlaneDialog.OnClickCenter");
-			Assert.Equal(QuestConstants.eKindQuestTask.Battle, game.Active<QuestMain>().Task);
 
-			// the bullet units ride along the rail until the slayer (the seventh) is in the centre: the battle stops for its tips
-			game.Run("frames 60");
-			Assert.Equal(QuestConstants.eKindQuestTask.Tutorial, game.Active<QuestMain>().Task);
-			game.Run("tap QuestMain.CallbackNextTutorial");
-			game.Run("tap QuestMain.CallbackNextTutorial");
+			// the first tips, the tutorial's flow (a dialog), the slayer's tips once it rides in the centre
+			for (int i = 0; i < 5; i++) NextTip(game);
 			Assert.Equal((int)QuestMain.eTutorialIndex.BattleTutorial06, game.Active<QuestMain>().m_TutorialIndex);
-
-			// tapping the slayer, as the tip asks, fires it and the battle goes on to its next tip
+			// tapping the slayer, as the tip asks: its shot fells the first enemy, and the tips go on
 			game.Run("tap QuestMain.HideTutorialBattle06");
-			Assert.Equal(QuestConstants.eKindQuestTask.Battle, game.Active<QuestMain>().Task);
-			Assert.Equal((int)QuestMain.eTutorialIndex.BattleTutorial08, game.Active<QuestMain>().m_TutorialIndex);
+			for (int i = 0; i < 14; i++) NextTip(game);
+			// the boss is in: the tips lead to the pause screen, whose leader skill fells it
+			Assert.Equal(QuestConstants.eKindQuestBattleTask.Boss, game.Active<QuestMain>().BattleTask);
+			game.Run("tap UnitManager.OnClickLeaderSkill1");
+			for (int i = 0; i < 4; i++) NextTip(game);
+			for (int i = 0; i < 10 && game.Active<TutorialScenarioMenu>() == null; i++) game.Run("frames 60");
+
+			// the battle is won: scenario 1011 asks for the hand and the name, and registers them
+			Assert.Equal("Story", UnityEngine.Application.loadedLevelName);
+			for (int i = 0; i < 10 && game.Active<TutorialSetHandsDialog>() == null; i++) game.Run("tap ScenarioEditor.OnClickText");
+			game.Run("tap TutorialSetHandsDialog.OnClickRight");
+			for (int i = 0; i < 10 && game.Active<InputTextDialog>() == null; i++) game.Run("tap ScenarioEditor.OnClickText");
+			game.Run("type InputTextDialog.m_Input Alice");
+			game.Run("tap InputTextDialog.OnClickEntry");
+			for (int i = 0; i < 10 && game.Active<TutorialSettingConfirmDialog>() == null; i++) game.Run("tap ScenarioEditor.OnClickText");
+			game.Run("tap TutorialSettingConfirmDialog.OnClickRight");
+			Assert.Equal("Alice", Program.Server.GetLastRequest("user/regist")["user_name"]);
+			Assert.Equal("6", Program.Server.GetLastRequest("tutorial/step")["step_cd"]);
+
+			for (int i = 0; i < 10 && game.Active<MyPageMenu>() == null; i++) game.Run("tap ScenarioEditor.OnClickText");
+			Assert.NotNull(game.Active<MyPageMenu>());
 		}
 	}
 }
