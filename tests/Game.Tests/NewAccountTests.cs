@@ -64,11 +64,11 @@ public class NewAccountTests
 		}
 	}
 
-	// Taps the battle's tip (or the tutorial's dialog) that shows now; runs frames while neither shows.
+	// Taps the battle's tip (or the tutorial's dialog) that shows now; runs frames while neither shows and the battle goes on.
 	static void NextTip(GameSession game)
 	{
-		for (int i = 0; i < 20 && game.Active<QuestMain>().Task != QuestConstants.eKindQuestTask.Tutorial; i++) game.Run("frames 60");
-		game.Run(game.Active<PlaneDialog>() != null ? "tap PlaneDialog.OnClickCenter" : "tap QuestMain.CallbackNextTutorial");
+		for (int i = 0; i < 20 && game.Active<QuestMain>() != null && game.Active<QuestMain>().Task != QuestConstants.eKindQuestTask.Tutorial; i++) game.Run("frames 60");
+		if (game.Active<QuestMain>() != null) game.Run(game.Active<PlaneDialog>() != null ? "tap PlaneDialog.OnClickCenter" : "tap QuestMain.CallbackNextTutorial");
 	}
 
 	[Fact]
@@ -85,12 +85,12 @@ public class NewAccountTests
 			Assert.Equal((int)QuestMain.eTutorialIndex.BattleTutorial06, game.Active<QuestMain>().m_TutorialIndex);
 			// tapping the slayer, as the tip asks: its shot fells the first enemy, and the tips go on
 			game.Run("tap QuestMain.HideTutorialBattle06");
-			for (int i = 0; i < 14; i++) NextTip(game);
-			// the boss is in: the tips lead to the pause screen, whose leader skill fells it
+			for (int i = 0; i < 13; i++) NextTip(game);
+			// the boss is in: the tips lead to the pause screen and its leader skill, then the battle goes on to the win
+			Assert.Equal((int)QuestMain.eTutorialIndex.BattleTutorial26, game.Active<QuestMain>().m_TutorialIndex);
 			Assert.Equal(QuestConstants.eKindQuestBattleTask.Boss, game.Active<QuestMain>().BattleTask);
 			game.Run("tap UnitManager.OnClickLeaderSkill1");
-			for (int i = 0; i < 4; i++) NextTip(game);
-			for (int i = 0; i < 10 && game.Active<TutorialScenarioMenu>() == null; i++) game.Run("frames 60");
+			for (int i = 0; i < 10 && game.Active<TutorialScenarioMenu>() == null; i++) NextTip(game);
 
 			// the battle is won: scenario 1011 asks for the hand and the name, and registers them
 			Assert.Equal("Story", UnityEngine.Application.loadedLevelName);
