@@ -200,8 +200,9 @@ public class EnemyManager : UnitManagerBase
 		}
 		foreach (DataEnemy.EnemySkillParams skill in boss.EnemyData.EnemySkillList)
 		{
+			// held by the manager: the boss is still hidden here, and an inactive object starts no coroutine
 			GameObject obj = new GameObject();
-			obj.transform.parent = boss.transform;
+			obj.transform.parent = transform;
 			QuestSkillEffect effect = obj.AddComponent<QuestSkillEffect>();
 			boss.UnitData.SkillEffects.Add(effect);
 			effect.SetEffect(UnitData.eKindStanding.BossEnemy, skill.m_EnemySkill.asset_name, skill.m_EnemySkill.asset_time, flagRare);

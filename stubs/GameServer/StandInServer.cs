@@ -2,7 +2,8 @@
 // 127.0.0.1, not a rebuild of the server. It implements no game rule. Every answer is a file of data/ :
 //   - an API path (user/login, battle/info, ...) answers data/<path>.json, the envelope that ResponseData reads;
 //     where the answer depends on what the request asks for, data/<path>@<name>=<value>.json answers the requests whose
-//     parameter <name> is <value> (singleBattle/teamReserveAction@act_cd=2.json: an attack);
+//     parameter <name> is <value> (singleBattle/teamReserveAction@act_cd=2.json: an attack), else data/<path>@step_cd=<n>.json
+//     the requests made at the account's tutorial step n, which the server keeps from the last tutorial/step;
 //   - a download path (the download_url values of data/download/downloadList.json) answers data/<path>(.json) as it is;
 //     one with a query (master/story?id=12) answers data/<path>_<query values>(.json) (master/story_12.json).
 // A request's parameters are read as Server sends them: the form (or query) field "p" is Util.EncryptAES of
@@ -162,7 +163,8 @@ namespace GameServer
 				string file = s_Name.IsMatch(pair.Value) ? DataFile(path + "@" + pair.Key + "=" + pair.Value) : null;
 				if (file != null) return file;
 			}
-			return null;
+			Dictionary<string, string> step = GetLastRequest("tutorial/step");
+			return step != null && step.ContainsKey("step_cd") && s_Name.IsMatch(step["step_cd"]) ? DataFile(path + "@step_cd=" + step["step_cd"]) : null;
 		}
 
 		// data/<path> そのもの、なければ data/<path>.json
