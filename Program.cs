@@ -8,11 +8,12 @@
 // fields, parts beside a field's object, array lengths); art stays blank.
 // Between frames it reads commands on standard input, one a line, standing in for the screen and the touch panel:
 //   show                       the active objects of the screen: UILabel texts and the handlers of their components (public
-//                              On… methods, and the touch messages OnPress / OnClick / OnDoubleClick that NGUI sends); the
+//                              On… methods, and the touch messages OnPress / OnClick / OnDoubleClick / OnDrop that NGUI sends); the
 //                              first component of a type is named Type, the later ones Type#2, Type#3…
 //   tap Type.Method [label]    calls that method (any public one) of the component that show names so, as its button would;
 //                              with a label, of the first one of that type whose object shows that text; a touch message
 //                              is sent as a touch (OnPress true, OnPress false, then OnClick or OnDoubleClick)
+//   tap Type.OnDrop Item       drags the component that show names Item and drops it on that object (NGUI's OnDrop)
 //   type Type.field text       sets the value of that UIInput field, as the keyboard would (of a UISlider: a number from 0 to
 //                              1, as a drag would)
 //   frames N                   runs N frames (every command also runs frames until no coroutine waits on the network)
@@ -246,6 +247,7 @@ public static class Program
 				effect.AddComponent<Renderer>();
 			}
 		}
+		AddFieldParts(scene);
 		objects.Add(sceneObject);
 		// A scene holds one scene class: a field of a scene type is no placeholder scene of its own.
 		foreach (BaseScene other in objects.SelectMany(go => go.GetComponentsInChildren<BaseScene>(true)).Where(s => s != scene).ToList())
@@ -405,7 +407,6 @@ public static class Program
 		{ typeof(TradeInDialog), new Dictionary<string, Type[]> { { "m_UnitPrefab", new[] { typeof(UnitListGridItem) } }, { "m_FoodPrefab", new[] { typeof(FoodListGridItem) } } } },
 		{ typeof(GuildMenuGuildProfile), new Dictionary<string, Type[]> { { "prefabItems", new[] { typeof(GuildMenuGridItemCreaterContainer) } } } },
 		{ typeof(MessageMenu), new Dictionary<string, Type[]> { { "m_AllGetContainer", new[] { typeof(MessageListItemAllGet), typeof(MessageListItemAllGet) } } } },
-		{ typeof(UnitPartyEditMenu), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(PartyEditCenterItem) } } } },
 		{ typeof(WildHuntMap), new Dictionary<string, Type[]> { { "m_prefWanted", new[] { typeof(WantedCenterItem) } } } },
 		{ typeof(SingleBattleBattleResult), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
 		{ typeof(SingleBattleContinueDialog), new Dictionary<string, Type[]> { { "m_prefab", new[] { typeof(SingleBattleGetItemGridItem) } } } },
@@ -476,6 +477,7 @@ public static class Program
 		typeof(GuildMenuGuildProfile), "m_prefabGuildInfo", new[] { typeof(GuildMenuGuildProfileDetailGridItem), typeof(BoxCollider) },
 		typeof(GuildMenuGuildProfile), "m_prefabMemberList", new[] { typeof(GuildMenuMemberListGridItem), typeof(BoxCollider) },
 		typeof(ButtonListDialog), "m_prefabButton", new[] { typeof(UIButton), typeof(UILabel) },
+		typeof(UnitPartyEditMenu), "m_prefab", new[] { typeof(PartyEditCenterItem), typeof(UnitPartyEditUnit) },
 	};
 
 	static void SetPrefabsWithParts(Component owner)
@@ -487,7 +489,12 @@ public static class Program
 			Component prefab = Prefab(types[0]);
 			foreach (Type part in types.Skip(1))
 			{
+				// its parts reach as deep as the prefab's own (DeepPrefabs)
+				int depth = EngineHost.PlaceholderDepth;
+				EngineHost.PlaceholderDepth = depth + DeepPrefabs.Count(t => t == types[0]);
 				Component c = prefab.gameObject.AddComponent(part);
+				EngineHost.PlaceholderDepth = depth;
+				SizeArrays(c);
 				foreach (FieldInfo f in types[0].GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.FieldType.IsAssignableFrom(part)))
 				{
 					Component placeholder = f.GetValue(prefab) as Component;
@@ -495,6 +502,7 @@ public static class Program
 					f.SetValue(prefab, c);
 				}
 			}
+			PointBack(prefab);
 			AddCellParts(prefab);
 			owner.GetType().GetField((string)PrefabsWithParts[i + 1], BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, prefab);
 		}
@@ -515,6 +523,7 @@ public static class Program
 		typeof(QuestMain), "m_WinObj", false, typeof(QuestMain), "m_LoseObj", false, typeof(QuestMain), "m_TimeUpObj", false,
 		typeof(QuestMain), "m_RaidTimeUpObj", false, typeof(QuestWin), "m_Background", typeof(UISprite), typeof(QuestMain), "m_QuestResultTotalDamage", false,
 		typeof(QuestWorldMenu), "m_worldListDragScrollView", typeof(BoxCollider),
+		typeof(BaseScene), "m_MainCamera", new Dictionary<string, Type> { { "Anchor/BasePanel", typeof(GameObject) } },
 		typeof(SingleBattleTutorialManager), "m_tutorialCollider", typeof(TutorialCollider), typeof(TutorialCollider), "m_colliderUp", typeof(UISprite),
 		typeof(TutorialCollider), "m_colliderDown", typeof(UISprite), typeof(TutorialCollider), "m_colliderLeft", typeof(UISprite),
 		typeof(TutorialCollider), "m_colliderRight", typeof(UISprite),
@@ -555,7 +564,14 @@ public static class Program
 					go.AddComponent((Type)FieldParts[i + 2]);
 					tree = null;	// the new part may hold parts of its own
 				}
-				else foreach (KeyValuePair<string, Type> child in (Dictionary<string, Type>)FieldParts[i + 2]) Part(Child(go.transform, child.Key), child.Value);
+				else foreach (KeyValuePair<string, Type> child in (Dictionary<string, Type>)FieldParts[i + 2])
+				{
+					// a path: the child's parents are blank objects
+					Transform parent = go.transform;
+					string[] path = child.Key.Split('/');
+					foreach (string name in path.Take(path.Length - 1)) parent = parent.FindChild(name) ?? Child(parent, name).transform;
+					Part(Child(parent, path[path.Length - 1]), child.Value);
+				}
 			}
 		}
 	}
@@ -666,6 +682,15 @@ public static class Program
 	// UpdateIconLabel carries the UILabel that its Awake takes from its object.
 	static void AddCellParts(Component prefab)
 	{
+		// a unit icon is dragged by its own object (the press reads the icon there), as a copy that the drag makes
+		FieldInfo drag = typeof(IconListGridItem).GetField("m_dragComponent", BindingFlags.Instance | BindingFlags.NonPublic);
+		foreach (IconListGridItem icon in prefab.gameObject.GetComponentsInChildren<IconListGridItem>(true).Where(c => c.gameObject.GetComponent<UnitListDragDropItem>() == null))
+		{
+			if (drag.GetValue(icon) != null) UnityEngine.Object.DestroyImmediate(((Component)drag.GetValue(icon)).gameObject);
+			UnitListDragDropItem part = icon.gameObject.AddComponent<UnitListDragDropItem>();
+			part.cloneOnDrag = true;
+			drag.SetValue(icon, part);
+		}
 		foreach (BaseGridItem item in prefab.gameObject.GetComponentsInChildren<BaseGridItem>(true).Where(c => c.gameObject.GetComponent<BoxCollider>() == null))
 		{
 			item.gameObject.AddComponent<BoxCollider>();
@@ -701,6 +726,7 @@ public static class Program
 			typeof(GridListItemContainer).GetField("m_childItems", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(row,
 				count > 0 ? cells.Take(count).ToArray() : new[] { (BaseGridItem)row.gameObject.AddComponent(item) });
 		}
+		AddCellParts(row);
 		return row;
 	}
 
@@ -910,7 +936,7 @@ public static class Program
 	};
 
 	/// <summary>The messages that NGUI's UICamera sends to a touched object, also to private handlers.</summary>
-	static readonly string[] s_TouchMessages = { "OnPress", "OnClick", "OnDoubleClick" };
+	static readonly string[] s_TouchMessages = { "OnPress", "OnClick", "OnDoubleClick", "OnDrop" };
 
 	// The project's own components (not the engine's or the UI toolkit's stand-ins).
 	static bool IsOwn(Type type)
@@ -1013,10 +1039,29 @@ public static class Program
 	{
 		int dot = target.LastIndexOf('.');
 		if (dot < 0) return false;
-		MonoBehaviour mb = FindActive(target.Substring(0, dot), label);
+		bool drop = target.Substring(dot + 1) == "OnDrop";
+		MonoBehaviour mb = FindActive(target.Substring(0, dot), drop ? null : label);
 		if (mb == null) return false;
 		MethodInfo method = Methods(mb.GetType()).FirstOrDefault(m => m.Name == target.Substring(dot + 1));
 		if (method == null) return false;
+		if (drop)
+		{
+			// a drag and drop: the touch presses the dragged item (named after the method as show names it), holds it until
+			// it may be dragged, drags it (or the copy that its drag makes) and lets it go over this object
+			MonoBehaviour item = label == null ? null : FindActive(label);
+			if (item == null) return false;
+			UICamera.currentTouch = new UICamera.MouseOrTouch { pressed = item.gameObject, current = item.gameObject };
+			item.gameObject.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			EngineHost.RunFrames(60);
+			item.gameObject.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
+			GameObject dragged = UICamera.currentTouch.dragged ?? item.gameObject;
+			UICamera.currentTouch.current = mb.gameObject;
+			mb.gameObject.SendMessage("OnDrop", dragged, SendMessageOptions.DontRequireReceiver);
+			dragged.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+			item.gameObject.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			UICamera.currentTouch = null;
+			return true;
+		}
 		if (s_TouchMessages.Contains(method.Name))
 		{
 			// a touch: UICamera sends press, release and click to every component of the touched object
