@@ -71,8 +71,26 @@ public class NewAccountTests
 		if (game.Active<QuestMain>() != null) game.Run(game.Active<PlaneDialog>() != null ? "tap PlaneDialog.OnClickCenter" : "tap QuestMain.CallbackNextTutorial");
 	}
 
+	// A tutorial quest from the quest list's tip: its story, the battle (its tip dialogs closed), the story after it and the result screens.
+	static void PlayTutorialQuest(GameSession game, string[] tips)
+	{
+		foreach (string tip in tips)
+		{
+			game.Run("tap " + tip);
+			game.Run("frames 120");	// the next screen's tip shows
+		}
+		for (int i = 0; i < 15 && game.Active<StoryScenarioMenu>() != null; i++) game.Run("tap ScenarioEditor.OnClickText");
+		for (int i = 0; i < 40 && UnityEngine.Application.loadedLevelName == "Quest"; i++) game.Run(game.Active<PlaneDialog>() != null ? "tap PlaneDialog.OnClickCenter" : "frames 60");
+		for (int i = 0; i < 15 && game.Active<StoryScenarioMenu>() != null; i++) game.Run("tap ScenarioEditor.OnClickText");
+		game.Run("frames 300");
+		foreach (string tap in new[] { "RankUpDialog.OnClickCenter", "QuestResultScoreMenu.OnTapScreen", "frames 120", "QuestResultUnitExpMenu.OnClickDisplay", "QuestResultRewardMenu.OnClickSkip",
+			"QuestResultRewardMenu.OnClickNext", "frames 120", "PlaneDialog.OnClickCenter", "QuestResultStarCompleteMenu.OnClickNext", "frames 300" }) game.Run(tap.StartsWith("frames") ? tap : "tap " + tap);
+	}
+
+	static readonly string[] QuestTips = { "MyPageMenu.OnClickTutorialQuest", "QuestWorldMenu.OnClickTutorial", "QuestAreaMenu.OnClickTutorial", "QuestListMenu.OnClickTutorial" };
+
 	[Fact]
-	public void TheTutorialBattleIsWonThroughItsTipsAndTheNameIsRegisteredOnTheWayToMyPage()
+	public void TheTutorialIsPlayedFromItsBattleThroughItsQuestsGachaAndPartyToMyPage()
 	{
 		using (GameSession game = new GameSession())
 		{
@@ -103,9 +121,66 @@ public class NewAccountTests
 			game.Run("tap TutorialSettingConfirmDialog.OnClickRight");
 			Assert.Equal("Alice", Program.Server.GetLastRequest("user/regist")["user_name"]);
 			Assert.Equal("6", Program.Server.GetLastRequest("tutorial/step")["step_cd"]);
-
 			for (int i = 0; i < 10 && game.Active<MyPageMenu>() == null; i++) game.Run("tap ScenarioEditor.OnClickText");
+
+			// My Page's tips lead to the first quest (the knights')
+			game.Run("tap MyPageMenu.OnClickTutorial");
+			game.Run("tap MyPageMenu.OnClickTutorial");
+			PlayTutorialQuest(game, QuestTips);
+			Assert.Equal("1", Program.Server.GetLastRequest("quest/start")["mst_quest_id"]);
+			Assert.Equal("9", Program.Server.GetLastRequest("tutorial/step")["step_cd"]);
+
+			// then to the tutorial's gacha and its unit
+			game.Run("tap MyPageMenu.OnClickTutorial");
+			game.Run("tap MyPageMenu.OnClickTutorialGacha");
+			game.Run("frames 120");
+			game.Run("tap GachaMenu.OnClickTutorial");
+			game.Run("tap GachaMenu.OnClickTutorial");
+			game.Run("tap GachaMenu.OnClickTutorialGacha");
+			game.Run("frames 300");
+			Assert.NotNull(Program.Server.GetLastRequest("tutorial/gachaExec"));
+			Assert.Equal("11", Program.Server.GetLastRequest("tutorial/step")["step_cd"]);
+			game.Run("tap GachaResultDetailMenu.OnClickReturn");
+			game.Run("frames 120");
+			game.Run("tap UnitDetailMenu.OnClickReturn");
+			game.Run("frames 120");
+
+			// the second quest (the slayer's), which the first one opened
+			for (int i = 0; i < 3; i++) game.Run("tap MyPageMenu.OnClickTutorial");
+			PlayTutorialQuest(game, QuestTips);
+			Assert.Equal("4", Program.Server.GetLastRequest("quest/start")["mst_quest_id"]);
+			Assert.Equal("14", Program.Server.GetLastRequest("tutorial/step")["step_cd"]);
+
+			// the party: a unit dragged from the list onto the first wall slot, then the auto edit of all units
+			game.Run("tap MyPageMenu.OnClickTutorial");
+			game.Run("tap MyPageMenu.OnClickTutorialUnit");
+			game.Run("frames 120");
+			game.Run("tap UnitMenu.OnClickTutorialParty");
+			game.Run("frames 120");
+			game.Run("tap UnitPartyMenu.OnClickTutorial");
+			game.Run("tap UnitPartyMenu.OnClickTutorialEdit");
+			game.Run("frames 120");
+			game.Run("tap PlaneDialog.OnClickCenter");	// the party's picture tips
+			game.Run("tap UnitPartyEditMenu.OnClickTutorial");
+			game.Run("tap UnitPartyEditMenu.OnClickTutorial");
+			string unit = System.Text.RegularExpressions.Regex.Match(game.Run("show"), @"m_creator/IconListGridItemRow/m_childItems2 \[(IconListGridItem#\d+)").Groups[1].Value;
+			game.Run("tap UnitPartyWallUnit#3.OnDrop " + unit);
+			for (int i = 0; i < 3; i++) game.Run("tap UnitPartyEditMenu.OnClickTutorial");
+			game.Run("tap UnitPartyEditMenu.OnClickAutoEdit");
+			game.Run("frames 120");
+			game.Run("tap UIButton.OnClick All");
+			game.Run("frames 120");	// the edit is saved after a second
+			game.Run("tap PlaneDialog.OnClickCenter");
+			Assert.Equal("15", Program.Server.GetLastRequest("tutorial/step")["step_cd"]);
+			game.Run("tap UnitPartyEditMenu.OnClickTutorial");
+
+			// the third quest (the attribute's), then the data download ends the tutorial: My Page as ever, its popups first
+			game.Run("tap MyPageMenu.OnClickTutorial");
+			PlayTutorialQuest(game, QuestTips);
+			Assert.Equal("5", Program.Server.GetLastRequest("quest/start")["mst_quest_id"]);
+			Assert.Equal("18", Program.Server.GetLastRequest("tutorial/step")["step_cd"]);
 			Assert.NotNull(game.Active<MyPageMenu>());
+			Assert.NotNull(game.Active<LoginBonusNormalDialog>());
 		}
 	}
 }

@@ -15,14 +15,14 @@ public class PartyItemTests
 			game.Run("tap UnitPartyPrepareInit.OnClickWall");
 			Assert.NotNull(game.Active<UnitPartyEditMenu>());
 
-			// The first wall slot of deck 1 (unit 1) is touched: its private OnClick is NGUI's touch message.
+			// The first wall slot of deck 1 (empty) is touched: its private OnClick is NGUI's touch message.
 			game.Run("tap UnitPartyWallUnit#3.OnClick");
 			Assert.NotNull(game.Active<UnitSelectWallUnitMenu>());
 			game.Run("tap UnitListGridItem.OnTapItem");	// unit 4 (★★★, in no party), listed first
 			Assert.NotNull(game.Active<UnitPartyEditMenu>());
 			game.Run("tap UnitPartyEditMenu.OnClickReturn");
 
-			Assert.StartsWith("1,1,4,2,0,0,0-", Program.Server.GetLastRequest("deck/update")["user_wall_unit_ids"]);
+			Assert.StartsWith("1,1,4,0,0,0,0-", Program.Server.GetLastRequest("deck/update")["user_wall_unit_ids"]);
 			Assert.NotNull(game.Active<UnitPartyMenu>());
 		}
 	}
