@@ -207,8 +207,11 @@ public static class Program
 			{
 				objects.Add(Inactive(manager.Name, manager));
 				foreach (Component part in objects[objects.Count - 1].GetComponentsInChildren<Component>(true)) SetPrefabFields(part);
-				foreach (Component part in PartsAndTemplates(objects[objects.Count - 1].GetComponent(manager))) SizeArrays(part);
-				foreach (Component part in PartsAndTemplates(objects[objects.Count - 1].GetComponent(manager))) SizeArrays(part, setup.ArrayLengths);
+				foreach (Component part in PartsAndTemplates(objects[objects.Count - 1].GetComponent(manager)))
+				{
+					SizeArrays(part);
+					SizeArrays(part, setup.ArrayLengths);
+				}
 				AddFieldParts(objects[objects.Count - 1].GetComponent(manager));
 				WireTweens(objects[objects.Count - 1].GetComponent(manager));
 			}

@@ -72,9 +72,9 @@ public class NewAccountTests
 	}
 
 	// A tutorial quest from the quest list's tip: its story, the battle (its tip dialogs closed), the story after it and the result screens.
-	static void PlayTutorialQuest(GameSession game, string[] tips)
+	static void PlayTutorialQuest(GameSession game)
 	{
-		foreach (string tip in tips)
+		foreach (string tip in new[] { "MyPageMenu.OnClickTutorialQuest", "QuestWorldMenu.OnClickTutorial", "QuestAreaMenu.OnClickTutorial", "QuestListMenu.OnClickTutorial" })
 		{
 			game.Run("tap " + tip);
 			game.Run("frames 120");	// the next screen's tip shows
@@ -86,8 +86,6 @@ public class NewAccountTests
 		foreach (string tap in new[] { "RankUpDialog.OnClickCenter", "QuestResultScoreMenu.OnTapScreen", "frames 120", "QuestResultUnitExpMenu.OnClickDisplay", "QuestResultRewardMenu.OnClickSkip",
 			"QuestResultRewardMenu.OnClickNext", "frames 120", "PlaneDialog.OnClickCenter", "QuestResultStarCompleteMenu.OnClickNext", "frames 300" }) game.Run(tap.StartsWith("frames") ? tap : "tap " + tap);
 	}
-
-	static readonly string[] QuestTips = { "MyPageMenu.OnClickTutorialQuest", "QuestWorldMenu.OnClickTutorial", "QuestAreaMenu.OnClickTutorial", "QuestListMenu.OnClickTutorial" };
 
 	[Fact]
 	public void TheTutorialIsPlayedFromItsBattleThroughItsQuestsGachaAndPartyToMyPage()
@@ -126,7 +124,7 @@ public class NewAccountTests
 			// My Page's tips lead to the first quest (the knights')
 			game.Run("tap MyPageMenu.OnClickTutorial");
 			game.Run("tap MyPageMenu.OnClickTutorial");
-			PlayTutorialQuest(game, QuestTips);
+			PlayTutorialQuest(game);
 			Assert.Equal("1", Program.Server.GetLastRequest("quest/start")["mst_quest_id"]);
 			Assert.Equal("9", Program.Server.GetLastRequest("tutorial/step")["step_cd"]);
 
@@ -147,7 +145,7 @@ public class NewAccountTests
 
 			// the second quest (the slayer's), which the first one opened
 			for (int i = 0; i < 3; i++) game.Run("tap MyPageMenu.OnClickTutorial");
-			PlayTutorialQuest(game, QuestTips);
+			PlayTutorialQuest(game);
 			Assert.Equal("4", Program.Server.GetLastRequest("quest/start")["mst_quest_id"]);
 			Assert.Equal("14", Program.Server.GetLastRequest("tutorial/step")["step_cd"]);
 
@@ -176,7 +174,7 @@ public class NewAccountTests
 
 			// the third quest (the attribute's), then the data download ends the tutorial: My Page as ever, its popups first
 			game.Run("tap MyPageMenu.OnClickTutorial");
-			PlayTutorialQuest(game, QuestTips);
+			PlayTutorialQuest(game);
 			Assert.Equal("5", Program.Server.GetLastRequest("quest/start")["mst_quest_id"]);
 			Assert.Equal("18", Program.Server.GetLastRequest("tutorial/step")["step_cd"]);
 			Assert.NotNull(game.Active<MyPageMenu>());
