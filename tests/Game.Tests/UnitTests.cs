@@ -30,12 +30,12 @@ public class UnitTests
 			game.Run("tap SortDialog.OnClickIsAsc");
 			game.Run("tap SortDialog.OnClickHp");
 			Assert.Null(game.Active<SortDialog>());
-			Assert.Equal(new[] { "1", "2", "2", "3", "3", "3" }, HpLabels(game));
+			Assert.Equal(new[] { "HP 1", "HP 2", "HP 2", "HP 3", "HP 3", "HP 3" }, HpLabels(game));
 
 			game.Run("tap UnitListMenu.OnClickSort");
 			game.Run("tap SortDialog.OnClickIsDesc");
 			game.Run("tap SortDialog.OnClickClose");	// only the order changed
-			Assert.Equal(new[] { "3", "3", "3", "2", "2", "1" }, HpLabels(game));
+			Assert.Equal(new[] { "HP 3", "HP 3", "HP 3", "HP 2", "HP 2", "HP 1" }, HpLabels(game));
 		}
 	}
 
@@ -73,7 +73,7 @@ public class UnitTests
 			Assert.Equal("4", request["user_unit_id"]);
 			Assert.NotNull(game.Active<UnitPreResultGradeUpMenu>());
 			game.Run("tap BaseEffectController#11.OnClickSkip");
-			Assert.Contains("m_afterStatus.m_hp \"[FFCC66FF]33[-]\"", game.Run("show"));
+			Assert.Contains("m_afterStatus.m_hp \"-> [FFCC66FF]33[-]\"", game.Run("show"));
 		}
 	}
 
