@@ -596,7 +596,7 @@ public static class Program
 	}
 
 	/// <summary>Serialized arrays (and Lists, which the engine leaves empty) that the scene sizes otherwise than EngineHost.NullArrayLength: type, field, length.</summary>
-	static readonly object[] ArrayLengths =
+	static readonly object[] ArrayLengths = TutorialTips().Concat(new object[]
 	{
 		typeof(GuildMenuGuildInfoOfficeGridItem), "m_Labels", 7, typeof(GuildMenuGuildInfoOfficeGridItem), "m_menuSprites", 7,
 		typeof(QuestMain), "m_SpeedModeMarks", 6, typeof(DanganItem), "m_DanganItem", 3, typeof(QuestLoadingTips), "m_Labels", 5,
@@ -623,7 +623,26 @@ public static class Program
 		// a quest's QuestMain holds no battle tips (LoadTutorial finds none and the battle goes on); the TutorialQuest scene's does
 		typeof(QuestMain), "m_TutorialObject", 0, typeof(QuestMain), "m_TutorialMessage", 0,
 		typeof(QuestMain), "m_MessageDialog", Enum.GetValues(typeof(QuestMain.eTutorialIndex)).Length,
-	};
+	}).ToArray();
+
+	/// <summary>A menu's tutorial tips (m_TutorialObject, m_TutorialMessage): one a step of its eTutorialIndex, whose last
+	/// member (…End, Max) is past the tips (LoadTutorial hides them all there).</summary>
+	static IEnumerable<object> TutorialTips()
+	{
+		foreach (Type type in typeof(Program).Assembly.GetTypes())
+		{
+			Type steps = type.GetNestedType("eTutorialIndex");
+			string last = steps == null ? "" : Enum.GetNames(steps).Last();
+			if (!last.EndsWith("End") && last != "Max") continue;
+			foreach (string field in new[] { "m_TutorialObject", "m_TutorialMessage" })
+			{
+				if (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null) continue;
+				yield return type;
+				yield return field;
+				yield return Convert.ToInt32(Enum.Parse(steps, last));
+			}
+		}
+	}
 
 	static void SizeArrays(Component component, object[] lengths = null)
 	{
