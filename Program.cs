@@ -470,8 +470,8 @@ public static class Program
 		}
 	}
 
-	/// <summary>Prefab fields whose prefab carries more parts on its own object, which its fields point at (owner type, field,
-	/// the prefab's components: the first goes in the field, and its fields that take a later one point at that one).</summary>
+	/// <summary>Prefab fields whose prefab carries more parts on its own object, which its fields point at (owner type, also its
+	/// subclasses, field, the prefab's components: the first goes in the field, and its fields that take a later one point at that one).</summary>
 	static readonly object[] PrefabsWithParts =
 	{
 		typeof(QuestPrepareMenu), "m_partyObj", new[] { typeof(PartyCenterItem), typeof(UnitPartyPrepareInit) },
@@ -487,7 +487,7 @@ public static class Program
 	{
 		for (int i = 0; i < PrefabsWithParts.Length; i += 3)
 		{
-			if ((Type)PrefabsWithParts[i] != owner.GetType()) continue;
+			if (!((Type)PrefabsWithParts[i]).IsInstanceOfType(owner)) continue;
 			Type[] types = (Type[])PrefabsWithParts[i + 2];
 			Component prefab = Prefab(types[0]);
 			foreach (Type part in types.Skip(1))
@@ -507,7 +507,7 @@ public static class Program
 			}
 			PointBack(prefab);
 			AddCellParts(prefab);
-			owner.GetType().GetField((string)PrefabsWithParts[i + 1], BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, prefab);
+			((Type)PrefabsWithParts[i]).GetField((string)PrefabsWithParts[i + 1], BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, prefab);
 		}
 	}
 
@@ -720,6 +720,7 @@ public static class Program
 			EngineHost.PlaceholderDepth = depth;
 			SizeArrays(cells[i]);
 			DropManagerFields(cells[i]);
+			WireButtons(cells[i]);
 		}
 		int count;
 		if (RowCells.TryGetValue(item, out count))
@@ -781,6 +782,52 @@ public static class Program
 		}
 	}
 
+	// The scene's buttons, as the code tells: a field's button that the code reads a label in (GetComponentInChildren<UILabel>)
+	// carries one; the buttons that a component holds in an array (UIButton[], or the buttons on a GameObject[]'s objects) call
+	// its public On… handler that takes one GameObject (the button's object) or one string (the button's name: its slot, which
+	// the code parses), and label n of the label array named as the button array (with Label) sits on button n.
+	static void WireButtons(Component prefab)
+	{
+		foreach (Component part in prefab.GetComponentsInChildren<Component>(true).Where(c => c != null && IsOwn(c.GetType())).ToList())
+		{
+			MemberInfo[] code = CodeMembers(part.GetType());
+			for (int i = 0; i + 2 < code.Length; i++)
+			{
+				MethodInfo read = code[i + 2] as MethodInfo;
+				if (!(code[i] is FieldInfo) || code[i].DeclaringType != part.GetType() || read == null || read.Name != "GetComponentInChildren" || !read.IsGenericMethod
+					|| read.GetGenericArguments()[0] != typeof(UILabel)) continue;
+				foreach (UIButton button in Buttons(((FieldInfo)code[i]).GetValue(part)).Where(b => b.GetComponentInChildren<UILabel>(true) == null)) Child(button.transform, "Label").AddComponent<UILabel>();
+			}
+			MethodInfo handler = Handlers(part.GetType()).FirstOrDefault(m => m.IsPublic && m.GetParameters().Length == 1
+				&& (m.GetParameters()[0].ParameterType == typeof(GameObject) || m.GetParameters()[0].ParameterType == typeof(string)));
+			if (handler == null) continue;
+			FieldInfo[] fields = part.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			foreach (FieldInfo f in fields.Where(f => f.FieldType == typeof(UIButton[]) || f.FieldType == typeof(GameObject[])))
+			{
+				UIButton[] buttons = Buttons(f.GetValue(part)).ToArray();
+				FieldInfo labels = fields.FirstOrDefault(l => l.FieldType == typeof(UILabel[]) && LabelOf(l.Name) == LabelOf(f.Name));
+				for (int n = 0; n < buttons.Length; n++)
+				{
+					EventDelegate click = new EventDelegate((MonoBehaviour)part, handler.Name);
+					bool named = handler.GetParameters()[0].ParameterType == typeof(string);
+					if (named) buttons[n].name = n.ToString();
+					click.parameters[0] = new EventDelegate.Parameter(buttons[n].gameObject, named ? "name" : null);
+					buttons[n].onClick.Add(click);
+					UILabel label = labels == null ? null : ((UILabel[])labels.GetValue(part)).ElementAtOrDefault(n);
+					if (label != null) label.transform.SetParent(buttons[n].transform, false);
+				}
+			}
+		}
+	}
+
+	// The buttons of a field: its button, its array's buttons, or those on its objects.
+	static IEnumerable<UIButton> Buttons(object field)
+	{
+		return (field as Array ?? new[] { field }).OfType<object>().Select(o => o as UIButton ?? (o as GameObject)?.GetComponent<UIButton>()).Where(b => b != null);
+	}
+
+	static string LabelOf(string name) { return name.Replace("Label", "").Replace("_ui", "_").ToLower(); }
+
 	/// <summary>Prefabs whose parts hold parts of their own one level deeper than EngineHost.PlaceholderDepth makes
 	/// (the unit detail's sub menus: their core, gauge and arcana parts; the story screen's scenario editor: its typewriter's label, its characters' textures; a prefab listed twice is two levels
 	/// deeper: the party edit page's wall slots' icons, three times three: the icons of the slots' pairs; the single battle's status panel's action select panel; the guild detail's badges' labels).</summary>
@@ -806,12 +853,14 @@ public static class Program
 	}
 
 	// A prefab points at no object of a scene: a field that would hold a scene's manager (a SingletonMonoBehaviour) stays
-	// empty, and the code finds the manager itself.
+	// empty, and the code finds the manager itself; so does one that would hold a screen of the scene's lists (the information
+	// office's row names the office screen).
 	static void DropManagerFields(Component prefab)
 	{
 		foreach (Component part in prefab.GetComponentsInChildren<Component>(true).ToList().Where(c => c != null))
 		{
-			foreach (FieldInfo f in part.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => IsManager(f.FieldType)))
+			foreach (FieldInfo f in part.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.Where(f => IsManager(f.FieldType) || Scenes.Values.Any(s => s.Lists.Values.Any(l => l.Contains(f.FieldType)))))
 			{
 				Component placeholder = f.GetValue(part) as Component;
 				if (placeholder == null || placeholder.transform.parent != part.transform) continue;
@@ -880,6 +929,7 @@ public static class Program
 		AddCellParts(prefab);
 		DropManagerFields(prefab);
 		WireInputs(prefab);
+		WireButtons(prefab);
 		SetChatCategories(prefab);
 		// A CenterRoot sits in the panel of its scroll view (it reads its parent's UIPanel).
 		foreach (CenterRoot center in prefab.GetComponentsInChildren<CenterRoot>(true).Where(c => c.transform.parent.GetComponent<UIPanel>() == null))

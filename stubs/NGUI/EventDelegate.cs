@@ -1,5 +1,5 @@
 // Stand-in for NGUI's EventDelegate: a call kept in a list (a button's onClick, a tween's onFinished…). It calls
-// either a callback, or a method (no parameters) of a MonoBehaviour found by name.
+// either a callback, or a method of a MonoBehaviour found by name, with the values of its parameters.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -10,8 +10,32 @@ public class EventDelegate
 {
 	public delegate void Callback();
 
+	/// <summary>A value that the call passes: the object, or the value of the object's field or property of that name (a
+	/// button's click bound to its object's name).</summary>
+	[Serializable]
+	public class Parameter
+	{
+		public UnityEngine.Object obj;
+		public string field;
+
+		public Parameter() { }
+
+		public Parameter( UnityEngine.Object obj, string field ) { this.obj = obj; this.field = field; }
+
+		public object value
+		{
+			get
+			{
+				if( obj == null || string.IsNullOrEmpty( this.field ) ) return obj;
+				PropertyInfo property = obj.GetType().GetProperty( this.field );
+				return property != null ? property.GetValue( obj, null ) : obj.GetType().GetField( this.field ).GetValue( obj );
+			}
+		}
+	}
+
 	[SerializeField] MonoBehaviour mTarget;
 	[SerializeField] string mMethodName;
+	[SerializeField] Parameter[] mParameters;
 
 	/// <summary>Removed from its list after it runs once.</summary>
 	public bool oneShot = false;
@@ -28,6 +52,19 @@ public class EventDelegate
 
 	public string methodName { get { return mMethodName; } }
 
+	/// <summary>The values that the target's method takes, one a parameter of it.</summary>
+	public Parameter[] parameters
+	{
+		get
+		{
+			if( mParameters == null && mTarget != null ) {
+				MethodInfo method = Method( -1 );
+				mParameters = new Parameter[method == null ? 0 : method.GetParameters().Length];
+			}
+			return mParameters;
+		}
+	}
+
 	public bool isValid { get { return mCachedCallback != null || ( mTarget != null && !string.IsNullOrEmpty( mMethodName ) ); } }
 
 	public void Set( Callback call )
@@ -42,6 +79,18 @@ public class EventDelegate
 		mCachedCallback = null;
 		mTarget = target;
 		mMethodName = methodName;
+		mParameters = null;
+	}
+
+	// The target's method of that name (with that many parameters; -1: any).
+	MethodInfo Method( int count )
+	{
+		for( Type t = mTarget.GetType(); t != null; t = t.BaseType ) {
+			foreach( MethodInfo m in t.GetMethods( BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly ) ) {
+				if( m.Name == mMethodName && ( count < 0 || m.GetParameters().Length == count ) ) return m;
+			}
+		}
+		return null;
 	}
 
 	/// <summary>Calls the callback or the target's method; false when there is nothing to call.</summary>
@@ -52,13 +101,19 @@ public class EventDelegate
 			return true;
 		}
 		if( mTarget == null || string.IsNullOrEmpty( mMethodName ) ) return false;
-		MethodInfo method = null;
-		for( Type t = mTarget.GetType(); t != null && method == null; t = t.BaseType ) {
-			method = t.GetMethod( mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null );
-		}
+		int count = mParameters == null ? 0 : mParameters.Length;
+		MethodInfo method = Method( count );
 		if( method == null ) {
 			Debug.LogError( "Could not find method '" + mMethodName + "' on " + mTarget.GetType() );
 			return false;
+		}
+		if( count > 0 ) {
+			try {
+				method.Invoke( mTarget, Array.ConvertAll( mParameters, p => p == null ? null : p.value ) );
+			} catch( TargetInvocationException e ) {
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture( e.InnerException ).Throw();
+			}
+			return true;
 		}
 		mCachedCallback = (Callback)Delegate.CreateDelegate( typeof( Callback ), mTarget, method );
 		mCachedCallback();

@@ -81,7 +81,7 @@ public class GuildBattleTests
 	}
 
 	[Fact]
-	public void AChangedRateSettingIsSentWhenTheScreenIsLeft()
+	public void AChangedRateSettingIsSentWhenTheScreenIsLeftAndTheTournamentShowsAChosenGroupsGuild()
 	{
 		using (GameSession game = new GameSession())
 		{
@@ -97,6 +97,15 @@ public class GuildBattleTests
 			Assert.Equal("1,1,1,0,1,0,0", request["rate_setting_2"]);
 			Assert.Equal("0,1,0,1,0,1,0", request["rate_setting_3"]);
 			Assert.NotNull(game.Active<GuildMenuGuildBattleSchedule>());
+
+			// the tournament table: its group change lists the groups, group 2 shows its guilds, and a guild's frame its profile
+			game.Run("tap GuildMenuGuildBattleSchedule.OnClickTournament");
+			game.Run("tap GuildMenuTournamentTable.OnClickGroupChange");
+			game.Run("tap UIButton.OnClick group name 2");
+			Assert.Contains("GuildNameLabel \"guild name 6\"", game.Run("show"));
+			game.Run("tap UIButton.OnClick guild name 5");
+			Assert.Equal("5", Program.Server.GetLastRequest("guild/otherGuildInfo")["trn_guild_id"]);
+			Assert.NotNull(game.Active<GuildMenuGuildProfile>());
 		}
 	}
 

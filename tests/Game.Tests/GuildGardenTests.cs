@@ -50,12 +50,66 @@ public class GuildGardenTests
 			Assert.Equal("Wolves Den", Program.Server.GetLastRequest("guild/editProfile")["guild_name"]);
 			Assert.Contains("m_lblLabels0 \"Wolves Den\"", game.Run("show"));
 
+			// the policy, the level limit and the approval: each lists its choices, and the second one chosen is sent
+			game.Run("tap ScrollTextDialog.OnClickCenter");
+			game.Run("tap GuildMenuGuildManagerGridItem.OnClickGuildPolicy");
+			game.Run("tap UIButton#2.OnClick");
+			Assert.Equal("2", Program.Server.GetLastRequest("guild/editProfile")["guild_policy_cd"]);
+			game.Run("tap ScrollTextDialog.OnClickCenter");
+			game.Run("tap GuildMenuGuildManagerGridItem.OnClickGuildLvLimit");
+			game.Run("tap UIButton#2.OnClick");
+			Assert.Equal("0", Program.Server.GetLastRequest("guild/editProfile")["guild_lv_limit"]);
+			game.Run("tap ScrollTextDialog.OnClickCenter");
+			game.Run("tap GuildMenuGuildManagerGridItem.OnClickGuildApproval");
+			game.Run("tap UIButton#2.OnClick");
+			Assert.Equal("3", Program.Server.GetLastRequest("guild/editProfile")["guild_join_process_cd"]);	// automatic
+
 			game.Run("tap ScrollTextDialog.OnClickCenter");
 			game.Run("tap GuildMenuGuildManagerGridItem.OnClickGuildWithdrawal");
 			game.Run("tap PlaneDialog.OnClickRight");	// leave
 			Assert.NotNull(Program.Server.GetLastRequest("guild/leave"));
 			game.Run("tap PlaneDialog.OnClickCenter");	// "left"
 			Assert.NotNull(game.Active<GuildMenuGuildInformationOffice>());
+			Assert.DoesNotContain("[GuildMenuGuildInformationOffice#2", game.Run("show"));	// one office, which asks guild/recommend once
+		}
+	}
+
+	[Fact]
+	public void TheMasterScoutsAUserAndChangesAMembersPostAndExpelsAMember()
+	{
+		using (GameSession game = new GameSession())
+		{
+			LoginAsGuildMaster(game);
+			game.Run("tap MyPageMenu.OnClickGuild");
+			game.Run("tap GuildMenu.OnClickGuildManager");
+			game.Run("tap GuildMenuGuildManagerGridItem.OnClickGuildMembershipBid");
+			game.Run("tap GuildMenuGuildScoutRequest.OnClickScout");
+			game.Run("tap GuildMenuMemberSolicitiongListtGridItem#3.OnTapItem");	// user 3, of no guild
+			game.Run("tap UIButton#3.OnClick");	// the profile's buttons: follow, follower, scout
+			game.Run("tap PlaneDialog.OnClickRight");
+			Assert.Equal("3", Program.Server.GetLastRequest("guild/scout")["target_usr_user_id"]);
+			game.Run("tap PlaneDialog.OnClickCenter");
+			game.Run("tap UserProfileDialog.OnClickClose");
+
+			// the guild's profile, from its frame on the tournament table: its sub-master Member 1 and its member Member 2
+			game.Run("tap HeaderView.OnClickGuild");
+			game.Run("tap GuildMenu.OnClickSchedule");
+			game.Run("tap GuildMenuGuildBattleSchedule.OnClickTournament");
+			game.Run("tap UIButton.OnClick guild name 1");
+			game.Run("tap GuildMenuMemberListGridItem.OnTapItem");
+			game.Run("tap UIButton#4.OnClick");	// follow, follower, master, the sub-master's removal, expel
+			game.Run("tap PlaneDialog.OnClickRight");
+			Assert.Equal("1", Program.Server.GetLastRequest("guild/changePost")["target_usr_user_id"]);
+			Assert.Equal("3", Program.Server.GetLastRequest("guild/changePost")["guild_member_cd"]);	// a member
+			game.Run("tap PlaneDialog.OnClickCenter");
+			game.Run("tap UserProfileDialog.OnClickClose");
+
+			game.Run("tap GuildMenuMemberListGridItem#2.OnTapItem");
+			game.Run("tap UIButton#5.OnClick");	// follow, follower, master, sub-master, expel
+			game.Run("tap PlaneDialog.OnClickRight");
+			Assert.Equal("2", Program.Server.GetLastRequest("guild/expel")["expel_usr_user_id"]);
+			game.Run("tap PlaneDialog.OnClickCenter");
+			Assert.Null(game.Active<UserProfileDialog>());
 		}
 	}
 
