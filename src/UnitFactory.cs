@@ -21,7 +21,13 @@ public static class UnitFactory
 		GameObject hit = new GameObject(QuestConstants.UNIT_MODEL_OBJ_NAME);
 		hit.transform.parent = root.transform;
 		hit.transform.localPosition = Vector3.zero;
-		hit.AddComponent<BoxCollider>();
+		BoxCollider bodyBox = hit.AddComponent<BoxCollider>();
+		// 大ボス・レイドボスの体は出現時に中心を5下げる (UnitManager.AppearBossEnemy)：自分の列から下へ全長11マス
+		if (standing == UnitData.eKindStanding.BossEnemy &&
+			(SingletonMonoBehaviour<QuestMain>.Instance.isBigBossQuest || SingletonMonoBehaviour<QuestMain>.Instance.isRaidBossBattle))
+		{
+			bodyBox.size = new Vector3(1.0f, 11.0f, 1.0f);
+		}
 		hit.AddComponent<CheckHit>().parent = root;
 		Rigidbody body = hit.AddComponent<Rigidbody>();
 		body.useGravity = false;

@@ -26,12 +26,18 @@ public class RaidHuntTests
 			Assert.Equal("101", Program.Server.GetLastRequest("raid/start")["trn_raid_boss_id"]);
 			Assert.Equal("Quest", UnityEngine.Application.loadedLevelName);
 
-			// the raid's time runs out on frames; its total damage is shown, and a tap goes back to the raid screen
+			// the deck hits the boss until the raid's time runs out on frames; its total damage is shown and sent, and a tap
+			// goes back to the raid screen
 			for (int i = 0; i < 90 && game.Active<QuestResultTotalDamage>() == null; i++) game.Run("frames 60");
 			game.Run("frames 120");
+			string total = game.Run("show");
 			game.Run("tap QuestResultTotalDamage.OnClickScreen");
 			game.Run("frames 300");
 			Assert.Equal("101", Program.Server.GetLastRequest("raid/result")["trn_raid_boss_id"]);
+			var result = (System.Collections.Generic.Dictionary<string, object>)MiniJSON.Json.Deserialize(Program.Server.GetLastRequest("raid/result")["quest_result"]);
+			long damage = (long)result["attack_damage"];
+			Assert.True(damage > 0);
+			Assert.Contains(string.Format("m_TotalDamageLabel \"{0:#,##0}\"", damage), total);
 			Assert.NotNull(game.Active<QuestRaidMainMenu>());
 
 			game.Run("tap RaidDefeatSuccessFailureDialog.OnClickmReward");	// the boss fell: its reward
