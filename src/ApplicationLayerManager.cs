@@ -97,13 +97,15 @@ public static class ApplicationLayerManager
 		{
 			preload = new List<int>(sceneManager.m_CurrentScene.GetCurrentMenu().GetPreLoadScreenList());
 		}
+		// 一度開いたWeb画面は残っていて Awake が走らないので、有効になるときに読み直させる
+		bool isReParse = sceneManager.m_CurrentScene.GetComponentInChildren<WebViewMenu>(true) != null;
 		if (string.IsNullOrEmpty(spriteName))
 		{
-			WebViewMenu.Prepare(rightBtn, url, topUrl, (returnBack == 0) ? currentScreenNo : returnBack, preload);
+			WebViewMenu.Prepare(rightBtn, url, topUrl, (returnBack == 0) ? currentScreenNo : returnBack, preload, IsReParse: isReParse);
 		}
 		else
 		{
-			WebViewMenu.Prepare(rightBtn, url, topUrl, (returnBack == 0) ? currentScreenNo : returnBack, preload, true, spriteName);
+			WebViewMenu.Prepare(rightBtn, url, topUrl, (returnBack == 0) ? currentScreenNo : returnBack, preload, true, spriteName, isReParse);
 		}
 		sceneManager.ScreenTransitions(currentScreenNo, (int)SceneManager.eScreenState.WebViewMenu, true);
 	}

@@ -55,6 +55,12 @@ public class OtherProfileMenu : OokamiBaseMenu
 	public void OnClickSave()
 	{
 		OokamiSoundManager.PlaySeOk();
+		// 名前が空なら送らない
+		if (string.IsNullOrEmpty(m_InputName.value))
+		{
+			SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane(string.Empty, OokamiConst.GetUserNameEditNoneError());
+			return;
+		}
 		new NetworkAPI_ProfileUpdate().Run(m_InputName.value, m_InputComment.value, null);
 	}
 

@@ -5,13 +5,19 @@ using Xunit;
 public class GachaShopTests
 {
 	[Fact]
-	public void MultiDrawSendsTheContinuousDrawAndTheResultScreenOpensItsTenUnits()
+	public void ADrawTheUserCantPayIsRefusedAndMultiDrawSendsTheContinuousDrawAndTheResultScreenOpensItsTenUnits()
 	{
 		using (GameSession game = new GameSession())
 		{
 			game.LoginAsReturningUser();
 
 			game.Run("tap FooterView.OnClickGacha");
+			// the second gacha costs princess coins, 300 a draw: the user has 100
+			game.Run("tap GachaExecBtn2#4.OnClickGachaStart");	// gacha 2's m_LeftBtns: 1 draw
+			Assert.Contains("PlaneDialog/lbMessage \"Not enough Princess coins.\"", game.Run("show"));
+			Assert.Null(Program.Server.GetLastRequest("gacha/exec"));
+			game.Run("tap PlaneDialog.OnClickCenter");
+
 			game.Run("tap GachaExecBtn2#2.OnClickGachaStart");	// m_RightBtns: 10 draws
 			game.Run("tap PlaneDialog.OnClickRight");
 

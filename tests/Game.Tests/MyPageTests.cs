@@ -17,11 +17,20 @@ public class MyPageTests
 	}
 
 	[Fact]
-	public void ABannerTapOpensItsPageInTheWebScreen()
+	public void TheHeadersItemButtonUsesAPotionAndEachBannerOpensItsOwnPage()
 	{
 		using (GameSession game = new GameSession())
 		{
 			game.LoginAsReturningUser();
+			// the header's item button: the AP potion the user holds is used
+			game.Run("tap HeaderView.OnClickItem");
+			Assert.Contains("ItemBoostDialog/m_lblItem1 \"AP potion\"", game.Run("show"));
+			game.Run("tap ItemBoostDialog.OnClickBtn1");
+			game.Run("tap ItemPopup.OnClickCenter");
+			Assert.Equal("801", Program.Server.GetLastRequest("item/useItem")["mst_item_id"]);
+			Assert.Contains("PlaneDialog/lbMessage \"You used an AP potion.", game.Run("show"));
+			game.Run("tap PlaneDialog.OnClickCenter");
+
 			Assert.Contains("[BannerCenterItem#2:", game.Run("show"));
 			game.Run("tap MyPageMenu.OnClickNextBtn");
 
@@ -29,6 +38,16 @@ public class MyPageTests
 
 			Assert.NotNull(game.Active<WebViewMenu>());
 			Assert.Contains("<https://www.game-info.example/news/1>", game.Run("show"));
+
+			// back on My Page (the day's bonus and the messages again), the second banner opens its own page
+			game.Run("tap WebViewMenu.OnClickReturn");
+			game.Run("tap LoginBonusNormalDialog.OnClickCenter");
+			game.Run("tap LoginBonusEventDialog.OnClickCenter");
+			game.Run("tap LoginBonusEventDialog.OnClickCenter");
+			game.Run("tap PlaneDialog.OnClickLeft");
+			game.Run("tap PlaneDialog.OnClickLeft");
+			game.Run("tap BannerCenterItem#2.OnClick");
+			Assert.Contains("<https://www.game-info.example/news/2>", game.Run("show"));
 		}
 	}
 

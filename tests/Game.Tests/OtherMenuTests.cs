@@ -1,10 +1,10 @@
 using Xunit;
 
-/// <summary>The Other menu's screens: settings, achievements and the profile thumbnail.</summary>
+/// <summary>The Other menu's screens: settings, its web pages, the profile's name, achievements and thumbnail.</summary>
 public class OtherMenuTests
 {
 	[Fact]
-	public void SettingsKeepAVolumeChangeAndRegisterThePushFlag()
+	public void SettingsKeepAVolumeChangeAndRegisterThePushFlagAndEachWebPageShowsItsOwnAddress()
 	{
 		using (GameSession game = new GameSession())
 		{
@@ -22,6 +22,17 @@ public class OtherMenuTests
 			game.Run("tap OtherSettingMenu.OnClickReturn");
 			Assert.NotNull(game.Active<OtherMenu>());
 
+			// one web page after another, each shows its own address
+			game.Run("tap OtherMenuGridItem.OnTapItem Help");
+			Assert.Contains("<https://api.example/help/index/", game.Run("show"));
+			game.Run("tap WebViewMenu.OnClickReturn");
+			game.Run("tap OtherMenuGridItem.OnTapItem Others");
+			game.Run("tap OtherEtcMenuGridItem.OnTapItem Terms");
+			Assert.Contains("<https://api.example/Mention/agreement/", game.Run("show"));
+			game.Run("tap WebViewMenu.OnClickReturn");
+			game.Run("tap OtherEtcMenuGridItem.OnTapItem Privacy policy");
+			Assert.Contains("<https://api.example/contract/privacy/", game.Run("show"));
+
 			// Started again, the program reads the settings back from the config file.
 			Program.Shutdown();
 			Program.Boot();
@@ -32,13 +43,19 @@ public class OtherMenuTests
 	}
 
 	[Fact]
-	public void AchievementsAreListedByGroupAndAReleasedOneIsSet()
+	public void AnEmptyNameIsNotSavedAndAchievementsAreListedByGroupAndAReleasedOneIsSet()
 	{
 		using (GameSession game = new GameSession())
 		{
 			game.LoginAsReturningUser();
 
 			game.Run("tap HeaderView.OnClickProfile");
+			game.Run("type OtherProfileMenu.m_InputName");
+			game.Run("tap OtherProfileMenu.OnClickSave");
+			Assert.NotNull(game.Active<PlaneDialog>());
+			Assert.Null(Program.Server.GetLastRequest("user/profileUpdate"));
+			game.Run("tap PlaneDialog.OnClickCenter");
+
 			game.Run("tap OtherProfileMenu.OnClickAchievement");
 			string notReleased = game.Run("show");
 			Assert.Contains("m_GetToProgress \"3/5\"", notReleased);
