@@ -595,6 +595,8 @@ public static class Program
 		}
 	}
 
+	static readonly int RankingKinds = Enum.GetValues(typeof(QuestRankingMenu).GetNestedType("eRankingKind", BindingFlags.NonPublic)).Length - 1;
+
 	/// <summary>Serialized arrays (and Lists, which the engine leaves empty) that the scene sizes otherwise than EngineHost.NullArrayLength: type, field, length.</summary>
 	static readonly object[] ArrayLengths = TutorialTips().Concat(new object[]
 	{
@@ -623,6 +625,8 @@ public static class Program
 		// a quest's QuestMain holds no battle tips (LoadTutorial finds none and the battle goes on); the TutorialQuest scene's does
 		typeof(QuestMain), "m_TutorialObject", 0, typeof(QuestMain), "m_TutorialMessage", 0,
 		typeof(QuestMain), "m_MessageDialog", Enum.GetValues(typeof(QuestMain.eTutorialIndex)).Length,
+		// the ranking's tabs: one a kind (eRankingKind.Num sizes them)
+		typeof(QuestRankingMenu), "m_creatorArray", RankingKinds, typeof(QuestRankingMenu), "m_lblNoItems", RankingKinds, typeof(QuestRankingMenu), "m_lblTabNames", RankingKinds,
 	}).ToArray();
 
 	/// <summary>A menu's tutorial tips (m_TutorialObject, m_TutorialMessage): one a step of its eTutorialIndex, whose last

@@ -365,7 +365,7 @@ public class GuildGardenTests
 			game.Run("tap PlaneDialog.OnClickRight");	// ask to join
 
 			Assert.Equal("1", Program.Server.GetLastRequest("guild/joinMember")["trn_guild_id"]);
-			Assert.Contains("\"「Guild 1」\"", game.Run("show"));
+			Assert.Contains("\"「Guild 1」 - you joined the guild.\"", game.Run("show"));
 		}
 	}
 
