@@ -85,7 +85,7 @@ public class GuildGardenTests
 			game.Run("tap GuildMenuGuildManagerGridItem.OnClickGuildMembershipBid");
 			game.Run("tap GuildMenuGuildScoutRequest.OnClickScout");
 			game.Run("tap GuildMenuMemberSolicitiongListtGridItem#3.OnTapItem");	// user 3, of no guild
-			game.Run("tap UIButton#3.OnClick");	// the profile's buttons: follow, follower, scout
+			game.Run("tap UIButton.OnClick Scout");	// the profile's buttons show their labels
 			game.Run("tap PlaneDialog.OnClickRight");
 			Assert.Equal("3", Program.Server.GetLastRequest("guild/scout")["target_usr_user_id"]);
 			game.Run("tap PlaneDialog.OnClickCenter");
@@ -97,7 +97,7 @@ public class GuildGardenTests
 			game.Run("tap GuildMenuGuildBattleSchedule.OnClickTournament");
 			game.Run("tap UIButton.OnClick guild name 1");
 			game.Run("tap GuildMenuMemberListGridItem.OnTapItem");
-			game.Run("tap UIButton#4.OnClick");	// follow, follower, master, the sub-master's removal, expel
+			game.Run("tap UIButton.OnClick Remove sub-master");
 			game.Run("tap PlaneDialog.OnClickRight");
 			Assert.Equal("1", Program.Server.GetLastRequest("guild/changePost")["target_usr_user_id"]);
 			Assert.Equal("3", Program.Server.GetLastRequest("guild/changePost")["guild_member_cd"]);	// a member
@@ -105,7 +105,7 @@ public class GuildGardenTests
 			game.Run("tap UserProfileDialog.OnClickClose");
 
 			game.Run("tap GuildMenuMemberListGridItem#2.OnTapItem");
-			game.Run("tap UIButton#5.OnClick");	// follow, follower, master, sub-master, expel
+			game.Run("tap UIButton.OnClick Expel");
 			game.Run("tap PlaneDialog.OnClickRight");
 			Assert.Equal("2", Program.Server.GetLastRequest("guild/expel")["expel_usr_user_id"]);
 			game.Run("tap PlaneDialog.OnClickCenter");
