@@ -59,7 +59,13 @@ public sealed class GameSession : IDisposable
 		{
 			Run("frames 60");
 		}
-		for (int i = 0; i < 10 && !keepMyPagePopups; i++)
+		if (!keepMyPagePopups) CloseMyPagePopups();
+	}
+
+	/// <summary>The user closes the day's login bonus and My Page's messages ("later" for a message).</summary>
+	public void CloseMyPagePopups()
+	{
+		for (int i = 0; i < 10; i++)
 		{
 			if (Active<LoginBonusNormalDialog>() != null) Run("tap LoginBonusNormalDialog.OnClickCenter");
 			else if (Active<LoginBonusEventDialog>() != null) Run("tap LoginBonusEventDialog.OnClickCenter");

@@ -41,11 +41,7 @@ public class MyPageTests
 
 			// back on My Page (the day's bonus and the messages again), the second banner opens its own page
 			game.Run("tap WebViewMenu.OnClickReturn");
-			game.Run("tap LoginBonusNormalDialog.OnClickCenter");
-			game.Run("tap LoginBonusEventDialog.OnClickCenter");
-			game.Run("tap LoginBonusEventDialog.OnClickCenter");
-			game.Run("tap PlaneDialog.OnClickLeft");
-			game.Run("tap PlaneDialog.OnClickLeft");
+			game.CloseMyPagePopups();
 			game.Run("tap BannerCenterItem#2.OnClick");
 			Assert.Contains("<https://www.game-info.example/news/2>", game.Run("show"));
 		}
