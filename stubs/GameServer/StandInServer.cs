@@ -8,7 +8,7 @@
 //     one with a query (master/story?id=12) answers data/<path>_<query values>(.json) (master/story_12.json).
 // A request's parameters are read as Server sends them: the form (or query) field "p" is Util.EncryptAES of
 // key<ESCAPE_EQUALS>value pairs joined by ESCAPE_AND. In a data file, a string "{{name}}" is replaced by the request's
-// parameter "name" (a number stays a number), and "{{server_time}}" by the stand-in's clock, so that the client gets
+// parameter "name" (a number stays a number; "{{name|text}}" gives text where the request leaves it empty or out), and "{{server_time}}" by the stand-in's clock, so that the client gets
 // back what it sent. A path without a data file answers an error envelope (code 99999) that the client shows.
 // Purchases answer unpaid: purchase/check passes, the store stand-in (stubs/Store) answers unpaid, and purchase/buyMoon's
 // data file answers unpaid too.
@@ -29,7 +29,7 @@ namespace GameServer
 		// サーバーシステムエラー (NetworkAPI_Base.IsServerSystemError)
 		public const int NO_DATA_CODE = 99999;
 
-		static readonly Regex s_Placeholder = new Regex("\"\\{\\{([A-Za-z0-9_]+)\\}\\}\"|\\{\\{([A-Za-z0-9_]+)\\}\\}");
+		static readonly Regex s_Placeholder = new Regex("\"\\{\\{([A-Za-z0-9_]+(?:\\|[^{}\"]*)?)\\}\\}\"|\\{\\{([A-Za-z0-9_]+(?:\\|[^{}\"]*)?)\\}\\}");
 		static readonly Regex s_Name = new Regex("^[A-Za-z0-9_-]+$");
 		static readonly Regex s_Number = new Regex("^-?(0|[1-9][0-9]*)(\\.[0-9]+)?$");
 
@@ -209,9 +209,12 @@ namespace GameServer
 			{
 				bool quoted = m.Groups[1].Success;
 				string name = quoted ? m.Groups[1].Value : m.Groups[2].Value;
-				string value;
+				string value, fallback = null;
+				int bar = name.IndexOf('|');
+				if (bar >= 0) { fallback = name.Substring(bar + 1); name = name.Substring(0, bar); }
 				if (name == "server_time") value = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);	// OokamiConst.FORMAT_DATEPARAM
 				else if (!param.TryGetValue(name, out value)) value = string.Empty;
+				if (value == string.Empty && fallback != null) value = fallback;
 				string escaped = JsonEscape(value);
 				if (!quoted) return escaped;
 				return s_Number.IsMatch(value) ? value : "\"" + escaped + "\"";

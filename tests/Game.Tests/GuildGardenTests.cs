@@ -55,6 +55,7 @@ public class GuildGardenTests
 			game.Run("tap GuildMenuGuildManagerGridItem.OnClickGuildPolicy");
 			game.Run("tap UIButton#2.OnClick");
 			Assert.Equal("2", Program.Server.GetLastRequest("guild/editProfile")["guild_policy_cd"]);
+			Assert.Contains("ScrollTextDialog/lbMessage \"It was changed to:\\nPlay every day\"", game.Run("show"));
 			game.Run("tap ScrollTextDialog.OnClickCenter");
 			game.Run("tap GuildMenuGuildManagerGridItem.OnClickGuildLvLimit");
 			game.Run("tap UIButton#2.OnClick");
