@@ -335,6 +335,7 @@ public class AchievementMenu : OokamiBaseMenu
 				//一覧生成済みなら
                 if (m_isCreateEnabled[(int)m_eCategoryMode] == false)
                 {
+					m_IsTap = true;
 					return;
                 }
             }
@@ -344,6 +345,7 @@ public class AchievementMenu : OokamiBaseMenu
 				//一覧生成済みなら
                 if (m_isNotReleaseListCreateEnabled[(int)m_eCategoryMode] == false)
 				{
+					m_IsTap = true;
 					return;
 				}
 			}
