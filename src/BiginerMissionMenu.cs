@@ -329,7 +329,7 @@ public class BiginerMissionMenu : OokamiBaseMenu
     private void OnAnimCompleateEnd()
     {
         //終了数チェック
-        if (++m_AnimationEndCount != m_MissionButtons.Length)
+        if (++m_AnimationEndCount != m_MissionList.Count)
         {
             return;
         }
