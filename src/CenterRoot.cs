@@ -182,7 +182,15 @@ public class CenterRoot : UICenterOnChild
 		// Starting at Count is harmless because Remove ignores out-of-range indices.
 		for (int num = m_lCenterItems.Count; num >= 0; num--)
 		{
-			Remove(num);
+			if (num < m_lCenterItems.Count && m_iCenterItems.Contains(m_lCenterItems[num]))
+			{
+				m_childrenObjectList.RemoveAt(num);
+				m_lCenterItems.RemoveAt(num);
+			}
+			else
+			{
+				Remove(num);
+			}
 		}
 		for (int i = 0; i < m_iCenterItems.Length; i++)
 		{
@@ -618,7 +626,7 @@ public class CenterRoot : UICenterOnChild
 
 	public void SetCurentIndex(int index)
 	{
-		if (m_childrenObjectList.Count > index && m_currentIndex != m_previosIndex)
+		if (m_childrenObjectList.Count > index && m_currentIndex != index)
 		{
 			GoToIndex(index);
 		}
