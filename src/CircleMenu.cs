@@ -157,7 +157,7 @@ public class CircleMenu : MonoBehaviour
 		// マイページサブメニュの作成
 		{
 			// マイページサブメニュの作成
-			for (int i = 0; i < role_datas.Count; ++i)
+			for (int i = role_datas.Count - 1; i >= 0; --i)
 			{
 				UIAtlas atlas = null;
 				yield return StartCoroutine(SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.LoadSubMenuAtlas(role_datas[i].atlasName, (UIAtlas res) => { atlas = res; }));
@@ -173,6 +173,7 @@ public class CircleMenu : MonoBehaviour
 				}
 			}
 		}
+		count = m_SubItems.Count;
 		// アイテムのソート
 		{
 			// アイテムのソート
@@ -210,7 +211,7 @@ public class CircleMenu : MonoBehaviour
 			m_IndexTable[i] = idx;
 		}
         // アイテムの座標を初期化する
-        for (int i = 0; i < role_datas.Count; ++i)
+        for (int i = 0; i < count; ++i)
         {
             int idx = m_IndexTable[i];
             MyPageSubMenuItem item = m_SubItems[idx];
@@ -423,6 +424,7 @@ public class CircleMenu : MonoBehaviour
     /// <summary> アニメーションを再生する </summary>
     private void	PlayAnim()
     {
+        m_nRotateAnimCount = 0;
         for (int i = 0; i < GetCount(); ++i)
         {
             // Each item's MoveTo calls EndRotateAnim when it finishes, which decrements this count
