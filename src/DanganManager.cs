@@ -303,9 +303,12 @@ public class DanganManager : UnitManagerBase {
             {
                 // In a save-resumed battle, saved index i must line up with this unit; slot 0 of
                 // the save list belongs to the horse, so bullet units start at 1. SetData skips
-                // saved entries whose unitId is 0, so if any slot was skipped, later units read a
-                // saved state one position earlier than their own entry, and the last index can
-                // run past the end of the list.
+                // saved entries whose unitId is 0, so the same entries are skipped here to keep
+                // each unit on its own saved state.
+                while (SingletonMonoBehaviour<QuestMain>.Instance.Save.DanganInitParam[i].unitId == 0)
+                {
+                    i++;
+                }
                 aDangan.InitSaveDangan(SingletonMonoBehaviour<QuestMain>.Instance.Save.DanganSaveParam[i]);
             }
             else
