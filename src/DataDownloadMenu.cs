@@ -142,7 +142,10 @@ public class DataDownloadMenu : OokamiBaseMenu
 		// リソース開放
 		foreach( KeyValuePair< ulong, ResourceObj> pair in m_ImageDict )
 		{
-			pair.Value.Release();
+			if( pair.Value != null )
+			{
+				pair.Value.Release();
+			}
 		}
 		if( m_TutorialEndImage != null)
 		{
