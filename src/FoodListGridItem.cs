@@ -87,6 +87,8 @@ public class FoodListGridItem : BaseGridItem
 		// Expects a Hashtable with a UserFoodData under "param" and the chosen unit under "unit".
 		// A null unit hides the like icon.
 		var ht = param as System.Collections.Hashtable;
+		m_param = null;
+		m_food_id = 0;
 		if(ht == null)
 		{
 			InitDefault();
