@@ -1607,6 +1607,7 @@ public class FooterView : OokamiBaseMenu
             if (!SingletonMonoBehaviour<PlayerManager>.Instance.IsBattle(m_NowTime, m_fPrevRTSStartup))
             {
                 m_battle = false;
+                m_TimeSpan = GetBattleTime() + System.TimeSpan.FromMilliseconds((TimeManager.realtimeSinceStartup - m_fPrevRTSStartup) * 1000.0f);
                 GuildBattleAnim(m_battle);
                 BattleLbl(m_battle);
                 m_btnGuildBattleBg.spriteName = "common_btn_onelineon11";
