@@ -877,7 +877,10 @@ public class FriendListMenu : OokamiBaseMenu
 		    switch (category)
 		    {
 		    case (int)eFriendTabCategory.Friend:
-				    this.OnClickTabFriend();
+				    VanishBatch(eFriendTabCategory.Friend);
+				    ListSort((int)eFriendTabCategory.Friend, m_tmpSortCds[(int)eFriendTabCategory.Friend], m_tmpSortAscs[(int)eFriendTabCategory.Friend]);
+				    SetBatchNoList(eFriendTabCategory.Friend, (m_lDefaultData[(int)eFriendTabCategory.Friend].Count <= 0));
+				    SetLblFriendNum(eFriendTabCategory.Friend);
 				    break;
 		    case (int)eFriendTabCategory.Follow:
 				    this.OnClickTabFollow();
