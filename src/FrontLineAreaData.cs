@@ -81,6 +81,7 @@ public class FrontLineAreaData
         foreach (Dictionary<string, object> questClassData in listQuestClass)
         {
             var tmp = new FrontLineQuestClassData(questClassData);
+            QuestClassList.Add(tmp);
 
             /*比較*/
             if(m_MstQuestId == 0)
