@@ -716,7 +716,7 @@ public class FrontLineAreaMenu : OokamiBaseMenu
         }
 
         //リンク先があったら処理してくるようにする
-        string applicationStr = m_isEvent == 1 ? SingletonMonoBehaviour<PlayerManager>.Instance.spAreaMenuBannerAppLayer : m_world.BannerImageAction;
+        string applicationStr = m_isEvent == 1 ? SingletonMonoBehaviour<PlayerManager>.Instance.spAreaMenuBannerAppLayer : (m_world != null ? m_world.BannerImageAction : null);
         if (string.IsNullOrEmpty(applicationStr))
         {
             return;
