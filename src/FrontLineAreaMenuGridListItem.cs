@@ -68,6 +68,7 @@ public class FrontLineAreaMenuGridListItem : BaseGridItem
 	private bool m_isInitFinish = false;
     private bool m_isNormalQuest = false;
     private int m_index = 0;
+    private int m_bannerRequestId = 0;
 
 	/*=====================================================================================*/
 	/*===BaseGridListItem                                                                ===*/
@@ -83,6 +84,7 @@ public class FrontLineAreaMenuGridListItem : BaseGridItem
 			gameObject.SetActive(false);
 		}
         m_index = index;
+        m_bannerRequestId++;
         // param must be a FrontLineAreaData, because everything below reads m_data without a null
         // check.
         m_data = param as FrontLineAreaData;
@@ -312,6 +314,7 @@ public class FrontLineAreaMenuGridListItem : BaseGridItem
     private IEnumerator OnSetupBanner(string url, int index, object param, bool reinit = false)
     {
         var banner_fullpath = string.Empty;
+        var request_id = m_bannerRequestId;
 
         var download_list = new List<object>();
 
@@ -324,7 +327,16 @@ public class FrontLineAreaMenuGridListItem : BaseGridItem
             }
         }
 
+        if (this == null || request_id != m_bannerRequestId)
+        {
+            yield break;
+        }
+
         yield return MenuManager.Instance.StartCoroutine(OnSetupResource(url));
+        if (this == null || request_id != m_bannerRequestId)
+        {
+            yield break;
+        }
         if (m_Texture == null)
         {
             // StartCoroutine runs synchronously up to the first yield, so this point can come
@@ -332,6 +344,10 @@ public class FrontLineAreaMenuGridListItem : BaseGridItem
             while (!m_isInitFinish)
             {
                 yield return null;
+            }
+            if (this == null || request_id != m_bannerRequestId)
+            {
+                yield break;
             }
             m_isNormalQuest = true;
             SetUp();
@@ -399,8 +415,15 @@ public class FrontLineAreaMenuGridListItem : BaseGridItem
 
         var request_list = new List<ResourceRequestData>();
         request_list.Add(rrd);
+        var request_id = m_bannerRequestId;
         MenuManager.Instance.StartCoroutine(ResourceManager.LoadFormWWW(request_list, (obj) =>
         {
+            if (this == null || request_id != m_bannerRequestId)
+            {
+                obj[0].Release();
+                return;
+            }
+
             // On error m_Texture stays null, so OnSetupBanner falls back to the plain layout.
             if (obj[0].IsError())
             {
