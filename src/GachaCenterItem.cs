@@ -34,6 +34,8 @@ public class GachaCenterItem : ICenterItem
 
     private List<ResourceObj> m_lResourceObj = new List<ResourceObj>();	//ダウンロード管理
 
+    private bool m_isDestroyed;
+
     private enum eUICategory : int
     {
         Button,
@@ -45,6 +47,7 @@ public class GachaCenterItem : ICenterItem
 
     void OnDestroy()
     {
+        m_isDestroyed = true;
         OnReleaseResource();
     }
 
@@ -103,8 +106,8 @@ public class GachaCenterItem : ICenterItem
         // A disabled button uses the next image number, so "gacha_3_05" becomes "gacha_3_06". This
         // must run before the downloads, because the file name and uKey are both built from
         // imageNo.
-        if (!m_leftBtnEnabled) { m_gachaData.LeftBtn.imageNo++; }
-        if (!m_rightBtnEnabled) { m_gachaData.RightBtn.imageNo++; }
+        if (!m_leftBtnEnabled && m_gachaData.LeftBtn.exist != 0) { m_gachaData.LeftBtn.imageNo++; }
+        if (!m_rightBtnEnabled && m_gachaData.RightBtn.exist != 0) { m_gachaData.RightBtn.imageNo++; }
 
         yield return null;
 
@@ -171,6 +174,18 @@ public class GachaCenterItem : ICenterItem
     /// </summary>
     private void LoadCompleate(List<ResourceObj> texList)
     {
+        // The item may already be destroyed; the loaded objects are then released at once.
+        if (m_isDestroyed)
+        {
+            for (int i = 0; i < texList.Count; i++)
+            {
+                if (texList[i] != null)
+                {
+                    texList[i].Release();
+                }
+            }
+            return;
+        }
         // Drops any objects from an earlier completion before keeping the new ones, so a repeated
         // load does not keep stale textures.
         OnReleaseResource();
@@ -406,12 +421,12 @@ public class GachaCenterItem : ICenterItem
         private string fileRoot;
 
         /// <summary>
-        /// The name must have at least three '_'-separated parts, and the second and third must
-        /// parse as unsigned integers. Otherwise Split indexing or uint.Parse throws.
+        /// A name other than empty or "0" must have at least three '_'-separated parts, and the second
+        /// and third must parse as unsigned integers. Otherwise Split indexing or uint.Parse throws.
         /// </summary>
         public stImageData(string _fileName) : this()
         {
-            if (!string.IsNullOrEmpty(_fileName))
+            if (!string.IsNullOrEmpty(_fileName) && _fileName != "0")
             {
                 string[] splitName = _fileName.Split('_');
 
