@@ -67,13 +67,13 @@ public class GachaCenterItem2 : ICenterItem
 	{
 		private string fileRoot;
 		/// <summary>
-		/// A non-empty name needs at least two underscores with numeric parts, or Split/Parse
+		/// A non-empty name other than "0" needs at least two underscores with numeric parts, or Split/Parse
 		/// throws.
 		/// </summary>
 		public stImageData( string _fileName ) : this()
 		{
 
-			if( !string.IsNullOrEmpty( _fileName ) )
+			if( !string.IsNullOrEmpty( _fileName ) && _fileName != "0" )
 			{
 				string[] split = _fileName.Split( '_' );
 				fileRoot = split[ 0 ];
@@ -239,11 +239,11 @@ public class GachaCenterItem2 : ICenterItem
 		// and key building.
 		m_leftBtnEnabled = m_LeftBtns.btnData.m_enable;
 		m_rightBtnEnabled = m_RightBtns.btnData.m_enable;
-		if( !m_leftBtnEnabled )
+		if( !m_leftBtnEnabled && m_gachaData.LeftBtn.exist != 0 )
 		{
 			m_gachaData.LeftBtn.imageNo++;
 		}
-		if( !m_rightBtnEnabled )
+		if( !m_rightBtnEnabled && m_gachaData.RightBtn.exist != 0 )
 		{
 			m_gachaData.RightBtn.imageNo++;
 		}
@@ -589,7 +589,7 @@ public class GachaCenterItem2 : ICenterItem
 
 		if( 0 < download_list.Count )
 		{
-			// Only the success callback ends the wait; on failure the loop below never ends.
+			// The second callback reports progress; only the finish callback ends the wait.
 			SingletonMonoBehaviour<DownloadManager>.Instance.GetTransferOneDownloadList( ( result ) =>
 			{
 				download_finish = true;
