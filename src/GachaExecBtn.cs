@@ -59,7 +59,11 @@ public class GachaExecBtn : MonoBehaviour
     {
         // Kept so SetCurrencySprite can put back the inspector atlas after GetDownloadAtlas has
         // swapped in a downloaded one.
-        m_defaultAtlas = m_BtnSprite.atlas;
+        if (m_defaultAtlas == null)
+        {
+            m_defaultAtlas = m_BtnSprite.atlas;
+        }
+        m_BtnSprite.atlas = m_defaultAtlas;
         btnData = new GachaBtn();
         btnData.m_Name = gacha_name;
         btnData.m_MstGachaId = mst_gacha_id;
