@@ -193,7 +193,7 @@ public class GachaMenu : OokamiBaseMenu
                 object userData1 = SceneManager.Instance.GetTransferData("GachaId", true);
                 // Preselects the banner whose id matches the transferred one. If none matches,
                 // m_SelectIndex keeps its value.
-                if (userData1 != null)
+                if (userData1 != null && gachaList != null)
                 {
                     int gachaId = (int)userData1;
                     for (int i = 0; i < gachaList.Count; i++)
