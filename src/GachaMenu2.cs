@@ -256,11 +256,11 @@ public class GachaMenu2 : OokamiBaseMenu
                 // lottery ID applies only to a single entry into this screen. In the tutorial
                 // branch, a match does not set m_isIndexSetting.
                 var indexData = SingletonMonoBehaviour<SceneManager>.Instance.GetTransferData("GachaId", true);
-                if (indexData != null)
+                if (indexData != null && gachaList != null)
                 {
                     int gachaID = (int)indexData;
-                    // This loop still runs when the request failed. In that case gachaList may be
-                    // null or left over from an earlier load.
+                    // This loop still runs when the request failed and a list exists. In that case
+                    // gachaList may be left over from an earlier load.
                     for (int i = 0; i < gachaList.Count; i++)
                     {
                         var item = gachaList[i];
@@ -316,7 +316,7 @@ public class GachaMenu2 : OokamiBaseMenu
                 }
 
                 var indexData = SingletonMonoBehaviour<SceneManager>.Instance.GetTransferData("GachaId", true);
-                if (indexData != null)
+                if (indexData != null && gachaList != null)
                 {
                     int gachaID = (int)indexData;
                     for (int i = 0; i < gachaList.Count; i++)
@@ -334,7 +334,7 @@ public class GachaMenu2 : OokamiBaseMenu
                 // A group selection is used only when no exact lottery ID matched, and it takes
                 // the first lottery in that group in sort order.
                 var groupData = SingletonMonoBehaviour<SceneManager>.Instance.GetTransferData("GachaGroup", true);
-                if (!m_isIndexSetting && groupData != null)
+                if (!m_isIndexSetting && groupData != null && gachaList != null)
                 {
                     int group = (int)groupData;
                     for (int i = 0; i < gachaList.Count; i++)
