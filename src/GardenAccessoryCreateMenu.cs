@@ -74,8 +74,8 @@ public class GardenAccessoryCreateMenu : OokamiBaseMenu
 			m_TutorialObj.gameObject.SetActive(false);
 
 			// The tutorial shows only plans that are create-enabled, of accessory type and
-			// affordable with the current coin. At least one plan must pass, because the first one
-			// becomes the tutorial target.
+			// affordable with the current coin. The first plan that passes, if any, becomes the
+			// tutorial target.
 			List<UserCreatePlanData> tutoList = new List<UserCreatePlanData> ();
 
 			for(int i = 0 ; i < userCreatePlanList.Count ; i ++){
@@ -86,7 +86,9 @@ public class GardenAccessoryCreateMenu : OokamiBaseMenu
 					tutoList.Add(userCreatePlanList[i]);
 				}
 			}
-			m_TutorialCreateAccessoryData = tutoList[0];
+			if (tutoList.Count > 0) {
+				m_TutorialCreateAccessoryData = tutoList[0];
+			}
 			this.CreateList<UserCreatePlanData>(tutoList, 1, GoToConfirm);
 		} else {
 			this.CreateList<UserCreatePlanData>(userCreatePlanList, 1, GoToConfirm);
@@ -137,6 +139,7 @@ public class GardenAccessoryCreateMenu : OokamiBaseMenu
 
 	public void OnClickTutorialGoToConfirm()
 	{
+		if (m_TutorialCreateAccessoryData == null) return;
 		NetworkAPI_TutorialActionStep api = new NetworkAPI_TutorialActionStep();
 		api.Run(12, false);
 
