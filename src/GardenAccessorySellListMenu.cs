@@ -93,6 +93,8 @@ public class GardenAccessorySellListMenu : OokamiBaseMenu
 		// 状態を初期化
 		SellParamClear();
 
+		UpdateSelectLabels();
+
 		// アクセサリー一覧作成
 		CreateAccessoryList();
 	}
