@@ -293,7 +293,7 @@ public class GardenGuildMemberProfileMenu : OokamiBaseMenu
 		case GuildDataManager.eGuildState.SubMaster:
 			switch( eTargetState )
 			{
-			case GuildDataManager.eGuildState.SubMaster:			returnKind = eKind.GSubMasterFromGMaster;			break;
+			case GuildDataManager.eGuildState.Master:			returnKind = eKind.GSubMasterFromGMaster;			break;
 			case GuildDataManager.eGuildState.Member:		returnKind = eKind.GSubMasterFromGMember;			break;
 			}
 			break;

@@ -74,7 +74,7 @@ public class GuildMenuProfile : OokamiBaseMenu
 
     /// <summary>
     /// Maps viewer role and target role to a button layout. A master viewing a master, or any
-    /// unlisted pair, gives NoSetting, which shows no buttons. A sub-master viewing a sub-master
+    /// unlisted pair, gives NoSetting, which shows no buttons. A sub-master viewing the master
     /// maps to GSubMasterFromGMaster, also no buttons.
     /// </summary>
     public static eKind GetLayout(GuildDataManager.eGuildState eMainState, GuildDataManager.eGuildState eTargetState)
@@ -98,7 +98,7 @@ public class GuildMenuProfile : OokamiBaseMenu
             case GuildDataManager.eGuildState.SubMaster:                        // : 副マスター
                 switch (eTargetState)
                 {
-                    case GuildDataManager.eGuildState.SubMaster:                    //subMaster: 副マスター
+                    case GuildDataManager.eGuildState.Master:                    //master: ギルドマスター
                         eTable = eKind.GSubMasterFromGMaster;
                         break;
                     case GuildDataManager.eGuildState.Member:                       //member    : メンバー
