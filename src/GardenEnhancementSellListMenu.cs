@@ -67,8 +67,8 @@ public class GardenEnhancementSellListMenu : OokamiBaseMenu
         }
 
 		OokamiUtil.SetLabelS( m_Labels[(int)eLabelKind.SelectMax],  OokamiConst.CNT_SELECTED_ICONS.ToString(), UtilColor.White);
-		UpdateSelectLabels();
 		SellParamClear();
+		UpdateSelectLabels();
         m_creator.resetEnabled = true;
 		m_creator.ResetPos();
         m_creator.SetSetupAnim(true, true);

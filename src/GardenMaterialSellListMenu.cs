@@ -33,8 +33,8 @@ public class GardenMaterialSellListMenu : OokamiBaseMenu
 		// The selection limit label is set from the same constant that caps selection in
 		// SelectSellMaterial.
 		OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.SelectMax], OokamiConst.CNT_SELECTED_ICONS.ToString(), UtilColor.White);
-		UpdateSelectLabels();
 		SellParamClear();
+		UpdateSelectLabels();
 		m_creator.resetEnabled = true;
 		m_creator.ResetPos();
 		m_creator.SetSetupAnim(true, true);
@@ -267,7 +267,7 @@ public class GardenMaterialSellListMenu : OokamiBaseMenu
 	/// <param name="param">選択されたマテリアルのユーザーデータ.</param>
 	public void GoToDetail(object param)
 	{
-		OnTransitionsMaterialDetail(param as UserMaterialData);
+		OnTransitionsMaterialDetail(((MaterialListGridItem)param).GetParameter() as UserMaterialData);
 	}
 	/// <summary>
 	/// 情報更新.
