@@ -121,6 +121,13 @@ public class GuildBattleArcanaPanel : MonoBehaviour
 			m_info = info;
 		}
 		m_isOpen = false;
+		for (int i = 0; i < m_sprMarkSlotList.Count; i++)
+		{
+			if (m_sprMarkSlotList[i] != null)
+			{
+				Object.Destroy(m_sprMarkSlotList[i].gameObject);
+			}
+		}
 		m_sprMarkSlotList.Clear();
 		iTween.Stop(m_objRoot);
 		m_objRoot.transform.SetPosX(CONST_START_POS_X);
@@ -241,7 +248,7 @@ public class GuildBattleArcanaPanel : MonoBehaviour
 			return;
 		}
 		m_rootMark.gameObject.SetActive(true);
-		// Mark sprites are only ever added and reused, never destroyed; extras are hidden below.
+		// Mark sprites are added and reused here and destroyed only on init; extras are hidden below.
 		for (int i = m_sprMarkSlotList.Count; i < page_num; i++)
 		{
 			UISprite uISprite = Object.Instantiate(m_prefabMark) as UISprite;
