@@ -125,6 +125,8 @@ public class GuildBattleChatMessagePoolGenerator : MonoBehaviour
 		m_uUseSupportAreaBit = 0;
 		m_isUpdate = false;
 		AllDestroy();
+		m_enabled_indexs_Left.Clear();
+		m_enabled_indexs_Right.Clear();
 	}
 
 	/// <summary>
@@ -133,11 +135,12 @@ public class GuildBattleChatMessagePoolGenerator : MonoBehaviour
 	/// <param name="list">List.</param>
 	public void OnReciveChatList(List< GuildActivityChatList > list)
 	{
+		if(list.Count == 0){ return; }
 		// 初回は再生しない
 		if(m_lLastChatId == 0)
 		{
 			// The first list only records the newest chat ID as a starting point and is not played
-			// back; an empty list would throw here.
+			// back.
 			m_lLastChatId = list[ list.Count-1 ].m_TrnGuildChatId;
 			return;
 		}
@@ -172,6 +175,7 @@ public class GuildBattleChatMessagePoolGenerator : MonoBehaviour
 	/// <param name="list">List.</param>
 	public void OnReciveActivityList(List< GuildBattleActivityList > list)
 	{
+		if(list.Count == 0){ return; }
 		// 初回は再生しない
 		if(m_lLastActivityId == 0)
 		{
