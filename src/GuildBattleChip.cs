@@ -232,7 +232,7 @@ public class GuildBattleChip : MonoBehaviour
 			m_objAbnormalStateEffectList[(int)cd].StartUse(null, Vector3.zero, gameObject);
 			// Starting one effect hides the shown one and makes the new one current, so only one
 			// is visible at a time.
-			if (HaveAbnormalStateObject((GuildBattleConst.eAbnormalStateCd)m_nPlayEffectIndex))
+			if (m_nPlayEffectIndex != (int)cd && HaveAbnormalStateObject((GuildBattleConst.eAbnormalStateCd)m_nPlayEffectIndex))
 			{
 				m_objAbnormalStateEffectList[m_nPlayEffectIndex].ObjectActive(false);
 			}
