@@ -49,6 +49,12 @@ public class GuildBattleChipObject : GuildBattleChip
             //属性表示
             m_sprAttribute.spriteName = GuildDataManager.GetAttributeSpriteName(unit.m_eUnitType);
         }
+        else
+        {
+            m_sprAttribute.gameObject.SetActive(false);
+            //ゲージ位置を戻す
+            m_Sprite.GetParts("ProgressBar").SetOffsetX(0.0f);
+        }
 
         //マーカー表示
         if (unit.IsVisibleMarker())
