@@ -102,7 +102,7 @@ public class GuildBattleEffectTrailVanishPoolComponent : EffectPoolComponent
 
 	public override bool IsPlaying()
 	{
-		return m_StateCtrl.GetState() == (int)eState.EndUsed;
+		return m_StateCtrl.GetState() != (int)eState.EndUsed;
 	}
 
 //===================================
