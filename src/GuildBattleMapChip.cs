@@ -55,6 +55,7 @@ public class GuildBattleMapChip : MonoBehaviour
 	int m_No = 0;
 	public uint m_status;
 	float m_fLastTapTime = 0;	// 最後にタップしてからの時間
+	bool m_IsPressing = false;	// 押下中かどうか
 
 	public static void SetClickCallback( System.Action<GuildBattleMapChip> callback ) {
 		s_ClickCallback = callback;
@@ -85,7 +86,7 @@ public class GuildBattleMapChip : MonoBehaviour
 	{
 		// A press held for 0.5 s or more fires the long tap once and clears m_IsTap, so the
 		// release that follows does not also count as a click.
-		if( m_IsTap ) {
+		if( m_IsTap && m_IsPressing ) {
 			float fTime = TimeManager.realtimeSinceStartup - m_fLastTapTime;
 			if( fTime >= 0.5f ) {
 				m_IsTap = false;
@@ -308,10 +309,11 @@ public class GuildBattleMapChip : MonoBehaviour
 	{
 		// Only the first press is timed; repeated press events while held keep the original start
 		// time.
-		if( !m_IsTap && pressed ) {
+		if( !m_IsPressing && pressed ) {
 			m_IsTap = true;
 			m_fLastTapTime = TimeManager.realtimeSinceStartup;
 		}
+		m_IsPressing = pressed;
 	}
 
 	void OnDragOut( GameObject go )
