@@ -451,9 +451,8 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 					continue;
 				}
 
-				// Add throws on a duplicate key, so no two entries kept here may share a tile
-				// number.
-				dic_cure_area.Add( ( ushort )placement_unit_raw.m_nThipNo, ( ushort )placement_unit_raw.m_nThipNo );
+				// Units that share a tile number keep a single entry for that tile.
+				dic_cure_area[ ( ushort )placement_unit_raw.m_nThipNo ] = ( ushort )placement_unit_raw.m_nThipNo;
 			}
 
 			ushort[]	key_array	= dic_cure_area.Values.ToArray();
