@@ -472,8 +472,8 @@ public class GuildBattleStatusListPanel : OokamiBaseMenu
 				// of each entry.
 				strClass = strClass.Replace("[turn]", data[i].turn.ToString() );
 				string strParameter = data[i].hpEffect  != 0 ? TextGetter.Get("Guild_Battle_Arcana_Status_hp") + data[i].hpEffect.ToString() : string.Empty;
-				strParameter = data[i].atkEffect != 0 ? strParameter + TextGetter.Get( "Guild_Battle_Arcana_Status_Atk") + data[i].atkEffect.ToString() : string.Empty;
-				strParameter = data[i].defEffect != 0 ? strParameter + TextGetter.Get( "Guild_Battle_Arcana_Status_Def") + data[i].defEffect.ToString() : string.Empty;
+				strParameter = data[i].atkEffect != 0 ? strParameter + TextGetter.Get( "Guild_Battle_Arcana_Status_Atk") + data[i].atkEffect.ToString() : strParameter;
+				strParameter = data[i].defEffect != 0 ? strParameter + TextGetter.Get( "Guild_Battle_Arcana_Status_Def") + data[i].defEffect.ToString() : strParameter;
 				
 				string tempEffectDesc = arcana_data.effect_desc;
 				// The effect description placeholders are replaced with that entry's own hp, atk
