@@ -1928,6 +1928,7 @@ public static class GuildDataManager
 			}
 		}else
 		{
+			return OokamiConst.eUnitType.None;
 			switch (GetGuildCorpsPresetList().GetGuildCorpsData(preset_num).m_nUnitShotType)
 			{
 				case 0:
