@@ -297,6 +297,7 @@ public class GuildInspirationDialog : SubDialog
 			m_Info.UpdateInspiration();
 			SetText(eLabel.Inspiration, m_Info.m_InspirationNum + "/" + m_Info.m_InspirationNumMax);
 		}
+		m_InitList = initList;
 		OnCreateList(m_MyInitData, initList);
 		// New list data comes in the default view. If the player has toggled, the current view is
 		// applied again.
