@@ -454,6 +454,7 @@ public class GuildMenu : OokamiBaseMenu
 		}
 		else
 		{
+			m_objMissionBtn.SetActive(true);
 			m_animMissionBtn.StartAnim();
 		}
 	}
