@@ -72,6 +72,7 @@ public class GuildMenuChat : OokamiBaseMenu
 
 	private void OnDisable()
 	{
+		this.m_isCreateChatList = false;
 	}
 
 	private void OnEnable()
