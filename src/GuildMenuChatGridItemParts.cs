@@ -242,7 +242,7 @@ public class GuildMenuChatGridItemParts : MonoBehaviour
 
         if (m_isStamp) {
             // 35 + 20 + 125 = 180 units from centre.
-            m_sprStamp.transform.SetPosX((m_isMyTalk) ? -(CONST_MESSAGE_POS + 20 + 125) : (CONST_MESSAGE_POS + 20 + 125));
+            m_sprStamp.transform.SetPosX((m_isMyTalk) ? (CONST_MESSAGE_POS + 20 + 125) : -(CONST_MESSAGE_POS + 20 + 125));
             m_sprStamp.pivot = UIWidget.Pivot.Center;
             m_lblMessage.text = string.Empty;
             // With the default 233, the stamp bubble is 253 tall and 303 wide.
