@@ -117,6 +117,11 @@ public class GuildMenuChatStampSetupMenu : OokamiBaseMenu
         MyUserData myData = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData();
 
         // 登録済みのスタンプを設定
+        if (isSet)
+        {
+            m_lSelectFaboriteStampNo.Clear();
+            m_nFaboriteSetCount = 0;
+        }
         string ids = myData.GetChatStampFaboriteIds();
         // isSet is false when called from clear, so the saved profile value is not reloaded over
         // the cleared list.
