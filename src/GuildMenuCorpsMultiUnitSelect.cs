@@ -79,7 +79,7 @@ public class GuildMenuCorpsMultiUnitSelect : OokamiBaseMenu
 	/// </summary>
 	private int[,] m_TmpUserUnitIds = new int[(int)GuildDataManager.eCorpsType.Num, GuildDataManager.GetCorpsReleaseMax()];
 	/// <summary>
-	/// Per-slot ids are re-read on every OnEnable, including the return from unit detail. OnClickOk
+	/// Per-slot ids are re-read on OnEnable, except on the return from unit detail. OnClickOk
 	/// compares against them to decide whether the server needs a request.
 	/// </summary>
 	private int[] m_TmpHpCorpsIds = new int[GuildDataManager.GetCorpsReleaseMax()];
@@ -144,11 +144,14 @@ public class GuildMenuCorpsMultiUnitSelect : OokamiBaseMenu
 	{
 		base.OnEnable();
 
-		for (int num = 0; num < GuildDataManager.GetCorpsReleaseMax(); num++)
+		if (!base.IsPreviousScreenDetails(null))
 		{
-			this.m_TmpHpCorpsIds[num] = GuildDataManager.GetUserUnitIdToCorpsHp(num);
-			this.m_TmpAtkCorpsIds[num] = GuildDataManager.GetUserUnitIdToCorpsAtk(num);
-			this.m_TmpDefCorpsIds[num] = GuildDataManager.GetUserUnitIdToCorpsDef(num);
+			for (int num = 0; num < GuildDataManager.GetCorpsReleaseMax(); num++)
+			{
+				this.m_TmpHpCorpsIds[num] = GuildDataManager.GetUserUnitIdToCorpsHp(num);
+				this.m_TmpAtkCorpsIds[num] = GuildDataManager.GetUserUnitIdToCorpsAtk(num);
+				this.m_TmpDefCorpsIds[num] = GuildDataManager.GetUserUnitIdToCorpsDef(num);
+			}
 		}
 
 		SingletonMonoBehaviour<UpdateIconLabelManager>.Instance.Reset(true);
