@@ -56,7 +56,7 @@ public class GuildMenuCorpsOrganizationCenterItem : ICenterItem
         for (int i = 0; i < m_iconLists.Length; ++i)
         {
             IconListGridItem item = m_iconLists[i];
-            item.Init(i, placementMax, onDrop, onDragDropStart, onDragDropRelease, onTap, onLongTap, unlock_rank, GuildDataManager.eCorpsType.Hp);
+            item.Init(i, placementMax, onDrop, onDragDropStart, onDragDropRelease, onTap, onLongTap, unlock_rank, (GuildDataManager.eCorpsType)index);
 
             if (unlock_rank != 0 && i == placementMax)
             {
