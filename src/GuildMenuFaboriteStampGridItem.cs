@@ -57,6 +57,7 @@ public class GuildMenuFaboriteStampGridItem : BaseGridItem
   {
     InitData data = (InitData)param;
     MasterStamp.StampData stampData = data.m_dataStamp;
+    if (stampData != null)
     {
       // The atlas is set before the sprite name so the name resolves in the stamp's own atlas.
       m_sprStamp.atlas = ResourceAtlas.GetAtlas(stampData.resourceKey);
