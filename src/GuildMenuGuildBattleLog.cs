@@ -158,7 +158,7 @@ public class GuildMenuGuildBattleLog : OokamiBaseMenu
 		long last_timestamp;
 		// The first request starts from timestamp 0. Later requests continue from the last
 		// timestamp received.
-		if (m_lActivityList == null || m_lActivityList.Count <= 0) {
+		if (m_lActivityList == null) {
 			last_timestamp = 0L;
 		} else {
 			last_timestamp = m_lLastTimeStamp;
