@@ -147,6 +147,10 @@ public class GuildMenuGuildBattleRateSetting : OokamiBaseMenu {
 			m_creator.SetSetupAnim (true);
 			OnApiBattleRateSetting();
 			while(m_isApiCall == false) {
+				if( m_isRequestEnable ) {
+					m_creator.SetSetupAnim (false);
+					yield break;
+				}
 				yield return null;
 			}
 		}
@@ -186,6 +190,7 @@ public class GuildMenuGuildBattleRateSetting : OokamiBaseMenu {
 	private void OnCallbackApiActivity(NetworkAPI_Base api)
 	{
 		if (api.IsError()) {
+			m_isRequestEnable = true;
 			if(m_PreActionCallback != null) {
 				m_PreActionCallback( false );
 			}
@@ -202,6 +207,7 @@ public class GuildMenuGuildBattleRateSetting : OokamiBaseMenu {
 	
 	private void OnCallbackChangeRateSettingApiActivity(NetworkAPI_Base api)
 	{
+		m_isRequestEnable = true;
 		if (api.IsError()) {
 			if(m_PreActionCallback != null) {
 				m_PreActionCallback( false );
