@@ -88,10 +88,10 @@ using System.Collections.Generic;
 				m_apiBattleFinish = null;
 			}
 			
-			// The coroutine is stopped through MenuManager, and only while that instance exists.
+			// The coroutine runs on this screen (started in OnEnable), so it is stopped here.
 			if( m_SetupCoroutine != null && SingletonMonoBehaviour<MenuManager>.isInstance == true )
 			{
-				SingletonMonoBehaviour<MenuManager>.Instance.StopCoroutine( m_SetupCoroutine );
+				base.StopCoroutine( m_SetupCoroutine );
 				m_SetupCoroutine = null;
 			}
 		}
@@ -162,6 +162,7 @@ using System.Collections.Generic;
 		public void OnClickGuildMenu()
 		{
 			OokamiSoundManager.PlaySeOk();
+			StopCoroutine();
 			ScreenTransitions( SceneManager.eScreenState.GuildMenu );
 		}
 	}
