@@ -122,7 +122,7 @@ public class GuildMenuGuildBattleSchedule : OokamiBaseMenu
     private void OnApiBattleSchedule()
     {
         // Any call while a request is pending or the list is being built is dropped; the flag is
-        // set again only after the list finishes.
+        // set again after the list finishes or on an error reply.
         if (m_isRequestEnable == false)
         {
             return;
@@ -175,6 +175,7 @@ public class GuildMenuGuildBattleSchedule : OokamiBaseMenu
             {
                 m_PreActionCallback(false);
             }
+            m_isRequestEnable = true;
             return;
         }
 
