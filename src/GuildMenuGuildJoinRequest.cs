@@ -121,8 +121,9 @@ public class GuildMenuGuildJoinRequest : GuildMenuSearchGuildResult
 			var cancelJoin = new NetworkAPI_GuildCancelJoinRequest();
 			// The cancel response carries the new request list, and that list rebuilds the screen.
 			cancelJoin.Run((int)data.m_nId,(NetworkAPI_Base base_api)=>{
-				if( !base_api.IsError() )
+				if( base_api.IsError() )
 				{
+					return;
 				}
 				List<GuildData> listData = cancelJoin.GetData();
 				SingletonMonoBehaviour<MenuManager>.Instance.StartCoroutine(OnCreateList(listData));
