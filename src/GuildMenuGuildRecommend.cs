@@ -20,6 +20,7 @@ public class GuildMenuGuildRecommend : GuildMenuSearchGuildResult
 	BoxCollider m_colTutorialHeader;
 
 	List<GameObject> m_TapTargetList = null;
+	bool m_isWaitTutorialReload = false;
 
 	NetworkAPI_GuildRecommend       m_NetworkGuildRecommend = new NetworkAPI_GuildRecommend();
 	List<GuildData>                 m_TmpGuildList = null;
@@ -184,9 +185,9 @@ public class GuildMenuGuildRecommend : GuildMenuSearchGuildResult
 				Destroy(obj);
 			}
 		}
+		// New tap targets are placed once the refresh response has arrived and the list is rebuilt.
+		m_isWaitTutorialReload = true;
 		OnClickUpdate();
-		// This waits for the rebuilt list before placing new tap targets.
-		StartCoroutine(CreateListFinishSetItem());
 	}
 
 	System.Collections.IEnumerator CreateListFinishSetItem()
@@ -224,6 +225,11 @@ public class GuildMenuGuildRecommend : GuildMenuSearchGuildResult
 				//View組み換え
 				m_TmpGuildList = data;
 				SingletonMonoBehaviour<MenuManager>.Instance.StartCoroutine(OnCreateList(data));
+			}
+			if (m_isWaitTutorialReload)
+			{
+				m_isWaitTutorialReload = false;
+				StartCoroutine(CreateListFinishSetItem());
 			}
 		});
 	}
