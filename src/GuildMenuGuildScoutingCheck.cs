@@ -83,6 +83,12 @@ public class GuildMenuGuildScoutingCheck : OokamiBaseMenu
         // Only requests currently sent (guild_join_request_cd 1) are listed.
         api.Run(1, (base_api) =>
         {
+            if (base_api.IsError())
+            {
+                m_PreActionCallback(false);
+                return;
+            }
+
             m_RequestDataList = api.GetData();
 
             m_PreActionCallback(true);
