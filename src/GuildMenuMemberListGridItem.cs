@@ -57,6 +57,7 @@ public class GuildMenuMemberListGridItem : BaseGridItem
 		}
 		else
 		{
+			m_ValCorpsAttribute.gameObject.SetActive( true );
 			m_sprAttribute.spriteName	= GuildDataManager.GetAttributeSpriteName( m_Param.m_eUnitType );
 			m_ValAttribute.text			= GuildDataManager.GetAttributeString( m_Param.m_eUnitType );
 		}
