@@ -83,6 +83,11 @@ public class GuildMenuMembershipBid : OokamiBaseMenu
         // The fetched requests are stored before the base menu is told loading is done.
         ga.Run(1, (api) =>
         {
+            if (api.IsError())
+            {
+                m_PreActionCallback(false);
+                return;
+            }
 
             m_RequestDataList = ga.GetData();
 
