@@ -857,9 +857,15 @@ public class GuildMenuTournamentTable : OokamiBaseMenu
 		m_TapEnabled = false;
 
 		int index = Array.IndexOf(m_MemberItemList, guild);
+		TournamentGuildData tournamentGuild = m_currentGroup.GetGuild(index + 1);
+		if (tournamentGuild == null)
+		{
+			m_TapEnabled = true;
+			return;
+		}
 
 		SceneManager.Instance.SetTransferData("TournamentCurrentGroup", m_currentGroupId);
-		OnTransitionsGuildMenuGuildProfile(m_currentGroup.GuildList[index].GuildId, GuildBattleConst.eBattleKind.Battlefield);
+		OnTransitionsGuildMenuGuildProfile(tournamentGuild.GuildId, GuildBattleConst.eBattleKind.Battlefield);
 		
 		SceneManager.Instance.StartCoroutine(SetTapEnabledCoroutine(true));
 	}
