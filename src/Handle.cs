@@ -100,6 +100,7 @@ public class Handle<T> where T : class
         // nUseHeadIdx is the head of the free list despite its name; taking a slot pops it from
         // that list.
         HANDLE_TAG t = m_Tables[nUseHeadIdx];
+        if (-1 == nHeadIdx || nUseHeadIdx < nHeadIdx) nHeadIdx = nUseHeadIdx;
         nUseHeadIdx = t.nNextIdx;
         // Once the free list is empty, the tail is cleared so DeleteHandle restarts the list from
         // the freed slot.
@@ -118,9 +119,9 @@ public class Handle<T> where T : class
         int nIdx = GetHandleToIndex(handle);
         HANDLE_TAG t = m_Tables[nIdx];
  
-        if (0 == ((uint)t.handle & HANDLE.USE)) return;
+        if (0 == ((uint)t.handle & HANDLE.USE) || (uint)t.handle != (uint)handle) return;
 
-        if (nHeadIdx == nIdx) nHeadIdx = t.nNextIdx;
+        if (nHeadIdx == nIdx) nHeadIdx = GetNextIdx(nIdx);
 
         // 強制ハンドル解除
         t.handle    &= ~HANDLE.USE;
@@ -188,7 +189,13 @@ public class Handle<T> where T : class
         HANDLE_TAG t = m_Tables[nIdx];
 
         int nNextIdx = -1;
-        if (0 != ((uint)t.handle & HANDLE.USE)) nNextIdx = t.nNextIdx;
+        if (0 != ((uint)t.handle & HANDLE.USE))
+        {
+            for (int i = nIdx + 1; i < uTotalNum; ++i)
+            {
+                if (0 != ((uint)m_Tables[i].handle & HANDLE.USE)) { nNextIdx = i; break; }
+            }
+        }
         return nNextIdx;
     }
 
