@@ -165,7 +165,7 @@ public class InputManager : SingletonMonoBehaviour<InputManager>
                 vector = new Vector2((float)(-Screen.width), 0f);
                 break;
             case InputManager.eScreenPivot.CenterLeft:
-                vector = Vector2.zero;
+                vector = new Vector2(0f, (float)(-Screen.height / 2));
                 break;
             case InputManager.eScreenPivot.Center:
                 vector = new Vector2((float)(-Screen.width / 2), (float)(-Screen.height / 2));
@@ -174,7 +174,7 @@ public class InputManager : SingletonMonoBehaviour<InputManager>
                 vector = new Vector2((float)(-Screen.width), (float)(-Screen.height / 2));
                 break;
             case InputManager.eScreenPivot.TopLeft:
-                vector = Vector2.zero;
+                vector = new Vector2(0f, (float)(-Screen.height));
                 break;
             case InputManager.eScreenPivot.Top:
                 vector = new Vector2((float)(-Screen.width / 2), (float)(-Screen.height));
