@@ -30,6 +30,8 @@ public class LoadIcon : MonoBehaviour {
 	/// </summary>
 	private bool m_isAtlasLoadComp = true ;							//	アトラスロード完了フラグ
 
+	private int m_LoadSerial = 0 ;									// 最新のアトラスロード要求番号
+
 	void Start() {
 
 	}
@@ -100,6 +102,7 @@ public class LoadIcon : MonoBehaviour {
 		// Clear the flag before the null check so that a caller polling isAtlasLoadComplete never
 		// sees a stale true from an earlier load.
 		m_isAtlasLoadComp = false ;
+		m_LoadSerial++ ;
 		if (m_IconSprite == null) {
 			// With no sprite nothing will load, so report complete at once and pollers do not wait
 			// forever.
@@ -128,6 +131,9 @@ public class LoadIcon : MonoBehaviour {
 	///</summary>
 	private System.Collections.IEnumerator OnLoadCompleate(int presentCd, uint resourceId, string atlasName) {
 
+		// この要求の番号
+		int serial = m_LoadSerial ;
+
 		// リクエスト
 		List<ResourceRequestData> requests = new List<ResourceRequestData>();
 
@@ -143,6 +149,11 @@ public class LoadIcon : MonoBehaviour {
 		while (!ResourceAtlas.IsLoadCompleate(uKey) ) {
 			// Polls once per frame.
 			yield return null;
+		}
+
+		// 破棄済み、または新しい要求がある場合は何もしない
+		if( this == null || serial != m_LoadSerial ) {
+			yield break ;
 		}
 
 		// アトラスの描画
