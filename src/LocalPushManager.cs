@@ -437,7 +437,10 @@ public class LocalPushManager : SingletonMonoBehaviour<LocalPushManager> {
 
 		int m_delaySeconds = (int)m_span.TotalSeconds ;
 		
-		// Set without consulting the push flags.
+		// ローカルプッシュを許可してなかったら終わり
+		if( !CheckPushEnable((int)eLocalPush.ComeBack7Days) )
+			return;
+
 		SetLocalNotification (m_apushNo, push_message, m_delaySeconds);
 	}
 
