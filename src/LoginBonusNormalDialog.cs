@@ -50,7 +50,7 @@ public class LoginBonusNormalDialog : SubDialog {
         m_NormalBonusIcon.SetIconSprite(normal_bonus.m_PresentCd, normal_bonus.m_PresentId, normal_bonus.m_SlotCd);
 
         LoginBonusData.BonusData special_bonus = m_UserLoginBonus.m_SpecialBonus;
-        m_SpecialBonusIcon.SetIconSprite(special_bonus.m_PresentCd, special_bonus.m_PresentId, normal_bonus.m_SlotCd);
+        m_SpecialBonusIcon.SetIconSprite(special_bonus.m_PresentCd, special_bonus.m_PresentId, special_bonus.m_SlotCd);
     }
 
 	public override void SetSize(Vector2 size){}
