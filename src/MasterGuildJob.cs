@@ -64,7 +64,7 @@ public class MasterGuildJob : MasterBase<MasterGuildJob, MasterGuildJob.Data>
 			m_nGuildJobCd = DataGetter.GetDictDataIntZ(dic, "guild_job_cd");
 			m_lActionTime = DataGetter.GetDictData<long>(dic, "action_time");
 			m_lExecTime = DataGetter.GetDictData<long>(dic, "exec_time");
-			m_nEffect = DataGetter.GetDictData<long>(dic, "exec_time");
+			m_nEffect = DataGetter.GetDictData<long>(dic, "effect");
 			m_strJobName = DataGetter.GetDictData<string>(dic, "job_name");
 			m_strDescription = DataGetter.GetDictData<string>(dic, "description");
 		}
