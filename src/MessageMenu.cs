@@ -338,7 +338,7 @@ public class MessageMenu : OokamiBaseMenu
 			}
 
 			/// リクエスト判定を再度有効にする
-			m_isRequestEnable[(int)m_showMessageListCd-1] = true;
+			m_isRequestEnable[(int)messageListCd-1] = true;
 		}
 	}
 
@@ -732,7 +732,7 @@ public class MessageMenu : OokamiBaseMenu
 				if(m_showMessageListCd == NetworkAPI_MessageList.eMessageListCd.Message)
 				{
 					NetworkAPI_MessageUpdateReadFlg api = new NetworkAPI_MessageUpdateReadFlg();
-					m_nSelectIndex2 = -1;
+					m_nSelectIndex = -1;
 					// Id 0 with the all flag marks every message read.
 					api.Run(0, true, OnApiCallbackReadMessageAPI);
 				}
