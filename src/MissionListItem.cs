@@ -103,7 +103,7 @@ public class MissionListItem : BaseGridItem
 		string progressStr = string.Format(TextGetter.Get("Format_Slash"), m_param.m_ProgressCount, m_param.m_ConditionCount);
 		
 		m_MissionProgressGage.Initialize(m_param.m_ProgressCount, m_param.m_ConditionCount, progressStr);
-		m_MissionRewardName.text = itemData.name;
+		m_MissionRewardName.text = itemData != null ? itemData.name : string.Empty;
 		
 		//ミッションが未達成の場合は 
 		if(m_param.m_MissionStatus == 0)
