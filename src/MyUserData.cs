@@ -1860,6 +1860,10 @@ public class MyUserData : UserData {
 	
 	public void AddUnit(UserUnitListData unit) {
 		UnitList.Add(unit);
+		if(m_UserUnitDic == null) {
+			m_UserUnitDic = new Dictionary<int, UserUnitListData>();
+		}
+		m_UserUnitDic[unit.UserUnitId] = unit;
 	}
 	
 	public void AddUnitList(List<UserUnitListData> unitList) {
@@ -3635,7 +3639,7 @@ public class MyUserData : UserData {
 			UpdateItemList(data["item_list"] as List<object>);
 		}
 		if( data.ContainsKey("princess_accessory_list") ) {
-			SetUserAchievementList(data["princess_accessory_list"] as List<object>);
+			SetUserAccessoryList(data["princess_accessory_list"] as List<object>);
 		}
 		if( data.ContainsKey("build_map_list") ) {
 			SetUserCreatePlanList(data["build_map_list"] as List<object>);
