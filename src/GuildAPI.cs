@@ -679,9 +679,12 @@ public class NetworkAPI_GuildRegistPreset : NetworkAPI_Base
 			// that order.
 			var presets = Util.SplitToIntArray(',',_wantPresetIds);
 
-			foreach (var preset in presets)
+			if (presets != null)
 			{
-				SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().AddCorpsPresetIdList(preset);
+				foreach (var preset in presets)
+				{
+					SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().AddCorpsPresetIdList(preset);
+				}
 			}
 		}
 	}

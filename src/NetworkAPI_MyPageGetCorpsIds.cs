@@ -34,7 +34,7 @@ public class NetworkAPI_MyPageGetCorpsIds : NetworkAPI_Base
 			string[] ids = (corpsSetUnitIds as string).Split(new char[]
 			{
 				','
-			});
+			}, StringSplitOptions.RemoveEmptyEntries);
 			foreach (string x in ids)
 			{
 				data.AddCorpsIdList(int.Parse(x));
