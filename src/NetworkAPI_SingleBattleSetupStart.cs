@@ -15,7 +15,7 @@ public class NetworkAPI_SingleBattleSetupStart : NetworkAPI_Base
     private Action<NetworkAPI_Base> m_RecoveryRunCallback;
     private int m_tmpUseSp;
     /// <summary>
-    /// Stays -1 because Run never sets it, so the room id is never written to PlayerPrefs below.
+    /// Stays -1 until Run sets it; only a set id lets the room id be written to PlayerPrefs below.
     /// </summary>
     private long m_frontLineId = -1;
 
@@ -171,6 +171,7 @@ public class NetworkAPI_SingleBattleSetupStart : NetworkAPI_Base
 
         // Kept for the shortfall sum in OnError.
         m_tmpUseSp = needSp;
+        m_frontLineId = questId;
         m_RecoveryCallback = onRecoveryCallback;
         m_RecoveryRunCallback = onRecoveryRunCallback;
         
