@@ -151,7 +151,7 @@ public class OokamiBaseMenu : BaseMenu
 
         for (int i = dataList.Count - 1; i >= start_create_idx ; i--)
         {
-            if (i % culumn == 0)
+            if (i % culumn == 0 || item == null)
             {
                 item = new ScrollListCreator.stListItem(prefabItems, new System.Collections.ArrayList(), false);
                 itemList.Add(item);
@@ -253,7 +253,7 @@ public class OokamiBaseMenu : BaseMenu
         List<BaseListItemContainer> itemList = GetListData();
         // The last row gets row 0's height plus height, e.g. 120 + 40 = 160. It builds on row 0,
         // so with two or more rows repeated calls do not stack.
-        if (isAll || (itemList != null && itemList.Count > 1))
+        if (itemList != null && itemList.Count > (isAll ? 0 : 1))
         {
             int index = itemList.Count - 1;
             int systemheight = itemList[0].GetPanelHeight();
