@@ -549,7 +549,7 @@ public static class OokamiConst
 	public static readonly int PRINCESS_MOTION_ID = 100101;
 	public static readonly int HORSE_MOTION_ID = 0;
 
-	public static readonly string FORMAT_DATETIME = "YYYY/M/d";
+	public static readonly string FORMAT_DATETIME = "yyyy/M/d";
 	public static readonly string FORMAT_DATEPARAM = "yyyy-MM-dd HH:mm:ss";
 	public static readonly string FORMAT_DATETIME_HH_MM = "MM/dd HH:mm";
 	public static readonly string FORMAT_HH_MM = "HH:mm";
