@@ -15,6 +15,7 @@ public class OokamiSoundManager : SingletonMonoBehaviour<OokamiSoundManager>
 	private static Dictionary<string, int>	m_dicSeId			= new Dictionary<string, int>();
 	private ResourceObj[]					m_ResourceObjs		= new ResourceObj[8];
 	private ResourceObj[]					m_BgmResourceObjs	= new ResourceObj[30];
+	private bool[]							m_BgmLoadErrors		= new bool[30];
 	
 	private eBgmId							m_CrossFadePlaySoundBgmId	= eBgmId.None;
 	private eBgmId							m_NowPlayBgmId				= eBgmId.None;
@@ -223,7 +224,7 @@ public class OokamiSoundManager : SingletonMonoBehaviour<OokamiSoundManager>
 
 		if( IsLoadCompleateBgm( id ) == false ) {
 			LoadResourceBgm( id );
-			while( IsLoadCompleateBgm( id ) == false ) {
+			while( IsLoadCompleateBgm( id ) == false && Instance.m_BgmLoadErrors[(int)id] == false ) {
 				yield return null;
 			}
 		}
@@ -603,6 +604,7 @@ public class OokamiSoundManager : SingletonMonoBehaviour<OokamiSoundManager>
 			return;
 		}
 		
+		Instance.m_BgmLoadErrors[(int)bgm_id] = false;
 		SoundData data = SoundList.g_BgmDataTbl[ (int)bgm_id ];
 		eSoundGroup sgroup = data.m_eSoundGroup;
 		
@@ -741,6 +743,8 @@ public class OokamiSoundManager : SingletonMonoBehaviour<OokamiSoundManager>
 				// given to MakeResourceFlg in LoadResourceBgm and stay below 30.
 				int bgm_id = (int)obj.GetResourceID();
 				Instance.m_BgmResourceObjs[bgm_id] = obj;
+			} else {
+				Instance.m_BgmLoadErrors[(int)obj.GetResourceID()] = true;
 			}
 		}
 	}
