@@ -113,7 +113,7 @@ public class OtherFriendSearchSortDialog : SubDialog
     void OnDestroy()
     {
         // リストのソート指定アイコンを保存
-        SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData ().SaveSelectSortFriendUserIsAsc (m_tmpSortCode, (FriendListMenu.eFriendTabCategory)m_tmpCategory);
+        SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData ().SaveSelectSortFriendUserIsAsc (SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData ().m_SelectSortFriendUserIsAscs [m_tmpCategory], (FriendListMenu.eFriendTabCategory)m_tmpCategory);
     }
 
     /// <summary>
