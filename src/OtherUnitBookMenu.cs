@@ -94,7 +94,7 @@ public class OtherUnitBookMenu : OokamiBaseMenu
 			bool get_flag;
 			// Every shown unit is listed. get_flag only marks whether the player has obtained it.
 			get_flag = api_dic.ContainsKey( unit.mst_id );
-			m_InitList.Add( new OtherUnitBookListItem.InitData( false, get_flag, true, unit ) );
+			m_InitList.Add( new OtherUnitBookListItem.InitData( false, get_flag, dic_stock.ContainsKey( unit.mst_id ), unit ) );
 		}
 		
 		// Ascending sort_no here, the opposite of the icon picker.
