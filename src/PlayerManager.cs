@@ -1147,8 +1147,8 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager> {
         switch ((OokamiConst.eCurrencyCd)checkCd) {
         // 魔法石
         case OokamiConst.eCurrencyCd.Moon:
-            // Returns true when the user has zero moon or less.
-            return user.GetMoon() <= 0;
+            // Returns true when the user has any moon.
+            return user.GetMoon() > 0;
         // プレミアムチケット
         case OokamiConst.eCurrencyCd.PreTicket:
         case OokamiConst.eCurrencyCd.Item:
