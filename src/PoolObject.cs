@@ -159,8 +159,8 @@ public class PoolObject
 
         if( m_Component != null )
         {
-            // Destroying the component leaves its GameObject in place.
-            GameObject.Destroy( m_Component );
+            // Destroying the component's GameObject removes it from the scene.
+            GameObject.Destroy( m_Component.gameObject );
             m_Component = null;
         }
     }
