@@ -275,6 +275,16 @@ public class PrologueMenu : OokamiBaseMenu
 	
 	public void DownloadFinish(bool isSuccess)
 	{	
+		if( isSuccess == false )
+		{
+			SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane( string.Empty, TextGetter.Get ( "PopupMessage_ErrorConnectRetry" ),
+			delegate() {
+				SingletonMonoBehaviour<DownloadManager>.Instance.GetDownloadList( DownloadFinish, ProgressUpdate, 1 );
+				return true;
+			},
+			TextGetter.Get ( "PopupBtn_ErrorRetry" ) );
+			return;
+		}
 		StopCoroutine("UpdateDownloadLabelCoroutine");
 		// ゲーム本体のダウンロードチェック
 		SingletonMonoBehaviour<PlayerManager>.Instance.IsDownloadFlag = false;
