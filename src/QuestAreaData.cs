@@ -223,7 +223,7 @@ public class QuestAreaData
 		}
 
 		if( isEvent == true ){
-			EnableDay();
+			return EnableDay();
 		}
 
 		return true;
