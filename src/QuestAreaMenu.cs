@@ -101,7 +101,7 @@ public class QuestAreaMenu : OokamiBaseMenu
 
 		var size = item.GetCollSize();
 		// This reads the panel height already increased on the line above.
-		size.y = item.GetPanelHeight() + texture.height + BANNER_MARGIN_HEIGHT;
+		size.y = item.GetPanelHeight();
 		item.SetCollSize( size );		
 		
 		// The scroll view is refreshed one frame after the resize.

@@ -236,7 +236,7 @@ public class QuestListMenu :OokamiBaseMenu {
 		BaseListItemContainer item = m_creator.GetListItem(m_creator.GetListItems().Count - 1);
 		item.SetPanelHeight(item.GetPanelHeight() + texture.height + BANNER_MARGIN_HEIGHT);
 		Vector2 colSize = item.GetCollSize();
-		colSize.y = item.GetPanelHeight() + texture.height + BANNER_MARGIN_HEIGHT;
+		colSize.y = item.GetPanelHeight();
 		item.SetCollSize(colSize);
 
 		// Waiting one frame lets the new size apply before scrolling is turned back on.
