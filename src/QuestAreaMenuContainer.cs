@@ -42,6 +42,7 @@ public class QuestAreaMenuContainer : GridListItemContainer
 				item.gameObject.SetActive(false);
 				continue;
 			}
+			item.gameObject.SetActive(true);
 		    item.Init(index + i, list[i], reinit);
 		}
 
