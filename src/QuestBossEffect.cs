@@ -165,6 +165,7 @@ public class QuestBossEffect : MonoBehaviour
 					m_EffectBig.layer = LayerMask.NameToLayer("Convert3DCamera");
 					QuestUtil.ChangeLayer(m_EffectBig.transform, "Convert3DCamera");
 				}
+				m_EffectBig.SetActive(true);
 			}
 			else if (SingletonMonoBehaviour<QuestMain>.Instance.isRaidBossBattle == true)
 			{
@@ -179,6 +180,7 @@ public class QuestBossEffect : MonoBehaviour
 					m_EffectRaid.layer = LayerMask.NameToLayer("Convert3DCamera");
 					QuestUtil.ChangeLayer(m_EffectRaid.transform, "Convert3DCamera");
 				}
+				m_EffectRaid.SetActive(true);
 			}
 			else
 			{
@@ -189,6 +191,7 @@ public class QuestBossEffect : MonoBehaviour
 					m_Effect.transform.localScale = Vector3.one;
 					m_Effect.SetActive(true);
 				}
+				m_Effect.SetActive(true);
 			}
 		}
 		else
@@ -200,6 +203,7 @@ public class QuestBossEffect : MonoBehaviour
 				m_EffectRare.transform.localScale = Vector3.one;
 				m_EffectRare.SetActive(true);
 			}
+			m_EffectRare.SetActive(true);
 		}
 		
 		// Same tutorial condition as the opening delay. Time until the zoom: normal 1.0 + 2.5 =
