@@ -226,8 +226,8 @@ public static class QuestHitAreaFactory {
             bool isTarget = false;
             QuestHitAreaFactory.HitAreaPos pos = QuestHitAreaFactory.GetHitAreaPos(code, owner, target);
 
-            // Codes 905 and 906 pick even and odd columns. Because of %, a negative odd column
-            // gives -1 and never matches 906. Codes 901 to 904 fall through to the fixed boxes
+            // Codes 905 and 906 pick even and odd columns. Because % keeps the sign, a negative odd
+            // column gives -1, so 906 tests for a nonzero remainder. Codes 901 to 904 fall through to the fixed boxes
             // from GetSkillCode9Param; these are absolute cells, not relative to the owner.
             if (code >= 900)
             {
@@ -243,7 +243,7 @@ public static class QuestHitAreaFactory {
                         }
                         break;
                     case 906:
-                        if (target[0] % 2 == 1)
+                        if (target[0] % 2 != 0)
                         {
                             isTarget = true;
                         }
@@ -351,14 +351,13 @@ public static class QuestHitAreaFactory {
 
                     if (part3Num != 0)
                     {
-                        // Adding 0.5 here, rather than subtracting it as on the other side, leaves
-                        // the lower bound part3Num - 1 cells below the owner, so the box is
-                        // asymmetric.
-                        pos.startY = owner[1] - part3Num+ (0.5f);
+                        // Subtracting 0.5 here, mirroring the other side, puts the lower bound
+                        // part3Num cells below the owner, so the box is symmetric.
+                        pos.startY = owner[1] - part3Num- (0.5f);
                     }
                     else
                     {
-                        pos.startY = owner[1] - 10 + (0.5f);
+                        pos.startY = owner[1] - 10 - (0.5f);
                     }
 
                     if (part3Num != 0)
@@ -504,8 +503,8 @@ public static class QuestHitAreaFactory {
         public static int[] GetGridNumber(Vector3 pos)
         {
             int[] target = new int[2];
-            string s1 = pos.x.ToString();
-            string s2 = pos.y.ToString();
+            string s1 = pos.x.ToString("0.#######");
+            string s2 = pos.y.ToString("0.#######");
             string[] ss1 = s1.Split('.');
             string[] ss2 = s2.Split('.');
             string k1, k2;
