@@ -95,8 +95,8 @@ public class QuestLose : MonoBehaviour
 
 	public void CloseEffect()
 	{
-		// Destroys only the instance that matches the current battle type.
-		if (SingletonMonoBehaviour<QuestMain>.Instance.isRaidBossBattle)
+		// Destroys only the instance that Update spawned for this battle.
+		if (SingletonMonoBehaviour<QuestMain>.Instance.isRaidBossBattle && !SingletonMonoBehaviour<TimeUpManager>.Instance.m_isTimeUp)
 		{
 			UnityEngine.Object.Destroy(this.m_EffectARaidInstance);
 		}
