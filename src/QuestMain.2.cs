@@ -16,7 +16,7 @@ public partial class QuestMain : SingletonMonoBehaviour<QuestMain>
 			{
 				// During the tutorial, the boss is not brought in before the enemy-appear tutorial
 				// step.
-				if (m_TutorialIndex < (int)QuestConstants.eKindTutorial.EnemyAppearTutorial)
+				if (m_TutorialIndex <= (int)QuestConstants.eKindTutorial.EnemyAppearTutorial)
 				{
 					if (m_TutorialIndex == (int)QuestConstants.eKindTutorial.EnemyAppearTutorial)
 					{
