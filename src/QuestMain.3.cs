@@ -284,6 +284,7 @@ public partial class QuestMain : SingletonMonoBehaviour<QuestMain>
 	 */
 	private void OnErrorEndQuestLose(NetworkAPI_Base api)
 	{
+		OnErrorEndQuest(api);
 	}
 
 	/**
