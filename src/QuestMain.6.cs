@@ -166,7 +166,7 @@ public partial class QuestMain : SingletonMonoBehaviour<QuestMain>
 
 		//ログ用キル情報
 		questParam.keyEnemyCnt = int.Parse(strArray[nIdx++]);
-		questParam.keyEnemyCnt = int.Parse(strArray[nIdx++]);
+		questParam.keyEnemyTimeCnt = float.Parse(strArray[nIdx++]);
 
 		//ボス戦フラグ
 		questParam.bossFlag = bool.Parse(strArray[nIdx++]);

@@ -155,6 +155,7 @@ public class QuestSave
 		public int deathCnt;
 		public int shotCnt;
 		public int keyEnemyCnt;
+		public float keyEnemyTimeCnt;
 		public bool bossFlag;
 		public bool rarebossFlag;
 		public string rareBossTitle;
