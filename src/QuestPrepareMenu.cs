@@ -78,12 +78,18 @@ public class QuestPrepareMenu : OokamiBaseMenu
         }
 
         this.m_api = new NetworkAPI_QuestStart();
+        this.clicked = false;
 
         // When the previous screen was 2713, the return button goes back to the wild hunt map
-        // instead of the quest list.
+        // instead of the quest list. Coming from the quest list clears it; returning from the
+        // unit detail keeps it.
         if (SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == 2713)
         {
             this.m_isBackWildHunt = true;
+        }
+        else if (SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.QuestListMenu)
+        {
+            this.m_isBackWildHunt = false;
         }
 
         this.m_tmpData = (SingletonMonoBehaviour<SceneManager>.Instance.GetTransferData("QuestData", true) as QuestListData);
