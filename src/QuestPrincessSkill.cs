@@ -220,18 +220,19 @@ public static class QuestPrincessSkill
             {
                 // Here the direction is inverted compared with the other stats. In multiplicative
                 // mode, a value below 100 maps to ApsUp and a value above 100 maps to ApsDown. The
-                // value passed is divided by 100.
+                // value is passed divided by 100 as a float (80 becomes 0.8), since GetAps uses it
+                // as a raw factor.
                 if ((master.init_other_effect > 0 && !GetFlagMul(master.princess_skill_cds)) || (master.init_other_effect < 100 && GetFlagMul(master.princess_skill_cds)))
                 {
                     target.ChangeStatus(UnitBase.e_KindUnitStatus.ApsUp,
                     GetSubStatus(master.princess_skill_cds, master.init_other_effect), removeFlag, master.init_act_time, num,
-                    master.init_other_effect / 100);
+                    master.init_other_effect / 100f);
                 }
                 else if ((master.init_other_effect < 0 && !GetFlagMul(master.princess_skill_cds)) || (master.init_other_effect > 100 && GetFlagMul(master.princess_skill_cds)))
                 {
                     target.ChangeStatus(UnitBase.e_KindUnitStatus.ApsDown,
                     GetSubStatus(master.princess_skill_cds, master.init_other_effect), removeFlag, master.init_act_time, num,
-                    master.init_other_effect / 100);
+                    master.init_other_effect / 100f);
                 }
             }
         }
