@@ -77,6 +77,8 @@ public class QuestRaidPrepareMenu : OokamiBaseMenu {
 
 	private bool m_IsInit = false;
 
+	private bool m_isButtonShifted = false;
+
 	private bool clicked = false;
 	private bool m_isWall = true;
 	private bool m_isGetRewardAfter = false;
@@ -140,11 +142,14 @@ public class QuestRaidPrepareMenu : OokamiBaseMenu {
 	/// <summary>初期化.</summary>
 	public IEnumerator Init()
 	{
-		// Moves the attack-button block by however far the scroll view sits from -375, so the
+		// Moves the attack-button block once by however far the scroll view sits from -375, so the
 		// buttons keep their offset whatever the view's position. Example: a view at -335 shifts
 		// the buttons up by 40.
-		float add_pos_y = m_objScrollView.transform.GetPosY() - CONST_DEFAULT_VIEW_POSY;
-		m_objScrollViewButton.transform.SetPosY(m_objScrollViewButton.transform.GetPosY() + add_pos_y);
+		if (!m_isButtonShifted) {
+			m_isButtonShifted = true;
+			float add_pos_y = m_objScrollView.transform.GetPosY() - CONST_DEFAULT_VIEW_POSY;
+			m_objScrollViewButton.transform.SetPosY(m_objScrollViewButton.transform.GetPosY() + add_pos_y);
+		}
 
 		UIAtlas atlas = null;
 		// Runs on MenuManager rather than on this menu, so the load keeps going even if this
