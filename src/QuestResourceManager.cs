@@ -271,19 +271,19 @@ public class QuestResourceManager : SingletonMonoBehaviour<QuestResourceManager>
 				m_dicSkillResourceIds.Add(fileName, (uint)i);
 			}
 
-            // The stage groups also record each file's list index under its name, for the Debug
+            // The stage groups also record each file's request id under its name, for the Debug
             // cases in GetInstanceObj and GetTexture. A repeated name throws here too.
             if (ResourceManager.eSubGroupId.QuestStage == group_id)
             {
-                m_dicDebugStageResourceIds.Add(fileName, (uint)i);
+                m_dicDebugStageResourceIds.Add(fileName, uint.Parse(fileName + param0));
             }
             if (ResourceManager.eSubGroupId.QuestStageObj == group_id)
             {
-                m_dicDebugStageObjResourceIds.Add(fileName, (uint)i);
+                m_dicDebugStageObjResourceIds.Add(fileName, uint.Parse(fileName + param0));
             }
             if (ResourceManager.eSubGroupId.QuestStageBgTex == group_id)
             {
-                m_dicDebugStageBgResourceIds.Add(fileName, (uint)i);
+                m_dicDebugStageBgResourceIds.Add(fileName, uint.Parse(fileName + param0));
             }
 		}
 
@@ -968,7 +968,7 @@ public class QuestResourceManager : SingletonMonoBehaviour<QuestResourceManager>
     /// </summary>
     public void ResourceRelese()
     {
-        // When no resource loaded successfully, nothing is reset, not even the name-to-index maps.
+        // When no resource loaded successfully, only the name maps are reset.
         if (m_dicResource.Count > 0)
         {
             ResourceObj[] resObjs = m_dicResource.Values.ToArray();
@@ -991,6 +991,10 @@ public class QuestResourceManager : SingletonMonoBehaviour<QuestResourceManager>
             m_dicDebugStageResourceIds.Clear();
             m_dicDebugStageResourceIds = new Dictionary<string, uint>();
         }
+        m_dicSkillResourceIds.Clear();
+        m_dicDebugStageBgResourceIds.Clear();
+        m_dicDebugStageObjResourceIds.Clear();
+        m_dicDebugStageResourceIds.Clear();
     }
 
 	public bool		IsError				{ get { return m_IsError; } }
