@@ -1748,7 +1748,7 @@ public class QuestResultScoreMenu : OokamiBaseMenu
         m_myData.Level++;
 
         // レベルを最新のものに.
-        m_userLevel = MasterUserLevel.Get(m_data.m_beforeLv.ToString());
+        m_userLevel = MasterUserLevel.Get(m_myData.Level.ToString());
 
         // 現在のレベルを最新の前の初期化を待つ
         m_startExp = 0;
