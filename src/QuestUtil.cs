@@ -53,7 +53,7 @@ public static class QuestUtil {
 			if(data != null){
 				// Returns false as soon as a direct child system is still alive.
 				if(data.IsAlive()){ return false; }
-				flag = CheckAliveParticle(t, flag);
+				if(!CheckAliveParticle(t, flag)){ return false; }
 			}
 		}
 		return true;
@@ -67,7 +67,7 @@ public static class QuestUtil {
 			Animation data = t.GetComponent<Animation>();
 			if(data != null){
 				if(data.isPlaying){ return false; }
-				flag = CheckEndAnim(t, flag);
+				if(!CheckEndAnim(t, flag)){ return false; }
 			}
 		}
 		return true;
