@@ -207,8 +207,8 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager>
 						// dirPath alone as the folder.
 						path = dirPath + path;
 						TextAsset obj = Resources.Load(path) as TextAsset;
-						// A missing text asset makes obj null, and reading obj.text then throws.
-						res = new ResourceOne(false, uKey, fileName, obj.text); 
+						// A missing text asset makes obj null, and the entry then holds no text.
+						res = new ResourceOne(false, uKey, fileName, obj != null ? obj.text : null); 
 						break;
 					default							: 
 						path = dirPath + path;
@@ -369,7 +369,7 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager>
 		s_Resources.Clear();
 		for ( int i=0; i<datas.Length; ++i )
 		{
-			if ( datas[i].m_Res == null ) { continue; }
+			if ( datas[i] == null || datas[i].m_Res == null ) { continue; }
 			datas[i].m_Res.ReleaseForce();
 		}
 	}
