@@ -112,7 +112,7 @@ public class ResourceObj
     // UIAtlas取得
     public UIAtlas GetAtlas(int nIdx=0) 
 	{
-		AssetBundle ab = GetAssetBundle();
+		AssetBundle ab = GetAssetBundle(nIdx);
 		if (ab == null)
 		{
 			return null;
