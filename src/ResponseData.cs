@@ -102,8 +102,11 @@ public class ResponseData
 		m_codeStatus = DataGetter.GetDictData<int>(dictionary, "code_status", false);
 		// Parsing also writes download_flag into PlayerManager as a side effect.
 		m_isDownloadFlag = (SingletonMonoBehaviour<PlayerManager>.Instance.IsDownloadFlag = (DataGetter.GetDictData<int>(dictionary, "download_flag", false) == 1));
-		// The "result" key must be present or the indexer throws. A non-object value becomes null.
-		m_result = (dictionary["result"] as Dictionary<string, object>);
+		// A missing "result" key leaves the result null. A non-object value becomes null.
+		if (dictionary.ContainsKey("result"))
+		{
+			m_result = (dictionary["result"] as Dictionary<string, object>);
+		}
 		if (dictionary.ContainsKey("tos_flag"))
 		{
 			m_tosFlag = (DataGetter.GetDictData<int>(dictionary, "tos_flag", false) == 1);
