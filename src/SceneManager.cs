@@ -639,6 +639,11 @@ public class SceneManager : SingletonMonoBehaviour<SceneManager>
                     sceneName = "DebugUnit";
                     break;
                 }
+            case (int)eSceneState.RaidBattle:
+                {
+                    sceneName = "RaidBattle";
+                    break;
+                }
             case (int)eSceneState.SingleBattle:
                 {
                     sceneName = "SingleBattle";
