@@ -275,7 +275,7 @@ public class Server : MonoBehaviour
                 }
                 if (isErr)
                 {
-                    if (this.retry_cnt_max > sreq.retry_cnt)
+                    if (sreq.retry && this.retry_cnt_max > sreq.retry_cnt)
                     {
                         sreq.retry_cnt += 1u;
                     }
