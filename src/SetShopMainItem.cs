@@ -67,10 +67,20 @@ public class SetShopMainItem : BaseGridItem
 	private int startsize2 = 0;
 	private int startsize3 = 0;
 	private float startpos = 0f;
+	private ResourceObj m_bannerRes = null;
 
 	public override void InitDefault()
 	{
 
+	}
+
+	void OnDestroy()
+	{
+		if( m_bannerRes != null )
+		{
+			m_bannerRes.Release();
+			m_bannerRes = null;
+		}
 	}
 
 	public override void Init( int index, object param, bool reinit = false )
@@ -250,6 +260,15 @@ public class SetShopMainItem : BaseGridItem
 			if( tex != null && !string.IsNullOrEmpty( m_param.BannerName ) )
 			{
 				m_texBanner.mainTexture = tex;
+				if( m_bannerRes != null )
+				{
+					m_bannerRes.Release();
+				}
+				m_bannerRes = texList[ i ];
+			}
+			else
+			{
+				texList[ i ].Release();
 			}
 		}
 	}
