@@ -86,9 +86,9 @@ public class ShieldMain : MonoBehaviour
 		m_Parent = parent;
 		string[] params_sex = m_MySkill.m_EnemySkill.unit_sex_cds.Split(',');
 		int param_sex;
-		// Split always returns at least one element, so this check always passes and an empty
-		// string fails to parse.
-		if(params_sex.Length > 0)
+		// Split always returns at least one element, so the first element is also checked for
+		// being empty.
+		if(params_sex.Length > 0 && params_sex[0].Length > 0)
 		{
 			param_sex = int.Parse(params_sex[0]);
 		}
@@ -125,7 +125,7 @@ public class ShieldMain : MonoBehaviour
 			string[] params_size = m_MySkill.m_EnemySkill.unit_cds.Split(',');//盾サイズ
 			string targetStrSize;
 			float shieldSize = 1f;
-			if(params_size.Length > 0 )
+			if(params_size.Length > 0 && params_size[0].Length > 0)
 			{
 				targetStrSize = params_size[0];	
 				// A size of 80 gives a shield 0.8 units across.
@@ -138,7 +138,7 @@ public class ShieldMain : MonoBehaviour
 			float pos1 = 0f;
 			float pos2 = 1f;
 			float pos3 = 1f;
-			if(params_gensui.Length > 0)
+			if(params_gensui.Length > 0 && params_gensui[0].Length > 0)
 			{
 				target_gensui_1 = params_gensui[0];
 
