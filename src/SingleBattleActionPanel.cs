@@ -628,12 +628,12 @@ public class SingleBattleActionPanel : MonoBehaviour {
     {
         OokamiSoundManager.PlaySeOk();
 
-        // All three orders target the right layout's unit, which is only filled in the two unit
-        // layout; in the single layout its info is left from an earlier Show or null.
+        // All three orders target the displayed unit: the centre layout's in the single layout,
+        // the right layout's in the two unit layout.
         SingletonMonoBehaviour<GuildBattleManager>.Instance.OnSendMessage(GuildBattleManager.eMessage.RunReserveAction , 
             new GuildBattleManager.stMessageRunReserveAction( 
                 GuildBattleConst.eActCd.NormalAtk , 
-                m_layouts[(int)eLayoutType.Right].GetInfo() 
+                GetTargetInfo() 
                 )
             );
     }
@@ -647,7 +647,7 @@ public class SingleBattleActionPanel : MonoBehaviour {
     {
         OokamiSoundManager.PlaySeOk();
         SingletonMonoBehaviour<GuildBattleManager>.Instance.OnSendMessage(GuildBattleManager.eMessage.RunReserveAction ,
-            new GuildBattleManager.stMessageRunReserveAction( GuildBattleConst.eActCd.Reinforcement , m_layouts[(int)eLayoutType.Right].GetInfo()));
+            new GuildBattleManager.stMessageRunReserveAction( GuildBattleConst.eActCd.Reinforcement , GetTargetInfo()));
     }
 
     //===================================================================
@@ -659,7 +659,13 @@ public class SingleBattleActionPanel : MonoBehaviour {
     {
         OokamiSoundManager.PlaySeOk();
         SingletonMonoBehaviour<GuildBattleManager>.Instance.OnSendMessage(GuildBattleManager.eMessage.RunReserveAction ,
-           new GuildBattleManager.stMessageRunReserveAction(GuildBattleConst.eActCd.Interference , m_layouts[(int)eLayoutType.Right].GetInfo()));
+           new GuildBattleManager.stMessageRunReserveAction(GuildBattleConst.eActCd.Interference , GetTargetInfo()));
+    }
+
+    // Unit that the order buttons act on: centre in the single layout, right otherwise.
+    private GuildBattleUnitInfo GetTargetInfo()
+    {
+        return m_layouts[(int)(m_isShowSoloLayout ? eLayoutType.Center : eLayoutType.Right)].GetInfo();
     }
 
     //===================================================================
