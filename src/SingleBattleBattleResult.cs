@@ -147,7 +147,7 @@ public class SingleBattleBattleResult : SubDialog
 			{
 				// Only the first three partners are shown. Slot i maps to member position i + 1
 				// because the positions start at 1.
-				UserSearchData data = (i < 3 && m_lDataFollow[i] != null) ? m_lDataFollow[i] : null;
+				UserSearchData data = (i < 3 && i < m_lDataFollow.Count && m_lDataFollow[i] != null) ? m_lDataFollow[i] : null;
 				m_unitStatusFollowItem[i].InitData(data, (SingleGuildBattleUnitSettingDialog.eSingleBattleMenberPosition)(i + 1));
 				m_unitStatusFollowItem[i].SetCallback(OnTapCallback, OnTapLongCallback);
 			}
@@ -352,14 +352,19 @@ public class SingleBattleBattleResult : SubDialog
 		}
 		else if (m_lAddFollowUserIds.Count > 0 && IsCheckFollow())
 		{
-			// Each selected user gets its own request. The close steps sit in every success
-			// callback, and the failure callback is empty, so a failed request leaves the dialog
-			// open.
+			// Each selected user gets its own request. The close steps run once, after every
+			// request has succeeded, and the failure callback is empty, so a failed request leaves
+			// the dialog open.
 			NetworkAPI_UserFollow user = new NetworkAPI_UserFollow();
+			int remaining = m_lAddFollowUserIds.Count;
 			for (int i = 0; i < m_lAddFollowUserIds.Count; ++i)
 			{
 				user.Run(m_lAddFollowUserIds[i], base_api =>
 				{
+					if (--remaining > 0)
+					{
+						return;
+					}
 					OnClick(0);
 
 					// ダイアログクローズ
@@ -714,14 +719,14 @@ public class SingleBattleBattleResult : SubDialog
 	private void CheckLevelUp(int val, MasterUserLevel.MasterUserLevelData userTable)
 	{
 		// Only the first level crossing gets here, because m_isTestLvUp latches. It restarts the
-		// count-up from val for the remaining m_nGetExp - val and sets m_isLvUp, so the end
+		// count-up from val on to m_nGetExp and sets m_isLvUp, so the end
 		// callback plays the rank-up effect. Later OnUpdateLabel calls overwrite m_userLevel
 		// again.
 		if (m_userLevel != m_beforeLevel && !m_isTestLvUp)
 		{
 			m_isTestLvUp = true;
 			m_updateLabelExp.Init(val, CONST_DURATION_LABEL_ANIM);
-			m_updateLabelExp.InitAndUpdate(0, m_nGetExp - val, CONST_DURATION_LABEL_ANIM, OnUpdateLabel, OnEndCallback);
+			m_updateLabelExp.InitAndUpdate(val, m_nGetExp, CONST_DURATION_LABEL_ANIM, OnUpdateLabel, OnEndCallback);
 			m_beforeLevel = m_userData.Level;
 			m_userLevel = m_beforeLevel + 1;
 			m_isLvUp = true;
