@@ -26,7 +26,7 @@ public class SingleBattleContinue : MonoBehaviour {
 	[SerializeField]
 	private UISprite m_background;
 
-	bool m_isInit;
+	bool m_isInit = true;
 
 	public void ActiveMoonBackground(bool active)
 	{
