@@ -296,11 +296,14 @@ public class SingleBattlePartnerSelectMenu : OokamiBaseMenu
 			{
 				list.Add( m_dicSelectData[m_dicSelectKeys[i]] );
 			}
+			else
+			{
+				list.Add( null );
+			}
 		}
 
-		// Pads the list to CONST_MAX_SELECT entries. Selected partners are packed to the front in
-		// slot order, so a gap in the slots is not preserved. For example, only slot 2 filled
-		// gives [p, null, null].
+		// Pads the list to CONST_MAX_SELECT entries. Each partner keeps its slot, and an empty slot
+		// is null. For example, only slot 2 filled gives [null, null, p].
 		int nullCounter = CONST_MAX_SELECT - list.Count;
 		if( list.Count < CONST_MAX_SELECT )
 		{
@@ -427,17 +430,18 @@ public class SingleBattlePartnerSelectMenu : OokamiBaseMenu
 					// まだ追加されていない.
 					if( m_dicSelectKeys.ContainsKey( i ) == false )
 					{
-						// The coin total covers only the partners already chosen, not the one
-						// being added. A pick that pushes the total over the player's coin is
-						// therefore accepted.
+						// The coin total covers the partners already chosen plus the one being
+						// added, which is removed again if the total exceeds the player's coin.
+						m_dicSelectData.Add( resultData.m_UsrUserId, resultData );
+						m_dicSelectKeys.Add( i, resultData.m_UsrUserId );
 						if( CheckTotalUseCoin() == true )
 						{
 							data.SelectPartner( true, (ePosition)i );
-							m_dicSelectData.Add( resultData.m_UsrUserId, resultData );
-							m_dicSelectKeys.Add( i, resultData.m_UsrUserId );
 						}
 						else
 						{
+							m_dicSelectData.Remove( resultData.m_UsrUserId );
+							m_dicSelectKeys.Remove( i );
 							// コスト足りない.
 							MenuManager.Instance.ShowPopupOneBtnPlane( TextGetter.Get( "SingleBattle_PartnerSelectMenu_AlertTitle" ), TextGetter.Get( "SingleBattle_PartnerSelectMenu_AlertMessage" ) );
 						}
@@ -696,14 +700,17 @@ public class SingleBattlePartnerSelectMenu : OokamiBaseMenu
 					var baseListItems = basedata.ConvertAll<GridListItemContainer>( x=> x as GridListItemContainer );
 					var items = baseListItems.ConvertAll<PartnerUserGridItem>( x=> new List<BaseGridItem>(x.GetItems())[0] as PartnerUserGridItem );
 
-					// Find returns null if the selected user is not in the current list, and
-					// SelectPartner would then throw.
+					// Find returns null if the selected user is not in the current list; then
+					// only the selection is removed.
 					var partnerUserItem = items.Find( x=>
 						{
 							UserSearchData data=x.GetParameter() as UserSearchData;
 							return data.m_UsrUserId == findPosKey;
 						});
-					partnerUserItem.SelectPartner( false, (ePosition)findPos );
+					if( partnerUserItem != null )
+					{
+						partnerUserItem.SelectPartner( false, (ePosition)findPos );
+					}
 					m_dicSelectData.Remove( findPosKey);
 					m_dicSelectKeys.Remove( findPos );
 				}
