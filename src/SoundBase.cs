@@ -221,6 +221,8 @@ public class SoundBase : MonoBehaviour
 			Util.SetBit( ref m_uState, (uint)eState.STOP_END_AUDIO_CLIP_NULL );
 		}
 		
+		float fNowVolume = m_SrcVolume + ( m_TargetVolume - m_SrcVolume ) * ( m_SrcFrame / m_TargetFrame );
+		
 		// While paused, Update does not advance the fade, so the stop takes effect with no fade.
 		if ( fade <= 0.0f || Util.IsBit( m_uState, (uint)eState.CALL_PAUSE ) )
 		{
@@ -234,7 +236,7 @@ public class SoundBase : MonoBehaviour
 		}
 		
 		// The fade-out starts from the volume the source has now.
-		m_SrcVolume		= m_Source.volume;
+		m_SrcVolume		= fNowVolume;
 		m_TargetVolume	= 0.0f;
 		UpdateVolume();
 	}
@@ -263,6 +265,8 @@ public class SoundBase : MonoBehaviour
 	{
 		if ( m_Source != null )
 		{
+			StopAllCoroutines();
+			Util.ResetBit( ref m_uState, (uint)eState.CALL_DELAY );
 			Stop();
 			m_Source.clip = null;
 			Destroy( m_Source );
