@@ -84,6 +84,7 @@ public partial class SoundManager : SingletonMonoBehaviour<SoundManager>
 					continue;
 				}
 				RemoveSe(m_lPlayOneShotHandle[i]);
+				RemoveVoice(m_lPlayOneShotHandle[i]);
 				m_lPlayOneShotHandle.Remove(m_lPlayOneShotHandle[i]);
 			}
 		}
@@ -424,7 +425,7 @@ public partial class SoundManager : SingletonMonoBehaviour<SoundManager>
 		{
 			return;
 		}
-		OnPlayOneShot(eSoundKind.VOICE, clip, fade, delay);
+		OnPlayVoiceOneShot(eSoundKind.VOICE, clip, fade, delay);
 	}
 
 	//--------------------------------------------------------------------------------
