@@ -51,9 +51,9 @@ public partial class SoundManager : SingletonMonoBehaviour<SoundManager>
 		}
 		else
 		{
-			// Without a fade, volume*changeValue is set at once. This branch also runs while a
+			// Without a fade, volume minus volume*changeValue is set at once. This branch also runs while a
 			// change is held.
-			OokamiSoundManager.SetMasterVolume( eSoundKind.BGM, (nowVolume) );
+			OokamiSoundManager.SetMasterVolume( eSoundKind.BGM, (volume - nowVolume) );
 			m_IsBgmFade = false;
 			m_IsBgmChange = true;
 		}
