@@ -654,7 +654,7 @@ public class TitleMainMenu : OokamiBaseMenu
 							SingletonMonoBehaviour<MenuManager>.Instance.StartCoroutine(OnTransition(SceneManager.eScreenState.GachaResultMenu));
 						},
 						execApiRes => {
-							if(api.GetResCode() == NetworkAPI_BaseErrorConst.ERROR_140)
+							if(execApiRes.GetResCode() == NetworkAPI_BaseErrorConst.ERROR_140)
 							{
 								((NetworkAPI_UserLogin)api).SetReDoFlag(0);
 								// The redo flag was cleared just above, so this second pass takes
@@ -773,7 +773,7 @@ public class TitleMainMenu : OokamiBaseMenu
 
 		RegistPush();
 
-		StartCoroutine(OnTransition(SceneManager.eScreenState.DataDownloadMenu));
+		SingletonMonoBehaviour<MenuManager>.Instance.StartCoroutine(OnTransition(SceneManager.eScreenState.DataDownloadMenu));
 	}
 
 	private void TutorialSkipFailed(NetworkAPI_Base api)
@@ -1252,7 +1252,7 @@ public class TitleMainMenu : OokamiBaseMenu
 			// currency values are written to transfer data only when it passes, and any exception
 			// returns false.
 			if( (IsResponse == true  && ParseGachaData(result) != false)
-			||  (IsResponse == false && CheckRequestData( result ) != false) )
+			||  (IsResponse == false && CheckRequestData( dict ) != false) )
 			{
 				SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("CurrencyCd", currencyCd);
 				SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("CurrencyId", currencyId);
