@@ -416,7 +416,7 @@ public class TutorialScenarioMenu : QuestStoryMenu
             //UserRegist API発火
             m_RetryCount = 0;
             NetworkAPI_UserRegist api = new NetworkAPI_UserRegist();
-            api.Run(SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserName, UserRegistSuccess);
+            api.Run(SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserName, UserRegistSuccess, UserRegistFeiled);
         }
         return true;
     }
