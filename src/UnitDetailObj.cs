@@ -130,8 +130,9 @@ public class UnitDetailObj : MonoBehaviour
 
     void OnEnable()
     {
-        // Cleared here and set again by AllRemoveVoice below. InitVoice waits on this flag, so any
-        // voice left from an earlier showing is stopped before the new voice loads.
+        // Cleared here and set again when the removal that AllRemoveVoice starts has finished.
+        // InitVoice waits on this flag, so any voice left from an earlier showing is released
+        // before the new voice loads.
         m_IsVoiceFade = false;
         AllRemoveVoice(0.2f);
 
@@ -1200,7 +1201,7 @@ public class UnitDetailObj : MonoBehaviour
 
     private void AllRemoveVoice(float wait = 0.0f)
     {
-        m_IsVoiceFade = true;
+        m_IsVoiceFade = false;
         VoiceManager.StopVoice(m_voiceSe, wait, true);
         StartCoroutine(RemoveVoiceCoroutine());
     }
