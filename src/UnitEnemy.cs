@@ -441,7 +441,6 @@ public abstract class UnitEnemy : UnitBase
                     m_StartPosX = itmeCount;
                 }
             }
-            m_StartPosX = itmeCount;
             break;
         }
     }
