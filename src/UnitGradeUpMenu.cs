@@ -131,7 +131,7 @@ public class UnitGradeUpMenu : OokamiBaseMenu
 			return;
 		}
 		//ユニットパワーアーアップメニューからの戻りか別画面からの戻りか判別
-		if (SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo != (int)SceneManager.eScreenState.UnitDetailMenu) {
+		if (SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo == (int)SceneManager.eScreenState.UnitDetailMenu) {
 			CheckUnitPowerUp();
 		}
 
