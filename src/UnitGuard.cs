@@ -22,6 +22,7 @@ public class UnitGuard : UnitBase
 	private bool m_TouchFlag = false;
 	
 	private bool m_DrawInfoFlag = false;
+	private bool m_EndDownStarted = false;	// ダウン終了処理の開始済みフラグ
 	public void SetParam( DataGuard data ){
 		m_UnitData = data;
 	}
@@ -162,7 +163,9 @@ public class UnitGuard : UnitBase
 		
 		if(CheckDownOrDownAnim()) {
 			gameObject.SetActive(false);
-			Gauge.gameObject.SetActive(false);
+			if (m_Gauge != null) {
+				Gauge.gameObject.SetActive(false);
+			}
 			for (int cnt = 0; cnt < m_SkillList.Count; cnt++) {
 				if(m_SkillList[cnt].skillCounter != null) {
 					m_SkillList[cnt].skillCounter.gameObject.SetActive(false);
@@ -222,9 +225,10 @@ public class UnitGuard : UnitBase
 			for (int cnt = 0; cnt < UnitData.Data.GetLeaderSkillsLength(); cnt++) {
 				m_SkillList[cnt].skillRest = GetFireCntForSkill(cnt);
 				SetSkillRest(0f);
-				// Skill counters exist only outside the tutorial. This condition must match the
-				// one that creates them in InitGuard, or skillCounter is null here.
-				if (!TutorialManager.Instance.IsTutorial && QuestMain.Instance.Task == QuestConstants.eKindQuestTask.Battle) {
+				// Skill counters exist only outside the tutorial and outside point and wild-hunt
+				// quests. This condition must match the one that creates them in InitGuard, or
+				// skillCounter is null here.
+				if (!TutorialManager.Instance.IsTutorial && !QuestMain.Instance.isPointQuest && !QuestMain.Instance.isWILIDHUNTQuest && QuestMain.Instance.Task == QuestConstants.eKindQuestTask.Battle) {
 					// SKILL_POS_PARAM gives the x offset per skill index and holds three entries,
 					// so at most three leader skills are supported.
 					QuestEnvironment.Instance.ConvertToScreenPos(transform, m_SkillList[cnt].skillCounter.transform, false, new Vector3(SKILL_POS_PARAM[cnt],0.0f,0.0f));
@@ -481,7 +485,9 @@ public class UnitGuard : UnitBase
             yield return null;
             SingletonMonoBehaviour<UnitManager>.Instance.ReportDownUnit(this);
             SingletonMonoBehaviour<UnitManager>.Instance.UpdatePrincessTalk(UnitPrincess.eKind_PrincessMsg.FriendDown);
-            Gauge.gameObject.SetActive(false);
+            if (m_Gauge != null) {
+                Gauge.gameObject.SetActive(false);
+            }
             CloseInfo();
             m_ChildObj.SetActive(true);
             ChangeTask(e_KindTask.Down);
@@ -496,9 +502,17 @@ public class UnitGuard : UnitBase
 		// Keeps the gauge 50 units above the unit while it falls.
 		MoveGauge(this.transform, new Vector3(0.0f,50.0f,0.0f));
 		
-		if(!CheckPlayAnimation(m_ChildObj, UnitData.eKindAnimation.Dead)){	
+		// DownAnim runs every frame while the task stays DownAnim, so the coroutine is started
+		// only once per enable.
+		if(!CheckPlayAnimation(m_ChildObj, UnitData.eKindAnimation.Dead) && !m_EndDownStarted){	
+			m_EndDownStarted = true;
 			StartCoroutine (EndDownAnim ());
 		}
+	}
+
+	void OnEnable()
+	{
+		m_EndDownStarted = false;
 	}
 	
 	private void MoveToTarget()
