@@ -96,6 +96,8 @@ public class UnitOther : UnitBase {
 
     private UnitBase.e_KindTask m_backTask = UnitBase.e_KindTask.Init;
 
+    private bool m_EndDownStarted = false;  //  ダウン終了処理の開始済みフラグ
+
 	public void SetParam( UnitData data ) {
 		m_UnitData = data;
 	}
@@ -152,6 +154,7 @@ public class UnitOther : UnitBase {
     {
         // Replays the last requested animation and face on re-enable, because deactivation stops
         // the clip that was playing.
+        m_EndDownStarted = false;
         ChangeAnimationOther( m_ChildObj, m_KindPlayAnim );
         ChangeFace( m_ChildObj, m_KindPlayAnim );
     }
@@ -425,10 +428,11 @@ public class UnitOther : UnitBase {
     private void DownAnim()
     {
         //ダウンが終わるまで再生待つ
-        if( CheckPlayAnimation( m_ChildObj, UnitData.eKindAnimation.Dead ) == false )
+        if( ( CheckPlayAnimation( m_ChildObj, UnitData.eKindAnimation.Dead ) == false ) && !m_EndDownStarted )
         {
-            // DownAnim keeps running every frame while the task stays DownAnim, so a coroutine may
-            // start on each such frame.
+            // DownAnim keeps running every frame while the task stays DownAnim, so the coroutine
+            // is started only once per enable.
+            m_EndDownStarted = true;
             StartCoroutine( EndDownAnim() );
         }
     }
