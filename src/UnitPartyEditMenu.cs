@@ -542,7 +542,7 @@ public class UnitPartyEditMenu : OokamiBaseMenu
          }
 
          if (m_filterArraySub != null) {
-			 FilterDialogDelegate(0, false, false);
+			 FilterDialogDelegate(29, false, false);
          }
          else { 
              OnCreateList(m_lastSortNum);
@@ -894,7 +894,7 @@ public class UnitPartyEditMenu : OokamiBaseMenu
 	}
 	/// <summary>
 	/// Only i == 29 applies a filter. Any other value just drops the dialog reference and closes
-	/// the sort popup; SetPartyCoroutine relies on this by passing 0.
+	/// the sort popup.
 	/// </summary>
 	public bool FilterDialogDelegate(int i, bool isSave = true , bool isResetPos = true)
 	{
