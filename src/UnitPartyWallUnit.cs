@@ -190,7 +190,7 @@ public class UnitPartyWallUnit : MonoBehaviour
 			m_col.enabled = false;
 			m_unitGridItem.enabled = false;
 			
-			m_unitShotTypeCd.spriteName = "unit_frame_knightsunattributed01";
+			if(m_unitShotTypeCd != null) m_unitShotTypeCd.spriteName = "unit_frame_knightsunattributed01";
 		}
 		m_param = data;
 		m_icon.color = new UnityEngine.Color(1,1,1);
