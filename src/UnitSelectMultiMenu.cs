@@ -617,6 +617,8 @@ public class UnitSelectMultiMenu : UnitListMenu
 			{
 				m_lastUnitListData = list;
 				SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().FilterIndexArray = array2;
+				ResetSelectedItems(false);
+				SetEnableIcons();
 				OokamiSoundManager.PlaySeOneShot(eSeId.Common2_Pop_Up_Error, 0f, 0f);
 				SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane(string.Empty, TextGetter.Get("PopupMessage_Error"));
 			}
