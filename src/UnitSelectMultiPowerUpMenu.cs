@@ -543,7 +543,7 @@ public class UnitSelectMultiPowerUpMenu : UnitFoodListMenu
 				
 				// 入力しているコイン値を更新する
 				m_count--;
-				m_value -= m_selectedDetailItem.m_param.MasterData.sell_coin * m_selectedDetailItem.m_param.Level;
+				m_value -= m_unitBaseCost * m_unitBaseLevel;
 				m_unitTotalExp -= this.AddUnitValue(m_selectedDetailItem.GetParameter() as UserUnitListData);
 
 				CreateUnitList(GetUnitList(), OokamiConst.CNT_GRID_LENGTH_NORMAL);
