@@ -655,7 +655,9 @@ public class UnitActionController : SingletonMonoBehaviour<UnitActionController>
                     targets[i].MoveGauge(targets[i].transform, new Vector3(-200f, 60f, 0f));
                 }
 
-                targets[i].Gauge.gameObject.SetActive(true);
+                if (targets[i].Gauge != null) {
+                    targets[i].Gauge.gameObject.SetActive(true);
+                }
 
                 targets[i].UpdateHpStatus();
 
@@ -748,7 +750,9 @@ public class UnitActionController : SingletonMonoBehaviour<UnitActionController>
             target.MoveGauge(target.transform, new Vector3(-200f, 60f, 0f));
         }
 
-        target.Gauge.gameObject.SetActive(true);
+        if (target.Gauge != null) {
+            target.Gauge.gameObject.SetActive(true);
+        }
 
         target.UpdateHpStatus();
 

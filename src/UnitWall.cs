@@ -14,6 +14,7 @@ public class UnitWall : UnitBase {
 	bool m_TouchFlag;
 	bool m_DrawInfoFlag;
 	bool m_isTargetInitAction;
+	bool m_EndDownStarted;	// ダウン終了処理の開始済みフラグ
 
 	// アニメが重ならないようにオフセットを設定する
 	private float[] m_OffsetAnimTable = {0.8f, 0.4f, 0f, 0.6f, 0.2f, 1f};
@@ -193,7 +194,8 @@ public class UnitWall : UnitBase {
 		//ダウン中の時は非表示にする
 		if(CheckDownOrDownAnim(false)){
 			gameObject.SetActive(false);
-			m_Gauge.gameObject.SetActive(false);
+			if (m_Gauge != null)
+				m_Gauge.gameObject.SetActive(false);
 		}
 	}
 	//---------
@@ -382,9 +384,16 @@ public class UnitWall : UnitBase {
 		MoveGauge(transform, new Vector3(0, 50, 0));
 		if(CheckPlayAnimation(m_ChildObj,UnitData.eKindAnimation.Dead)){
 			//ReportDownUnitが呼ばれたタイミング更新不能->ダウンシーケンス再生不能
-		}else{
+		}else if(!m_EndDownStarted){
+			// DownAnim runs every frame while the task stays DownAnim, so the coroutine is started
+			// only once per enable.
+			m_EndDownStarted = true;
 			StartCoroutine(EndDownAnim());
 		}
+	}
+
+	void OnEnable(){
+		m_EndDownStarted = false;
 	}
 	
 	IEnumerator EndDownAnim(){
@@ -413,7 +422,8 @@ public class UnitWall : UnitBase {
 			// 守り手ダウンのプリンセス台詞
 			SingletonMonoBehaviour<UnitManager>.Instance.UpdatePrincessTalk(UnitPrincess.eKind_PrincessMsg.FriendDown);
 			m_ChildObj.SetActive(true);
-			Gauge.gameObject.SetActive(false);
+			if (Gauge != null)
+				Gauge.gameObject.SetActive(false);
 			CloseInfo();
 			//ここでDownに移行してます
 			ChangeTask(e_KindTask.Down);
@@ -545,8 +555,8 @@ public class UnitWall : UnitBase {
 				}else{
 					UnitBase unit = UtilCalc.FindWeakenedUnit(hit);
 					if (unit != null && !SingletonMonoBehaviour<UnitManager>.Instance.IsEnemy(this, unit)){
-						// A friend with no HP left is dropped from the candidates but not
-						// targeted.
+						// A friend with no damage taken (HpRest 0) is dropped from the
+						// candidates but not targeted.
 						if (unit.HpRest > 0) {
 							m_AttackTargets.Add(unit);	
 						}
