@@ -130,8 +130,8 @@ public class UserGetExpGauge : MonoBehaviour
     public void UpdateValue(int exp)
     {
 
-        // Nothing is updated when the unit's post-quest level equals its limit.
-        if (m_unit.Level == m_unit.LimitLevel)
+        // Nothing is updated when the unit was already at its limit before the quest.
+        if (m_expTable.Count == 0)
         {
             return;
         }
