@@ -457,11 +457,7 @@ public class UserParty
 				return ePartyType.Bullet;
 			}
 		}
-		if (m_leader == null)
-		{
-			return ePartyType.Wall;
-		}
-		if (data.UserUnitId == m_leader.UserUnitId)
+		if (m_leader != null && data.UserUnitId == m_leader.UserUnitId)
 		{
 			return ePartyType.Leader;
 		}
@@ -491,6 +487,7 @@ public class UserParty
 		if (m_leader!=null && data.UserUnitId == m_leader.UserUnitId)
 		{
 			SetLeader(null);
+			SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UpdatePartyList();
 			return ePartyType.Leader;
 		}
 		
@@ -504,6 +501,7 @@ public class UserParty
 			if (m_wallUnits[i].UserUnitId == data.UserUnitId)
 			{
 				m_wallUnits[i] = null;
+				SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UpdatePartyList();
 				return ePartyType.Wall;
 			}
 		}
@@ -517,6 +515,7 @@ public class UserParty
 			if (m_bulletUnits[i].UserUnitId == data.UserUnitId)
 			{
 				m_bulletUnits[i] = null;
+				SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UpdatePartyList();
 				return ePartyType.Bullet;
 			}
 		}
