@@ -168,9 +168,9 @@ public class UserProfileDialog : SubDialog
             m_IsFollower = false;
         }
 
-        // The window size is computed only here and after a profile reload. The shown rebuilds
-        // from follow, follower or scout toggles swap one button for another, so the count stays
-        // the same.
+        // The window size is computed here, after a profile reload and after a leadership handover. The shown rebuilds
+        // from follow, follower, scout or sub-master toggles swap one button for another, so the
+        // count stays the same.
         ButtonLayout(m_buttonLayout);
         RegulationUI(m_activeButtonNum);
         returnCallback = param.btnFunc;
@@ -750,7 +750,7 @@ public class UserProfileDialog : SubDialog
                 {
                     switch ( eTargetState )
                     {
-                        case GuildDataManager.eGuildState.SubMaster:
+                        case GuildDataManager.eGuildState.Master:
                             {
                                 kind = eKind.GSubMasterFromGMaster;
                             }
@@ -842,6 +842,8 @@ public class UserProfileDialog : SubDialog
                             this.m_Data.m_eKind = GetLayout(GuildDataManager.GetGuildState(), (GuildDataManager.eGuildState)m_Data.m_MemberData.m_nGuildMemberCd);
                             GuildDataManager.SetUpdateGuildMemberListAPI(true);
                             this.OnRefresh(m_Data.m_MemberData, true);
+                            ButtonLayout(m_buttonLayout);
+                            RegulationUI(m_activeButtonNum);
                             return true;
                         }
                     );
@@ -870,6 +872,7 @@ public class UserProfileDialog : SubDialog
                 this.m_Data.m_eKind = GetLayout(GuildDataManager.GetGuildState(), (GuildDataManager.eGuildState)m_Data.m_MemberData.m_nGuildMemberCd);
                 GuildDataManager.SetUpdateGuildMemberListAPI(true);
                 this.OnRefresh(m_Data.m_MemberData, true);
+                ButtonLayout(m_buttonLayout);
 
                 return true;
             }
@@ -893,6 +896,7 @@ public class UserProfileDialog : SubDialog
                 this.m_Data.m_eKind = GetLayout(GuildDataManager.GetGuildState(), (GuildDataManager.eGuildState)m_Data.m_MemberData.m_nGuildMemberCd);
                 GuildDataManager.SetUpdateGuildMemberListAPI(true);
                 this.OnRefresh(m_Data.m_MemberData, true);
+                ButtonLayout(m_buttonLayout);
 
                 return true;
             }
