@@ -149,7 +149,7 @@ public class UserSearchData
             // winCoin is never below 1, so the division cannot divide by zero when the player
             // holds no coins. The recommendation score is only set when use_coin is present;
             // otherwise it stays 0.
-            result.m_nRecommendPoint = (int)((float)result.m_CorpsTotalParam * (0.5f - result.m_nUseCoin / winCoin));
+            result.m_nRecommendPoint = (int)((float)result.m_CorpsTotalParam * (0.5f - (float)result.m_nUseCoin / winCoin));
         }
         // ユニットのアーケナス装備状況
         result.m_lArcanaUnitIds = new List<long>();
