@@ -120,6 +120,7 @@ public class UserUnitListData : Sortable<UserUnitListData>
 		set
 		{
 			m_userCoreId1 = value;
+			m_core1 = null;
 		}
 	}
 
@@ -128,6 +129,7 @@ public class UserUnitListData : Sortable<UserUnitListData>
 		set
 		{
 			m_userCoreId2 = value;
+			m_core2 = null;
 		}
 	}
 
@@ -136,7 +138,7 @@ public class UserUnitListData : Sortable<UserUnitListData>
 		get
 		{
 			// A null lookup is not cached, so the query repeats on each access until a core is
-			// found. After that, changing userCoreId1 does not refresh the cached core.
+			// found. After that, the cached core is kept until userCoreId1 is set again.
 			if (m_core1 == null)
 			{
 				m_core1 = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetCore(m_userCoreId1);
@@ -672,7 +674,7 @@ public class UserUnitListData : Sortable<UserUnitListData>
 		UnitName = MasterData.name;
 		WeaponCd = MasterData.weapon_cd;
 		JobCd = MasterData.unit_job_cd;
-		BulletCd = MasterData.unit_shot_type_cd;
+		BulletCd = MasterData.unit_shot_fire_cd;
 		SexCd = MasterData.unit_sex_cd;
 		Aps = MasterData.unit_aps;
 		Range = MasterData.unit_range;
