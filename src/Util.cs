@@ -467,7 +467,7 @@ public static class Util
 		}
 		else
 		{
-			text += ts.Hours.ToString("00") + TextGetter.Get("Text_Hour");
+			text += ((int)ts.TotalHours).ToString("00") + TextGetter.Get("Text_Hour");
 		}
 		return text;
 	}
