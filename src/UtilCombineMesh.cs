@@ -17,9 +17,9 @@ public class UtilCombineMesh : MonoBehaviour {
 			combine[i].mesh = m_MeshFilters[i].sharedMesh;
 
 			Transform tf = m_MeshFilters[i].transform;
-			// Local TRS is used, so only direct children land in the right place; deeper meshes
-			// lose their parents' offsets.
-			combine[i].transform = Matrix4x4.TRS(tf.localPosition, tf.localRotation,tf.localScale);
+			// The piece's transform relative to the combining object, so deeper meshes
+			// keep their parents' offsets.
+			combine[i].transform = transform.worldToLocalMatrix * tf.localToWorldMatrix;
 
 			m_MeshFilters[i].gameObject.SetActive(false);
 		}

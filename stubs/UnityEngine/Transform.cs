@@ -117,6 +117,15 @@ namespace UnityEngine
 		}
 
 		public Matrix4x4 localToWorldMatrix { get { Matrix4x4 m = Matrix4x4.TRS(localPosition, localRotation, localScale); return m_Parent != null ? m_Parent.localToWorldMatrix * m : m; } }
+		public Matrix4x4 worldToLocalMatrix
+		{
+			get
+			{
+				Vector3 s = new Vector3(Div(1f, localScale.x), Div(1f, localScale.y), Div(1f, localScale.z));
+				Matrix4x4 m = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, s) * Matrix4x4.TRS(Vector3.zero, Quaternion.Inverse(localRotation), Vector3.one) * Matrix4x4.TRS(-localPosition, Quaternion.identity, Vector3.one);
+				return m_Parent != null ? m * m_Parent.worldToLocalMatrix : m;
+			}
+		}
 		#endregion
 
 		#region moves
