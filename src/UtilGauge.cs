@@ -25,12 +25,15 @@ public class UtilGauge : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Sets the value at once with no tween; a tween already running is not stopped here.
+	/// Sets the value at once with no tween; a tween already running is stopped.
 	/// </summary>
 	public void Initialize( float max, float now ) {
 		maxNum = max;
 		nowNum = now;
 		tarNum = now;
+		if( moveValue == true ) {
+			iTween.Stop( gameObject );
+		}
 		moveValue = false;
 		CalcValue ();
 	}
