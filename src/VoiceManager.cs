@@ -24,6 +24,12 @@ public class VoiceManager : SingletonMonoBehaviour<VoiceManager>
   /// <summary> ロードするアセットバンドル数をカウントするもの </summary>
   private int loadCnt = 0;
 
+  /// <summary> Number of ducked voices currently holding the SE volume lowered </summary>
+  private static int duckingCnt = 0;
+
+  /// <summary> SE volume saved when the first ducked voice started </summary>
+  private static float duckingSEVolum = 0.0f;
+
   /// <summary> ロードしたボイスを保管するDictionary </summary>
   public Dictionary<string, Dictionary<string, AudioClip>> m_dicLoadSound;
 
@@ -60,9 +66,12 @@ public class VoiceManager : SingletonMonoBehaviour<VoiceManager>
       Object.DontDestroyOnLoad(this);
     }
 
-    // Runs on every Awake, so a second instance's Awake also clears the clip table and the
-    // counters of the instance in use.
-    Init();
+    // Runs only when this object first becomes the instance, so a later instance's Awake leaves
+    // the clip table and the counters of the instance in use as they are.
+    if (!flag && isInstance)
+    {
+      Init();
+    }
   }
 
   /// <summary>
@@ -247,7 +256,12 @@ public class VoiceManager : SingletonMonoBehaviour<VoiceManager>
     {
       // Saved before playing so the coroutine can restore the exact level; a saved 0 turns off
       // both the lowering and the restoring.
-      seVolum = OokamiSoundManager.GetMasterVolume(eSoundKind.ENABLE_INDEX_START);
+      if (duckingCnt == 0)
+      {
+        duckingSEVolum = OokamiSoundManager.GetMasterVolume(eSoundKind.ENABLE_INDEX_START);
+      }
+      seVolum = duckingSEVolum;
+      ++duckingCnt;
     }
 
     PlayVoice(bundle, filename, ref voiceHandle, fade, delay);
@@ -305,8 +319,10 @@ public class VoiceManager : SingletonMonoBehaviour<VoiceManager>
     // ボイスハンドルを削除
     RemoveVoice(voiceHandle);
 
+    --duckingCnt;
+
     // SEの音量を元に戻す
-    if (seVolum > 0.0f)
+    if (seVolum > 0.0f && duckingCnt == 0)
     {
       // Sets the value saved at start, overwriting any volume change the player made while the
       // voice played.
@@ -779,8 +795,13 @@ public class VoiceManager : SingletonMonoBehaviour<VoiceManager>
       if (!objs[i].IsError())
       {
         string fileName = objs[i].m_FileName;
-        // Add throws if the same path is already registered, which happens when a bundle was
-        // requested twice before the first load finished.
+        // A path that is already registered keeps its first entry; the duplicate is released.
+        if (Instance.m_ResourceObjs.ContainsKey(fileName))
+        {
+          objs[i].Release();
+          ++Instance.m_resCnt;
+          continue;
+        }
         Instance.m_ResourceObjs.Add(fileName, objs[i]);
 
         if (objs[i] != null)
