@@ -481,6 +481,7 @@ public class WildHuntMap : OokamiBaseMenu
 
 		// m_lHuntingQuestListとqm_lQuestListのインデックスが一致していないため、このようなコードになっている⇩
 		// クエストデータ生成・マップ情報ままセット
+		m_lQuestListData.Clear();
 		for(int i=0; i<m_lHuntingQuestList.Count; i++) {
 			// Null entries are left out of the quest data list, so that list can be shorter than
 			// m_lHuntingQuestList.
