@@ -81,8 +81,8 @@ public class SingleBattleLogMenu : OokamiBaseMenu
 
         for (int i = 0; i < (int)eListKind.Num; ++i)
         {
-            // All four list kinds start flagged as unbuilt, so each one's first build waits for
-            // its creator to initialise.
+            // All four list kinds start flagged as unbuilt, so each one's first build fills its
+            // creator without waiting.
             m_isCreateListInits[i] = true;
         }
 
@@ -432,8 +432,8 @@ public class SingleBattleLogMenu : OokamiBaseMenu
                                             GridListItemContainer container,
                                             int create_max_count = -1)
     {
-        // True means this list kind has never been built. Only in that case do we wait for the
-        // creator's own initialisation to finish before filling it.
+        // True means this list kind has never been built. A later build waits first for the
+        // creator's previous build to finish, since initFinish is set only at the end of a build.
         m_isInit = m_isCreateListInits[(int)kind];
 
         m_creator = creator;
