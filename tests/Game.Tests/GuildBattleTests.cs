@@ -97,6 +97,11 @@ public class GuildBattleTests
 			Assert.Equal("1,1,1,0,1,0,0", request["rate_setting_2"]);
 			Assert.Equal("0,1,0,1,0,1,0", request["rate_setting_3"]);
 			Assert.NotNull(game.Active<GuildMenuGuildBattleSchedule>());
+			// opened again after the save, the rate setting lists its rows
+			game.Run("tap GuildMenuGuildBattleSchedule.OnClickRate");
+			Assert.NotNull(game.Active<GuildMenuGuildBattleRateSetting>());
+			Assert.Contains("\"match name 2\"", game.Run("show"));
+			game.Run("tap GuildMenuGuildBattleRateSetting.OnClickReturn");
 
 			// the tournament table: its group change lists the groups, group 2 shows its guilds, and a guild's frame its profile
 			game.Run("tap GuildMenuGuildBattleSchedule.OnClickTournament");

@@ -150,6 +150,15 @@ public class GuildGardenTests
 			game.Run("tap GuildChatFixedPhraseCenterItem.OnClick0");	// the user's own first phrase
 
 			Assert.Equal("Phrase 1", Program.Server.GetLastRequest("guild/sendChat")["message"]);
+
+			// the stamp setup saved twice sends the saved stamps once
+			for (int i = 0; i < 2; i++)
+			{
+				game.Run("tap GuildMenuChat.OnClickSetup");
+				game.Run("tap PhraseSetDialog.OnClickStamp");
+				game.Run("tap GuildMenuChatStampSetupMenu.OnClickOk");
+			}
+			Assert.Equal("1,2", Program.Server.GetLastRequest("guild/registUserStamp")["mst_stamp_ids"]);
 		}
 	}
 
@@ -220,6 +229,16 @@ public class GuildGardenTests
 			game.Run("tap EnhancementListGridItem.OnTapItem");
 			game.Run("tap GardenEnhancementSellListMenu.OnClickSell");
 			Assert.Equal("1", Program.Server.GetLastRequest("enhancement/sell")["sell_mst_enhance_ids"]);
+
+			// a material chosen and left unsold is not counted when the list is opened again; a long tap shows its detail
+			game.Run("tap GardenEnhancementSellListMenu.OnClickReturn");
+			game.Run("tap GardenWarehouseMenu.OnClickGoToMaterialSellList");
+			game.Run("tap MaterialListGridItem.OnTapItem");
+			game.Run("tap GardenMaterialSellListMenu.OnClickReturn");
+			game.Run("tap GardenWarehouseMenu.OnClickGoToMaterialSellList");
+			Assert.Contains("GardenMaterialSellListMenu/m_Labels1 \"0\"", game.Run("show"));	// the selected count
+			game.Run("tap MaterialListGridItem.OnLongTapItem");
+			Assert.Contains("m_lblName \"material name 1\"", game.Run("show"));
 		}
 	}
 

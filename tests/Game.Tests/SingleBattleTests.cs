@@ -32,6 +32,7 @@ public class SingleBattleTests
 			Sortie(game);
 
 			Assert.Equal("2", Program.Server.GetLastRequest("singleBattle/frontLineSetupStart")["friend_user_id_2"]);
+			Assert.Equal(1, PlayerPrefs.GetInt(OokamiConst.SINGLE_BATTLE_ROOM_ID, -1));	// the answered room, kept for a resume
 			Assert.Equal("SingleBattle", Application.loadedLevelName);
 			Assert.NotNull(game.Active<SingleBattleMenu>());
 			Assert.Contains("\"user name 2\"", game.Run("show"));	// the team's second partner
