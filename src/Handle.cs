@@ -32,7 +32,7 @@ public class Handle<T> where T : class
     public	uint	uTotalNum	{ get; private set; }		// 総数
     public	uint	uUseNum		{ get; private set; }		// 使用中数
 
-    public	int		nUseHeadIdx { get; private set; }		// 使用中の先頭インデックス
+    public	int		nFreeHeadIdx { get; private set; }		// 未使用の先頭インデックス
     public	int		nHeadIdx	{ get; private set; }		// 開始インデックス
     public	int		nTailIdx	{ get; private set; }		// 終端インデックス           
     
@@ -72,7 +72,7 @@ public class Handle<T> where T : class
         this.uTotalNum = uTotalNum;
         this.uUseNum = 0;
 
-        this.nUseHeadIdx = 0;
+        this.nFreeHeadIdx = 0;
         this.nHeadIdx = 0;
         this.nTailIdx = (int)this.uTotalNum - 1;
     }
@@ -84,7 +84,7 @@ public class Handle<T> where T : class
         uTotalNum = 0;
         uUseNum   = 0;
         
-        nUseHeadIdx = -1;
+        nFreeHeadIdx = -1;
         nHeadIdx    = -1;
         nTailIdx    = -1;
 	}
@@ -97,14 +97,13 @@ public class Handle<T> where T : class
 
         ++uUseNum;
 
-        // nUseHeadIdx is the head of the free list despite its name; taking a slot pops it from
-        // that list.
-        HANDLE_TAG t = m_Tables[nUseHeadIdx];
-        if (-1 == nHeadIdx || nUseHeadIdx < nHeadIdx) nHeadIdx = nUseHeadIdx;
-        nUseHeadIdx = t.nNextIdx;
+        // nFreeHeadIdx is the head of the free list; taking a slot pops it from that list.
+        HANDLE_TAG t = m_Tables[nFreeHeadIdx];
+        if (-1 == nHeadIdx || nFreeHeadIdx < nHeadIdx) nHeadIdx = nFreeHeadIdx;
+        nFreeHeadIdx = t.nNextIdx;
         // Once the free list is empty, the tail is cleared so DeleteHandle restarts the list from
         // the freed slot.
-        if (-1 == nUseHeadIdx) nTailIdx = -1;
+        if (-1 == nFreeHeadIdx) nTailIdx = -1;
 
         t.handle    |= HANDLE.USE;
         t.instance = refInst;
@@ -135,7 +134,7 @@ public class Handle<T> where T : class
         // 未使用接続
         if (-1 == nTailIdx)
         {
-            nUseHeadIdx = nIdx;
+            nFreeHeadIdx = nIdx;
             nTailIdx = nIdx;
         }
         else
