@@ -167,7 +167,7 @@ public class GardenPowerUpMenu : OokamiBaseMenu
 		SingletonMonoBehaviour<MenuManager>.Instance.UpdateHeaderView();
 		UpdateView();
 		// レベルが上がったら知らせる
-		if (SingletonMonoBehaviour<PlayerManager>.Instance.GetUserGardenData().LevelupFlag > 0)
+		if (SingletonMonoBehaviour<PlayerManager>.Instance.GetUserGardenData().LevelupCount > 0)
 		{
 			GardenObjectData data = GetObjectData(m_Select);
 			SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane(data.m_Name, string.Format(TextGetter.Get("GardenPowerUpMenu_LevelUp"), data.m_Name, data.m_Lv));

@@ -5,7 +5,7 @@ public class UserGardenData
 {
 	private Dictionary<int, CollectObjectData> m_GardenObjectData;
 	private CastleObjectData m_CastleData;
-	private int m_LevelupFlag;
+	private int m_LevelupCount;
 
 	private bool m_IsCollectUpdate;
 
@@ -13,13 +13,13 @@ public class UserGardenData
 	/// Read-once: getting the value resets it to 0, so read it only once per update. It is the
 	/// summed levelup_count from both the garden and castle parses.
 	/// </summary>
-	public int LevelupFlag
+	public int LevelupCount
 	{
 		get
 		{
-			int flag = m_LevelupFlag;
-			m_LevelupFlag = 0;
-			return flag;
+			int count = m_LevelupCount;
+			m_LevelupCount = 0;
+			return count;
 		}
 	}
 	/// <summary>
@@ -42,7 +42,7 @@ public class UserGardenData
 	}
 
 	/// <summary>
-	/// Garden runs before castle, so one response's levelup counts add together until the flag is
+	/// Garden runs before castle, so one response's levelup counts add together until the count is
 	/// read.
 	/// </summary>
 	public void UpdateGardenData(Dictionary<string, object> data)
@@ -99,7 +99,7 @@ public class UserGardenData
 
 			if (item.ContainsKey("levelup_count"))
 			{
-				m_LevelupFlag += DataGetter.GetDictData<int>(item, "levelup_count");
+				m_LevelupCount += DataGetter.GetDictData<int>(item, "levelup_count");
 			}
 
 			switch (co.m_GardenCd)
@@ -159,7 +159,7 @@ public class UserGardenData
 
 		if (castleData.ContainsKey("levelup_count"))
 		{
-			m_LevelupFlag += DataGetter.GetDictData<int>(castleData, "levelup_count");
+			m_LevelupCount += DataGetter.GetDictData<int>(castleData, "levelup_count");
 		}
 
 		co.m_ContributionList = new List<GuildMemberData>();
