@@ -112,15 +112,15 @@ public class TradeInDialog : SubDialog
 	{
 		callback = param.btnFunc;
 		List<stTradeInItem> list = param.exParam as List<stTradeInItem>;
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
-		int num4 = CONST_MAX_WINDOW_HEIGHT;
-		eRarityType eRarityType = eRarityType.None;
+		int totalCoin = 0;
+		int totalPrincessCoin = 0;
+		int sellCount = 0;
+		int maxListHeight = CONST_MAX_WINDOW_HEIGHT;
+		eRarityType warnRarity = eRarityType.None;
 		foreach (stTradeInItem item in list)
 		{
-			num += item.coin;
-			num2 += item.pcoin;
+			totalCoin += item.coin;
+			totalPrincessCoin += item.pcoin;
 			// For cd 2 items, sellCount is taken from the last entry that has it. It is
 			// overwritten, not summed.
 			if (item.cd == 2)
@@ -128,153 +128,153 @@ public class TradeInDialog : SubDialog
 				Hashtable hashtable = item.usrItem as Hashtable;
 				if (hashtable.ContainsKey("sellCount"))
 				{
-					num3 = (int)hashtable["sellCount"];
+					sellCount = (int)hashtable["sellCount"];
 				}
 			}
 			// Totals keep accumulating after UltraRare is found; only the rarity check is skipped.
-			if (eRarityType == eRarityType.UltraRare)
+			if (warnRarity == eRarityType.UltraRare)
 			{
 				continue;
 			}
 			// Items without a BaseItem count as rarity 0 unless they are cores (cd 16).
-			int num5 = 0;
+			int rarity = 0;
 			if (item.item == null)
 			{
 				if (item.cd == 16)
 				{
 					UserCoreData userCoreData = item.usrItem as UserCoreData;
-					num5 = userCoreData.MasterData.rarity;
+					rarity = userCoreData.MasterData.rarity;
 				}
 			}
 			else
 			{
-				num5 = item.item.rarity;
+				rarity = item.item.rarity;
 			}
 			// Rarity 5 and above is UltraRare, 3 to 4 is Rare, and lower adds no warning. A later
 			// low-rarity item never lowers a level already reached.
-			if (num5 >= 5)
+			if (rarity >= 5)
 			{
-				eRarityType = eRarityType.UltraRare;
+				warnRarity = eRarityType.UltraRare;
 			}
-			else if (num5 > 2)
+			else if (rarity > 2)
 			{
-				eRarityType = eRarityType.Rare;
+				warnRarity = eRarityType.Rare;
 			}
 		}
 		m_IsScroll = list.Count > 10;
 		if (param.exParam != null)
 		{
-			string text = string.Empty;
+			string currencyName = string.Empty;
 			// Title, currency text and cell prefab come from the first item only. An unlisted cd
-			// leaves text empty and m_PrefabItems unchanged.
-			stTradeInItem stTradeInItem2 = list[0];
-			int cd = stTradeInItem2.cd;
+			// leaves currencyName empty and m_PrefabItems unchanged.
+			stTradeInItem firstItem = list[0];
+			int cd = firstItem.cd;
 			switch (cd)
 			{
 			case 1:
-				text = TextGetter.Get("Currency_Unit");
+				currencyName = TextGetter.Get("Currency_Unit");
 				m_PrefabItems = m_UnitPrefab;
 				break;
 			case 3:
-				text = TextGetter.Get("Currency_Material");
+				currencyName = TextGetter.Get("Currency_Material");
 				m_PrefabItems = m_MaterialPrefab;
 				break;
 			case 2:
-				text = TextGetter.Get("Currency_ExMaterial");
+				currencyName = TextGetter.Get("Currency_ExMaterial");
 				m_PrefabItems = m_FoodPrefab;
 				break;
 			case 12:
-				text = TextGetter.Get("Currency_PrincessAccessories_Equipment");
+				currencyName = TextGetter.Get("Currency_PrincessAccessories_Equipment");
 				m_PrefabItems = m_AccessoryPrefab;
 				break;
 			case 16:
-				text = TextGetter.Get("Currency_Core");
+				currencyName = TextGetter.Get("Currency_Core");
 				m_PrefabItems = m_CorePrefab;
 				break;
 			}
 			// Only Rare uses the R message; None and UltraRare both use the SR one.
-			string format = TextGetter.Get((eRarityType == eRarityType.Rare) ? "Message_TradeInUnitMessageWithinR" : "Message_TradeInUnitMessageWithinSR");
+			string format = TextGetter.Get((warnRarity == eRarityType.Rare) ? "Message_TradeInUnitMessageWithinR" : "Message_TradeInUnitMessageWithinSR");
 			// The rarity warning appears only for units and cores. Otherwise its 60 px goes to the
 			// message and the clip area.
-			if ((list[0].cd == 1 || list[0].cd == 16) && eRarityType == eRarityType.UltraRare)
+			if ((list[0].cd == 1 || list[0].cd == 16) && warnRarity == eRarityType.UltraRare)
 			{
-				OokamiUtil.SetLabelM(m_label, string.Format(format, text), UtilColor.PointUpRed);
+				OokamiUtil.SetLabelM(m_label, string.Format(format, currencyName), UtilColor.PointUpRed);
 			}
-			else if ((list[0].cd == 1 || list[0].cd == 16) && eRarityType == eRarityType.Rare)
+			else if ((list[0].cd == 1 || list[0].cd == 16) && warnRarity == eRarityType.Rare)
 			{
-				OokamiUtil.SetLabelSForDialog(m_label, string.Format(format, text), UtilColor.PointUpRed);
+				OokamiUtil.SetLabelSForDialog(m_label, string.Format(format, currencyName), UtilColor.PointUpRed);
 			}
 			else
 			{
 				lbMessage.transform.AddPosY(60f);
 				m_decWindow.height -= CONST_NOT_R_DIFF;
-				num4 += CONST_NOT_R_DIFF;
+				maxListHeight += CONST_NOT_R_DIFF;
 			}
 			if (list[0].cd == 2)
 			{
 				int coin = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetCoin();
-				int num6 = OokamiConst.AdjustMaxCoins(coin, num);
-				OokamiUtil.SetLabelSForDialog(lbMessage, string.Format(TextGetter.Get("DialogMessage_SellConfirm3"), text, LeadingZeroToClearColor(0), LeadingZeroToClearColor(num3, coin.ToString().Length), LeadingZeroToClearColor(coin), LeadingZeroToClearColor(num6, coin.ToString().Length)));
+				int coinAfter = OokamiConst.AdjustMaxCoins(coin, totalCoin);
+				OokamiUtil.SetLabelSForDialog(lbMessage, string.Format(TextGetter.Get("DialogMessage_SellConfirm3"), currencyName, LeadingZeroToClearColor(0), LeadingZeroToClearColor(sellCount, coin.ToString().Length), LeadingZeroToClearColor(coin), LeadingZeroToClearColor(coinAfter, coin.ToString().Length)));
 			}
-			else if (list[0].cd != 1 || num2 == 0)
+			else if (list[0].cd != 1 || totalPrincessCoin == 0)
 			{
-				int coin2 = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetCoin();
-				int num7 = OokamiConst.AdjustMaxCoins(coin2, num);
-				OokamiUtil.SetLabelSForDialog(lbMessage, string.Format(TextGetter.Get("DialogMessage_SellConfirm"), text, LeadingZeroToClearColor(coin2), LeadingZeroToClearColor(num7, coin2.ToString().Length)));
+				int coin = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetCoin();
+				int coinAfter = OokamiConst.AdjustMaxCoins(coin, totalCoin);
+				OokamiUtil.SetLabelSForDialog(lbMessage, string.Format(TextGetter.Get("DialogMessage_SellConfirm"), currencyName, LeadingZeroToClearColor(coin), LeadingZeroToClearColor(coinAfter, coin.ToString().Length)));
 			}
 			else
 			{
-				int coin3 = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetCoin();
+				int coin = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetCoin();
 				int princessCoin = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetPrincessCoin();
-				int num8 = OokamiConst.AdjustMaxCoins(coin3, num);
+				int coinAfter = OokamiConst.AdjustMaxCoins(coin, totalCoin);
 				// Both "after" values are padded to one digit count so the two rows line up.
-				int num9 = num8.ToString().Length;
-				if (num2.ToString().Length > num9)
+				int afterDigits = coinAfter.ToString().Length;
+				if (totalPrincessCoin.ToString().Length > afterDigits)
 				{
-					cd = princessCoin + num2;
-					num9 = cd.ToString().Length;
+					cd = princessCoin + totalPrincessCoin;
+					afterDigits = cd.ToString().Length;
 				}
-				OokamiUtil.SetLabelSForDialog(lbMessage, string.Format(TextGetter.Get("DialogMessage_SellConfirm2"), text, LeadingZeroToClearColor(coin3), LeadingZeroToClearColor(num8, num9), LeadingZeroToClearColor(princessCoin), LeadingZeroToClearColor(princessCoin + num2, num9)));
+				OokamiUtil.SetLabelSForDialog(lbMessage, string.Format(TextGetter.Get("DialogMessage_SellConfirm2"), currencyName, LeadingZeroToClearColor(coin), LeadingZeroToClearColor(coinAfter, afterDigits), LeadingZeroToClearColor(princessCoin), LeadingZeroToClearColor(princessCoin + totalPrincessCoin, afterDigits)));
 				m_spriteRoot.transform.AddPosY(25f);
 			}
-			OokamiUtil.SetLabelL(lbTitle, string.Format(TextGetter.Get("PopupTitle_TradeIn"), text));
+			OokamiUtil.SetLabelL(lbTitle, string.Format(TextGetter.Get("PopupTitle_TradeIn"), currencyName));
 		}
 		m_creator.SetPageProcEnabled(true);
 		m_creator.SetSetupAnim(false, true);
-		List<object> list2 = new List<object>();
+		List<object> userItems = new List<object>();
 		for (int i = 0; i < list.Count; i++)
 		{
-			list2.Add(list[i].usrItem);
+			userItems.Add(list[i].usrItem);
 		}
-		CreateList(list2, OokamiConst.CNT_GRID_LENGTH_NORMAL);
+		CreateList(userItems, OokamiConst.CNT_GRID_LENGTH_NORMAL);
 		if (param.exParam != null)
 		{
 			// Fallback row height used when no list item exists yet.
-			int num10 = 100;
+			int rowHeight = 100;
 			if (m_creator.GetListItem(0) != null)
 			{
-				num10 = (int)m_creator.GetListItem(0).GetCollSize().y;
+				rowHeight = (int)m_creator.GetListItem(0).GetCollSize().y;
 			}
-			int num11 = Math.Abs(num10 * m_nGridNum);
-			int num12 = (int)m_uiScrollViewPanel.clipSoftness.y;
+			int listHeight = Math.Abs(rowHeight * m_nGridNum);
+			int clipSoftness = (int)m_uiScrollViewPanel.clipSoftness.y;
 			// Example: 3 rows × 100 = 300 is capped at 284. With softness 4 the clip height
 			// becomes 288.
-			int num13 = Math.Min(num11, num4) + num12;
+			int clipHeight = Math.Min(listHeight, maxListHeight) + clipSoftness;
 			Vector4 baseClipRegion = m_uiScrollViewPanel.baseClipRegion;
-			int num14 = (int)baseClipRegion.w;
-			baseClipRegion.w = num13;
+			int oldClipHeight = (int)baseClipRegion.w;
+			baseClipRegion.w = clipHeight;
 			m_uiScrollViewPanel.baseClipRegion = baseClipRegion;
 			Vector2 clipOffset = m_uiScrollViewPanel.clipOffset;
 			// Half the clip height moves the clip down so it extends from its top edge.
-			clipOffset.y = -(num13 >> 1);
+			clipOffset.y = -(clipHeight >> 1);
 			m_uiScrollViewPanel.clipOffset = clipOffset;
 			// The window and the labels below move by however much the clip changed.
-			int num15 = num13 - num14;
-			m_decWindow.height += num15;
+			int clipHeightChange = clipHeight - oldClipHeight;
+			m_decWindow.height += clipHeightChange;
 			m_decWindow.Rebuilding();
-			lbMessage.transform.localPosition = new Vector3(topLayout.transform.localPosition.x, lbMessage.transform.localPosition.y - (float)num15);
-			m_label.transform.SetPos(new Vector3(0f, m_label.transform.localPosition.y - (float)num15));
-			SingletonMonoBehaviour<MenuManager>.Instance.StartCoroutine(OnScrollViewSetup(num11, num4));
+			lbMessage.transform.localPosition = new Vector3(topLayout.transform.localPosition.x, lbMessage.transform.localPosition.y - (float)clipHeightChange);
+			m_label.transform.SetPos(new Vector3(0f, m_label.transform.localPosition.y - (float)clipHeightChange));
+			SingletonMonoBehaviour<MenuManager>.Instance.StartCoroutine(OnScrollViewSetup(listHeight, maxListHeight));
 		}
 	}
 
