@@ -231,8 +231,8 @@ public class TradeInDialog : SubDialog
 				int afterDigits = coinAfter.ToString().Length;
 				if (totalPrincessCoin.ToString().Length > afterDigits)
 				{
-					cd = princessCoin + totalPrincessCoin;
-					afterDigits = cd.ToString().Length;
+					int princessCoinAfter = princessCoin + totalPrincessCoin;
+					afterDigits = princessCoinAfter.ToString().Length;
 				}
 				OokamiUtil.SetLabelSForDialog(lbMessage, string.Format(TextGetter.Get("DialogMessage_SellConfirm2"), currencyName, LeadingZeroToClearColor(coin), LeadingZeroToClearColor(coinAfter, afterDigits), LeadingZeroToClearColor(princessCoin), LeadingZeroToClearColor(princessCoin + totalPrincessCoin, afterDigits)));
 				m_spriteRoot.transform.AddPosY(25f);
