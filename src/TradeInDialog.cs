@@ -278,10 +278,10 @@ public class TradeInDialog : SubDialog
 		}
 	}
 
-	private IEnumerator OnScrollViewSetup(int message_height, int max_height)
+	private IEnumerator OnScrollViewSetup(int list_height, int max_height)
 	{
 		// Scrolling is enabled only when the rows are taller than the cap.
-		if (message_height > max_height)
+		if (list_height > max_height)
 		{
 			m_sprBackground.height = max_height;
 			m_sprForeground.height = max_height;
