@@ -302,16 +302,16 @@ public class TradeInDialog : SubDialog
 
 	public override int SetDepth(int index, BasePopup.ePopupKind kind = BasePopup.ePopupKind.Normal)
 	{
-		int num2 = base.SetDepth(index, kind);
+		int depth = base.SetDepth(index, kind);
 		// The scroll panel must draw above the dialog's own widgets.
-		m_uiScrollViewPanel.depth = num2 + 1;
+		m_uiScrollViewPanel.depth = depth + 1;
 		m_uiScrollBar.value = 0f;
 		// With no scrollbar, soft clip edges would only fade the outer rows.
 		if (!m_uiScrollBar.gameObject.activeSelf)
 		{
 			m_uiScrollViewPanel.clipSoftness = Vector2.zero;
 		}
-		return num2;
+		return depth;
 	}
 
 	protected void CreateList<T>(List<T> dataList, int culumn, Action<object> actionTap = null, Action<object> actionLongTap = null)
@@ -350,25 +350,25 @@ public class TradeInDialog : SubDialog
 	{
 		string format = "{0:D" + length + "}";
 		string text = string.Format(format, coin);
-		string[] array = new string[2] { string.Empty, string.Empty };
-		int num = -1;
-		for (int num2 = 0; num2 < text.Length; num2++)
+		string[] parts = new string[2] { string.Empty, string.Empty };
+		int firstDigitIndex = -1;
+		for (int i = 0; i < text.Length; i++)
 		{
-			if (text[num2] != '0' && num == -1)
+			if (text[i] != '0' && firstDigitIndex == -1)
 			{
-				num = num2;
+				firstDigitIndex = i;
 			}
-			if (num == -1)
+			if (firstDigitIndex == -1)
 			{
-				array[0] += text[num2];
+				parts[0] += text[i];
 			}
 			else
 			{
-				array[1] += text[num2];
+				parts[1] += text[i];
 			}
 		}
-		array[0] = NGUIColorFormatUtil.ChangeColorToString(array[0], new Color32(0, 0, 0, 0));
-		return array[0] + array[1];
+		parts[0] = NGUIColorFormatUtil.ChangeColorToString(parts[0], new Color32(0, 0, 0, 0));
+		return parts[0] + parts[1];
 	}
 
 	public override void SetSize(Vector2 size)
