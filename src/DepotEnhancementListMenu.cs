@@ -348,7 +348,7 @@ public class DepotEnhancementListMenu : UnitFoodListMenu
 		Hashtable hashtable = new Hashtable();
 		hashtable["param"] = und;
 		item.usrItem = hashtable;
-		item.cd = 2;
+		item.cd = (int)OokamiConst.ePresentCd.Food;
 		// The line total is the unit price times the quantity, for example 50 coins × 3 = 150.
 		item.coin = und.MasterData.sell_coin * m_saleCount;
 		hashtable["sellCount"] = m_saleCount;

@@ -278,7 +278,7 @@ public class GardenAccessorySellListMenu : OokamiBaseMenu
 			UserAccessoryData accessoryData = item.GetParameter() as UserAccessoryData;
 
 			addItem.item = accessoryData.m_Mastar;
-			addItem.cd = 12;
+			addItem.cd = (int)OokamiConst.ePresentCd.Accessory;
 			addItem.coin = accessoryData.m_Mastar.sell_coin;
 
 			itemList.Add( addItem );

@@ -323,7 +323,7 @@ public class GardenMaterialSellListMenu : OokamiBaseMenu
 			UserMaterialData material = item.GetParameter() as UserMaterialData;
 			tradeInItem.item = material.m_Mastar;
 			tradeInItem.usrItem = material;
-			tradeInItem.cd = 3;
+			tradeInItem.cd = (int)OokamiConst.ePresentCd.Material;
 			tradeInItem.coin = material.m_Mastar.sell_coin;
 			tradeInItems.Add(tradeInItem);
 		}

@@ -123,7 +123,7 @@ public class TradeInDialog : SubDialog
 			totalPrincessCoin += item.pcoin;
 			// For cd 2 items, sellCount is taken from the last entry that has it. It is
 			// overwritten, not summed.
-			if (item.cd == 2)
+			if (item.cd == (int)OokamiConst.ePresentCd.Food)
 			{
 				Hashtable hashtable = item.usrItem as Hashtable;
 				if (hashtable.ContainsKey("sellCount"))
@@ -140,7 +140,7 @@ public class TradeInDialog : SubDialog
 			int rarity = 0;
 			if (item.item == null)
 			{
-				if (item.cd == 16)
+				if (item.cd == (int)OokamiConst.ePresentCd.Core)
 				{
 					UserCoreData userCoreData = item.usrItem as UserCoreData;
 					rarity = userCoreData.MasterData.rarity;
@@ -171,23 +171,23 @@ public class TradeInDialog : SubDialog
 			int cd = firstItem.cd;
 			switch (cd)
 			{
-			case 1:
+			case (int)OokamiConst.ePresentCd.Unit:
 				currencyName = TextGetter.Get("Currency_Unit");
 				m_PrefabItems = m_UnitPrefab;
 				break;
-			case 3:
+			case (int)OokamiConst.ePresentCd.Material:
 				currencyName = TextGetter.Get("Currency_Material");
 				m_PrefabItems = m_MaterialPrefab;
 				break;
-			case 2:
+			case (int)OokamiConst.ePresentCd.Food:
 				currencyName = TextGetter.Get("Currency_ExMaterial");
 				m_PrefabItems = m_FoodPrefab;
 				break;
-			case 12:
+			case (int)OokamiConst.ePresentCd.Accessory:
 				currencyName = TextGetter.Get("Currency_PrincessAccessories_Equipment");
 				m_PrefabItems = m_AccessoryPrefab;
 				break;
-			case 16:
+			case (int)OokamiConst.ePresentCd.Core:
 				currencyName = TextGetter.Get("Currency_Core");
 				m_PrefabItems = m_CorePrefab;
 				break;
@@ -196,11 +196,11 @@ public class TradeInDialog : SubDialog
 			string format = TextGetter.Get((warnRarity == eRarityType.Rare) ? "Message_TradeInUnitMessageWithinR" : "Message_TradeInUnitMessageWithinSR");
 			// The rarity warning appears only for units and cores. Otherwise its 60 px goes to the
 			// message and the clip area.
-			if ((list[0].cd == 1 || list[0].cd == 16) && warnRarity == eRarityType.UltraRare)
+			if ((list[0].cd == (int)OokamiConst.ePresentCd.Unit || list[0].cd == (int)OokamiConst.ePresentCd.Core) && warnRarity == eRarityType.UltraRare)
 			{
 				OokamiUtil.SetLabelM(m_label, string.Format(format, currencyName), UtilColor.PointUpRed);
 			}
-			else if ((list[0].cd == 1 || list[0].cd == 16) && warnRarity == eRarityType.Rare)
+			else if ((list[0].cd == (int)OokamiConst.ePresentCd.Unit || list[0].cd == (int)OokamiConst.ePresentCd.Core) && warnRarity == eRarityType.Rare)
 			{
 				OokamiUtil.SetLabelSForDialog(m_label, string.Format(format, currencyName), UtilColor.PointUpRed);
 			}
@@ -210,13 +210,13 @@ public class TradeInDialog : SubDialog
 				m_decWindow.height -= CONST_NOT_R_DIFF;
 				maxListHeight += CONST_NOT_R_DIFF;
 			}
-			if (list[0].cd == 2)
+			if (list[0].cd == (int)OokamiConst.ePresentCd.Food)
 			{
 				int coin = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetCoin();
 				int coinAfter = OokamiConst.AdjustMaxCoins(coin, totalCoin);
 				OokamiUtil.SetLabelSForDialog(lbMessage, string.Format(TextGetter.Get("DialogMessage_SellConfirm3"), currencyName, LeadingZeroToClearColor(0), LeadingZeroToClearColor(sellCount, coin.ToString().Length), LeadingZeroToClearColor(coin), LeadingZeroToClearColor(coinAfter, coin.ToString().Length)));
 			}
-			else if (list[0].cd != 1 || totalPrincessCoin == 0)
+			else if (list[0].cd != (int)OokamiConst.ePresentCd.Unit || totalPrincessCoin == 0)
 			{
 				int coin = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetCoin();
 				int coinAfter = OokamiConst.AdjustMaxCoins(coin, totalCoin);

@@ -322,7 +322,7 @@ public class UnitTradeInMenu : UnitListMenu
 				yield break;
 			}
 			
-			listItem.cd = 1;
+			listItem.cd = (int)OokamiConst.ePresentCd.Unit;
 			// Matches the per-unit amount summed into m_value.
 			listItem.coin = item.m_param.MasterData.sell_coin * item.m_param.Level;
 			listItem.pcoin = item.m_param.MasterData.sell_princess_coin;
