@@ -29,14 +29,14 @@ public class SubstituteDialog : SubDialog
 	{
 		Hashtable hashtable = param.exParam as Hashtable;
 		string subMessage = (string)hashtable["SubMessage"];
-		int num = (int)hashtable["Build"];
-		int num2 = (int)hashtable["PrincessCoin"];
-		bool flag = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetBp() >= num;
-		bool flag2 = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetPrincessCoin() >= num2;
-		SetLabels(subMessage, num, num2, flag, flag2);
+		int buildCost = (int)hashtable["Build"];
+		int princessCoinCost = (int)hashtable["PrincessCoin"];
+		bool hasEnoughBuild = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetBp() >= buildCost;
+		bool hasEnoughPrincessCoin = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetPrincessCoin() >= princessCoinCost;
+		SetLabels(subMessage, buildCost, princessCoinCost, hasEnoughBuild, hasEnoughPrincessCoin);
 		// Both Build (read from GetBp) and PrincessCoin must cover their costs. Then the dialog
 		// offers Yes/No; otherwise it only shows Ok plus the shortage warning.
-		if (flag && flag2)
+		if (hasEnoughBuild && hasEnoughPrincessCoin)
 		{
 			SetBtnType(BaseDialog.eBtnType.OkNg);
 			m_decWindow.height = 490;
@@ -46,13 +46,13 @@ public class SubstituteDialog : SubDialog
 			m_rootMoveLabels.transform.SetPosY(m_rootMoveLabels.transform.GetPosY() + 46f);
 			// A zero cost hides that currency's row. For Build, the PrincessCoin row moves up 37
 			// into its place, and each hidden row takes 37 off the window height.
-			if (num == 0)
+			if (buildCost == 0)
 			{
 				GetLabel(eLabelKind.Build).gameObject.SetActive(value: false);
 				GetLabel(eLabelKind.PrincessCoin).transform.SetPosY(GetLabel(eLabelKind.PrincessCoin).transform.GetPosY() + 37f);
 				m_decWindow.height -= 37;
 			}
-			if (num2 == 0)
+			if (princessCoinCost == 0)
 			{
 				GetLabel(eLabelKind.PrincessCoin).gameObject.SetActive(value: false);
 				m_decWindow.height -= 37;
@@ -70,13 +70,13 @@ public class SubstituteDialog : SubDialog
 			m_decWindow.height = 460;
 			GetLabel(eLabelKind.TopAleart).gameObject.SetActive(value: true);
 			GetLabel(eLabelKind.Aleart).gameObject.SetActive(value: false);
-			if (num == 0)
+			if (buildCost == 0)
 			{
 				GetLabel(eLabelKind.Build).gameObject.SetActive(value: false);
 				GetLabel(eLabelKind.PrincessCoin).transform.SetPosY(GetLabel(eLabelKind.PrincessCoin).transform.GetPosY() + 37f);
 				m_decWindow.height -= 37;
 			}
-			if (num2 == 0)
+			if (princessCoinCost == 0)
 			{
 				GetLabel(eLabelKind.PrincessCoin).gameObject.SetActive(value: false);
 				m_decWindow.height -= 37;
@@ -97,18 +97,18 @@ public class SubstituteDialog : SubDialog
 		OokamiUtil.SetLabelSForDialog(GetLabel(eLabelKind.TopAleart), TextGetter.Get("Shortage_SubstituteDialog_Message"), UtilColor.EnhancedRedFont);
 		OokamiUtil.SetLabelSForDialog(GetLabel(eLabelKind.Aleart), substring, UtilColor.EnhancedRedFont);
 		// The balance shown in parentheses turns red when it falls short of the cost.
-		string text = "(" + SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetBp() + ")";
+		string buildBalance = "(" + SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetBp() + ")";
 		if (!is_build)
 		{
-			text = NGUIColorFormatUtil.ChangeColorToString(text, UtilColor.EnhancedRedFont);
+			buildBalance = NGUIColorFormatUtil.ChangeColorToString(buildBalance, UtilColor.EnhancedRedFont);
 		}
-		string text2 = "(" + SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetPrincessCoin() + ")";
+		string princessCoinBalance = "(" + SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetPrincessCoin() + ")";
 		if (!is_princess_coin)
 		{
-			text2 = NGUIColorFormatUtil.ChangeColorToString(text2, UtilColor.EnhancedRedFont);
+			princessCoinBalance = NGUIColorFormatUtil.ChangeColorToString(princessCoinBalance, UtilColor.EnhancedRedFont);
 		}
-		OokamiUtil.SetLabelSForDialog(GetLabel(eLabelKind.Build), string.Format(TextGetter.Get("SubstituteDialog_Build_Count"), TradeInDialog.LeadingZeroToClearColor(build, 9), text));
-		OokamiUtil.SetLabelSForDialog(GetLabel(eLabelKind.PrincessCoin), string.Format(TextGetter.Get("SubstituteDialog_PrincessCoin_Count"), TradeInDialog.LeadingZeroToClearColor(princess_coin, 9), text2));
+		OokamiUtil.SetLabelSForDialog(GetLabel(eLabelKind.Build), string.Format(TextGetter.Get("SubstituteDialog_Build_Count"), TradeInDialog.LeadingZeroToClearColor(build, 9), buildBalance));
+		OokamiUtil.SetLabelSForDialog(GetLabel(eLabelKind.PrincessCoin), string.Format(TextGetter.Get("SubstituteDialog_PrincessCoin_Count"), TradeInDialog.LeadingZeroToClearColor(princess_coin, 9), princessCoinBalance));
 	}
 
 	public void OnClickYes()
