@@ -211,39 +211,39 @@ public class DepotEnhancementListMenu : UnitFoodListMenu
 	public void SettingPhase(ePhaseState state)
 	{
 		m_CurrentPhase = state;
-		bool flag;
+		bool showClear;
 		bool flag2;
-		bool flag3;
+		bool showGoToSell;
 		bool listPhaseBG = true;
-		bool flag4;
-		bool flag5;
+		bool showSelectNum;
+		bool showSelectSellPrice;
 		Action<object> onClickFunc;
 		switch (state)
 		{
 			case ePhaseState.List:
-				flag = false;
+				showClear = false;
 				flag2 = false;
-				flag3 = true;
-				flag4 = false;
-				flag5 = false;
+				showGoToSell = true;
+				showSelectNum = false;
+				showSelectSellPrice = false;
 				onClickFunc = GoToDetail;
 				OokamiUtil.SetLabelS(m_lblMessage, TextGetter.Get("Food_List_Message_List"));
 				break;
 			default:
-				flag = true;
+				showClear = true;
 				flag2 = false;
-				flag3 = false;
-				flag4 = false;
-				flag5 = false;
+				showGoToSell = false;
+				showSelectNum = false;
+				showSelectSellPrice = false;
 				onClickFunc = ShowTradeInDialogCoroutine;
 				OokamiUtil.SetLabelS(m_lblMessage, TextGetter.Get("Food_List_Message_Sale"));
 				break;
 		}
-		m_ButtonClear.SetActive(flag);
-		m_ButtonGoToSell.SetActive(flag3);
+		m_ButtonClear.SetActive(showClear);
+		m_ButtonGoToSell.SetActive(showGoToSell);
 		m_ListPhaseBG.SetActive(listPhaseBG);
-		m_SelectNum.SetActive(flag4);
-		m_SelectSellPrice.SetActive(flag5);
+		m_SelectNum.SetActive(showSelectNum);
+		m_SelectSellPrice.SetActive(showSelectSellPrice);
 		for (int i = 0; i < m_gridItems.Count; i++)
 		{
 			m_gridItems[i].SetTapAction(onClickFunc, GoToDetail);
