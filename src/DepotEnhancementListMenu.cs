@@ -212,7 +212,6 @@ public class DepotEnhancementListMenu : UnitFoodListMenu
 	{
 		m_CurrentPhase = state;
 		bool showClear;
-		bool flag2;
 		bool showGoToSell;
 		bool listPhaseBG = true;
 		bool showSelectNum;
@@ -222,7 +221,6 @@ public class DepotEnhancementListMenu : UnitFoodListMenu
 		{
 			case ePhaseState.List:
 				showClear = false;
-				flag2 = false;
 				showGoToSell = true;
 				showSelectNum = false;
 				showSelectSellPrice = false;
@@ -231,7 +229,6 @@ public class DepotEnhancementListMenu : UnitFoodListMenu
 				break;
 			default:
 				showClear = true;
-				flag2 = false;
 				showGoToSell = false;
 				showSelectNum = false;
 				showSelectSellPrice = false;
