@@ -130,13 +130,13 @@ public class DepotEnhancementListMenu : UnitFoodListMenu
 	private void Start()
 	{
 		m_creator.SetInitFinishCallback(ScrollListInitCallback);
-		OokamiUtil.SetLabelM(m_Labels[0], TextGetter.Get("Cansel"));
-		OokamiUtil.SetLabelM(m_Labels[2], TextGetter.Get("Btn_Enhancement_GoToSell"));
-		ClassExtension.SetEnable(m_BtnClear, m_Labels[0], true, UtilColor.GreenOutLine);
-		ClassExtension.SetEnable(m_BtnGoToSell, m_Labels[2], true, UtilColor.RedOutLine);
+		OokamiUtil.SetLabelM(m_Labels[(int)eLabelKind.ButtonClear], TextGetter.Get("Cansel"));
+		OokamiUtil.SetLabelM(m_Labels[(int)eLabelKind.ButtonGoToSell], TextGetter.Get("Btn_Enhancement_GoToSell"));
+		ClassExtension.SetEnable(m_BtnClear, m_Labels[(int)eLabelKind.ButtonClear], true, UtilColor.GreenOutLine);
+		ClassExtension.SetEnable(m_BtnGoToSell, m_Labels[(int)eLabelKind.ButtonGoToSell], true, UtilColor.RedOutLine);
 		// The go-to-sell label is sized here, after the text is set, so a longer translated
 		// caption still fits the button.
-		m_Labels[2].fontSize = 20;
+		m_Labels[(int)eLabelKind.ButtonGoToSell].fontSize = 20;
 	}
 
 	private void OnDisable()
