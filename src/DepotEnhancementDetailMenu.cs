@@ -33,20 +33,20 @@ public class DepotEnhancementDetailMenu : OokamiBaseMenu
 
     private void OnEnable()
     {
-        object obj1 = SceneManager.Instance.GetTransferData("ReturnBack", true);
+        object returnBack = SceneManager.Instance.GetTransferData("ReturnBack", true);
         // The cast throws if no "ReturnBack" value was set, so opening screens must always provide
         // it.
-        m_OldSceenNo = (int)obj1;
+        m_OldSceenNo = (int)returnBack;
         // The previous screen is preloaded while here and removed again in OnDisable to keep the
         // list from growing.
         m_PreLoadList.Add(m_OldSceenNo);
 
         base.OnEnable();
 
-        object obj2 = SceneManager.Instance.GetTransferData("EnhancementDetail",true);
+        object detailItem = SceneManager.Instance.GetTransferData("EnhancementDetail",true);
         // The transfer value must be a FoodListGridItem whose parameter is a UserFoodData, or the
         // casts throw.
-        m_UserEnhancementData = (UserFoodData)((FoodListGridItem)obj2).GetParameter();
+        m_UserEnhancementData = (UserFoodData)((FoodListGridItem)detailItem).GetParameter();
 
         if( m_EnhancementDetail != null )
         {
