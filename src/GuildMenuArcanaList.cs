@@ -70,41 +70,41 @@ public class GuildMenuArcanaList : OokamiBaseMenu
 
     private List<GuildMenuGuildBattlePositionActivityGridItem.InitData> CreateListData()
     {
-        List<GuildMenuGuildBattlePositionActivityGridItem.InitData> list1 = new List<GuildMenuGuildBattlePositionActivityGridItem.InitData>();
-        List<GuildMenuGuildBattlePositionActivityGridItem.InitData> list2 = new List<GuildMenuGuildBattlePositionActivityGridItem.InitData>();
-        List<GuildMenuGuildBattlePositionActivityGridItem.InitData> list3 = new List<GuildMenuGuildBattlePositionActivityGridItem.InitData>();
+        List<GuildMenuGuildBattlePositionActivityGridItem.InitData> commonItems = new List<GuildMenuGuildBattlePositionActivityGridItem.InitData>();
+        List<GuildMenuGuildBattlePositionActivityGridItem.InitData> regularItems = new List<GuildMenuGuildBattlePositionActivityGridItem.InitData>();
+        List<GuildMenuGuildBattlePositionActivityGridItem.InitData> supportItems = new List<GuildMenuGuildBattlePositionActivityGridItem.InitData>();
         List<GuildMenuGuildBattlePositionActivityGridItem.InitData> list4 = new List<GuildMenuGuildBattlePositionActivityGridItem.InitData>();
         List<GuildMenuGuildBattlePositionActivityGridItem.InitData> collection = new List<GuildMenuGuildBattlePositionActivityGridItem.InitData>();
         GuildCorpsData guildCorpsData = GuildDataManager.GetGuildCorpsData();
         List<UserUnitListData> settingArcanaUnitList = guildCorpsData.GetSettingArcanaUnitList();
-        List<UserUnitListData> unitListDataList1 = guildCorpsData.GetSettingRegularArcanaUnitList();
-        List<UserUnitListData> unitListDataList2 = guildCorpsData.GetSettingSupportArcanaUnitList();
-        for (int index = 0; index < unitListDataList1.Count; ++index)
-            list2.Add(new GuildMenuGuildBattlePositionActivityGridItem.InitData(GuildMenuGuildBattlePositionActivityGridItem.eLayout.SettingIconNone, true, unitListDataList1[index], -1, GuildMenuGuildBattlePositionActivityGridItem.eArcanaListType.Regular, -1));
+        List<UserUnitListData> regularArcanaUnitList = guildCorpsData.GetSettingRegularArcanaUnitList();
+        List<UserUnitListData> supportArcanaUnitList = guildCorpsData.GetSettingSupportArcanaUnitList();
+        for (int index = 0; index < regularArcanaUnitList.Count; ++index)
+            regularItems.Add(new GuildMenuGuildBattlePositionActivityGridItem.InitData(GuildMenuGuildBattlePositionActivityGridItem.eLayout.SettingIconNone, true, regularArcanaUnitList[index], -1, GuildMenuGuildBattlePositionActivityGridItem.eArcanaListType.Regular, -1));
         // Pads the Regular group with unassigned slots up to m_nRegularArcanaCount. If more cards
         // are assigned than the count allows, no padding is added and nothing is trimmed. Example:
         // 2 assigned, count 5, so 3 empty slots.
-        for (int count = list2.Count; count < guildCorpsData.m_nRegularArcanaCount; ++count)
-            list2.Add(new GuildMenuGuildBattlePositionActivityGridItem.InitData(GuildMenuGuildBattlePositionActivityGridItem.eLayout.SettingIconNone, false, (UserUnitListData) null, -1, GuildMenuGuildBattlePositionActivityGridItem.eArcanaListType.Regular, -1));
-        for (int index = 0; index < unitListDataList2.Count; ++index)
-            list3.Add(new GuildMenuGuildBattlePositionActivityGridItem.InitData(GuildMenuGuildBattlePositionActivityGridItem.eLayout.SettingIconNone, true, unitListDataList2[index], -1, GuildMenuGuildBattlePositionActivityGridItem.eArcanaListType.Support, -1));
+        for (int count = regularItems.Count; count < guildCorpsData.m_nRegularArcanaCount; ++count)
+            regularItems.Add(new GuildMenuGuildBattlePositionActivityGridItem.InitData(GuildMenuGuildBattlePositionActivityGridItem.eLayout.SettingIconNone, false, (UserUnitListData) null, -1, GuildMenuGuildBattlePositionActivityGridItem.eArcanaListType.Regular, -1));
+        for (int index = 0; index < supportArcanaUnitList.Count; ++index)
+            supportItems.Add(new GuildMenuGuildBattlePositionActivityGridItem.InitData(GuildMenuGuildBattlePositionActivityGridItem.eLayout.SettingIconNone, true, supportArcanaUnitList[index], -1, GuildMenuGuildBattlePositionActivityGridItem.eArcanaListType.Support, -1));
         // Pads the Support group the same way up to m_nSupportArcanaCount.
-        for (int count = list3.Count; count < guildCorpsData.m_nSupportArcanaCount; ++count)
-            list3.Add(new GuildMenuGuildBattlePositionActivityGridItem.InitData(GuildMenuGuildBattlePositionActivityGridItem.eLayout.SettingIconNone, false, (UserUnitListData) null, -1, GuildMenuGuildBattlePositionActivityGridItem.eArcanaListType.Support, -1));
+        for (int count = supportItems.Count; count < guildCorpsData.m_nSupportArcanaCount; ++count)
+            supportItems.Add(new GuildMenuGuildBattlePositionActivityGridItem.InitData(GuildMenuGuildBattlePositionActivityGridItem.eLayout.SettingIconNone, false, (UserUnitListData) null, -1, GuildMenuGuildBattlePositionActivityGridItem.eArcanaListType.Support, -1));
         for (int index = 0; index < settingArcanaUnitList.Count; ++index)
-            list1.Add(new GuildMenuGuildBattlePositionActivityGridItem.InitData(GuildMenuGuildBattlePositionActivityGridItem.eLayout.SettingIconNone, true, settingArcanaUnitList[index], -1, GuildMenuGuildBattlePositionActivityGridItem.eArcanaListType.Common, -1));
+            commonItems.Add(new GuildMenuGuildBattlePositionActivityGridItem.InitData(GuildMenuGuildBattlePositionActivityGridItem.eLayout.SettingIconNone, true, settingArcanaUnitList[index], -1, GuildMenuGuildBattlePositionActivityGridItem.eArcanaListType.Common, -1));
         // Pads the Common group up to m_nArcanaCount before the reset button is appended.
-        for (int count = list1.Count; count < guildCorpsData.m_nArcanaCount; ++count)
-            list1.Add(new GuildMenuGuildBattlePositionActivityGridItem.InitData(GuildMenuGuildBattlePositionActivityGridItem.eLayout.SettingIconNone, false, (UserUnitListData) null, -1, GuildMenuGuildBattlePositionActivityGridItem.eArcanaListType.Common, -1));
+        for (int count = commonItems.Count; count < guildCorpsData.m_nArcanaCount; ++count)
+            commonItems.Add(new GuildMenuGuildBattlePositionActivityGridItem.InitData(GuildMenuGuildBattlePositionActivityGridItem.eLayout.SettingIconNone, false, (UserUnitListData) null, -1, GuildMenuGuildBattlePositionActivityGridItem.eArcanaListType.Common, -1));
         // Exactly one reset button is always added, after the Common slots and padding, so even
         // with no cards and zero slot counts the list holds one item.
         for (int index = 0; index < 1; ++index)
-            list1.Add(new GuildMenuGuildBattlePositionActivityGridItem.InitData(GuildMenuGuildBattlePositionActivityGridItem.eLayout.SettingIconNone, false, (UserUnitListData) null, -1, GuildMenuGuildBattlePositionActivityGridItem.eArcanaListType.ResetButton, -1));
+            commonItems.Add(new GuildMenuGuildBattlePositionActivityGridItem.InitData(GuildMenuGuildBattlePositionActivityGridItem.eLayout.SettingIconNone, false, (UserUnitListData) null, -1, GuildMenuGuildBattlePositionActivityGridItem.eArcanaListType.ResetButton, -1));
         // Regular slots go first, then Support, then the Common group with the reset button at its
         // end; the grid shows items in this order.
-        collection.AddRange((IEnumerable<GuildMenuGuildBattlePositionActivityGridItem.InitData>) list2);
-        collection.AddRange((IEnumerable<GuildMenuGuildBattlePositionActivityGridItem.InitData>) list3);
-        collection.AddRange((IEnumerable<GuildMenuGuildBattlePositionActivityGridItem.InitData>) list1);
+        collection.AddRange((IEnumerable<GuildMenuGuildBattlePositionActivityGridItem.InitData>) regularItems);
+        collection.AddRange((IEnumerable<GuildMenuGuildBattlePositionActivityGridItem.InitData>) supportItems);
+        collection.AddRange((IEnumerable<GuildMenuGuildBattlePositionActivityGridItem.InitData>) commonItems);
         // list4 is never filled, so this adds nothing.
         collection.AddRange((IEnumerable<GuildMenuGuildBattlePositionActivityGridItem.InitData>) list4);
         return collection;
