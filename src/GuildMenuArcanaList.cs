@@ -73,7 +73,6 @@ public class GuildMenuArcanaList : OokamiBaseMenu
         List<GuildMenuGuildBattlePositionActivityGridItem.InitData> commonItems = new List<GuildMenuGuildBattlePositionActivityGridItem.InitData>();
         List<GuildMenuGuildBattlePositionActivityGridItem.InitData> regularItems = new List<GuildMenuGuildBattlePositionActivityGridItem.InitData>();
         List<GuildMenuGuildBattlePositionActivityGridItem.InitData> supportItems = new List<GuildMenuGuildBattlePositionActivityGridItem.InitData>();
-        List<GuildMenuGuildBattlePositionActivityGridItem.InitData> list4 = new List<GuildMenuGuildBattlePositionActivityGridItem.InitData>();
         List<GuildMenuGuildBattlePositionActivityGridItem.InitData> collection = new List<GuildMenuGuildBattlePositionActivityGridItem.InitData>();
         GuildCorpsData guildCorpsData = GuildDataManager.GetGuildCorpsData();
         List<UserUnitListData> settingArcanaUnitList = guildCorpsData.GetSettingArcanaUnitList();
@@ -105,8 +104,6 @@ public class GuildMenuArcanaList : OokamiBaseMenu
         collection.AddRange((IEnumerable<GuildMenuGuildBattlePositionActivityGridItem.InitData>) regularItems);
         collection.AddRange((IEnumerable<GuildMenuGuildBattlePositionActivityGridItem.InitData>) supportItems);
         collection.AddRange((IEnumerable<GuildMenuGuildBattlePositionActivityGridItem.InitData>) commonItems);
-        // list4 is never filled, so this adds nothing.
-        collection.AddRange((IEnumerable<GuildMenuGuildBattlePositionActivityGridItem.InitData>) list4);
         return collection;
     }
 
