@@ -101,9 +101,9 @@ public class GuildMenuArcanaList : OokamiBaseMenu
             commonItems.Add(new GuildMenuGuildBattlePositionActivityGridItem.InitData(GuildMenuGuildBattlePositionActivityGridItem.eLayout.SettingIconNone, false, (UserUnitListData) null, -1, GuildMenuGuildBattlePositionActivityGridItem.eArcanaListType.ResetButton, -1));
         // Regular slots go first, then Support, then the Common group with the reset button at its
         // end; the grid shows items in this order.
-        collection.AddRange((IEnumerable<GuildMenuGuildBattlePositionActivityGridItem.InitData>) regularItems);
-        collection.AddRange((IEnumerable<GuildMenuGuildBattlePositionActivityGridItem.InitData>) supportItems);
-        collection.AddRange((IEnumerable<GuildMenuGuildBattlePositionActivityGridItem.InitData>) commonItems);
+        collection.AddRange(regularItems);
+        collection.AddRange(supportItems);
+        collection.AddRange(commonItems);
         return collection;
     }
 
