@@ -132,26 +132,26 @@ public class CenterRoot : UICenterOnChild
 		{
 			m_parentPanel = base.transform.parent.gameObject.GetComponent<UIPanel>();
 		}
-		float num;
-		float num2;
+		float itemPos;
+		float panelPos;
 		if (m_orientation == ScrollListCreator.eOrientation.Vertical)
 		{
-			num = m_lCenterItems[index].transform.GetPosY();
-			num2 = m_parentPanel.transform.GetPosY();
+			itemPos = m_lCenterItems[index].transform.GetPosY();
+			panelPos = m_parentPanel.transform.GetPosY();
 		}
 		else
 		{
-			num = m_lCenterItems[index].transform.GetPosX();
-			num2 = m_parentPanel.transform.GetPosX();
+			itemPos = m_lCenterItems[index].transform.GetPosX();
+			panelPos = m_parentPanel.transform.GetPosX();
 		}
 		// Item local position plus panel position gives the item's offset from the panel origin.
 		// Item x 200, panel x -150, cell 100 gives a rate of 0.5.
-		float num3 = num + num2;
-		if (num3 < 0f)
+		float distance = itemPos + panelPos;
+		if (distance < 0f)
 		{
-			num3 = 0f - num3;
+			distance = 0f - distance;
 		}
-		return num3 / (float)m_cellSize;
+		return distance / (float)m_cellSize;
 	}
 
 	public void Init(List<ICenterItem.stCenterItem> list, bool isLoop, bool isAutoPaging, float duration = 5f, int index = 0)
@@ -292,16 +292,16 @@ public class CenterRoot : UICenterOnChild
 
 	private void ItemInit(int index, ICenterItem item, List<ICenterItem.stCenterItem> list)
 	{
-		Vector3 zero = Vector3.zero;
+		Vector3 itemPos = Vector3.zero;
 		// Index 0 stays at the origin. Other x offsets apply only when the orientation's
 		// underlying value is 0; y offsets apply only for Vertical.
 		if (index > 0)
 		{
 			int position = (m_isLoop ? GetPosition(index, m_currentIndex, list.Count) : index);
-			zero.x = (((int)m_orientation == 0) ? ((float)(m_cellSize * position)) : 0f);
-			zero.y = ((m_orientation == ScrollListCreator.eOrientation.Vertical) ? ((float)(m_cellSize * position)) : 0f);
+			itemPos.x = (((int)m_orientation == 0) ? ((float)(m_cellSize * position)) : 0f);
+			itemPos.y = ((m_orientation == ScrollListCreator.eOrientation.Vertical) ? ((float)(m_cellSize * position)) : 0f);
 		}
-		item.transform.SetPos(zero);
+		item.transform.SetPos(itemPos);
 		// Copies the parent's layer so the item draws on the same layer as the carousel.
 		item.gameObject.layer = item.transform.parent.gameObject.layer;
 		item.SetFunc(list[index].func);
@@ -462,35 +462,35 @@ public class CenterRoot : UICenterOnChild
 	/// </summary>
 	private int GetPosition(int index, int currentIndex, int length)
 	{
-		bool flag = length % 2 == 1;
-		int num = index - currentIndex;
-		int num2 = length >> 1;
+		bool isOddLength = length % 2 == 1;
+		int offset = index - currentIndex;
+		int halfLength = length >> 1;
 		// With two items the raw offset is kept, so the other item sits on whichever side its
 		// index points.
 		if (length == 2)
 		{
-			return num;
+			return offset;
 		}
-		if (flag)
+		if (isOddLength)
 		{
-			if (num2 >= num && -num2 <= num)
+			if (halfLength >= offset && -halfLength <= offset)
 			{
-				return num;
+				return offset;
 			}
 		}
-		else if (num2 > num && -num2 < num)
+		else if (halfLength > offset && -halfLength < offset)
 		{
-			return num;
+			return offset;
 		}
-		if (num > 0)
+		if (offset > 0)
 		{
-			num -= length;
+			offset -= length;
 		}
 		else
 		{
-			num += length;
+			offset += length;
 		}
-		return num;
+		return offset;
 	}
 
 	private void OnCenterItemChanged()
