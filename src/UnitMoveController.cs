@@ -91,13 +91,13 @@ public class UnitMoveController
 	/// </summary>
 	private static void Move6(Transform me, float speed, float angle, Vector3 target)
 	{
-		Vector3 zero = Vector3.zero;
+		Vector3 velocity = Vector3.zero;
 		// Degrees to radians. For example, angle 90 gives cos ≈ 0 and sin ≈ 1, so the step points
 		// straight up.
-		float num = angle * 3.1415925f / 180f;
-		zero.x = (float)((double)speed * Math.Cos(num));
-		zero.y = (float)((double)speed * Math.Sin(num));
-		me.transform.position = new Vector3(target.x + zero.x * TimeManager.deltaTime * SingletonMonoBehaviour<QuestMain>.Instance.GetSpeedParam(SingletonMonoBehaviour<QuestMain>.Instance.SpeedMode), target.y + zero.y * TimeManager.deltaTime * SingletonMonoBehaviour<QuestMain>.Instance.GetSpeedParam(SingletonMonoBehaviour<QuestMain>.Instance.SpeedMode), target.z);
+		float radians = angle * 3.1415925f / 180f;
+		velocity.x = (float)((double)speed * Math.Cos(radians));
+		velocity.y = (float)((double)speed * Math.Sin(radians));
+		me.transform.position = new Vector3(target.x + velocity.x * TimeManager.deltaTime * SingletonMonoBehaviour<QuestMain>.Instance.GetSpeedParam(SingletonMonoBehaviour<QuestMain>.Instance.SpeedMode), target.y + velocity.y * TimeManager.deltaTime * SingletonMonoBehaviour<QuestMain>.Instance.GetSpeedParam(SingletonMonoBehaviour<QuestMain>.Instance.SpeedMode), target.z);
 	}
 
 	private static void Move7(Transform me, float speed)
