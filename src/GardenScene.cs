@@ -43,10 +43,10 @@ public class GardenScene : BaseScene
 
 		// Screen number splits as thousands ignored, hundreds as hierarchy index and last two
 		// digits as prefab index: for example 4218 gives hierarchy 2 and prefab 18.
-		int num = screenNo % 1000;
-		int key = num / 100;
-		int key2 = num % 100;
-		BaseMenu baseMenu = CreateScreen(m_HierarchyAddList[key], m_ScreenGardenPrefabList[key2]);
+		int screenNum = screenNo % 1000;
+		int hierarchyIndex = screenNum / 100;
+		int prefabIndex = screenNum % 100;
+		BaseMenu baseMenu = CreateScreen(m_HierarchyAddList[hierarchyIndex], m_ScreenGardenPrefabList[prefabIndex]);
 		// Add throws if this screen number is already loaded.
 		m_LoadedMenuDict.Add(screenNo, baseMenu);
 		return baseMenu;

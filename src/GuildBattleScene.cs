@@ -41,9 +41,9 @@ public class GuildBattleScene : BaseScene
 		// dictionary key.
 		int screenNum = screenNo % 1000;
 		int heirarchyNum = screenNum / 100;
-		int num = screenNum % 100;
+		int prefabIndex = screenNum % 100;
 		Transform parent = m_HierarchyAddList[heirarchyNum];
-		BaseMenu result = CreateScreen( parent, m_ScreenPrefabList[ num ] );
+		BaseMenu result = CreateScreen( parent, m_ScreenPrefabList[ prefabIndex ] );
 		// Dictionary.Add throws on a duplicate key, so each screen number can be loaded only once.
 		m_LoadedMenuDict.Add( screenNo, result );
 		return result;

@@ -34,10 +34,10 @@ public class SingleBattleScene : BaseScene
 	/// </summary>
 	protected override BaseMenu SetScreen(int screenNo)
 	{
-		int num = screenNo % 1000;
-		int num2 = num / 100;
-		int num3 = num % 100;
-		BaseMenu baseMenu = CreateScreen(m_HierarchyAddList[num2], m_ScreenPrefabList[num3]);
+		int screenNum = screenNo % 1000;
+		int hierarchyIndex = screenNum / 100;
+		int prefabIndex = screenNum % 100;
+		BaseMenu baseMenu = CreateScreen(m_HierarchyAddList[hierarchyIndex], m_ScreenPrefabList[prefabIndex]);
 		m_LoadedMenuDict.Add(screenNo, baseMenu);
 		return baseMenu;
 	}
