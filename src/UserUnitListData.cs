@@ -884,19 +884,19 @@ public class UserUnitListData : Sortable<UserUnitListData>
 		float result;
 		if (isWall)
 		{
-			float num = GetStatus(OokamiConst.eStatusType.Hp, eCoreSelect.both);
-			float num2 = GetStatus(OokamiConst.eStatusType.Atk, eCoreSelect.both);
-			float num3 = GetStatus(OokamiConst.eStatusType.Def, eCoreSelect.both);
-			float num4 = GetStatus(OokamiConst.eStatusType.Cure, eCoreSelect.both);
+			float hp = GetStatus(OokamiConst.eStatusType.Hp, eCoreSelect.both);
+			float atk = GetStatus(OokamiConst.eStatusType.Atk, eCoreSelect.both);
+			float def = GetStatus(OokamiConst.eStatusType.Def, eCoreSelect.both);
+			float cure = GetStatus(OokamiConst.eStatusType.Cure, eCoreSelect.both);
 			// Both cores are included. Walls weight Hp 1, Atk 3, Def 6 and Cure 7, so Hp 1000, Atk
 			// 200, Def 100 and Cure 50 give 2550. Non-wall units sum only Atk and Cure.
-			result = num + num2 * 3f + num3 * 6f + num4 * 7f;
+			result = hp + atk * 3f + def * 6f + cure * 7f;
 		}
 		else
 		{
-			float num5 = GetStatus(OokamiConst.eStatusType.Atk, eCoreSelect.both);
-			float num6 = GetStatus(OokamiConst.eStatusType.Cure, eCoreSelect.both);
-			result = num5 + num6 * 1f;
+			float atk = GetStatus(OokamiConst.eStatusType.Atk, eCoreSelect.both);
+			float cure = GetStatus(OokamiConst.eStatusType.Cure, eCoreSelect.both);
+			result = atk + cure * 1f;
 		}
 		return result;
 	}
