@@ -161,36 +161,36 @@ public class GuildInspirationDialog : SubDialog
 			m_rootInfo.SetActive(false);
 		}
 		m_creator.SetSetupAnim(false);
-		float num = -50f;
-		lbTitle.transform.SetPosY(num);
-		num -= (lbTitle.height + 20);
+		float posY = -50f;
+		lbTitle.transform.SetPosY(posY);
+		posY -= (lbTitle.height + 20);
 		if (lbMessage.gameObject.activeSelf)
 		{
-			lbMessage.transform.SetPosY(num);
-			num -= (lbMessage.height + 20);
+			lbMessage.transform.SetPosY(posY);
+			posY -= (lbMessage.height + 20);
 		}
-		int num2 = m_InitList.Count;
+		int rowCount = m_InitList.Count;
 		if (m_rootInfo.activeSelf && m_MyUnitItemContainer != null)
 		{
-			m_MyUnitItemContainer.transform.SetPosY(num);
-			num -= (m_MyUnitItemContainer.GetCollSize().y + 15f);
+			m_MyUnitItemContainer.transform.SetPosY(posY);
+			posY -= (m_MyUnitItemContainer.GetCollSize().y + 15f);
 			// The player's own entry is taken out of the list by OnRefresh, so it does not count
 			// as a scroll row.
-			num2--;
-			m_rootInfo.transform.SetPosY(num);
-			num -= 78f;
+			rowCount--;
+			m_rootInfo.transform.SetPosY(posY);
+			posY -= 78f;
 		}
-		m_creator.transform.SetPosY(num);
+		m_creator.transform.SetPosY(posY);
 		// At most 3 rows are shown with the info block and 4 without. For example, 6 members with
-		// info gives num2 = 5 and 3 visible rows; at 100 per row the clip becomes 300.
-		int num3 = (!m_rootInfo.activeSelf) ? 4 : 3;
-		int num4 = (num2 < num3) ? num2 : num3;
-		int num5 = (num4 - 1) * m_nTmpScrollViewHeight;
+		// info gives rowCount = 5 and 3 visible rows; at 100 per row the clip becomes 300.
+		int maxVisibleRows = (!m_rootInfo.activeSelf) ? 4 : 3;
+		int visibleRows = (rowCount < maxVisibleRows) ? rowCount : maxVisibleRows;
+		int extraRowsHeight = (visibleRows - 1) * m_nTmpScrollViewHeight;
 		UnityEngine.Vector4 baseClipRegion = m_ScrollViewPanel.baseClipRegion;
 		// With fewer than two rows, the clip keeps its one-row height from the prefab.
-		if (num4 >= 2)
+		if (visibleRows >= 2)
 		{
-			baseClipRegion.w = (float)(num5 + m_nTmpScrollViewHeight);
+			baseClipRegion.w = (float)(extraRowsHeight + m_nTmpScrollViewHeight);
 			m_ScrollViewPanel.baseClipRegion = baseClipRegion;
 			UnityEngine.Vector2 clipOffset = m_ScrollViewPanel.clipOffset;
 			// A clip offset of minus half its height makes the clip grow downward from the
@@ -199,9 +199,9 @@ public class GuildInspirationDialog : SubDialog
 			m_ScrollViewPanel.clipOffset = clipOffset;
 			m_foreground.height = m_background.height = (int)baseClipRegion.w - (int)(m_ScrollViewPanel.clipSoftness.y * 2f);
 		}
-		// num is negative here, so this is the total window height. For example, num = -200 and w
+		// posY is negative here, so this is the total window height. For example, posY = -200 and w
 		// = 300 give 530; the root then moves up by half of that (265).
-		int height = (int)System.Math.Abs(num - baseClipRegion.w - 30f);
+		int height = (int)System.Math.Abs(posY - baseClipRegion.w - 30f);
 		m_rootObj.transform.SetPosY(height >> 1);
 		Rebuilding(height);
 		OnRefresh(m_InitList);
