@@ -63,8 +63,8 @@ public class Server : MonoBehaviour
         }
         else
         {
-            GameObject gameObject2 = new GameObject("Server_" + name);
-            server = gameObject2.AddComponent<Server>();
+            GameObject serverObject = new GameObject("Server_" + name);
+            server = serverObject.AddComponent<Server>();
             Server.sServerList.Add(server);
         }
         Server.server_req sreq = new Server.server_req
@@ -100,27 +100,27 @@ public class Server : MonoBehaviour
     }
     public static string WebParameterAdd(string path, Hashtable hash)
     {
-        string text = string.Empty;
-        bool flag = true;
-        string text2 = string.Empty;
+        string query = string.Empty;
+        bool first = true;
+        string md5 = string.Empty;
         IDictionaryEnumerator enumerator = hash.GetEnumerator();
         while (enumerator.MoveNext())
         {
             DictionaryEntry dictionaryEntry = (DictionaryEntry)enumerator.Current;
-            text = string.Concat(new string[]
+            query = string.Concat(new string[]
             {
-                text,
-                flag ? string.Empty : "&",
+                query,
+                first ? string.Empty : "&",
                 dictionaryEntry.Key.ToString(),
                 "=",
                 dictionaryEntry.Value.ToString()
             });
-            text2 += dictionaryEntry.Value.ToString();
-            flag = false;
+            md5 += dictionaryEntry.Value.ToString();
+            first = false;
         }
-        text = text + (flag ? string.Empty : "&") + "h=" + Util.GetMD5Hash(text2 + Server.add_h);
-        text = text.Replace("&", Util.ESCAPE_AND).Replace("=", Util.ESCAPE_EQUALS);
-        string str = "?p=" + Util.EncryptAES(text);
+        query = query + (first ? string.Empty : "&") + "h=" + Util.GetMD5Hash(md5 + Server.add_h);
+        query = query.Replace("&", Util.ESCAPE_AND).Replace("=", Util.ESCAPE_EQUALS);
+        string str = "?p=" + Util.EncryptAES(query);
         return path + str;
     }
 
