@@ -186,10 +186,9 @@ public class Server : MonoBehaviour
                     {
                         DictionaryEntry kv = (DictionaryEntry)enumerator.Current;
                         form.AddField(kv.Key.ToString(), kv.Value.ToString());
-                        string text = p;
                         p = string.Concat(new string[]
                         {
-				            text,
+				            p,
 				            first ? string.Empty : Util.ESCAPE_AND,
 				            kv.Key.ToString(),
 				            Util.ESCAPE_EQUALS,
@@ -199,10 +198,9 @@ public class Server : MonoBehaviour
                         first = false;
                     }
                     form.AddField("h", Util.GetMD5Hash(md5 + Server.add_h));
-                    string text2 = p;
                     p = string.Concat(new string[]
                     {
-			            text2,
+			            p,
 			            first ? string.Empty : Util.ESCAPE_AND,
 			            "h",
 			            Util.ESCAPE_EQUALS,
