@@ -74,11 +74,10 @@ public class NetworkAPI_Download
 		}
 		string[] array = path.Split('/');
 		bool flag = false;
-		string[] array2 = array;
 		// Keeps the segments from the first "download" segment on. Example:
 		// ".../a/download/img/x/" gives "download/img/x//", and the Remove below trims that to
 		// "download/img/x/".
-		foreach (string text in array2)
+		foreach (string text in array)
 		{
 			if (text == "download")
 			{
