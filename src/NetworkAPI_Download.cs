@@ -72,20 +72,20 @@ public class NetworkAPI_Download
 		{
 			path = m_Url.Substring(0, m_Url.LastIndexOf('/') + 1);
 		}
-		string[] array = path.Split('/');
-		bool flag = false;
+		string[] segments = path.Split('/');
+		bool inDownloadPart = false;
 		// Keeps the segments from the first "download" segment on. Example:
 		// ".../a/download/img/x/" gives "download/img/x//", and the Remove below trims that to
 		// "download/img/x/".
-		foreach (string text in array)
+		foreach (string segment in segments)
 		{
-			if (text == "download")
+			if (segment == "download")
 			{
-				flag = true;
+				inDownloadPart = true;
 			}
-			if (flag)
+			if (inDownloadPart)
 			{
-				m_SavePath = m_SavePath + text + "/";
+				m_SavePath = m_SavePath + segment + "/";
 			}
 		}
 		m_SavePath = m_SavePath.Remove(m_SavePath.Length - 1);
@@ -125,10 +125,10 @@ public class NetworkAPI_Download
 	{
 		// Reports the change since the last report, so a caller can add up the amounts across
 		// several files.
-		float num = www.progress - m_Progress;
+		float progressDelta = www.progress - m_Progress;
 		if (m_inProgress != null)
 		{
-			m_inProgress(num);
+			m_inProgress(progressDelta);
 		}
 		m_Progress = www.progress;
 		// Codes 1 and 3 are read as text. Every other code is read as raw bytes.
@@ -148,8 +148,8 @@ public class NetworkAPI_Download
 
 	private void OnProgressBase(WWW www)
 	{
-		float obj = www.progress - m_Progress;
-		m_inProgress(obj);
+		float progressDelta = www.progress - m_Progress;
+		m_inProgress(progressDelta);
 		m_Progress = www.progress;
 	}
 
