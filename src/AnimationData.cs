@@ -38,8 +38,7 @@ public class AnimationData : MonoBehaviour
 		// Assets in the bundle that are not clips are skipped.
 		UnityEngine.Object[] array = asset.LoadAll();
 		m_Animations = new List<AnimationClip>();
-		UnityEngine.Object[] array2 = array;
-		foreach (UnityEngine.Object @object in array2)
+		foreach (UnityEngine.Object @object in array)
 		{
 			AnimationClip animationClip = @object as AnimationClip;
 			if (animationClip != null)
