@@ -38,9 +38,9 @@ public class AnimationData : MonoBehaviour
 		// Assets in the bundle that are not clips are skipped.
 		UnityEngine.Object[] array = asset.LoadAll();
 		m_Animations = new List<AnimationClip>();
-		foreach (UnityEngine.Object @object in array)
+		foreach (UnityEngine.Object loadedObject in array)
 		{
-			AnimationClip animationClip = @object as AnimationClip;
+			AnimationClip animationClip = loadedObject as AnimationClip;
 			if (animationClip != null)
 			{
 				m_Animations.Add(animationClip);
