@@ -85,8 +85,7 @@ public class AnimationData : MonoBehaviour
 		if (model != null && model.animation != null)
 		{
 			string animation = FindAnimationName(kind, weaponId);
-			bool result = model.animation.IsPlaying(animation);
-			return result;
+			return model.animation.IsPlaying(animation);
 		}
 		return false;
 	}

@@ -733,8 +733,7 @@ public static class OokamiPathMaker
 			break;
 		}
 		// addParam is modified in place. After this call it holds usr_user_id and ulh.
-		string result = WebParameterAdd(text, addParam);
-		return result;
+		return WebParameterAdd(text, addParam);
 	}
 
 	public static string GooglePlayMoveing(string package_name)

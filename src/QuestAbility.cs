@@ -12,8 +12,7 @@ public class QuestAbility
     /// </summary>
     public static List<float> CalcAbilityParam(UnitBase owner, UnitBase.e_KindUnitStatus kind, int code)
     {
-        List<float> result = CalcParam(owner, kind, code);
-        return result;
+        return CalcParam(owner, kind, code);
     }
     private static List<float> CalcParam(UnitBase user, UnitBase.e_KindUnitStatus kind, int code)
     {

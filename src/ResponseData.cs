@@ -131,8 +131,7 @@ public class ResponseData
 		}
 		// m_resultCode is not set earlier in Parse, so this returns 0 unless the reply is under
 		// maintenance.
-		int result = m_resultCode;
-		return result;
+		return m_resultCode;
 	}
 
 	private bool CheckMasterVersion()
