@@ -153,8 +153,7 @@ public class QuestLoadingTips : OokamiBaseMenu
 			{
 				text += ".";
 			}
-			// Index 2 is the NowLoading label in eLabelKind.
-			this.m_Labels[2].text = TextGetter.Get(TextGetter.eTag.Quest_Nowloading) + text;
+			this.m_Labels[(int)eLabelKind.NowLoading].text = TextGetter.Get(TextGetter.eTag.Quest_Nowloading) + text;
 		}
 	}
 
@@ -212,9 +211,8 @@ public class QuestLoadingTips : OokamiBaseMenu
 			return;
 		}
 		ulong unitResourceKey = ResourceDetail.GetUnitResourceKey(sTipsData.unitId);
-		// Labels 0 and 1 are the tips title and body in eLabelKind.
-		OokamiUtil.SetLabelShadowL(this.m_Labels[0], sTipsData.title, UtilColor.YellowFont, UtilColor.Shadow);
-		OokamiUtil.SetLabelShadowM(this.m_Labels[1], sTipsData.message, UtilColor.White, UtilColor.Shadow);
+		OokamiUtil.SetLabelShadowL(this.m_Labels[(int)eLabelKind.TipsTitle], sTipsData.title, UtilColor.YellowFont, UtilColor.Shadow);
+		OokamiUtil.SetLabelShadowM(this.m_Labels[(int)eLabelKind.TipsBody], sTipsData.message, UtilColor.White, UtilColor.Shadow);
 		if (unitResourceKey > 0uL && this.m_ImageDict.ContainsKey(unitResourceKey) && this.m_ImageDict[unitResourceKey] != null)
 		{
 			this.m_TexTipsCharacter.mainTexture = (Texture2D)this.m_ImageDict[unitResourceKey].GetRes(0);
