@@ -143,11 +143,9 @@ public class QuestLoadingTips : OokamiBaseMenu
 		for (;;)
 		{
 			yield return new WaitForSeconds(0.5f);
-			int num;
-			count = (num = count + 1);
 			// count cycles 1, 2, 0, so the label shows two, three, then one dot, repeating every
 			// 1.5 seconds.
-			count = num % 3;
+			count = (count + 1) % 3;
 			string text = string.Empty;
 			for (int i = 0; i <= count; i++)
 			{
