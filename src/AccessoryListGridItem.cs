@@ -44,27 +44,27 @@ public class AccessoryListGridItem : BaseGridItem
 		m_LoadIcon.SetIconSprite((int)OokamiConst.ePresentCd.Accessory, (uint)m_param.m_Mastar.resource_id, m_param.m_Mastar.atlas_name, m_param.m_Mastar.sprite_name);
 		MasterAccessory.MasterAccessoryData mastar = m_param.m_Mastar;
 		MasterPrincessSkill.MasterPrincessSkillData masterPrincessSkillData = MasterPrincessSkill.Get(mastar.mst_princess_skill_id.ToString());
-		OokamiUtil.SetLabelM(m_Labels[0], mastar.name, UtilColor.CoconutsBrown);
-		OokamiUtil.SetLabelM(m_Labels[5], string.Format(masterPrincessSkillData.princess_skill_name), UtilColor.White);
-		OokamiUtil.SetLabelS(m_Labels[1], string.Format("{0}", mastar.accessory_hp), UtilColor.White);
-		OokamiUtil.SetLabelS(m_Labels[2], string.Format("{0}", mastar.accessory_atk), UtilColor.White);
-		OokamiUtil.SetLabelS(m_Labels[3], string.Format("{0}", mastar.accessory_def), UtilColor.White);
-		OokamiUtil.SetLabelS(m_Labels[4], string.Format("{0}", mastar.accessory_cure), UtilColor.White);
+		OokamiUtil.SetLabelM(m_Labels[(int)eLabelKind.AccessoryName], mastar.name, UtilColor.CoconutsBrown);
+		OokamiUtil.SetLabelM(m_Labels[(int)eLabelKind.SkillName], string.Format(masterPrincessSkillData.princess_skill_name), UtilColor.White);
+		OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.ParamHp], string.Format("{0}", mastar.accessory_hp), UtilColor.White);
+		OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.ParamAtk], string.Format("{0}", mastar.accessory_atk), UtilColor.White);
+		OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.ParamDef], string.Format("{0}", mastar.accessory_def), UtilColor.White);
+		OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.ParamCure], string.Format("{0}", mastar.accessory_cure), UtilColor.White);
 		// An equipped accessory shows the equipped text on a disabled detail button, with the 02
 		// frame and button sprites. Any other accessory gets an enabled detail button and the 01
 		// sprites.
 		if (m_param.m_IsEquip)
 		{
-			OokamiUtil.SetLabelM(m_Labels[6], TextGetter.Get("Button_Equiped"), UtilColor.White);
-			m_BtnDetail.SetEnable(m_Labels[6], false, UtilColor.BrownOutLine, false);
+			OokamiUtil.SetLabelM(m_Labels[(int)eLabelKind.BtnLblDetail], TextGetter.Get("Button_Equiped"), UtilColor.White);
+			m_BtnDetail.SetEnable(m_Labels[(int)eLabelKind.BtnLblDetail], false, UtilColor.BrownOutLine, false);
 			m_Bg.spriteName = "common_frame_newlist02";
 			m_Equiped.gameObject.SetActive(true);
 			m_BtnDetail.normalSprite = "common_btn_listbtn02";
 		}
 		else
 		{
-			OokamiUtil.SetLabelM(m_Labels[6], TextGetter.Get("Label_Btn_Detail"), UtilColor.White);
-			m_BtnDetail.SetEnable(m_Labels[6], true, UtilColor.BuleOutLine, false);
+			OokamiUtil.SetLabelM(m_Labels[(int)eLabelKind.BtnLblDetail], TextGetter.Get("Label_Btn_Detail"), UtilColor.White);
+			m_BtnDetail.SetEnable(m_Labels[(int)eLabelKind.BtnLblDetail], true, UtilColor.BuleOutLine, false);
 			m_Bg.spriteName = "common_frame_newlist01";
 			m_Equiped.gameObject.SetActive(false);
 			m_BtnDetail.normalSprite = "common_btn_listbtn01";

@@ -44,8 +44,8 @@ public class DepotMaterialListMenu : OokamiBaseMenu
 	private void Start()
 	{
 		BaseMenuStart();
-		OokamiUtil.SetLabelL(m_Labels[3], TextGetter.Get("GardenMaterialListMenu_NoItemMessage"));
-		m_NoItemMessage.SetText(m_Labels[3].text, true);
+		OokamiUtil.SetLabelL(m_Labels[(int)eLabelKind.NoItemMessage], TextGetter.Get("GardenMaterialListMenu_NoItemMessage"));
+		m_NoItemMessage.SetText(m_Labels[(int)eLabelKind.NoItemMessage].text, true);
 	}
 
 	private void Update()
@@ -123,7 +123,7 @@ public class DepotMaterialListMenu : OokamiBaseMenu
 				list.Add(item);
 			}
 		}
-		OokamiUtil.SetLabelS(m_Labels[1], list.Count.ToString());
-		OokamiUtil.SetLabelS(m_Labels[2], myData.GetMaterialMax().ToString());
+		OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.HaveNum], list.Count.ToString());
+		OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.HaveMax], myData.GetMaterialMax().ToString());
 	}
 }

@@ -94,20 +94,20 @@ public class EquipCreateListGridItem : BaseGridItem
 		m_AccessoryType.SetActive(true);
 		m_OtherType.SetActive(false);
 		MasterPrincessSkill.MasterPrincessSkillData masterPrincessSkillData = MasterPrincessSkill.Get(accessoryData.mst_princess_skill_id.ToString());
-		OokamiUtil.SetLabelM(m_Labels[0], accessoryData.name, UtilColor.CoconutsBrown);
-		OokamiUtil.SetLabelS(m_Labels[1], string.Format("{0}", m_param.m_HaveCount), UtilColor.White);
+		OokamiUtil.SetLabelM(m_Labels[(int)eLabelKind.CreateName], accessoryData.name, UtilColor.CoconutsBrown);
+		OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.HaveCount], string.Format("{0}", m_param.m_HaveCount), UtilColor.White);
 		// The shortage label is written only when creation is not possible.
 		if (!m_param.m_IsCreateEnable)
 		{
-			OokamiUtil.SetLabelS(m_Labels[2], TextGetter.Get("GardenAccessoryCreateMenu_CreateDisable"), UtilColor.Red);
+			OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.ShortMaterial], TextGetter.Get("GardenAccessoryCreateMenu_CreateDisable"), UtilColor.Red);
 		}
-		OokamiUtil.SetLabelM(m_Labels[3], TextGetter.Get("GardenAccessoryCreateMenu_CreateEnable"), UtilColor.White);
+		OokamiUtil.SetLabelM(m_Labels[(int)eLabelKind.BtnLblCreate], TextGetter.Get("GardenAccessoryCreateMenu_CreateEnable"), UtilColor.White);
 		// Format_ParamPlus takes the stat value as {0}.
-		OokamiUtil.SetLabelS(m_Labels[4], string.Format(TextGetter.Get("Format_ParamPlus"), accessoryData.accessory_hp), UtilColor.White);
-		OokamiUtil.SetLabelS(m_Labels[5], string.Format(TextGetter.Get("Format_ParamPlus"), accessoryData.accessory_atk), UtilColor.White);
-		OokamiUtil.SetLabelS(m_Labels[6], string.Format(TextGetter.Get("Format_ParamPlus"), accessoryData.accessory_def), UtilColor.White);
-		OokamiUtil.SetLabelS(m_Labels[7], string.Format(TextGetter.Get("Format_ParamPlus"), accessoryData.accessory_cure), UtilColor.White);
-		OokamiUtil.SetLabelM(m_Labels[8], string.Format(masterPrincessSkillData.princess_skill_name), UtilColor.White);
+		OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.ParamHp], string.Format(TextGetter.Get("Format_ParamPlus"), accessoryData.accessory_hp), UtilColor.White);
+		OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.ParamAtk], string.Format(TextGetter.Get("Format_ParamPlus"), accessoryData.accessory_atk), UtilColor.White);
+		OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.ParamDef], string.Format(TextGetter.Get("Format_ParamPlus"), accessoryData.accessory_def), UtilColor.White);
+		OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.ParamCure], string.Format(TextGetter.Get("Format_ParamPlus"), accessoryData.accessory_cure), UtilColor.White);
+		OokamiUtil.SetLabelM(m_Labels[(int)eLabelKind.SkillName], string.Format(masterPrincessSkillData.princess_skill_name), UtilColor.White);
 		m_LoadIcon.SetIconSprite((int)OokamiConst.ePresentCd.Accessory, (uint)accessoryData.resource_id, accessoryData.atlas_name, accessoryData.sprite_name);
 		m_Rarity.InitRarity(accessoryData.rarity);
 	}
@@ -116,14 +116,14 @@ public class EquipCreateListGridItem : BaseGridItem
 	{
 		m_AccessoryType.SetActive(false);
 		m_OtherType.SetActive(true);
-		OokamiUtil.SetLabelM(m_Labels[0], itemData.name, UtilColor.CoconutsBrown);
-		OokamiUtil.SetLabelS(m_Labels[1], string.Format("{0}", m_param.m_HaveCount), UtilColor.White);
+		OokamiUtil.SetLabelM(m_Labels[(int)eLabelKind.CreateName], itemData.name, UtilColor.CoconutsBrown);
+		OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.HaveCount], string.Format("{0}", m_param.m_HaveCount), UtilColor.White);
 		if (!m_param.m_IsCreateEnable)
 		{
-			OokamiUtil.SetLabelS(m_Labels[2], TextGetter.Get("GardenAccessoryCreateMenu_CreateDisable"), UtilColor.Red);
+			OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.ShortMaterial], TextGetter.Get("GardenAccessoryCreateMenu_CreateDisable"), UtilColor.Red);
 		}
-		OokamiUtil.SetLabelM(m_Labels[3], TextGetter.Get("GardenAccessoryCreateMenu_CreateEnable"), UtilColor.White);
-		OokamiUtil.SetLabelS(m_Labels[9], itemData.description, UtilColor.White);
+		OokamiUtil.SetLabelM(m_Labels[(int)eLabelKind.BtnLblCreate], TextGetter.Get("GardenAccessoryCreateMenu_CreateEnable"), UtilColor.White);
+		OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.ItemDescripion], itemData.description, UtilColor.White);
 		m_LoadIcon.SetIconSprite((int)OokamiConst.ePresentCd.Item, (uint)itemData.resource_id, itemData.atlas_name, itemData.sprite_name);
 	}
 
@@ -131,14 +131,14 @@ public class EquipCreateListGridItem : BaseGridItem
 	{
 		m_AccessoryType.SetActive(false);
 		m_OtherType.SetActive(true);
-		OokamiUtil.SetLabelM(m_Labels[0], materialData.name, UtilColor.CoconutsBrown);
-		OokamiUtil.SetLabelS(m_Labels[1], string.Format("{0}", m_param.m_HaveCount), UtilColor.White);
+		OokamiUtil.SetLabelM(m_Labels[(int)eLabelKind.CreateName], materialData.name, UtilColor.CoconutsBrown);
+		OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.HaveCount], string.Format("{0}", m_param.m_HaveCount), UtilColor.White);
 		if (!m_param.m_IsCreateEnable)
 		{
-			OokamiUtil.SetLabelS(m_Labels[2], TextGetter.Get("GardenAccessoryCreateMenu_CreateDisable"), UtilColor.Red);
+			OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.ShortMaterial], TextGetter.Get("GardenAccessoryCreateMenu_CreateDisable"), UtilColor.Red);
 		}
-		OokamiUtil.SetLabelM(m_Labels[3], TextGetter.Get("GardenAccessoryCreateMenu_CreateEnable"), UtilColor.White);
-		OokamiUtil.SetLabelS(m_Labels[9], materialData.description, UtilColor.White);
+		OokamiUtil.SetLabelM(m_Labels[(int)eLabelKind.BtnLblCreate], TextGetter.Get("GardenAccessoryCreateMenu_CreateEnable"), UtilColor.White);
+		OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.ItemDescripion], materialData.description, UtilColor.White);
 		m_LoadIcon.SetIconSprite((int)OokamiConst.ePresentCd.Material, (uint)materialData.resource_id, materialData.atlas_name, materialData.sprite_name);
 	}
 }

@@ -48,9 +48,9 @@ public class FriendUserSearch : BaseGridItem
 		m_Param = (UserSearchData)param;
 		m_ValUserName.text = m_Param.m_UserName;
 		m_LblLv.text = m_Param.m_UserLv.ToString();
-		m_lblStatus[0].text = m_Param.m_CorpsHp.ToString();
-		m_lblStatus[1].text = m_Param.m_CorpsAtk.ToString();
-		m_lblStatus[2].text = m_Param.m_CorpsDef.ToString();
+		m_lblStatus[(int)eLabelStatus.HP].text = m_Param.m_CorpsHp.ToString();
+		m_lblStatus[(int)eLabelStatus.ATK].text = m_Param.m_CorpsAtk.ToString();
+		m_lblStatus[(int)eLabelStatus.DEF].text = m_Param.m_CorpsDef.ToString();
 		m_LoadIcon.SetIconSprite(1, m_Param.m_LeaderUnitId);
 		m_TapCtrl.SetCallback(CllbackIconTap);
 		MasterAchievement.AchievementData achievementDataById = MasterBase<MasterAchievement, MasterAchievement.AchievementData>.Get(m_Param.m_MstAchievementId.ToString());

@@ -23,8 +23,8 @@ public class HandsSetDialog : SubDialog
 		callback = param.btnFunc;
 		OokamiUtil.SetLabelL(lbTitle, param.title);
 		OokamiUtil.SetLabelM(lbMessage, param.message);
-		// Index 2 is eLabelKind.DialogAttension, which has no field of its own on the base dialog.
-		OokamiUtil.SetLabelS(m_Labels[2], TextGetter.Get("DialogMessage_TutorialHandsSetAttension"), UtilColor.PointUpRed);
+		// eLabelKind.DialogAttension has no field of its own on the base dialog.
+		OokamiUtil.SetLabelS(m_Labels[(int)eLabelKind.DialogAttension], TextGetter.Get("DialogMessage_TutorialHandsSetAttension"), UtilColor.PointUpRed);
 		OokamiUtil.SetLabelM(lbLeft, param.leftBtn);
 		OokamiUtil.SetLabelM(lbRight, param.rightBtn);
 	}
