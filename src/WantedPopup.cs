@@ -126,7 +126,7 @@ public class WantedPopup : SubDialog
 		m_lWantedData = wantedData["wantedDataList"] as List<UserWantedData>;
 		m_callback = wantedData["wantedListCallback"] as System.Action;
 		eLayout layout = (eLayout)(int)wantedData["layout"];
-		bool isResultSave = (SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == 2706) ? true : false;
+		bool isResultSave = SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == 2706;
 		m_effectMode = eEffectMode.BEFORE;
 
 		List<ICenterItem.stCenterItem> listCenterPopupItem = new List<ICenterItem.stCenterItem>();
