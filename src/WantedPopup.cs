@@ -126,7 +126,7 @@ public class WantedPopup : SubDialog
 		m_lWantedData = wantedData["wantedDataList"] as List<UserWantedData>;
 		m_callback = wantedData["wantedListCallback"] as System.Action;
 		eLayout layout = (eLayout)(int)wantedData["layout"];
-		bool isResultSave = SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == 2706;
+		bool isResultSave = SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == (int)SceneManager.eScreenState.QuestResultScoreMenu;
 		m_effectMode = eEffectMode.BEFORE;
 
 		List<ICenterItem.stCenterItem> listCenterPopupItem = new List<ICenterItem.stCenterItem>();
@@ -526,7 +526,7 @@ public class WantedPopup : SubDialog
 		// 参加中かつ未達成で参加が終了したときはアニメーションでカウントアップさせる
 		if (m_userWantedData.m_nBeforeAchievementCount != m_userWantedData.m_nAchievementCount &&
 			m_userWantedData.m_nAchievementCount != 0 &&		// 未達成の場合はキャンセル時にすぐWanted一覧の方に画面戻るから更新しない
-			SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == 2706) {
+			SingletonMonoBehaviour<SceneManager>.Instance.m_CurrentScene.GetCurrentScreenNo() == (int)SceneManager.eScreenState.QuestResultScoreMenu) {
 			m_lblCount.text = string.Empty;
 			m_lbHuntCnt.gameObject.SetActive(false);
 			MenuManager.Instance.StartCoroutine(WaitObjectCoroutine());
