@@ -18,8 +18,8 @@ public class DepotMaterialListMenu : OokamiBaseMenu
 	{
 		SetScreenNo(SceneManager.eScreenState.DepotMaterialListMenu);
 		m_PreLoadList.Add(m_ScreenNo);
-		m_PreLoadList.Add(2910);
-		m_PreLoadList.Add(2900);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.DepotMaterialDetailMenu);
+		m_PreLoadList.Add((int)SceneManager.eScreenState.DepotMenu);
 	}
 
 	private void OnEnable()

@@ -90,14 +90,14 @@ public class UnitMenu : OokamiBaseMenu
 		this.InitLabels();
 		base.SetScreenNo(SceneManager.eScreenState.UnitMenu);
 		this.m_PreLoadList.Add(this.m_ScreenNo);
-		this.m_PreLoadList.Add(2301);
-		this.m_PreLoadList.Add(2302);
-		this.m_PreLoadList.Add(2303);
-		this.m_PreLoadList.Add(2304);
-		this.m_PreLoadList.Add(2306);
-		this.m_PreLoadList.Add(2318);
-		this.m_PreLoadList.Add(2319);
-		this.m_PreLoadList.Add(2324);
+		this.m_PreLoadList.Add((int)SceneManager.eScreenState.UnitPowerUpMenu);
+		this.m_PreLoadList.Add((int)SceneManager.eScreenState.UnitGradeUpMenu);
+		this.m_PreLoadList.Add((int)SceneManager.eScreenState.UnitPartyMenu);
+		this.m_PreLoadList.Add((int)SceneManager.eScreenState.UnitListMenu);
+		this.m_PreLoadList.Add((int)SceneManager.eScreenState.UnitTradeInMenu);
+		this.m_PreLoadList.Add((int)SceneManager.eScreenState.UnitFoodListMenu);
+		this.m_PreLoadList.Add((int)SceneManager.eScreenState.UnitFoodTradeInMenu);
+		this.m_PreLoadList.Add((int)SceneManager.eScreenState.UnitCoreEquipSelectUnit);
 	}
 
 	private void Start()
