@@ -75,14 +75,13 @@ public class UnitMenu : OokamiBaseMenu
 	private void SetIconLabelPosX(int index)
 	{
 		this.m_menuSprites[index].MakePixelPerfect();
-		int num = index + 1;
-		int num2 = index;
-		float x = this.m_Labels[num].localSize.x;
-		float x2 = this.m_menuSprites[num2].localSize.x;
+		int labelIndex = index + 1;
+		float labelWidth = this.m_Labels[labelIndex].localSize.x;
+		float spriteWidth = this.m_menuSprites[index].localSize.x;
 		// Label width 100 and sprite width 40 put the sprite at -75 and the label at 22.5.
-		this.m_menuSprites[num2].transform.SetPosX(-x / 2f - x2 / 2f - 5f);
-		float posX = (x2 + 5f + x) / 2f - x / 2f;
-		this.m_Labels[num].transform.SetPosX(posX);
+		this.m_menuSprites[index].transform.SetPosX(-labelWidth / 2f - spriteWidth / 2f - 5f);
+		float posX = (spriteWidth + 5f + labelWidth) / 2f - labelWidth / 2f;
+		this.m_Labels[labelIndex].transform.SetPosX(posX);
 	}
 
 	private void Awake()
