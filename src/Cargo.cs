@@ -52,11 +52,11 @@ public class Cargo : MonoBehaviour
 		{
 			// The ratio maps linearly from 0.5 down to 0: now 30 with max 60 gives 0.25. A max of
 			// 0 gives Infinity or NaN, and both fail the < 1 test, giving 0.
-			float num = now / max;
-			if (num < 1f)
+			float rate = now / max;
+			if (rate < 1f)
 			{
-				float num2 = num * 0.5f;
-				this.m_Offset = 0.5f - num2;
+				float halfRate = rate * 0.5f;
+				this.m_Offset = 0.5f - halfRate;
 			}
 			else
 			{

@@ -40,15 +40,15 @@ public class GuildBattleShoutPoolComponent : PoolComponent {
 		m_lblMessage.overflowMethod = UILabel.Overflow.ResizeFreely;		//文字列を調査
 		// Measure the unwrapped text width first, then clamp to 50..500 so long shouts wrap
 		// instead of stretching.
-		int num = (int)(m_lblMessage.drawingDimensions.z - m_lblMessage.drawingDimensions.x);
+		int textWidth = (int)(m_lblMessage.drawingDimensions.z - m_lblMessage.drawingDimensions.x);
 		m_lblMessage.overflowMethod = UILabel.Overflow.ResizeHeight;
-		m_lblMessage.width = System.Math.Max(50, System.Math.Min(num, 500));
+		m_lblMessage.width = System.Math.Max(50, System.Math.Min(textWidth, 500));
 		
 		m_uiBg.width =	m_lblMessage.width + 120;
 		// Extra lines beyond the first, e.g. height 3 font sizes gives 2, each adding 20 to the
 		// background height.
-		int num2 = (int)((m_lblMessage.drawingDimensions.w - m_lblMessage.drawingDimensions.y) / m_lblMessage.defaultFontSize) - 1;
-		m_uiBg.height =	(int)(m_lblMessage.drawingDimensions.w - m_lblMessage.drawingDimensions.y) + num2 * 20;
+		int extraLines = (int)((m_lblMessage.drawingDimensions.w - m_lblMessage.drawingDimensions.y) / m_lblMessage.defaultFontSize) - 1;
+		m_uiBg.height =	(int)(m_lblMessage.drawingDimensions.w - m_lblMessage.drawingDimensions.y) + extraLines * 20;
 		
 		// Stop any running shake before starting a new one on a reused object.
 		iTween.Stop(gameObject );
