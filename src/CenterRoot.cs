@@ -180,16 +180,16 @@ public class CenterRoot : UICenterOnChild
 	public void RunCenterRoot(bool isLoop, bool isAutoPaging, float duration = 5f)
 	{
 		// Starting at Count is harmless because Remove ignores out-of-range indices.
-		for (int num = m_lCenterItems.Count; num >= 0; num--)
+		for (int i = m_lCenterItems.Count; i >= 0; i--)
 		{
-			if (num < m_lCenterItems.Count && m_iCenterItems.Contains(m_lCenterItems[num]))
+			if (i < m_lCenterItems.Count && m_iCenterItems.Contains(m_lCenterItems[i]))
 			{
-				m_childrenObjectList.RemoveAt(num);
-				m_lCenterItems.RemoveAt(num);
+				m_childrenObjectList.RemoveAt(i);
+				m_lCenterItems.RemoveAt(i);
 			}
 			else
 			{
-				Remove(num);
+				Remove(i);
 			}
 		}
 		for (int i = 0; i < m_iCenterItems.Length; i++)
@@ -260,9 +260,9 @@ public class CenterRoot : UICenterOnChild
 		{
 			// Surplus entries are removed from the end so the indices of reused entries stay
 			// unchanged.
-			for (int num = m_lCenterItems.Count - 1; num >= list.Count; num--)
+			for (int i = m_lCenterItems.Count - 1; i >= list.Count; i--)
 			{
-				Remove(num);
+				Remove(i);
 			}
 			for (int k = 0; k < m_lCenterItems.Count; k++)
 			{
@@ -404,10 +404,10 @@ public class CenterRoot : UICenterOnChild
 			}
 		}
 		int position = GetPosition(index, m_currentIndex, GetChildrenLength());
-		float num = m_cellSize * position;
+		float offset = m_cellSize * position;
 		Vector3 localPosition = centeredObject.transform.localPosition;
-		localPosition.x = (((int)m_orientation == 0) ? (localPosition.x + num) : 0f);
-		localPosition.y = ((m_orientation == ScrollListCreator.eOrientation.Vertical) ? (localPosition.y + num) : 0f);
+		localPosition.x = (((int)m_orientation == 0) ? (localPosition.x + offset) : 0f);
+		localPosition.y = ((m_orientation == ScrollListCreator.eOrientation.Vertical) ? (localPosition.y + offset) : 0f);
 		return localPosition;
 	}
 
@@ -422,10 +422,10 @@ public class CenterRoot : UICenterOnChild
 			}
 		}
 		int position = GetPosition(index, m_currentIndex, GetChildrenLength());
-		float num = m_cellSize * position;
+		float offset = m_cellSize * position;
 		Vector3 result = default(Vector3);
-		result.x = (((int)m_orientation == 0) ? (center_obj_pos.x + num) : 0f);
-		result.y = ((m_orientation == ScrollListCreator.eOrientation.Vertical) ? (center_obj_pos.y + num) : 0f);
+		result.x = (((int)m_orientation == 0) ? (center_obj_pos.x + offset) : 0f);
+		result.y = ((m_orientation == ScrollListCreator.eOrientation.Vertical) ? (center_obj_pos.y + offset) : 0f);
 		return result;
 	}
 
@@ -443,9 +443,9 @@ public class CenterRoot : UICenterOnChild
 
 	public void RemoveAll()
 	{
-		for (int num = m_childrenObjectList.Count - 1; num >= 0; num--)
+		for (int i = m_childrenObjectList.Count - 1; i >= 0; i--)
 		{
-			Remove(num);
+			Remove(i);
 		}
 		m_childrenObjectList.Clear();
 		m_lCenterItems.Clear();
@@ -526,22 +526,22 @@ public class CenterRoot : UICenterOnChild
 	public void Next()
 	{
 		// Wraps to the first item even when m_isLoop is false.
-		int num = m_currentIndex + 1;
-		if (num == m_childrenObjectList.Count)
+		int nextIndex = m_currentIndex + 1;
+		if (nextIndex == m_childrenObjectList.Count)
 		{
-			num = 0;
+			nextIndex = 0;
 		}
-		CenterOn(m_childrenObjectList[num].transform);
+		CenterOn(m_childrenObjectList[nextIndex].transform);
 	}
 
 	public void Back()
 	{
-		int num = m_currentIndex - 1;
+		int prevIndex = m_currentIndex - 1;
 		if (m_currentIndex == 0)
 		{
-			num = m_childrenObjectList.Count - 1;
+			prevIndex = m_childrenObjectList.Count - 1;
 		}
-		CenterOn(m_childrenObjectList[num].transform);
+		CenterOn(m_childrenObjectList[prevIndex].transform);
 	}
 
 	public int GetCenterIndex()
