@@ -106,9 +106,9 @@ public class AnimationData : MonoBehaviour
 	{
 		// Clears the references but keeps the list length, so CountAnimationClip still returns the
 		// old count.
-		for (int num = m_Animations.Count - 1; num >= 0; num--)
+		for (int i = m_Animations.Count - 1; i >= 0; i--)
 		{
-			m_Animations[num] = null;
+			m_Animations[i] = null;
 		}
 	}
 }

@@ -90,12 +90,12 @@ public class Server : MonoBehaviour
     {
         get
         {
-            int num = (null == Server.sInstance) ? 0 : Server.sInstance.mReqList.Count;
+            int count = (null == Server.sInstance) ? 0 : Server.sInstance.mReqList.Count;
             for (int i = 0; i < Server.sServerList.Count; i++)
             {
-                num += Server.sServerList[i].mReqList.Count;
+                count += Server.sServerList[i].mReqList.Count;
             }
-            return num;
+            return count;
         }
     }
     public static string WebParameterAdd(string path, Hashtable hash)

@@ -29,9 +29,9 @@ public class UserGardenData
 	{
 		get
 		{
-			bool flag = m_IsCollectUpdate;
+			bool isUpdate = m_IsCollectUpdate;
 			m_IsCollectUpdate = false;
-			return flag;
+			return isUpdate;
 		}
 	}
 
