@@ -352,11 +352,11 @@ public static class QuestLeaderSkill
 		List<UnitBase> list = new List<UnitBase>();
 		foreach (UnitDangan dangan in SingletonMonoBehaviour<UnitManager>.Instance.Dangans)
 		{
-			bool flag = CheckTarget(dangan, units, breeds, sexs, shots, bullets);
+			bool isTarget = CheckTarget(dangan, units, breeds, sexs, shots, bullets);
 			// The management number is read inside the loop, but the Guard's value does not change
 			// between iterations.
 			int userManagementNumber = SingletonMonoBehaviour<UnitManager>.Instance.Guard.GetUserManagementNumber();
-			if (!flag)
+			if (!isTarget)
 			{
 				continue;
 			}
@@ -395,8 +395,8 @@ public static class QuestLeaderSkill
 		int userManagementNumber = SingletonMonoBehaviour<UnitManager>.Instance.Guard.GetUserManagementNumber();
 		foreach (UnitDangan dangan in SingletonMonoBehaviour<UnitManager>.Instance.Dangans)
 		{
-			bool flag = CheckTarget(dangan, units, breeds, sexs, shots, bullets);
-			if (!flag)
+			bool isTarget = CheckTarget(dangan, units, breeds, sexs, shots, bullets);
+			if (!isTarget)
 			{
 				continue;
 			}
@@ -1135,10 +1135,10 @@ public static class QuestLeaderSkill
 	private static bool CheckTarget(UnitBase user, string[] targetUnit, string[] targetBreed, string[] targetSex, string[] targetShot, string[] targetbullet)
 	{
 		bool result = false;
-		bool flag = false;
-		bool flag2 = false;
-		bool flag3 = false;
-		bool flag4 = false;
+		bool unitMatch = false;
+		bool breedMatch = false;
+		bool sexMatch = false;
+		bool shotMatch = false;
 		if (!user.gameObject.activeSelf || user.CheckDownOrDownAnim(false))
 		{
 			return result;
@@ -1156,14 +1156,14 @@ public static class QuestLeaderSkill
 			// BossEnemy.
 			if (int.Parse(targetUnit[i]) == 0 || (int)user.MyStanding == int.Parse(targetUnit[i]) || (int.Parse(targetUnit[i]) == 6 && user.MyStanding == UnitData.eKindStanding.BossEnemy))
 			{
-				flag = true;
+				unitMatch = true;
 			}
 			else if (int.Parse(targetUnit[i]) == 5 && user.MyStanding == SingletonMonoBehaviour<UnitManager>.Instance.Guard.MyStanding && user.MyNumber == SingletonMonoBehaviour<UnitManager>.Instance.Guard.MyNumber)
 			{
-				flag = true;
+				unitMatch = true;
 			}
 		}
-		if (flag)
+		if (unitMatch)
 		{
 			for (int j = 0; j < targetBreed.Length; j++)
 			{
@@ -1173,11 +1173,11 @@ public static class QuestLeaderSkill
 				}
 				if (int.Parse(targetBreed[j]) == 0 || user.UnitData.Data.BreedType == int.Parse(targetBreed[j]))
 				{
-					flag2 = true;
+					breedMatch = true;
 				}
 			}
 		}
-		if (flag2)
+		if (breedMatch)
 		{
 			for (int k = 0; k < targetSex.Length; k++)
 			{
@@ -1187,11 +1187,11 @@ public static class QuestLeaderSkill
 				}
 				if (int.Parse(targetSex[k]) == 0 || user.UnitData.Data.SexCd == int.Parse(targetSex[k]))
 				{
-					flag3 = true;
+					sexMatch = true;
 				}
 			}
 		}
-		if (flag3)
+		if (sexMatch)
 		{
 			for (int l = 0; l < targetShot.Length; l++)
 			{
@@ -1201,11 +1201,11 @@ public static class QuestLeaderSkill
 				}
 				if (int.Parse(targetShot[l]) == 0 || user.UnitData.Type == int.Parse(targetShot[l]))
 				{
-					flag4 = true;
+					shotMatch = true;
 				}
 			}
 		}
-		if (flag4)
+		if (shotMatch)
 		{
 			for (int m = 0; m < targetbullet.Length; m++)
 			{
