@@ -1148,7 +1148,7 @@ public static class QuestLeaderSkill
 		// int.Parse throw.
 		for (int i = 0; i < targetUnit.Length; i++)
 		{
-			if (targetUnit[i].Length <= 0 || !(targetUnit[i] != string.Empty) || targetUnit[i] == null)
+			if (targetUnit[i].Length <= 0 || targetUnit[i] == string.Empty || targetUnit[i] == null)
 			{
 				continue;
 			}
@@ -1167,7 +1167,7 @@ public static class QuestLeaderSkill
 		{
 			for (int j = 0; j < targetBreed.Length; j++)
 			{
-				if (targetBreed[j].Length <= 0 || !(targetBreed[j] != string.Empty) || targetBreed[j] == null)
+				if (targetBreed[j].Length <= 0 || targetBreed[j] == string.Empty || targetBreed[j] == null)
 				{
 					continue;
 				}
@@ -1181,7 +1181,7 @@ public static class QuestLeaderSkill
 		{
 			for (int k = 0; k < targetSex.Length; k++)
 			{
-				if (targetSex[k].Length <= 0 || !(targetSex[k] != string.Empty) || targetSex[k] == null)
+				if (targetSex[k].Length <= 0 || targetSex[k] == string.Empty || targetSex[k] == null)
 				{
 					continue;
 				}
@@ -1195,7 +1195,7 @@ public static class QuestLeaderSkill
 		{
 			for (int l = 0; l < targetShot.Length; l++)
 			{
-				if (targetShot[l].Length <= 0 || !(targetShot[l] != string.Empty) || targetShot[l] == null)
+				if (targetShot[l].Length <= 0 || targetShot[l] == string.Empty || targetShot[l] == null)
 				{
 					continue;
 				}
