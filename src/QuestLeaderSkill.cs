@@ -279,66 +279,66 @@ public static class QuestLeaderSkill
 
 	private static void Skill3(MasterLeaderSkill.MasterLeaderSkillData master, bool removeFlag)
 	{
-		List<UnitBase> list = new List<UnitBase>();
+		List<UnitBase> targets = new List<UnitBase>();
 		if (!removeFlag)
 		{
-			list = GetTarget(master, true, master.init_other_effect);
-			List<QuestSkillEffect.DamageInfo> list2 = new List<QuestSkillEffect.DamageInfo>();
-			foreach (UnitBase item in list)
+			targets = GetTarget(master, true, master.init_other_effect);
+			List<QuestSkillEffect.DamageInfo> damages = new List<QuestSkillEffect.DamageInfo>();
+			foreach (UnitBase item in targets)
 			{
-				list2.Add(new QuestSkillEffect.DamageInfo(item, master.init_damage_effect));
+				damages.Add(new QuestSkillEffect.DamageInfo(item, master.init_damage_effect));
 			}
-			PlayEffectWithDamage(s_PlayingSkillIndex, list2, false);
+			PlayEffectWithDamage(s_PlayingSkillIndex, damages, false);
 		}
 	}
 
 	private static void Skill4(MasterLeaderSkill.MasterLeaderSkillData master, bool removeFlag, UnitBase owner)
 	{
-		List<UnitBase> list = new List<UnitBase>();
+		List<UnitBase> targets = new List<UnitBase>();
 		if (!removeFlag)
 		{
 			// The damage is a percentage of the Guard's base attack, for example 1200 base attack
 			// at 150 gives 1800, and every target receives the same amount.
 			float f = SingletonMonoBehaviour<UnitActionController>.Instance.GetBaseAtkParam(SingletonMonoBehaviour<UnitManager>.Instance.Guard) * (master.init_damage_effect / 100f);
-			list = GetTarget(master, true, master.init_other_effect);
-			List<QuestSkillEffect.DamageInfo> list2 = new List<QuestSkillEffect.DamageInfo>();
-			foreach (UnitBase item in list)
+			targets = GetTarget(master, true, master.init_other_effect);
+			List<QuestSkillEffect.DamageInfo> damages = new List<QuestSkillEffect.DamageInfo>();
+			foreach (UnitBase item in targets)
 			{
-				list2.Add(new QuestSkillEffect.DamageInfo(item, f));
+				damages.Add(new QuestSkillEffect.DamageInfo(item, f));
 			}
-			PlayEffectWithDamage(s_PlayingSkillIndex, list2, false);
+			PlayEffectWithDamage(s_PlayingSkillIndex, damages, false);
 		}
 	}
 
 	private static void Skill5(MasterLeaderSkill.MasterLeaderSkillData master, bool removeFlag)
 	{
-		List<UnitBase> list = new List<UnitBase>();
+		List<UnitBase> targets = new List<UnitBase>();
 		if (!removeFlag)
 		{
-			list = GetTarget(master, false);
-			List<QuestSkillEffect.DamageInfo> list2 = new List<QuestSkillEffect.DamageInfo>();
-			foreach (UnitBase item in list)
+			targets = GetTarget(master, false);
+			List<QuestSkillEffect.DamageInfo> damages = new List<QuestSkillEffect.DamageInfo>();
+			foreach (UnitBase item in targets)
 			{
-				list2.Add(new QuestSkillEffect.DamageInfo(item, master.init_damage_effect));
+				damages.Add(new QuestSkillEffect.DamageInfo(item, master.init_damage_effect));
 			}
-			PlayEffectWithDamage(s_PlayingSkillIndex, list2, true);
+			PlayEffectWithDamage(s_PlayingSkillIndex, damages, true);
 		}
 	}
 
 	private static void Skill6(MasterLeaderSkill.MasterLeaderSkillData master, bool removeFlag)
 	{
-		List<UnitBase> list = new List<UnitBase>();
+		List<UnitBase> targets = new List<UnitBase>();
 		if (!removeFlag)
 		{
-			list = GetTarget(master, false);
-			List<QuestSkillEffect.DamageInfo> list2 = new List<QuestSkillEffect.DamageInfo>();
-			foreach (UnitBase item in list)
+			targets = GetTarget(master, false);
+			List<QuestSkillEffect.DamageInfo> damages = new List<QuestSkillEffect.DamageInfo>();
+			foreach (UnitBase item in targets)
 			{
 				// Each target gets a share of its own HP from GetHp. For example, 4000 at 10 gives
 				// 400.
-				list2.Add(new QuestSkillEffect.DamageInfo(item, item.GetHp() * (master.init_damage_effect / 100f)));
+				damages.Add(new QuestSkillEffect.DamageInfo(item, item.GetHp() * (master.init_damage_effect / 100f)));
 			}
-			PlayEffectWithDamage(s_PlayingSkillIndex, list2, true);
+			PlayEffectWithDamage(s_PlayingSkillIndex, damages, true);
 		}
 	}
 
@@ -349,7 +349,7 @@ public static class QuestLeaderSkill
 		string[] sexs = master.unit_sex_cds.Split(',');
 		string[] shots = master.unit_shot_type_cds.Split(',');
 		string[] bullets = master.unit_shot_fire_cds.Split(',');
-		List<UnitBase> list = new List<UnitBase>();
+		List<UnitBase> targets = new List<UnitBase>();
 		foreach (UnitDangan dangan in SingletonMonoBehaviour<UnitManager>.Instance.Dangans)
 		{
 			bool isTarget = CheckTarget(dangan, units, breeds, sexs, shots, bullets);
@@ -362,7 +362,7 @@ public static class QuestLeaderSkill
 			}
 			if (!removeFlag)
 			{
-				list.Add(dangan);
+				targets.Add(dangan);
 				if (master.init_other_effect > 0)
 				{
 					dangan.ChangeStatus(UnitBase.e_KindUnitStatus.ChargeUp, UnitBase.e_KindUnitStatusSub.AddLSkill, removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (int)master.init_other_effect);
@@ -380,7 +380,7 @@ public static class QuestLeaderSkill
 		}
 		if (!removeFlag)
 		{
-			PlayEffect(s_PlayingSkillIndex, list);
+			PlayEffect(s_PlayingSkillIndex, targets);
 		}
 	}
 
@@ -391,7 +391,7 @@ public static class QuestLeaderSkill
 		string[] sexs = master.unit_sex_cds.Split(',');
 		string[] shots = master.unit_shot_type_cds.Split(',');
 		string[] bullets = master.unit_shot_fire_cds.Split(',');
-		List<UnitBase> list = new List<UnitBase>();
+		List<UnitBase> targets = new List<UnitBase>();
 		int userManagementNumber = SingletonMonoBehaviour<UnitManager>.Instance.Guard.GetUserManagementNumber();
 		foreach (UnitDangan dangan in SingletonMonoBehaviour<UnitManager>.Instance.Dangans)
 		{
@@ -412,7 +412,7 @@ public static class QuestLeaderSkill
 			}
 			if (!removeFlag)
 			{
-				list.Add(dangan);
+				targets.Add(dangan);
 				SingletonMonoBehaviour<UnitManager>.Instance.ChangeStatusMyTeam(UnitManager.eKindStatusMyTeam.ChargeAdd, (float)master.init_act_time / 1000f, userManagementNumber);
 			}
 			else
@@ -422,7 +422,7 @@ public static class QuestLeaderSkill
 		}
 		if (!removeFlag)
 		{
-			PlayEffect(s_PlayingSkillIndex, list);
+			PlayEffect(s_PlayingSkillIndex, targets);
 		}
 	}
 
@@ -527,12 +527,12 @@ public static class QuestLeaderSkill
 		if (!removeFlag)
 		{
 			List<UnitBase> target = GetTarget(master, true, master.init_other_effect, true, master.init_hp_effect);
-			List<QuestSkillEffect.DamageInfo> list = new List<QuestSkillEffect.DamageInfo>();
+			List<QuestSkillEffect.DamageInfo> damages = new List<QuestSkillEffect.DamageInfo>();
 			foreach (UnitBase item in target)
 			{
-				list.Add(new QuestSkillEffect.DamageInfo(item, master.init_damage_effect));
+				damages.Add(new QuestSkillEffect.DamageInfo(item, master.init_damage_effect));
 			}
-			PlayEffectWithDamage(s_PlayingSkillIndex, list, false);
+			PlayEffectWithDamage(s_PlayingSkillIndex, damages, false);
 		}
 	}
 
@@ -541,12 +541,12 @@ public static class QuestLeaderSkill
 		if (!removeFlag)
 		{
 			List<UnitBase> target = GetTarget(master, true, master.init_other_effect, true, master.init_hp_effect);
-			List<QuestSkillEffect.DamageInfo> list = new List<QuestSkillEffect.DamageInfo>();
+			List<QuestSkillEffect.DamageInfo> damages = new List<QuestSkillEffect.DamageInfo>();
 			foreach (UnitBase item in target)
 			{
-				list.Add(new QuestSkillEffect.DamageInfo(item, SingletonMonoBehaviour<UnitActionController>.Instance.GetBaseAtkParam(SingletonMonoBehaviour<UnitManager>.Instance.Guard) * (master.init_damage_effect / 100f)));
+				damages.Add(new QuestSkillEffect.DamageInfo(item, SingletonMonoBehaviour<UnitActionController>.Instance.GetBaseAtkParam(SingletonMonoBehaviour<UnitManager>.Instance.Guard) * (master.init_damage_effect / 100f)));
 			}
-			PlayEffectWithDamage(s_PlayingSkillIndex, list, false);
+			PlayEffectWithDamage(s_PlayingSkillIndex, damages, false);
 		}
 	}
 
@@ -556,16 +556,16 @@ public static class QuestLeaderSkill
 		List<UnitBase> targetEnemy = GetTargetEnemy(true, master.init_other_effect);
 		if (!removeFlag)
 		{
-			List<QuestSkillEffect.DamageInfo> list = new List<QuestSkillEffect.DamageInfo>();
+			List<QuestSkillEffect.DamageInfo> damages = new List<QuestSkillEffect.DamageInfo>();
 			foreach (UnitBase item in targetEnemy)
 			{
-				list.Add(new QuestSkillEffect.DamageInfo(item, master.init_damage_effect));
+				damages.Add(new QuestSkillEffect.DamageInfo(item, master.init_damage_effect));
 			}
-			PlayEffectWithDamage(s_PlayingSkillIndex, list, false);
+			PlayEffectWithDamage(s_PlayingSkillIndex, damages, false);
 		}
-		foreach (UnitBase item2 in target)
+		foreach (UnitBase unit in target)
 		{
-			UpdateParamStatus(master, removeFlag, item2);
+			UpdateParamStatus(master, removeFlag, unit);
 		}
 	}
 
@@ -575,16 +575,16 @@ public static class QuestLeaderSkill
 		List<UnitBase> targetEnemy = GetTargetEnemy(true, master.init_other_effect);
 		if (!removeFlag)
 		{
-			List<QuestSkillEffect.DamageInfo> list = new List<QuestSkillEffect.DamageInfo>();
+			List<QuestSkillEffect.DamageInfo> damages = new List<QuestSkillEffect.DamageInfo>();
 			foreach (UnitBase item in targetEnemy)
 			{
-				list.Add(new QuestSkillEffect.DamageInfo(item, SingletonMonoBehaviour<UnitActionController>.Instance.GetBaseAtkParam(SingletonMonoBehaviour<UnitManager>.Instance.Guard) * (master.init_damage_effect / 100f)));
+				damages.Add(new QuestSkillEffect.DamageInfo(item, SingletonMonoBehaviour<UnitActionController>.Instance.GetBaseAtkParam(SingletonMonoBehaviour<UnitManager>.Instance.Guard) * (master.init_damage_effect / 100f)));
 			}
-			PlayEffectWithDamage(s_PlayingSkillIndex, list, false);
+			PlayEffectWithDamage(s_PlayingSkillIndex, damages, false);
 		}
-		foreach (UnitBase item2 in target)
+		foreach (UnitBase unit in target)
 		{
-			UpdateParamStatus(master, removeFlag, item2);
+			UpdateParamStatus(master, removeFlag, unit);
 		}
 	}
 
@@ -609,12 +609,12 @@ public static class QuestLeaderSkill
 		if (!removeFlag)
 		{
 			List<UnitBase> target = GetTarget(master, false, 0, true, master.init_other_effect);
-			List<QuestSkillEffect.DamageInfo> list = new List<QuestSkillEffect.DamageInfo>();
+			List<QuestSkillEffect.DamageInfo> damages = new List<QuestSkillEffect.DamageInfo>();
 			foreach (UnitBase item in target)
 			{
-				list.Add(new QuestSkillEffect.DamageInfo(item, master.init_damage_effect));
+				damages.Add(new QuestSkillEffect.DamageInfo(item, master.init_damage_effect));
 			}
-			PlayEffectWithDamage(s_PlayingSkillIndex, list, true);
+			PlayEffectWithDamage(s_PlayingSkillIndex, damages, true);
 		}
 	}
 
@@ -623,12 +623,12 @@ public static class QuestLeaderSkill
 		if (!removeFlag)
 		{
 			List<UnitBase> target = GetTarget(master, false, 0, true, master.init_other_effect);
-			List<QuestSkillEffect.DamageInfo> list = new List<QuestSkillEffect.DamageInfo>();
+			List<QuestSkillEffect.DamageInfo> damages = new List<QuestSkillEffect.DamageInfo>();
 			foreach (UnitBase item in target)
 			{
-				list.Add(new QuestSkillEffect.DamageInfo(item, item.GetHp() * (master.init_damage_effect / 100f)));
+				damages.Add(new QuestSkillEffect.DamageInfo(item, item.GetHp() * (master.init_damage_effect / 100f)));
 			}
-			PlayEffectWithDamage(s_PlayingSkillIndex, list, true);
+			PlayEffectWithDamage(s_PlayingSkillIndex, damages, true);
 		}
 	}
 
@@ -637,7 +637,7 @@ public static class QuestLeaderSkill
 		if (!removeFlag)
 		{
 			List<UnitBase> target = GetTarget(master, true, master.init_other_effect);
-			List<QuestSkillEffect.DamageInfo> list = new List<QuestSkillEffect.DamageInfo>();
+			List<QuestSkillEffect.DamageInfo> damages = new List<QuestSkillEffect.DamageInfo>();
 			foreach (UnitBase item in target)
 			{
 				// The damage scales with the HP the target has already lost, and it is capped at
@@ -647,9 +647,9 @@ public static class QuestLeaderSkill
 				{
 					damage = 1000000f;
 				}
-				list.Add(new QuestSkillEffect.DamageInfo(item, damage));
+				damages.Add(new QuestSkillEffect.DamageInfo(item, damage));
 			}
-			PlayEffectWithDamage(s_PlayingSkillIndex, list, false);
+			PlayEffectWithDamage(s_PlayingSkillIndex, damages, false);
 		}
 	}
 
@@ -721,16 +721,16 @@ public static class QuestLeaderSkill
 		List<UnitBase> targetEnemy = GetTargetEnemy(true, master.init_other_effect);
 		if (!removeFlag)
 		{
-			List<QuestSkillEffect.DamageInfo> list = new List<QuestSkillEffect.DamageInfo>();
+			List<QuestSkillEffect.DamageInfo> damages = new List<QuestSkillEffect.DamageInfo>();
 			foreach (UnitBase item in targetEnemy)
 			{
-				list.Add(new QuestSkillEffect.DamageInfo(item, master.init_damage_effect));
+				damages.Add(new QuestSkillEffect.DamageInfo(item, master.init_damage_effect));
 			}
-			PlayEffectWithDamage(s_PlayingSkillIndex, list, false);
+			PlayEffectWithDamage(s_PlayingSkillIndex, damages, false);
 		}
-		foreach (UnitBase item2 in target)
+		foreach (UnitBase unit in target)
 		{
-			UpdateParamStatus(master, removeFlag, item2);
+			UpdateParamStatus(master, removeFlag, unit);
 		}
 	}
 
@@ -740,16 +740,16 @@ public static class QuestLeaderSkill
 		List<UnitBase> targetEnemy = GetTargetEnemy(true, master.init_other_effect);
 		if (!removeFlag)
 		{
-			List<QuestSkillEffect.DamageInfo> list = new List<QuestSkillEffect.DamageInfo>();
+			List<QuestSkillEffect.DamageInfo> damages = new List<QuestSkillEffect.DamageInfo>();
 			foreach (UnitBase item in targetEnemy)
 			{
-				list.Add(new QuestSkillEffect.DamageInfo(item, SingletonMonoBehaviour<UnitActionController>.Instance.GetBaseAtkParam(SingletonMonoBehaviour<UnitManager>.Instance.Guard) * (master.init_damage_effect / 100f)));
+				damages.Add(new QuestSkillEffect.DamageInfo(item, SingletonMonoBehaviour<UnitActionController>.Instance.GetBaseAtkParam(SingletonMonoBehaviour<UnitManager>.Instance.Guard) * (master.init_damage_effect / 100f)));
 			}
-			PlayEffectWithDamage(s_PlayingSkillIndex, list, false);
+			PlayEffectWithDamage(s_PlayingSkillIndex, damages, false);
 		}
-		foreach (UnitBase item2 in target)
+		foreach (UnitBase unit in target)
 		{
-			UpdateParamStatus(master, removeFlag, item2);
+			UpdateParamStatus(master, removeFlag, unit);
 		}
 	}
 
@@ -760,24 +760,24 @@ public static class QuestLeaderSkill
 			return;
 		}
 		List<UnitBase> targetEnemy = GetTargetEnemy(true, master.init_other_effect, true, master.init_hp_effect);
-		List<QuestSkillEffect.DamageInfo> list = new List<QuestSkillEffect.DamageInfo>();
+		List<QuestSkillEffect.DamageInfo> damages = new List<QuestSkillEffect.DamageInfo>();
 		// This multiplies by the raw effect, not the effect divided by 100, unlike skills 4, 15,
 		// 17 and 28. For example, an effect of 3 gives three times the base attack.
 		float damage = SingletonMonoBehaviour<UnitActionController>.Instance.GetBaseAtkParam(SingletonMonoBehaviour<UnitManager>.Instance.Guard) * master.init_damage_effect;
 		foreach (UnitBase item in targetEnemy)
 		{
-			list.Add(new QuestSkillEffect.DamageInfo(item, damage));
+			damages.Add(new QuestSkillEffect.DamageInfo(item, damage));
 		}
-		PlayEffectWithDamage(s_PlayingSkillIndex, list, false);
+		PlayEffectWithDamage(s_PlayingSkillIndex, damages, false);
 		// The healing reach and amount both come from init_cure_effect. Here healing is that
 		// percentage of the damage dealt; for example, 2000 damage at 25 heals 500.
 		List<UnitBase> target = GetTarget(master, false, (int)master.init_cure_effect);
-		List<QuestSkillEffect.DamageInfo> list2 = new List<QuestSkillEffect.DamageInfo>();
-		foreach (UnitBase item2 in target)
+		List<QuestSkillEffect.DamageInfo> heals = new List<QuestSkillEffect.DamageInfo>();
+		foreach (UnitBase unit in target)
 		{
-			list2.Add(new QuestSkillEffect.DamageInfo(item2, damage * (master.init_cure_effect / 100f)));
+			heals.Add(new QuestSkillEffect.DamageInfo(unit, damage * (master.init_cure_effect / 100f)));
 		}
-		PlayDamage(s_PlayingSkillIndex, list2, true);
+		PlayDamage(s_PlayingSkillIndex, heals, true);
 	}
 
 	private static void Skill30(MasterLeaderSkill.MasterLeaderSkillData master, bool removeFlag)
@@ -785,20 +785,20 @@ public static class QuestLeaderSkill
 		if (!removeFlag)
 		{
 			List<UnitBase> targetEnemy = GetTargetEnemy(true, master.init_other_effect, true, master.init_hp_effect);
-			List<QuestSkillEffect.DamageInfo> list = new List<QuestSkillEffect.DamageInfo>();
+			List<QuestSkillEffect.DamageInfo> damages = new List<QuestSkillEffect.DamageInfo>();
 			float damage = master.init_damage_effect;
 			foreach (UnitBase item in targetEnemy)
 			{
-				list.Add(new QuestSkillEffect.DamageInfo(item, damage));
+				damages.Add(new QuestSkillEffect.DamageInfo(item, damage));
 			}
-			PlayEffectWithDamage(s_PlayingSkillIndex, list, false);
+			PlayEffectWithDamage(s_PlayingSkillIndex, damages, false);
 			List<UnitBase> target = GetTarget(master, false, (int)master.init_cure_effect);
-			List<QuestSkillEffect.DamageInfo> list2 = new List<QuestSkillEffect.DamageInfo>();
-			foreach (UnitBase item2 in target)
+			List<QuestSkillEffect.DamageInfo> heals = new List<QuestSkillEffect.DamageInfo>();
+			foreach (UnitBase unit in target)
 			{
-				list2.Add(new QuestSkillEffect.DamageInfo(item2, damage * (master.init_cure_effect / 100f)));
+				heals.Add(new QuestSkillEffect.DamageInfo(unit, damage * (master.init_cure_effect / 100f)));
 			}
-			PlayDamage(s_PlayingSkillIndex, list2, true);
+			PlayDamage(s_PlayingSkillIndex, heals, true);
 		}
 	}
 
@@ -807,21 +807,21 @@ public static class QuestLeaderSkill
 		if (!removeFlag)
 		{
 			List<UnitBase> targetEnemy = GetTargetEnemy(true, master.init_other_effect, true, master.init_hp_effect);
-			List<QuestSkillEffect.DamageInfo> list = new List<QuestSkillEffect.DamageInfo>();
+			List<QuestSkillEffect.DamageInfo> damages = new List<QuestSkillEffect.DamageInfo>();
 			float damage = SingletonMonoBehaviour<UnitActionController>.Instance.GetBaseAtkParam(SingletonMonoBehaviour<UnitManager>.Instance.Guard) * master.init_damage_effect;
 			foreach (UnitBase item in targetEnemy)
 			{
-				list.Add(new QuestSkillEffect.DamageInfo(item, damage));
+				damages.Add(new QuestSkillEffect.DamageInfo(item, damage));
 			}
-			PlayEffectWithDamage(s_PlayingSkillIndex, list, false);
+			PlayEffectWithDamage(s_PlayingSkillIndex, damages, false);
 			List<UnitBase> target = GetTarget(master, false, (int)master.init_cure_effect);
-			List<QuestSkillEffect.DamageInfo> list2 = new List<QuestSkillEffect.DamageInfo>();
-			foreach (UnitBase item2 in target)
+			List<QuestSkillEffect.DamageInfo> heals = new List<QuestSkillEffect.DamageInfo>();
+			foreach (UnitBase unit in target)
 			{
 				// Healing here is the flat init_cure_effect, not a share of the damage.
-				list2.Add(new QuestSkillEffect.DamageInfo(item2, master.init_cure_effect));
+				heals.Add(new QuestSkillEffect.DamageInfo(unit, master.init_cure_effect));
 			}
-			PlayDamage(s_PlayingSkillIndex, list2, true);
+			PlayDamage(s_PlayingSkillIndex, heals, true);
 		}
 	}
 
@@ -830,20 +830,20 @@ public static class QuestLeaderSkill
 		if (!removeFlag)
 		{
 			List<UnitBase> targetEnemy = GetTargetEnemy(true, master.init_other_effect, true, master.init_hp_effect);
-			List<QuestSkillEffect.DamageInfo> list = new List<QuestSkillEffect.DamageInfo>();
+			List<QuestSkillEffect.DamageInfo> damages = new List<QuestSkillEffect.DamageInfo>();
 			float damage = master.init_damage_effect;
 			foreach (UnitBase item in targetEnemy)
 			{
-				list.Add(new QuestSkillEffect.DamageInfo(item, damage));
+				damages.Add(new QuestSkillEffect.DamageInfo(item, damage));
 			}
-			PlayEffectWithDamage(s_PlayingSkillIndex, list, false);
+			PlayEffectWithDamage(s_PlayingSkillIndex, damages, false);
 			List<UnitBase> target = GetTarget(master, false, (int)master.init_cure_effect);
-			List<QuestSkillEffect.DamageInfo> list2 = new List<QuestSkillEffect.DamageInfo>();
-			foreach (UnitBase item2 in target)
+			List<QuestSkillEffect.DamageInfo> heals = new List<QuestSkillEffect.DamageInfo>();
+			foreach (UnitBase unit in target)
 			{
-				list2.Add(new QuestSkillEffect.DamageInfo(item2, master.init_cure_effect));
+				heals.Add(new QuestSkillEffect.DamageInfo(unit, master.init_cure_effect));
 			}
-			PlayDamage(s_PlayingSkillIndex, list2, true);
+			PlayDamage(s_PlayingSkillIndex, heals, true);
 		}
 	}
 
@@ -851,12 +851,12 @@ public static class QuestLeaderSkill
 	{
 		if (!removeFlag)
 		{
-			List<UnitBase> list = new List<UnitBase>();
+			List<UnitBase> targets = new List<UnitBase>();
 			foreach (UnitBase dangan in SingletonMonoBehaviour<UnitManager>.Instance.Dangans)
 			{
-				list.Add(dangan);
+				targets.Add(dangan);
 			}
-			PlayEffect(s_PlayingSkillIndex, list);
+			PlayEffect(s_PlayingSkillIndex, targets);
 			// The third argument is the effect value, not the management number that the other
 			// team-wide calls pass.
 			SingletonMonoBehaviour<UnitManager>.Instance.ChangeStatusMyTeam(UnitManager.eKindStatusMyTeam.SpeedDown, (float)master.init_act_time / 1000f, (int)master.init_other_effect);
@@ -880,9 +880,9 @@ public static class QuestLeaderSkill
 			}
 			return;
 		}
-		foreach (UnitBase item2 in target)
+		foreach (UnitBase unit in target)
 		{
-			item2.ChangeStatus(UnitBase.e_KindUnitStatus.ReflectShieldThrough, UnitBase.e_KindUnitStatusSub.None, true, (float)master.init_act_time / 1000f, userManagementNumber);
+			unit.ChangeStatus(UnitBase.e_KindUnitStatus.ReflectShieldThrough, UnitBase.e_KindUnitStatusSub.None, true, (float)master.init_act_time / 1000f, userManagementNumber);
 		}
 	}
 
@@ -899,9 +899,9 @@ public static class QuestLeaderSkill
 			}
 			return;
 		}
-		foreach (UnitBase item2 in target)
+		foreach (UnitBase unit in target)
 		{
-			item2.ChangeStatus(UnitBase.e_KindUnitStatus.LapseShieldThrough, UnitBase.e_KindUnitStatusSub.None, true, (float)master.init_act_time / 1000f, userManagementNumber);
+			unit.ChangeStatus(UnitBase.e_KindUnitStatus.LapseShieldThrough, UnitBase.e_KindUnitStatusSub.None, true, (float)master.init_act_time / 1000f, userManagementNumber);
 		}
 	}
 
@@ -920,9 +920,9 @@ public static class QuestLeaderSkill
 			}
 			return;
 		}
-		foreach (UnitBase item2 in target)
+		foreach (UnitBase unit in target)
 		{
-			item2.ChangeStatus(UnitBase.e_KindUnitStatus.Guts, UnitBase.e_KindUnitStatusSub.None, true, 0f, userManagementNumber);
+			unit.ChangeStatus(UnitBase.e_KindUnitStatus.Guts, UnitBase.e_KindUnitStatusSub.None, true, 0f, userManagementNumber);
 		}
 	}
 
@@ -1021,7 +1021,7 @@ public static class QuestLeaderSkill
 	/// </summary>
 	private static List<UnitBase> GetTarget(MasterLeaderSkill.MasterLeaderSkillData master, bool areaCheck, int range = 0, bool maxCheck = false, int max = 1)
 	{
-		List<UnitBase> list = new List<UnitBase>();
+		List<UnitBase> targets = new List<UnitBase>();
 		string[] units = master.unit_cds.Split(',');
 		string[] breeds = master.unit_breed_cds.Split(',');
 		string[] sexs = master.unit_sex_cds.Split(',');
@@ -1031,58 +1031,58 @@ public static class QuestLeaderSkill
 		{
 			if (CheckTarget(wall, units, breeds, sexs, shots, bullets) && (QuestHitAreaFactory.CheckTargetArea(range, SingletonMonoBehaviour<UnitManager>.Instance.Guard, wall) || !areaCheck))
 			{
-				list.Add(wall);
+				targets.Add(wall);
 			}
 		}
 		if (CheckTarget(SingletonMonoBehaviour<UnitManager>.Instance.Guard, units, breeds, sexs, shots, bullets) && (QuestHitAreaFactory.CheckTargetArea(range, SingletonMonoBehaviour<UnitManager>.Instance.Guard, SingletonMonoBehaviour<UnitManager>.Instance.Guard) || !areaCheck))
 		{
-			list.Add(SingletonMonoBehaviour<UnitManager>.Instance.Guard);
+			targets.Add(SingletonMonoBehaviour<UnitManager>.Instance.Guard);
 		}
 		if (CheckTarget(SingletonMonoBehaviour<UnitManager>.Instance.Princess, units, breeds, sexs, shots, bullets) && (QuestHitAreaFactory.CheckTargetArea(range, SingletonMonoBehaviour<UnitManager>.Instance.Guard, SingletonMonoBehaviour<UnitManager>.Instance.Princess) || !areaCheck))
 		{
-			list.Add(SingletonMonoBehaviour<UnitManager>.Instance.Princess);
+			targets.Add(SingletonMonoBehaviour<UnitManager>.Instance.Princess);
 		}
 		foreach (UnitBase dangan in SingletonMonoBehaviour<UnitManager>.Instance.Dangans)
 		{
 			if (CheckTarget(dangan, units, breeds, sexs, shots, bullets) && (QuestHitAreaFactory.CheckTargetArea(range, SingletonMonoBehaviour<UnitManager>.Instance.Guard, dangan) || !areaCheck))
 			{
-				list.Add(dangan);
+				targets.Add(dangan);
 			}
 		}
-		List<UnitEnemy> list2 = new List<UnitEnemy>();
+		List<UnitEnemy> enemies = new List<UnitEnemy>();
 		// Only Normal, Boss and RareBoss supply enemies. For any other task, no enemies are added.
 		switch (SingletonMonoBehaviour<QuestMain>.Instance.BattleTask)
 		{
 		case QuestConstants.eKindQuestBattleTask.Normal:
-			list2 = SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.Enemys;
+			enemies = SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.Enemys;
 			break;
 		case QuestConstants.eKindQuestBattleTask.Boss:
-			list2 = SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.BossChildEnemys;
+			enemies = SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.BossChildEnemys;
 			if (CheckTarget(SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.BossEnemy, units, breeds, sexs, shots, bullets) && (QuestHitAreaFactory.CheckTargetArea(range, SingletonMonoBehaviour<UnitManager>.Instance.Guard, SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.BossEnemy) || !areaCheck))
 			{
-				list.Add(SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.BossEnemy);
+				targets.Add(SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.BossEnemy);
 			}
 			break;
 		case QuestConstants.eKindQuestBattleTask.RareBoss:
-			list2 = SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.RareBossChildEnemys;
+			enemies = SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.RareBossChildEnemys;
 			if (CheckTarget(SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.RareBossEnemy, units, breeds, sexs, shots, bullets) && (QuestHitAreaFactory.CheckTargetArea(range, SingletonMonoBehaviour<UnitManager>.Instance.Guard, SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.RareBossEnemy) || !areaCheck))
 			{
-				list.Add(SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.RareBossEnemy);
+				targets.Add(SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.RareBossEnemy);
 			}
 			break;
 		}
-		foreach (UnitEnemy item in list2)
+		foreach (UnitEnemy item in enemies)
 		{
 			if (CheckTarget(item, units, breeds, sexs, shots, bullets) && (QuestHitAreaFactory.CheckTargetArea(range, SingletonMonoBehaviour<UnitManager>.Instance.Guard, item) || !areaCheck))
 			{
-				list.Add(item);
+				targets.Add(item);
 			}
 		}
 		if (!maxCheck)
 		{
-			return list;
+			return targets;
 		}
-		return GetRandomTargets(list, max);
+		return GetRandomTargets(targets, max);
 	}
 
 	/// <summary>
@@ -1091,40 +1091,40 @@ public static class QuestLeaderSkill
 	/// </summary>
 	private static List<UnitBase> GetTargetEnemy(bool areaCheck, int range, bool maxCheck = false, int max = 1)
 	{
-		List<UnitBase> list = new List<UnitBase>();
-		List<UnitEnemy> list2 = new List<UnitEnemy>();
+		List<UnitBase> targets = new List<UnitBase>();
+		List<UnitEnemy> enemies = new List<UnitEnemy>();
 		switch (SingletonMonoBehaviour<QuestMain>.Instance.BattleTask)
 		{
 		case QuestConstants.eKindQuestBattleTask.Normal:
-			list2 = SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.Enemys;
+			enemies = SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.Enemys;
 			break;
 		case QuestConstants.eKindQuestBattleTask.Boss:
-			list2 = SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.BossChildEnemys;
+			enemies = SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.BossChildEnemys;
 			if (SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.BossEnemy.gameObject.activeSelf && !SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.BossEnemy.CheckDownOrDownAnim(false) && (QuestHitAreaFactory.CheckTargetArea(range, SingletonMonoBehaviour<UnitManager>.Instance.Guard, SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.BossEnemy) || !areaCheck))
 			{
-				list.Add(SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.BossEnemy);
+				targets.Add(SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.BossEnemy);
 			}
 			break;
 		case QuestConstants.eKindQuestBattleTask.RareBoss:
-			list2 = SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.RareBossChildEnemys;
+			enemies = SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.RareBossChildEnemys;
 			if (SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.RareBossEnemy.gameObject.activeSelf && !SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.RareBossEnemy.CheckDownOrDownAnim(false) && (QuestHitAreaFactory.CheckTargetArea(range, SingletonMonoBehaviour<UnitManager>.Instance.Guard, SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.RareBossEnemy) || !areaCheck))
 			{
-				list.Add(SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.RareBossEnemy);
+				targets.Add(SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.RareBossEnemy);
 			}
 			break;
 		}
-		foreach (UnitEnemy item in list2)
+		foreach (UnitEnemy item in enemies)
 		{
 			if (item.gameObject.activeSelf && !item.CheckDownOrDownAnim(false) && (QuestHitAreaFactory.CheckTargetArea(range, SingletonMonoBehaviour<UnitManager>.Instance.Guard, item) || !areaCheck))
 			{
-				list.Add(item);
+				targets.Add(item);
 			}
 		}
 		if (!maxCheck)
 		{
-			return list;
+			return targets;
 		}
-		return GetRandomTargets(list, max);
+		return GetRandomTargets(targets, max);
 	}
 
 	/// <summary>
