@@ -948,8 +948,8 @@ public static class QuestLeaderSkill
 	/// </summary>
 	private static List<UnitBase> GetRandomTargets(List<UnitBase> targets, int targetCnt)
 	{
-		int num = targets.Count - targetCnt;
-		if (num > 0)
+		int excess = targets.Count - targetCnt;
+		if (excess > 0)
 		{
 			while (targetCnt < targets.Count)
 			{
@@ -973,44 +973,44 @@ public static class QuestLeaderSkill
 	/// </summary>
 	private static float CalcParam(UnitBase user, UnitBase.e_KindUnitStatus kind, int code)
 	{
-		float num = 0f;
+		float param = 0f;
 		switch (code)
 		{
 		case 1:
 			if (user.CheckActiveStatus(kind))
 			{
-				foreach (UnitBase.StatusAilment item in user.MyStatusAilment)
+				foreach (UnitBase.StatusAilment ailment in user.MyStatusAilment)
 				{
-					if (item.mainStatus == kind && (item.subStatus == UnitBase.e_KindUnitStatusSub.AddLSkill || item.subStatus == UnitBase.e_KindUnitStatusSub.SubLSkill))
+					if (ailment.mainStatus == kind && (ailment.subStatus == UnitBase.e_KindUnitStatusSub.AddLSkill || ailment.subStatus == UnitBase.e_KindUnitStatusSub.SubLSkill))
 					{
-						num += item.otherEffect;
+						param += ailment.otherEffect;
 					}
 				}
 			}
 			else
 			{
-				num = 0f;
+				param = 0f;
 			}
 			break;
 		case 2:
-			num = 1f;
+			param = 1f;
 			if (!user.CheckActiveStatus(kind))
 			{
 				break;
 			}
-			foreach (UnitBase.StatusAilment item2 in user.MyStatusAilment)
+			foreach (UnitBase.StatusAilment ailment in user.MyStatusAilment)
 			{
-				if (item2.mainStatus == kind && (item2.subStatus == UnitBase.e_KindUnitStatusSub.MulLSkill || item2.subStatus == UnitBase.e_KindUnitStatusSub.DivLSkill))
+				if (ailment.mainStatus == kind && (ailment.subStatus == UnitBase.e_KindUnitStatusSub.MulLSkill || ailment.subStatus == UnitBase.e_KindUnitStatusSub.DivLSkill))
 				{
-					num *= item2.otherEffect / 100f;
+					param *= ailment.otherEffect / 100f;
 				}
 			}
 			break;
 		default:
-			num = 1f;
+			param = 1f;
 			break;
 		}
-		return num;
+		return param;
 	}
 
 	/// <summary>
