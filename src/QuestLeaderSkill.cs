@@ -188,44 +188,44 @@ public static class QuestLeaderSkill
 		{
 			if (master.init_hp_effect > 0 && !GetFlagMul(master.leader_skill_cds) || master.init_hp_effect > 100 && GetFlagMul(master.leader_skill_cds))
 			{
-				target.ChangeStatus(UnitBase.e_KindUnitStatus.HpUp, GetSubStatus(master.leader_skill_cds, master.init_hp_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (int)master.init_hp_effect);
+				target.ChangeStatus(UnitBase.e_KindUnitStatus.HpUp, GetSubStatus(master.leader_skill_cds, master.init_hp_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, master.init_hp_effect);
 			}
 			else if (master.init_hp_effect < 0 && !GetFlagMul(master.leader_skill_cds) || master.init_hp_effect < 100 && GetFlagMul(master.leader_skill_cds))
 			{
-				target.ChangeStatus(UnitBase.e_KindUnitStatus.HpDown, GetSubStatus(master.leader_skill_cds, master.init_hp_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (int)master.init_hp_effect);
+				target.ChangeStatus(UnitBase.e_KindUnitStatus.HpDown, GetSubStatus(master.leader_skill_cds, master.init_hp_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, master.init_hp_effect);
 			}
 		}
 		if (master.init_atk_effect != 0)
 		{
 			if (master.init_atk_effect > 0 && !GetFlagMul(master.leader_skill_cds) || master.init_atk_effect > 100 && GetFlagMul(master.leader_skill_cds))
 			{
-				target.ChangeStatus(UnitBase.e_KindUnitStatus.AtkUp, GetSubStatus(master.leader_skill_cds, master.init_atk_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (int)master.init_atk_effect);
+				target.ChangeStatus(UnitBase.e_KindUnitStatus.AtkUp, GetSubStatus(master.leader_skill_cds, master.init_atk_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, master.init_atk_effect);
 			}
 			else if (master.init_atk_effect < 0 && !GetFlagMul(master.leader_skill_cds) || master.init_atk_effect < 100 && GetFlagMul(master.leader_skill_cds))
 			{
-				target.ChangeStatus(UnitBase.e_KindUnitStatus.AtkDown, GetSubStatus(master.leader_skill_cds, master.init_atk_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (int)master.init_atk_effect);
+				target.ChangeStatus(UnitBase.e_KindUnitStatus.AtkDown, GetSubStatus(master.leader_skill_cds, master.init_atk_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, master.init_atk_effect);
 			}
 		}
 		if (master.init_def_effect != 0)
 		{
 			if (master.init_def_effect > 0 && !GetFlagMul(master.leader_skill_cds) || master.init_def_effect > 100 && GetFlagMul(master.leader_skill_cds))
 			{
-				target.ChangeStatus(UnitBase.e_KindUnitStatus.DefUp, GetSubStatus(master.leader_skill_cds, master.init_def_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (int)master.init_def_effect);
+				target.ChangeStatus(UnitBase.e_KindUnitStatus.DefUp, GetSubStatus(master.leader_skill_cds, master.init_def_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, master.init_def_effect);
 			}
 			else if (master.init_def_effect < 0 && !GetFlagMul(master.leader_skill_cds) || master.init_def_effect < 100 && GetFlagMul(master.leader_skill_cds))
 			{
-				target.ChangeStatus(UnitBase.e_KindUnitStatus.DefDown, GetSubStatus(master.leader_skill_cds, master.init_def_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (int)master.init_def_effect);
+				target.ChangeStatus(UnitBase.e_KindUnitStatus.DefDown, GetSubStatus(master.leader_skill_cds, master.init_def_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, master.init_def_effect);
 			}
 		}
 		if (master.init_cure_effect != 0)
 		{
 			if (master.init_cure_effect > 0 && !GetFlagMul(master.leader_skill_cds) || master.init_cure_effect > 100 && GetFlagMul(master.leader_skill_cds))
 			{
-				target.ChangeStatus(UnitBase.e_KindUnitStatus.CareUp, GetSubStatus(master.leader_skill_cds, master.init_cure_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (int)master.init_cure_effect);
+				target.ChangeStatus(UnitBase.e_KindUnitStatus.CareUp, GetSubStatus(master.leader_skill_cds, master.init_cure_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, master.init_cure_effect);
 			}
 			else if (master.init_cure_effect < 0 && !GetFlagMul(master.leader_skill_cds) || master.init_cure_effect < 100 && GetFlagMul(master.leader_skill_cds))
 			{
-				target.ChangeStatus(UnitBase.e_KindUnitStatus.CareDown, GetSubStatus(master.leader_skill_cds, master.init_cure_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (int)master.init_cure_effect);
+				target.ChangeStatus(UnitBase.e_KindUnitStatus.CareDown, GetSubStatus(master.leader_skill_cds, master.init_cure_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, master.init_cure_effect);
 			}
 		}
 		if (master.init_other_effect == 0)
@@ -238,16 +238,16 @@ public static class QuestLeaderSkill
 		{
 			if (master.init_other_effect > 0 && !GetFlagMul(master.leader_skill_cds) || master.init_other_effect < 100 && GetFlagMul(master.leader_skill_cds))
 			{
-				target.ChangeStatus(UnitBase.e_KindUnitStatus.ApsUp, GetSubStatus(master.leader_skill_cds, master.init_other_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (float)(int)master.init_other_effect / 100f);
+				target.ChangeStatus(UnitBase.e_KindUnitStatus.ApsUp, GetSubStatus(master.leader_skill_cds, master.init_other_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (float)master.init_other_effect / 100f);
 			}
 			else if (master.init_other_effect < 0 && !GetFlagMul(master.leader_skill_cds) || master.init_other_effect > 100 && GetFlagMul(master.leader_skill_cds))
 			{
-				target.ChangeStatus(UnitBase.e_KindUnitStatus.ApsDown, GetSubStatus(master.leader_skill_cds, master.init_other_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (float)(int)master.init_other_effect / 100f);
+				target.ChangeStatus(UnitBase.e_KindUnitStatus.ApsDown, GetSubStatus(master.leader_skill_cds, master.init_other_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (float)master.init_other_effect / 100f);
 			}
 		}
 		if (otherStatus == UnitBase.e_KindUnitStatus.AtkMaxCntUp && master.init_other_effect > 0)
 		{
-			target.ChangeStatus(UnitBase.e_KindUnitStatus.AtkMaxCntUp, GetSubStatus(master.leader_skill_cds, master.init_other_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (int)master.init_other_effect);
+			target.ChangeStatus(UnitBase.e_KindUnitStatus.AtkMaxCntUp, GetSubStatus(master.leader_skill_cds, master.init_other_effect), removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, master.init_other_effect);
 		}
 	}
 
@@ -365,11 +365,11 @@ public static class QuestLeaderSkill
 				targets.Add(dangan);
 				if (master.init_other_effect > 0)
 				{
-					dangan.ChangeStatus(UnitBase.e_KindUnitStatus.ChargeUp, UnitBase.e_KindUnitStatusSub.AddLSkill, removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (int)master.init_other_effect);
+					dangan.ChangeStatus(UnitBase.e_KindUnitStatus.ChargeUp, UnitBase.e_KindUnitStatusSub.AddLSkill, removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, master.init_other_effect);
 				}
 				else if (master.init_other_effect < 0)
 				{
-					dangan.ChangeStatus(UnitBase.e_KindUnitStatus.ChargeDown, UnitBase.e_KindUnitStatusSub.AddLSkill, removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (int)master.init_other_effect);
+					dangan.ChangeStatus(UnitBase.e_KindUnitStatus.ChargeDown, UnitBase.e_KindUnitStatusSub.AddLSkill, removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, master.init_other_effect);
 				}
 				SingletonMonoBehaviour<UnitManager>.Instance.ChangeStatusMyTeam(UnitManager.eKindStatusMyTeam.ChargeAdd, (float)master.init_act_time / 1000f, userManagementNumber);
 			}
@@ -402,13 +402,13 @@ public static class QuestLeaderSkill
 			}
 			// Values below 100 give ChargeUp and values above 100 give ChargeDown, as with attack
 			// speed. Exactly 100 adds no status, but the team charge change still happens.
-			if ((float)(int)master.init_other_effect < 100f)
+			if ((float)master.init_other_effect < 100f)
 			{
-				dangan.ChangeStatus(UnitBase.e_KindUnitStatus.ChargeUp, UnitBase.e_KindUnitStatusSub.MulLSkill, removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (int)master.init_other_effect);
+				dangan.ChangeStatus(UnitBase.e_KindUnitStatus.ChargeUp, UnitBase.e_KindUnitStatusSub.MulLSkill, removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, master.init_other_effect);
 			}
-			else if ((float)(int)master.init_other_effect > 100f)
+			else if ((float)master.init_other_effect > 100f)
 			{
-				dangan.ChangeStatus(UnitBase.e_KindUnitStatus.ChargeDown, UnitBase.e_KindUnitStatusSub.MulLSkill, removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, (int)master.init_other_effect);
+				dangan.ChangeStatus(UnitBase.e_KindUnitStatus.ChargeDown, UnitBase.e_KindUnitStatusSub.MulLSkill, removeFlag, (float)master.init_act_time / 1000f, userManagementNumber, master.init_other_effect);
 			}
 			if (!removeFlag)
 			{
@@ -435,11 +435,11 @@ public static class QuestLeaderSkill
 		}
 		foreach (UnitBase item in target)
 		{
-			if ((float)(int)master.init_other_effect > 100f)
+			if ((float)master.init_other_effect > 100f)
 			{
 				UpdateParamStatus(master, removeFlag, item, UnitBase.e_KindUnitStatus.ApsUp);
 			}
-			else if ((float)(int)master.init_other_effect < 100f)
+			else if ((float)master.init_other_effect < 100f)
 			{
 				UpdateParamStatus(master, removeFlag, item, UnitBase.e_KindUnitStatus.ApsDown);
 			}
@@ -455,11 +455,11 @@ public static class QuestLeaderSkill
 		}
 		foreach (UnitBase item in target)
 		{
-			if ((float)(int)master.init_other_effect > 100f)
+			if ((float)master.init_other_effect > 100f)
 			{
 				UpdateParamStatus(master, removeFlag, item, UnitBase.e_KindUnitStatus.ApsDown);
 			}
-			else if ((float)(int)master.init_other_effect < 100f)
+			else if ((float)master.init_other_effect < 100f)
 			{
 				UpdateParamStatus(master, removeFlag, item, UnitBase.e_KindUnitStatus.ApsUp);
 			}
@@ -480,12 +480,12 @@ public static class QuestLeaderSkill
 				// The raw count change is applied here, and the status is recorded only when the
 				// skill is applied. On removal the same amount is subtracted, so the effect value
 				// must not change in between.
-				item.AtkCountMax += (int)master.init_other_effect;
+				item.AtkCountMax += master.init_other_effect;
 				UpdateParamStatus(master, removeFlag, item, UnitBase.e_KindUnitStatus.AtkMaxCntUp);
 			}
 			else
 			{
-				item.AtkCountMax -= (int)master.init_other_effect;
+				item.AtkCountMax -= master.init_other_effect;
 			}
 		}
 	}
@@ -710,7 +710,7 @@ public static class QuestLeaderSkill
 			{
 				// This lasts for a number of hits taken from init_other_effect, not for a set
 				// time, so the time passed is 0.
-				item.ChangeStatus(UnitBase.e_KindUnitStatus.DamageCutCnt, UnitBase.e_KindUnitStatusSub.MulLSkill, false, 0f, userManagementNumber, master.init_damage_effect / 100f, (int)master.init_other_effect);
+				item.ChangeStatus(UnitBase.e_KindUnitStatus.DamageCutCnt, UnitBase.e_KindUnitStatusSub.MulLSkill, false, 0f, userManagementNumber, master.init_damage_effect / 100f, master.init_other_effect);
 			}
 		}
 	}
@@ -771,7 +771,7 @@ public static class QuestLeaderSkill
 		PlayEffectWithDamage(s_PlayingSkillIndex, damages, false);
 		// The healing reach and amount both come from init_cure_effect. Here healing is that
 		// percentage of the damage dealt; for example, 2000 damage at 25 heals 500.
-		List<UnitBase> target = GetTarget(master, false, (int)master.init_cure_effect);
+		List<UnitBase> target = GetTarget(master, false, master.init_cure_effect);
 		List<QuestSkillEffect.DamageInfo> heals = new List<QuestSkillEffect.DamageInfo>();
 		foreach (UnitBase unit in target)
 		{
@@ -792,7 +792,7 @@ public static class QuestLeaderSkill
 				damages.Add(new QuestSkillEffect.DamageInfo(item, damage));
 			}
 			PlayEffectWithDamage(s_PlayingSkillIndex, damages, false);
-			List<UnitBase> target = GetTarget(master, false, (int)master.init_cure_effect);
+			List<UnitBase> target = GetTarget(master, false, master.init_cure_effect);
 			List<QuestSkillEffect.DamageInfo> heals = new List<QuestSkillEffect.DamageInfo>();
 			foreach (UnitBase unit in target)
 			{
@@ -814,7 +814,7 @@ public static class QuestLeaderSkill
 				damages.Add(new QuestSkillEffect.DamageInfo(item, damage));
 			}
 			PlayEffectWithDamage(s_PlayingSkillIndex, damages, false);
-			List<UnitBase> target = GetTarget(master, false, (int)master.init_cure_effect);
+			List<UnitBase> target = GetTarget(master, false, master.init_cure_effect);
 			List<QuestSkillEffect.DamageInfo> heals = new List<QuestSkillEffect.DamageInfo>();
 			foreach (UnitBase unit in target)
 			{
@@ -837,7 +837,7 @@ public static class QuestLeaderSkill
 				damages.Add(new QuestSkillEffect.DamageInfo(item, damage));
 			}
 			PlayEffectWithDamage(s_PlayingSkillIndex, damages, false);
-			List<UnitBase> target = GetTarget(master, false, (int)master.init_cure_effect);
+			List<UnitBase> target = GetTarget(master, false, master.init_cure_effect);
 			List<QuestSkillEffect.DamageInfo> heals = new List<QuestSkillEffect.DamageInfo>();
 			foreach (UnitBase unit in target)
 			{
@@ -859,11 +859,11 @@ public static class QuestLeaderSkill
 			PlayEffect(s_PlayingSkillIndex, targets);
 			// The third argument is the effect value, not the management number that the other
 			// team-wide calls pass.
-			SingletonMonoBehaviour<UnitManager>.Instance.ChangeStatusMyTeam(UnitManager.eKindStatusMyTeam.SpeedDown, (float)master.init_act_time / 1000f, (int)master.init_other_effect);
+			SingletonMonoBehaviour<UnitManager>.Instance.ChangeStatusMyTeam(UnitManager.eKindStatusMyTeam.SpeedDown, (float)master.init_act_time / 1000f, master.init_other_effect);
 		}
 		else
 		{
-			SingletonMonoBehaviour<UnitManager>.Instance.ChangeStatusMyTeam(UnitManager.eKindStatusMyTeam.SpeedDown, (float)master.init_act_time / 1000f, (int)master.init_other_effect, true);
+			SingletonMonoBehaviour<UnitManager>.Instance.ChangeStatusMyTeam(UnitManager.eKindStatusMyTeam.SpeedDown, (float)master.init_act_time / 1000f, master.init_other_effect, true);
 		}
 	}
 
