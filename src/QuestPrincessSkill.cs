@@ -139,7 +139,7 @@ public static class QuestPrincessSkill
 
         // The princess's management number is passed to every ChangeStatus call so the same
         // entries can be found again when removeFlag is true.
-        int num = SingletonMonoBehaviour<UnitManager>.Instance.Princess.GetUserManagementNumber();
+        int userManagementNumber = SingletonMonoBehaviour<UnitManager>.Instance.Princess.GetUserManagementNumber();
 
         //HPの増減
         if (master.init_hp_effect != 0)
@@ -150,13 +150,13 @@ public static class QuestPrincessSkill
             if ((master.init_hp_effect > 0 && !GetFlagMul(master.princess_skill_cds)) || (master.init_hp_effect > 100 && GetFlagMul(master.princess_skill_cds)))
             {
                 target.ChangeStatus(UnitBase.e_KindUnitStatus.HpUp,
-                    GetSubStatus(master.princess_skill_cds, master.init_hp_effect), removeFlag, master.init_act_time, num,
+                    GetSubStatus(master.princess_skill_cds, master.init_hp_effect), removeFlag, master.init_act_time, userManagementNumber,
                     master.init_hp_effect);
             }
             else if ((master.init_hp_effect < 0 && !GetFlagMul(master.princess_skill_cds)) || (master.init_hp_effect < 100 && GetFlagMul(master.princess_skill_cds)))
             {
                 target.ChangeStatus(UnitBase.e_KindUnitStatus.HpDown,
-                    GetSubStatus(master.princess_skill_cds, master.init_hp_effect), removeFlag, master.init_act_time, num,
+                    GetSubStatus(master.princess_skill_cds, master.init_hp_effect), removeFlag, master.init_act_time, userManagementNumber,
                     master.init_hp_effect);
             }
         }
@@ -167,13 +167,13 @@ public static class QuestPrincessSkill
             if ((master.init_atk_effect > 0 && !GetFlagMul(master.princess_skill_cds)) || (master.init_atk_effect > 100 && GetFlagMul(master.princess_skill_cds)))
             {
                 target.ChangeStatus(UnitBase.e_KindUnitStatus.AtkUp,
-                    GetSubStatus(master.princess_skill_cds, master.init_atk_effect), removeFlag, master.init_act_time, num,
+                    GetSubStatus(master.princess_skill_cds, master.init_atk_effect), removeFlag, master.init_act_time, userManagementNumber,
                     master.init_atk_effect);
             }
             else if ((master.init_atk_effect < 0 && !GetFlagMul(master.princess_skill_cds)) || (master.init_atk_effect < 100 && GetFlagMul(master.princess_skill_cds)))
             {
                 target.ChangeStatus(UnitBase.e_KindUnitStatus.AtkDown,
-                    GetSubStatus(master.princess_skill_cds, master.init_atk_effect), removeFlag, master.init_act_time, num,
+                    GetSubStatus(master.princess_skill_cds, master.init_atk_effect), removeFlag, master.init_act_time, userManagementNumber,
                     master.init_atk_effect);
             }
         }
@@ -184,13 +184,13 @@ public static class QuestPrincessSkill
             if ((master.init_def_effect > 0 && !GetFlagMul(master.princess_skill_cds)) || (master.init_def_effect > 100 && GetFlagMul(master.princess_skill_cds)))
             {
                 target.ChangeStatus(UnitBase.e_KindUnitStatus.DefUp,
-                    GetSubStatus(master.princess_skill_cds, master.init_def_effect), removeFlag, master.init_act_time, num,
+                    GetSubStatus(master.princess_skill_cds, master.init_def_effect), removeFlag, master.init_act_time, userManagementNumber,
                     master.init_def_effect);
             }
             else if ((master.init_def_effect < 0 && !GetFlagMul(master.princess_skill_cds)) || (master.init_def_effect < 100 && GetFlagMul(master.princess_skill_cds)))
             {
                 target.ChangeStatus(UnitBase.e_KindUnitStatus.DefDown,
-                    GetSubStatus(master.princess_skill_cds, master.init_def_effect), removeFlag, master.init_act_time, num,
+                    GetSubStatus(master.princess_skill_cds, master.init_def_effect), removeFlag, master.init_act_time, userManagementNumber,
                     master.init_def_effect);
             }
         }
@@ -201,13 +201,13 @@ public static class QuestPrincessSkill
             if ((master.init_heal_effect > 0 && !GetFlagMul(master.princess_skill_cds)) || (master.init_heal_effect > 100 && GetFlagMul(master.princess_skill_cds)))
             {
                 target.ChangeStatus(UnitBase.e_KindUnitStatus.CareUp,
-                    GetSubStatus(master.princess_skill_cds, master.init_heal_effect), removeFlag, master.init_act_time, num,
+                    GetSubStatus(master.princess_skill_cds, master.init_heal_effect), removeFlag, master.init_act_time, userManagementNumber,
                     master.init_heal_effect);
             }
             else if ((master.init_heal_effect < 0 && !GetFlagMul(master.princess_skill_cds)) || (master.init_heal_effect < 100 && GetFlagMul(master.princess_skill_cds)))
             {
                 target.ChangeStatus(UnitBase.e_KindUnitStatus.CareDown,
-                    GetSubStatus(master.princess_skill_cds, master.init_heal_effect), removeFlag, master.init_act_time, num,
+                    GetSubStatus(master.princess_skill_cds, master.init_heal_effect), removeFlag, master.init_act_time, userManagementNumber,
                     master.init_heal_effect);
             }
         }
@@ -225,13 +225,13 @@ public static class QuestPrincessSkill
                 if ((master.init_other_effect > 0 && !GetFlagMul(master.princess_skill_cds)) || (master.init_other_effect < 100 && GetFlagMul(master.princess_skill_cds)))
                 {
                     target.ChangeStatus(UnitBase.e_KindUnitStatus.ApsUp,
-                    GetSubStatus(master.princess_skill_cds, master.init_other_effect), removeFlag, master.init_act_time, num,
+                    GetSubStatus(master.princess_skill_cds, master.init_other_effect), removeFlag, master.init_act_time, userManagementNumber,
                     master.init_other_effect / 100f);
                 }
                 else if ((master.init_other_effect < 0 && !GetFlagMul(master.princess_skill_cds)) || (master.init_other_effect > 100 && GetFlagMul(master.princess_skill_cds)))
                 {
                     target.ChangeStatus(UnitBase.e_KindUnitStatus.ApsDown,
-                    GetSubStatus(master.princess_skill_cds, master.init_other_effect), removeFlag, master.init_act_time, num,
+                    GetSubStatus(master.princess_skill_cds, master.init_other_effect), removeFlag, master.init_act_time, userManagementNumber,
                     master.init_other_effect / 100f);
                 }
             }
@@ -386,7 +386,7 @@ public static class QuestPrincessSkill
         {
             bool flag = CheckTarget(dangan, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
             // Read inside the loop, so it is fetched once for each dangan.
-            int num = SingletonMonoBehaviour<UnitManager>.Instance.Princess.GetUserManagementNumber();
+            int userManagementNumber = SingletonMonoBehaviour<UnitManager>.Instance.Princess.GetUserManagementNumber();
             if (flag)
             {
                 if (!removeFlag)
@@ -394,21 +394,21 @@ public static class QuestPrincessSkill
                     targets.Add(dangan);
                     if (master.init_other_effect > 0)
                     {
-                        dangan.ChangeStatus(UnitBase.e_KindUnitStatus.ChargeUp, UnitBase.e_KindUnitStatusSub.AddPSkill, removeFlag, master.init_act_time, num,
+                        dangan.ChangeStatus(UnitBase.e_KindUnitStatus.ChargeUp, UnitBase.e_KindUnitStatusSub.AddPSkill, removeFlag, master.init_act_time, userManagementNumber,
                             master.init_other_effect);
                     }
                     // The team-wide ChargeAdd is called once per matching dangan, and the last
                     // argument tells it whether to remove.
-                    SingletonMonoBehaviour<UnitManager>.Instance.ChangeStatusMyTeam(UnitManager.eKindStatusMyTeam.ChargeAdd, master.init_act_time, num, false);
+                    SingletonMonoBehaviour<UnitManager>.Instance.ChangeStatusMyTeam(UnitManager.eKindStatusMyTeam.ChargeAdd, master.init_act_time, userManagementNumber, false);
                 }
                 else
                 {
                     if (master.init_other_effect > 0)
                     {
-                        dangan.ChangeStatus(UnitBase.e_KindUnitStatus.ChargeUp, UnitBase.e_KindUnitStatusSub.AddPSkill, removeFlag, master.init_act_time, num,
+                        dangan.ChangeStatus(UnitBase.e_KindUnitStatus.ChargeUp, UnitBase.e_KindUnitStatusSub.AddPSkill, removeFlag, master.init_act_time, userManagementNumber,
                             master.init_other_effect);
                     }
-                    SingletonMonoBehaviour<UnitManager>.Instance.ChangeStatusMyTeam(UnitManager.eKindStatusMyTeam.ChargeAdd, master.init_act_time, num, true);
+                    SingletonMonoBehaviour<UnitManager>.Instance.ChangeStatusMyTeam(UnitManager.eKindStatusMyTeam.ChargeAdd, master.init_act_time, userManagementNumber, true);
                 }
             }
         }
@@ -431,7 +431,7 @@ public static class QuestPrincessSkill
         string[] unit_shot_cds = master.unit_shot_cds.Split(',');
 
         List<UnitBase> targets = new List<UnitBase>();
-        int num = SingletonMonoBehaviour<UnitManager>.Instance.Princess.GetUserManagementNumber();
+        int userManagementNumber = SingletonMonoBehaviour<UnitManager>.Instance.Princess.GetUserManagementNumber();
 
         foreach (UnitDangan dangan in SingletonMonoBehaviour<UnitManager>.Instance.Dangans)
         {
@@ -441,23 +441,23 @@ public static class QuestPrincessSkill
                 //上昇
                 if (master.init_other_effect < 100)
                 {
-                    dangan.ChangeStatus(UnitBase.e_KindUnitStatus.ChargeUp, UnitBase.e_KindUnitStatusSub.MulPSkill, removeFlag, master.init_act_time, num,
+                    dangan.ChangeStatus(UnitBase.e_KindUnitStatus.ChargeUp, UnitBase.e_KindUnitStatusSub.MulPSkill, removeFlag, master.init_act_time, userManagementNumber,
                         master.init_other_effect);
                 }
                 else if (master.init_other_effect > 100)
                 {
-                    dangan.ChangeStatus(UnitBase.e_KindUnitStatus.ChargeDown, UnitBase.e_KindUnitStatusSub.MulPSkill, removeFlag, master.init_act_time, num,
+                    dangan.ChangeStatus(UnitBase.e_KindUnitStatus.ChargeDown, UnitBase.e_KindUnitStatusSub.MulPSkill, removeFlag, master.init_act_time, userManagementNumber,
                         master.init_other_effect);
                 }
 
                 if (!removeFlag)
                 {
                     targets.Add(dangan);
-                    SingletonMonoBehaviour<UnitManager>.Instance.ChangeStatusMyTeam(UnitManager.eKindStatusMyTeam.ChargeAdd, master.init_act_time, num, false);
+                    SingletonMonoBehaviour<UnitManager>.Instance.ChangeStatusMyTeam(UnitManager.eKindStatusMyTeam.ChargeAdd, master.init_act_time, userManagementNumber, false);
                 }
                 else
                 {
-                    SingletonMonoBehaviour<UnitManager>.Instance.ChangeStatusMyTeam(UnitManager.eKindStatusMyTeam.ChargeAdd, master.init_act_time, num, true);
+                    SingletonMonoBehaviour<UnitManager>.Instance.ChangeStatusMyTeam(UnitManager.eKindStatusMyTeam.ChargeAdd, master.init_act_time, userManagementNumber, true);
                 }
             }
         }
@@ -557,7 +557,7 @@ public static class QuestPrincessSkill
     /// </summary>
     private static void Skill12(MasterPrincessSkill.MasterPrincessSkillData master, bool removeFlag)
     {
-        int num = SingletonMonoBehaviour<UnitManager>.Instance.Princess.GetUserManagementNumber();
+        int userManagementNumber = SingletonMonoBehaviour<UnitManager>.Instance.Princess.GetUserManagementNumber();
         if (!removeFlag)
         {
             List<UnitBase> targets = GetTarget(master, true, master.init_other_effect, false, 0);
@@ -570,7 +570,7 @@ public static class QuestPrincessSkill
                 if (!target.CheckActiveStatus(UnitBase.e_KindUnitStatus.InvalidPoison))
                 {
                     // init_act_time is divided by 1000 here, so it is read as milliseconds.
-                    target.ChangeStatus(UnitBase.e_KindUnitStatus.Poison, UnitBase.e_KindUnitStatusSub.None, false, master.init_act_time / 1000f, num, SingletonMonoBehaviour<UnitActionController>.Instance.GetBaseAtkParam(SingletonMonoBehaviour<UnitManager>.Instance.Princess) * (master.init_damage_effect / 100f));
+                    target.ChangeStatus(UnitBase.e_KindUnitStatus.Poison, UnitBase.e_KindUnitStatusSub.None, false, master.init_act_time / 1000f, userManagementNumber, SingletonMonoBehaviour<UnitActionController>.Instance.GetBaseAtkParam(SingletonMonoBehaviour<UnitManager>.Instance.Princess) * (master.init_damage_effect / 100f));
                 }
             }
         }
@@ -582,7 +582,7 @@ public static class QuestPrincessSkill
     /// </summary>
     private static void Skill13(MasterPrincessSkill.MasterPrincessSkillData master, bool removeFlag)
     {
-        int num = SingletonMonoBehaviour<UnitManager>.Instance.Princess.GetUserManagementNumber();
+        int userManagementNumber = SingletonMonoBehaviour<UnitManager>.Instance.Princess.GetUserManagementNumber();
         if (!removeFlag)
         {
             List<UnitBase> targets = GetTarget(master, true, master.init_other_effect, false, 0);
@@ -591,7 +591,7 @@ public static class QuestPrincessSkill
             foreach (UnitBase target in targets)
             {
                 // The duration is given in seconds, as init_act_time / 1000.
-                target.ChangeStatus(UnitBase.e_KindUnitStatus.Freeze, UnitBase.e_KindUnitStatusSub.None, false, master.init_act_time / 1000f, num);
+                target.ChangeStatus(UnitBase.e_KindUnitStatus.Freeze, UnitBase.e_KindUnitStatusSub.None, false, master.init_act_time / 1000f, userManagementNumber);
             }
         }
     }
@@ -690,7 +690,7 @@ public static class QuestPrincessSkill
     /// </summary>
     private static void Skill18(MasterPrincessSkill.MasterPrincessSkillData master, bool removeFlag)
     {
-        int num = SingletonMonoBehaviour<UnitManager>.Instance.Princess.GetUserManagementNumber();
+        int userManagementNumber = SingletonMonoBehaviour<UnitManager>.Instance.Princess.GetUserManagementNumber();
         if (!removeFlag)
         {
             // The number of targets is capped at init_other_effect, picked at random. The regen
@@ -700,7 +700,7 @@ public static class QuestPrincessSkill
             skillEffect.PlayEffect(targets);
             foreach (UnitBase target in targets)
             {
-                target.ChangeStatus(UnitBase.e_KindUnitStatus.Regen, UnitBase.e_KindUnitStatusSub.None, false, master.init_act_time / 1000f, num, target.UnitData.Data.Hp * (master.init_damage_effect / 100f));
+                target.ChangeStatus(UnitBase.e_KindUnitStatus.Regen, UnitBase.e_KindUnitStatusSub.None, false, master.init_act_time / 1000f, userManagementNumber, target.UnitData.Data.Hp * (master.init_damage_effect / 100f));
             }
         }
     }
@@ -774,7 +774,7 @@ public static class QuestPrincessSkill
     {
         //掛け算で軽減
         List<UnitBase> targets = GetTarget(master, false, master.init_other_effect, false, 0);
-        int num = SingletonMonoBehaviour<UnitManager>.Instance.Princess.GetUserManagementNumber();
+        int userManagementNumber = SingletonMonoBehaviour<UnitManager>.Instance.Princess.GetUserManagementNumber();
         if (!removeFlag)
         {
             var skillEffect = SingletonMonoBehaviour<UnitManager>.Instance.Princess.UnitData.SkillEffects[0];
@@ -786,7 +786,7 @@ public static class QuestPrincessSkill
             {
                 // Regen is added only when applying. It is never removed here and relies on its
                 // own duration, while the stat changes below are undone on removal.
-                user.ChangeStatus(UnitBase.e_KindUnitStatus.Regen, UnitBase.e_KindUnitStatusSub.None, false, master.init_act_time / 1000f, num, master.init_damage_effect);
+                user.ChangeStatus(UnitBase.e_KindUnitStatus.Regen, UnitBase.e_KindUnitStatusSub.None, false, master.init_act_time / 1000f, userManagementNumber, master.init_damage_effect);
             }
             UpdateParamStatus(master, removeFlag, user);
         }
@@ -798,7 +798,7 @@ public static class QuestPrincessSkill
     /// </summary>
     private static void Skill23(MasterPrincessSkill.MasterPrincessSkillData master, bool removeFlag)
     {
-        int num = SingletonMonoBehaviour<UnitManager>.Instance.Princess.GetUserManagementNumber();
+        int userManagementNumber = SingletonMonoBehaviour<UnitManager>.Instance.Princess.GetUserManagementNumber();
         if (!removeFlag)
         {
             List<UnitBase> targets = GetTarget(master, false, 0, true, master.init_other_effect);//状態異常
@@ -807,7 +807,7 @@ public static class QuestPrincessSkill
             foreach (UnitBase target in targets)
             {
                 // Only InvalidPoison is applied; no other state is blocked by this call.
-                target.ChangeStatus(UnitBase.e_KindUnitStatus.InvalidPoison, UnitBase.e_KindUnitStatusSub.None, false, master.init_act_time / 1000f, num);
+                target.ChangeStatus(UnitBase.e_KindUnitStatus.InvalidPoison, UnitBase.e_KindUnitStatusSub.None, false, master.init_act_time / 1000f, userManagementNumber);
             }
         }
     }
