@@ -384,10 +384,10 @@ public static class QuestPrincessSkill
 
         foreach (UnitDangan dangan in SingletonMonoBehaviour<UnitManager>.Instance.Dangans)
         {
-            bool flag = CheckTarget(dangan, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
+            bool isTarget = CheckTarget(dangan, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
             // Read inside the loop, so it is fetched once for each dangan.
             int userManagementNumber = SingletonMonoBehaviour<UnitManager>.Instance.Princess.GetUserManagementNumber();
-            if (flag)
+            if (isTarget)
             {
                 if (!removeFlag)
                 {
@@ -435,8 +435,8 @@ public static class QuestPrincessSkill
 
         foreach (UnitDangan dangan in SingletonMonoBehaviour<UnitManager>.Instance.Dangans)
         {
-            bool flag = CheckTarget(dangan, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
-            if (flag)
+            bool isTarget = CheckTarget(dangan, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
+            if (isTarget)
             {
                 //上昇
                 if (master.init_other_effect < 100)
@@ -920,9 +920,9 @@ public static class QuestPrincessSkill
         // actually qualify.
         foreach (UnitBase user in SingletonMonoBehaviour<UnitManager>.Instance.Walls)
         {
-            bool flag = CheckTarget(user, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
+            bool isTarget = CheckTarget(user, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
 
-            if (flag)
+            if (isTarget)
             {
                 bool areaFlag = QuestHitAreaFactory.CheckTargetArea(
                     range, SingletonMonoBehaviour<UnitManager>.Instance.Princess, user);
@@ -938,9 +938,9 @@ public static class QuestPrincessSkill
 
         {
 
-            bool flag = CheckTarget(SingletonMonoBehaviour<UnitManager>.Instance.Guard, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
+            bool isTarget = CheckTarget(SingletonMonoBehaviour<UnitManager>.Instance.Guard, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
 
-            if (flag)
+            if (isTarget)
             {
                 bool areaFlag = QuestHitAreaFactory.CheckTargetArea(
                     range, SingletonMonoBehaviour<UnitManager>.Instance.Princess, SingletonMonoBehaviour<UnitManager>.Instance.Guard);
@@ -953,9 +953,9 @@ public static class QuestPrincessSkill
 
         {
 
-            bool flag = CheckTarget(SingletonMonoBehaviour<UnitManager>.Instance.Princess, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
+            bool isTarget = CheckTarget(SingletonMonoBehaviour<UnitManager>.Instance.Princess, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
 
-            if (flag)
+            if (isTarget)
             {
                 bool areaFlag = QuestHitAreaFactory.CheckTargetArea(
                     range, SingletonMonoBehaviour<UnitManager>.Instance.Princess, SingletonMonoBehaviour<UnitManager>.Instance.Princess);
@@ -968,9 +968,9 @@ public static class QuestPrincessSkill
 
         foreach (UnitDangan user in SingletonMonoBehaviour<UnitManager>.Instance.Dangans)
         {
-            bool flag = CheckTarget(user, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
+            bool isTarget = CheckTarget(user, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
 
-            if (flag)
+            if (isTarget)
             {
                 bool areaFlag = QuestHitAreaFactory.CheckTargetArea(
                     range, SingletonMonoBehaviour<UnitManager>.Instance.Princess, user);
@@ -993,9 +993,9 @@ public static class QuestPrincessSkill
                 targetEnemy = SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.BossChildEnemys;
 
                 {
-                    bool flag = CheckTarget(SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.BossEnemy, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
+                    bool isTarget = CheckTarget(SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.BossEnemy, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
 
-                    if (flag)
+                    if (isTarget)
                     {
                         bool areaFlag = QuestHitAreaFactory.CheckTargetArea(
                             range, SingletonMonoBehaviour<UnitManager>.Instance.Princess, SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.BossEnemy);
@@ -1010,9 +1010,9 @@ public static class QuestPrincessSkill
             case QuestConstants.eKindQuestBattleTask.RareBoss:
                 targetEnemy = SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.RareBossChildEnemys;
                 {
-                    bool flag = CheckTarget(SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.RareBossEnemy, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
+                    bool isTarget = CheckTarget(SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.RareBossEnemy, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
 
-                    if (flag)
+                    if (isTarget)
                     {
                         bool areaFlag = QuestHitAreaFactory.CheckTargetArea(
                             range, SingletonMonoBehaviour<UnitManager>.Instance.Princess, SingletonMonoBehaviour<UnitManager>.Instance.EnemyManagerClass.RareBossEnemy);
@@ -1030,9 +1030,9 @@ public static class QuestPrincessSkill
 
         foreach (UnitEnemy user in targetEnemy)
         {
-            bool flag = CheckTarget(user, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
+            bool isTarget = CheckTarget(user, unit_cds, unit_breed_cds, unit_sex_cds, unit_shot_cds);
 
-            if (flag)
+            if (isTarget)
             {
                 bool areaFlag = QuestHitAreaFactory.CheckTargetArea(
                     range, SingletonMonoBehaviour<UnitManager>.Instance.Princess, user);
