@@ -149,14 +149,14 @@ public class MasterLeaderSkill : MasterBase<MasterLeaderSkill, MasterLeaderSkill
 
 		public MasterLeaderSkillData(Dictionary<string, object> dic)
 		{
-			this.mst_leader_skill_id = (int)DataGetter.GetDictData<int>(dic, "mst_leader_skill_id", false);
+			this.mst_leader_skill_id = DataGetter.GetDictData<int>(dic, "mst_leader_skill_id", false);
 			this.leader_skill_name = DataGetter.GetDictData<string>(dic, "leader_skill_name", false);
 			this.leader_skill_desc = DataGetter.GetDictData<string>(dic, "leader_skill_desc", false);
 			this.leader_skill_text = DataGetter.GetDictData<string>(dic, "leader_skill_text", false);
-			this.sort_no = (int)DataGetter.GetDictData<int>(dic, "sort_no", false);
+			this.sort_no = DataGetter.GetDictData<int>(dic, "sort_no", false);
 			this.aseet_name = DataGetter.GetDictData<string>(dic, "aseet_name", false);
-			this.need_shot_count = (int)DataGetter.GetDictData<int>(dic, "need_shot_count", false);
-			this.leader_skill_cds = (int)DataGetter.GetDictData<int>(dic, "leader_skill_cds", false);
+			this.need_shot_count = DataGetter.GetDictData<int>(dic, "need_shot_count", false);
+			this.leader_skill_cds = DataGetter.GetDictData<int>(dic, "leader_skill_cds", false);
 			this.unit_cds = DataGetter.GetDictData<string>(dic, "unit_cds", false);
 			this.unit_breed_cds = DataGetter.GetDictData<string>(dic, "unit_breed_cds", false);
 			this.unit_sex_cds = DataGetter.GetDictData<string>(dic, "unit_sex_cds", false);
@@ -176,14 +176,14 @@ public class MasterLeaderSkill : MasterBase<MasterLeaderSkill, MasterLeaderSkill
 			{
 				this.unit_shot_fire_cds = "0";
 			}
-			this.max_lv = (int)DataGetter.GetDictData<int>(dic, "max_lv", false);
-			this.init_hp_effect = (int)DataGetter.GetDictData<int>(dic, "init_hp_effect", false);
-			this.init_atk_effect = (int)DataGetter.GetDictData<int>(dic, "init_atk_effect", false);
-			this.init_def_effect = (int)DataGetter.GetDictData<int>(dic, "init_def_effect", false);
-			this.init_cure_effect = (int)DataGetter.GetDictData<int>(dic, "init_cure_effect", false);
-			this.init_act_time = (int)DataGetter.GetDictData<int>(dic, "init_act_time", false);
-			this.init_other_effect = (int)DataGetter.GetDictData<int>(dic, "init_other_effect", false);
-			this.init_damage_effect = (int)DataGetter.GetDictData<int>(dic, "init_damage_effect", false);
+			this.max_lv = DataGetter.GetDictData<int>(dic, "max_lv", false);
+			this.init_hp_effect = DataGetter.GetDictData<int>(dic, "init_hp_effect", false);
+			this.init_atk_effect = DataGetter.GetDictData<int>(dic, "init_atk_effect", false);
+			this.init_def_effect = DataGetter.GetDictData<int>(dic, "init_def_effect", false);
+			this.init_cure_effect = DataGetter.GetDictData<int>(dic, "init_cure_effect", false);
+			this.init_act_time = DataGetter.GetDictData<int>(dic, "init_act_time", false);
+			this.init_other_effect = DataGetter.GetDictData<int>(dic, "init_other_effect", false);
+			this.init_damage_effect = DataGetter.GetDictData<int>(dic, "init_damage_effect", false);
 			this.subtract_shot_count = DataGetter.GetDictData<int>(dic, "subtract_shot_count", true);
 			// aseet_time is stored as an integer in thousandths; 1500 becomes 1.5f.
 			long dictDataIntZ = DataGetter.GetDictDataIntZ(dic, "aseet_time");

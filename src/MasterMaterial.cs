@@ -16,16 +16,16 @@ public class MasterMaterial : MasterBase<MasterMaterial, MasterMaterial.MasterMa
 
 		public MasterMaterialData(Dictionary<string, object> dic)
 		{
-			this.mst_id = (int)DataGetter.GetDictData<int>(dic, "mst_material_id", false);
+			this.mst_id = DataGetter.GetDictData<int>(dic, "mst_material_id", false);
 			this.name = DataGetter.GetDictData<string>(dic, "material_name", false);
 			this.description = DataGetter.GetDictData<string>(dic, "material_desc", false);
 			// The key "rarerity" is read exactly as spelled in the data.
-			this.rarity = (int)DataGetter.GetDictData<int>(dic, "rarerity", false);
-			this.sort_no = (int)DataGetter.GetDictData<int>(dic, "sort_no", false);
-			this.book_no = (int)DataGetter.GetDictData<int>(dic, "book_no", false);
+			this.rarity = DataGetter.GetDictData<int>(dic, "rarerity", false);
+			this.sort_no = DataGetter.GetDictData<int>(dic, "sort_no", false);
+			this.book_no = DataGetter.GetDictData<int>(dic, "book_no", false);
 			this.drop_area_ids = DataGetter.GetDictData<string>(dic, "drop_area_ids", false);
-			this.sell_coin = (int)DataGetter.GetDictData<int>(dic, "sell_coin", false);
-			this.sell_princess_coin = (int)DataGetter.GetDictData<int>(dic, "sell_princess_coin", false);
+			this.sell_coin = DataGetter.GetDictData<int>(dic, "sell_coin", false);
+			this.sell_princess_coin = DataGetter.GetDictData<int>(dic, "sell_princess_coin", false);
 			this.atlas_name = DataGetter.GetDictData<string>(dic, "atlas_name", false);
 			// Any nonzero show_flag counts as true.
 			this.show_flag = ((int)DataGetter.GetDictData<long>(dic, "show_flag", false) != 0);
@@ -34,11 +34,11 @@ public class MasterMaterial : MasterBase<MasterMaterial, MasterMaterial.MasterMa
 			// Both backup fields are optional; when a key is absent the field stays 0.
 			if (dic.ContainsKey("backup_build"))
 			{
-				this.backup_build = (int)DataGetter.GetDictData<int>(dic, "backup_build", false);
+				this.backup_build = DataGetter.GetDictData<int>(dic, "backup_build", false);
 			}
 			if (dic.ContainsKey("backup_princess_coin"))
 			{
-				this.backup_princess_coin = (int)DataGetter.GetDictData<int>(dic, "backup_princess_coin", false);
+				this.backup_princess_coin = DataGetter.GetDictData<int>(dic, "backup_princess_coin", false);
 			}
 			// Both names come from text formats looked up by key and given mst_id, so mst_id must
 			// already be set.
