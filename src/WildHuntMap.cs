@@ -683,20 +683,20 @@ public class WildHuntMap : OokamiBaseMenu
 
 		// クエストクラスデータ
 		QuestClassData.Add("mst_quest_class_id",								QuestItem.m_nQuestClassId);		// クエストクラスID
-		QuestClassData.Add("quest_class_new_flag",			((int)0));										// クエストクラス新着フラグ
-		QuestClassData.Add("star_clear_flag1",				((int)0));										// スターミッション達成フラグ1
-		QuestClassData.Add("star_clear_flag2",				((int)0));										// スターミッション達成フラグ2
-		QuestClassData.Add("star_clear_flag3",				((int)0));										// スターミッション達成フラグ3
-		QuestClassData.Add("star_comp_flag",				((int)0));										// スターミッション完了フラグ
-		QuestClassData.Add("star_comp_present_cd",			((int)0));										// スターミッション完了報酬種別
-		QuestClassData.Add("star_comp_present_id",			((int)0));										// スターミッション完了報酬種別ID
-		QuestClassData.Add("star_comp_present_count",		((int)0));										// スターミッション完了報酬個数
+		QuestClassData.Add("quest_class_new_flag",			0);												// クエストクラス新着フラグ
+		QuestClassData.Add("star_clear_flag1",				0);												// スターミッション達成フラグ1
+		QuestClassData.Add("star_clear_flag2",				0);												// スターミッション達成フラグ2
+		QuestClassData.Add("star_clear_flag3",				0);												// スターミッション達成フラグ3
+		QuestClassData.Add("star_comp_flag",				0);												// スターミッション完了フラグ
+		QuestClassData.Add("star_comp_present_cd",			0);												// スターミッション完了報酬種別
+		QuestClassData.Add("star_comp_present_id",			0);												// スターミッション完了報酬種別ID
+		QuestClassData.Add("star_comp_present_count",		0);												// スターミッション完了報酬個数
 
 		// クエスト一覧データ
 		QuestListData.Add("mst_quest_id",									QuestItem.m_nQuestId);			// クエストID
-		QuestListData.Add("quest_clear_flag",				((int)0));										// クエストクリアフラグ
-		QuestListData.Add("quest_new_flag",					((int)0));										// クエスト新着フラグ
-		QuestListData.Add("quest_max_score",				((int)0));										// クエストのMAXスコア
+		QuestListData.Add("quest_clear_flag",				0);												// クエストクリアフラグ
+		QuestListData.Add("quest_new_flag",					0);												// クエスト新着フラグ
+		QuestListData.Add("quest_max_score",				0);												// クエストのMAXスコア
 		// The stamina text is reduced by Util.GetRegexText and then parsed with int.Parse, which
 		// throws if the result is not an integer string.
 		QuestListData.Add("quest_use_act",					int.Parse(Util.GetRegexText(QuestItem.m_nQuestUseAct))); // クエスト消費気力
