@@ -29,9 +29,9 @@ public class GuildBattleIntervalUI : MonoBehaviour
     [SerializeField]
     private UIButton m_btnEntry;
     [SerializeField]
-    private UISprite[] m_sprFootholdIntervals = new UISprite[(int)GuildBattleManager.CONST_GUILD_MAX];
+    private UISprite[] m_sprFootholdIntervals = new UISprite[GuildBattleManager.CONST_GUILD_MAX];
     [SerializeField]
-    private UILabel[] m_lblIntervalPoints = new UILabel[(int)GuildBattleManager.CONST_GUILD_MAX];
+    private UILabel[] m_lblIntervalPoints = new UILabel[GuildBattleManager.CONST_GUILD_MAX];
     [SerializeField]
     private UILabel[] m_lblIntervalLabel = new UILabel[(int)eLabel.Num];
     [SerializeField]

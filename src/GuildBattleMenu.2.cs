@@ -328,7 +328,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 
 		m_eEffectCtrlCheck = GuildBattleEffectManager.eEffectCtrl.None;
 
-		for( int i = 0; i < (int)GuildBattleManager.CONST_GUILD_MAX; ++i )
+		for( int i = 0; i < GuildBattleManager.CONST_GUILD_MAX; ++i )
 		{
 			// Footholds are parked under the placement-wait object until they are placed on the
 			// map.

@@ -25,9 +25,9 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 	[SerializeField]
 	private UIButton[] m_btnDefaultBigCommands = new UIButton[(int)eButtonDefaultCommand.Num];
 	[SerializeField]
-	private GameObject[] m_rootFootholds = new GameObject[(int)GuildBattleManager.CONST_GUILD_MAX];
+	private GameObject[] m_rootFootholds = new GameObject[GuildBattleManager.CONST_GUILD_MAX];
 	[SerializeField]
-	private UISprite[] m_sprFootholds = new UISprite[(int)GuildBattleManager.CONST_GUILD_MAX];
+	private UISprite[] m_sprFootholds = new UISprite[GuildBattleManager.CONST_GUILD_MAX];
 	[SerializeField]
 	private GameObject m_objDefaultButtonBig;
 	[SerializeField]

@@ -103,14 +103,14 @@ public class GuildBattleMenuHeader : MonoBehaviour {
 	[SerializeField] private UILabel[] m_lblLabels = new UILabel[(int)eLabelKind.Num];
 	[SerializeField] private UILabel m_lalReturn;
 
-	[SerializeField] private UILabel[] m_lblCheerParcents = new UILabel[(int)GuildBattleManager.CONST_GUILD_MAX];
-	[SerializeField] private GuildLabel[] m_GuildLabels = new GuildLabel[(int)GuildBattleManager.CONST_GUILD_MAX];
+	[SerializeField] private UILabel[] m_lblCheerParcents = new UILabel[GuildBattleManager.CONST_GUILD_MAX];
+	[SerializeField] private GuildLabel[] m_GuildLabels = new GuildLabel[GuildBattleManager.CONST_GUILD_MAX];
 	[SerializeField] private UISprite m_sprTypeText;
 	[SerializeField] private UISprite m_sprAttribute;
 	[SerializeField] private UISprite m_sprMyScoreGauge;
 	[SerializeField] private UISprite m_sprEnemyScoreGauge;
 
-	[SerializeField] private GameObject[] m_rootMiniMegaphones  = new GameObject[(int)GuildBattleManager.CONST_FOOTHOLD_NUM];
+	[SerializeField] private GameObject[] m_rootMiniMegaphones  = new GameObject[GuildBattleManager.CONST_FOOTHOLD_NUM];
 	[SerializeField] private GBNowTurnObjEffect[] m_prefabNowTurnObjs = new GBNowTurnObjEffect[(int)eNowTurnObj.Num];
 	[SerializeField] private GBNowTurnObjEffect[] m_prefabNowTurnObjsWatching = new GBNowTurnObjEffect[(int)eNowTurnObj.Num];
 
@@ -125,7 +125,7 @@ public class GuildBattleMenuHeader : MonoBehaviour {
 	[SerializeField] private TweenColor m_twColorTimeLabel;
 
 	private GBNowTurnObjEffect[] m_effNowTurnObjs = new GBNowTurnObjEffect[(int)eNowTurnObj.Num];
-	private EffectController[] m_effMiniMegaphones = new EffectController[(int)GuildBattleManager.CONST_FOOTHOLD_NUM];
+	private EffectController[] m_effMiniMegaphones = new EffectController[GuildBattleManager.CONST_FOOTHOLD_NUM];
 
 	[SerializeField] private EffectController m_prefabMiniMegaphon;
 
