@@ -276,7 +276,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu {
 									MessageActive(false);
 									// The highlight size is one map cell plus 60 on each side. For
 									// example, a cell size of 100 gives a 160 by 160 target.
-									TapTargetSet((GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (int)11, 0,
+									TapTargetSet((GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (GuildBattleManager.CONST_MAP_CELL_SIZE + 60), 11, 0,
 		                 				true,true,new Vector3(-140,58), new Vector3(20,-92));
 									m_objMissionTapGuard[1].SetActive(false);
 									m_objMissionTapGuard[2].SetActive(false);
@@ -315,7 +315,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu {
 									break;
 								case (int)GuildBattleConst.eMissionState.BattleMission61:
 									m_objMissionMessage.SetActive(false);
-									TapTargetSet((GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (int)19, 0,
+									TapTargetSet((GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (GuildBattleManager.CONST_MAP_CELL_SIZE + 60), 19, 0,
 		                 				true,true,new Vector3(-137,56), new Vector3(20,-92));
 									m_objMissionTapGuard[1].SetActive(false);
 									m_objMissionTapGuard[2].SetActive(false);
@@ -453,7 +453,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu {
 									break;
 								case (int)GuildBattleConst.eMissionState.BattleMission93:
 									MessageActive(false);
-									TapTargetSet((GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (int)24, 0,
+									TapTargetSet((GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (GuildBattleManager.CONST_MAP_CELL_SIZE + 60), 24, 0,
 		                 				true,true,new Vector3(-150,55), new Vector3(20,-92));
 									m_objMissionTapGuard[1].SetActive(false);
 									m_creator.SetScrollViewEbabled2(false);
@@ -472,7 +472,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu {
 									break;
 								case (int)GuildBattleConst.eMissionState.BattleMission96:
 									MessageActive(false);
-									TapTargetSet((GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (int)25, 0,
+									TapTargetSet((GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (GuildBattleManager.CONST_MAP_CELL_SIZE + 60), 25, 0,
 		                 				true,true,new Vector3(-150,55), new Vector3(20,-92));
 									m_objMissionTapGuard[1].SetActive(false);
 									m_objMissionTapGuard[2].SetActive(false);
@@ -494,7 +494,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu {
 									break;
 								case (int)GuildBattleConst.eMissionState.BattleMission101:
 									MessageActive(false);
-									TapTargetSet((GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (int)25, 0,
+									TapTargetSet((GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (GuildBattleManager.CONST_MAP_CELL_SIZE + 60), 25, 0,
 		                 				true,true,new Vector3(-150,55), new Vector3(20,-92));
 									m_objMissionTapGuard[1].SetActive(false);
 									m_creator.SetScrollViewEbabled2(false);
@@ -510,7 +510,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu {
 									break;
 								case (int)GuildBattleConst.eMissionState.BattleMission103:
 									MessageActive(false);
-									TapTargetSet((GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (int)26, 0,
+									TapTargetSet((GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (GuildBattleManager.CONST_MAP_CELL_SIZE + 60), 26, 0,
 		                 				true,true,new Vector3(-150,55), new Vector3(20,-92));
 									m_objMissionTapGuard[1].SetActive(false);
 									m_objMissionTapGuard[2].SetActive(false);
@@ -551,7 +551,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu {
 									break;
 								case (int)GuildBattleConst.eMissionState.BattleMission112:
 									MessageActive(false);
-									TapTargetSet((GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (int)26, 0,
+									TapTargetSet((GuildBattleManager.CONST_MAP_CELL_SIZE + 60), (GuildBattleManager.CONST_MAP_CELL_SIZE + 60), 26, 0,
 		                 				true,true,new Vector3(-150,55), new Vector3(20,-92));
 									m_objMissionTapGuard[1].SetActive(false);
 									m_objMissionTapGuard[2].SetActive(false);
