@@ -219,8 +219,8 @@ public class RaidBattleMenuHeader : MonoBehaviour
         
         // Splits the 302-pixel bar by my guild's share of the total; a zero total gives 151 each.
         // For example, my 300 of a 400 total gives 0.75 × 302 = 226, and the enemy side gets 76.
-        int my_gauge_width = calcscore == 0 ? (int)(302 / 2) : (int)(((float)m_GuildLabels[(int)GuildBattleManager.eGuildKind.MyGuild].m_nPoint / (float)calcscore) * 302.0f);
-        int enemy_gauge_width = (int)302 - my_gauge_width;
+        int my_gauge_width = calcscore == 0 ? 302 / 2 : (int)(((float)m_GuildLabels[(int)GuildBattleManager.eGuildKind.MyGuild].m_nPoint / (float)calcscore) * 302.0f);
+        int enemy_gauge_width = 302 - my_gauge_width;
 
         m_sprMyScoreGauge.width = my_gauge_width;
         m_sprEnemyScoreGauge.width = enemy_gauge_width;

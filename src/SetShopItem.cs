@@ -220,7 +220,7 @@ public class SetShopItem : BaseGridItem
 
 		// Invoke looks the method up by name, so OnReleaseResource must keep that name. The
 		// textures are released 0.2 seconds after the popup closes.
-		Action func = () => { this.Invoke("OnReleaseResource", (float)0.2f); };
+		Action func = () => { this.Invoke("OnReleaseResource", 0.2f); };
 
 		Hashtable ht = new Hashtable();
 		ht["DetailTexture"] = m_ItemDetailTexture;

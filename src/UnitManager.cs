@@ -1109,7 +1109,7 @@ public class UnitManager : SingletonMonoBehaviour<UnitManager> {
 		SingletonMonoBehaviour<QuestMain>.Instance.Task = QuestConstants.eKindQuestTask.Battle;
 		// Random.Range with int arguments excludes the upper bound, so one of message kinds 0 to 4
 		// is picked.
-		UnitPrincess.eKind_PrincessMsg rand = (UnitPrincess.eKind_PrincessMsg)UnityEngine.Random.Range((int) 0, (int) 5);
+		UnitPrincess.eKind_PrincessMsg rand = (UnitPrincess.eKind_PrincessMsg)UnityEngine.Random.Range(0, 5);
 		SingletonMonoBehaviour<UnitManager>.Instance.UpdatePrincessTalk(rand);
 		// ボススキルは画面がなくなってから残り時間を再開する
 		if (kind == UnitData.eKindStanding.BossEnemy) {
