@@ -217,23 +217,23 @@ public class UnitSelectMultiMenu : UnitListMenu
 	private void SelectItem(object param, int index, bool is_tap_action = false)
 	{
 		UnitListGridItem unitListGridItem = param as UnitListGridItem;
-		int num;
+		int slot;
 		if (index == -2)
 		{
-			num = (int)m_emptyUnit;
+			slot = (int)m_emptyUnit;
 		}
 		else
 		{
-			num = index;
+			slot = index;
 		}
-		eNextSelect tmp_select = (eNextSelect)num;
+		eNextSelect tmp_select = (eNextSelect)slot;
 		if (!m_selectedIcon.ContainsKey(unitListGridItem))
 		{
 			// Wall mode allows one more than CNT_PARTY_WALL_LENGTH because the leader counts too.
 			// The limit popup only shows for taps; restoring from the party passes is_tap_action
 			// false and skips it.
-			bool flag = m_count >= ((!m_isWall) ? SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserMaxShot : (OokamiConst.CNT_PARTY_WALL_LENGTH + 1));
-			if (flag && is_tap_action)
+			bool isFull = m_count >= ((!m_isWall) ? SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserMaxShot : (OokamiConst.CNT_PARTY_WALL_LENGTH + 1));
+			if (isFull && is_tap_action)
 			{
 				OokamiSoundManager.PlaySeOneShot(eSeId.Common2_Pop_Up_Error, 0f, 0f);
 				SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane(string.Empty, TextGetter.Get("PopupMessage_ErrorSelectMax"));
@@ -241,28 +241,28 @@ public class UnitSelectMultiMenu : UnitListMenu
 			}
 			int cost = m_party.GetCost((!m_isWall) ? UserParty.ePartyType.Bullet : UserParty.ePartyType.Wall);
 			cost += unitListGridItem.m_param.MasterData.unit_cost;
-			GameObject gameObject;
+			GameObject selectedIcon;
 			if (m_isWall)
 			{
 				if (index == -2)
 				{
-					gameObject = m_labelSprites[(int)tmp_select + 1].gameObject;
+					selectedIcon = m_labelSprites[(int)tmp_select + 1].gameObject;
 				}
 				else
 				{
-					gameObject = m_labelSprites[index + 1].gameObject;
+					selectedIcon = m_labelSprites[index + 1].gameObject;
 				}
 			}
 			else
 			{
-				gameObject = (Object.Instantiate(m_prefabSelectedIcon) as GameObject);
+				selectedIcon = (Object.Instantiate(m_prefabSelectedIcon) as GameObject);
 			}
-			gameObject.transform.parent = unitListGridItem.gameObject.transform;
-			gameObject.transform.localScale = Vector3.one;
-			gameObject.transform.localPosition = Vector3.zero;
-			m_selectedIcon[unitListGridItem] = gameObject;
-			m_selectedIconList.Add(gameObject);
-			gameObject.SetActive(true);
+			selectedIcon.transform.parent = unitListGridItem.gameObject.transform;
+			selectedIcon.transform.localScale = Vector3.one;
+			selectedIcon.transform.localPosition = Vector3.zero;
+			m_selectedIcon[unitListGridItem] = selectedIcon;
+			m_selectedIconList.Add(selectedIcon);
+			selectedIcon.SetActive(true);
 			if (is_tap_action)
 			{
 				UserUnitListData unit = unitListGridItem.GetParameter() as UserUnitListData;
@@ -276,20 +276,20 @@ public class UnitSelectMultiMenu : UnitListMenu
 			{
 				return;
 			}
-			GameObject gameObject2 = m_selectedIcon[unitListGridItem];
+			GameObject selectedIcon = m_selectedIcon[unitListGridItem];
 			m_selectedIcon.Remove(unitListGridItem);
-			m_selectedIconList.Remove(gameObject2);
-			gameObject2.SetActive(false);
+			m_selectedIconList.Remove(selectedIcon);
+			selectedIcon.SetActive(false);
 			if (is_tap_action)
 			{
-				UserUnitListData unit2 = unitListGridItem.GetParameter() as UserUnitListData;
-				SetPartyData(unit2, tmp_select, false);
+				UserUnitListData unit = unitListGridItem.GetParameter() as UserUnitListData;
+				SetPartyData(unit, tmp_select, false);
 			}
 			// Attacker icons are created per selection and destroyed here. Wall labels are shared
 			// sprites that are only hidden so they can be reused.
 			if (!m_isWall)
 			{
-				Object.Destroy(gameObject2);
+				Object.Destroy(selectedIcon);
 			}
 		}
 		SetEnableIcon();
