@@ -428,10 +428,10 @@ public class UnitSelectMultiMenu : UnitListMenu
 	public void UpdateValue()
 	{
 		MyUserData myData = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData();
-		int value = (!m_isWall) ? myData.UserShotMaxCost : myData.UserWallMaxCost;
-		int num = (!m_isWall) ? myData.UserMaxShot : (OokamiConst.CNT_PARTY_WALL_LENGTH + 1);
-		OokamiUtil.SetLabelS(m_lblCost, OokamiUtil.GetLimitOverText(value + 1, m_cost, UtilColor.Red) + "/" + value);
-		OokamiUtil.SetLabelS(m_lblCount, m_count + "/" + num);
+		int maxCost = (!m_isWall) ? myData.UserShotMaxCost : myData.UserWallMaxCost;
+		int maxCount = (!m_isWall) ? myData.UserMaxShot : (OokamiConst.CNT_PARTY_WALL_LENGTH + 1);
+		OokamiUtil.SetLabelS(m_lblCost, OokamiUtil.GetLimitOverText(maxCost + 1, m_cost, UtilColor.Red) + "/" + maxCost);
+		OokamiUtil.SetLabelS(m_lblCount, m_count + "/" + maxCount);
 	}
 
 	private void SelectInitProc()
@@ -575,9 +575,9 @@ public class UnitSelectMultiMenu : UnitListMenu
 		{
 			return false;
 		}
-		int num = (!m_isWall) ? SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserMaxShot : (OokamiConst.CNT_PARTY_WALL_LENGTH + 1);
-		int num2 = (!m_isWall) ? SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserShotMaxCost : SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserWallMaxCost;
-		return m_count < num && item.m_param != null && item.m_param.MasterData.unit_cost + m_cost <= num2;
+		int maxCount = (!m_isWall) ? SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserMaxShot : (OokamiConst.CNT_PARTY_WALL_LENGTH + 1);
+		int maxCost = (!m_isWall) ? SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserShotMaxCost : SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserWallMaxCost;
+		return m_count < maxCount && item.m_param != null && item.m_param.MasterData.unit_cost + m_cost <= maxCost;
 	}
 
 	public override bool FilterDialogDelegate(int i, bool isSave = true, bool isResetPos = true, bool refShowFlg = true)
