@@ -173,14 +173,14 @@ public class UnitSelectMultiMenu : UnitListMenu
 		m_isReset = false;
 		OokamiSoundManager.PlaySeOk();
 		SingletonMonoBehaviour<SceneManager>.Instance.SetTransferData("PartyData", m_party.Clone());
-		List<UserUnitListData> list = (!m_isWall) ? m_party.GetBulletUnitList() : m_party.GetWallUnitList();
+		List<UserUnitListData> selectedUnits = (!m_isWall) ? m_party.GetBulletUnitList() : m_party.GetWallUnitList();
 		if (m_isWall && m_party.GetLeaderUnit() != null)
 		{
-			list.Add(m_party.GetLeaderUnit());
+			selectedUnits.Add(m_party.GetLeaderUnit());
 		}
 		// In wall mode the leader alone counts as a selection. With nothing chosen the screen
 		// stays open.
-		if (list.Count == 0)
+		if (selectedUnits.Count == 0)
 		{
 			SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane(string.Empty, TextGetter.Get("PopupMessage_ErrorSelectNoUnit"));
 			return;
@@ -404,9 +404,9 @@ public class UnitSelectMultiMenu : UnitListMenu
 		}
 		m_selectedIcon.Clear();
 		m_selectedIconList.Clear();
-		foreach (KeyValuePair<int, UnitListGridItem> item2 in m_gridIconDic)
+		foreach (KeyValuePair<int, UnitListGridItem> entry in m_gridIconDic)
 		{
-			item2.Value.SetEnableIcon(true);
+			entry.Value.SetEnableIcon(true);
 		}
 		// With false, only icons and counters are reset; the units in m_party stay.
 		if (isSelectInfoClear)
@@ -445,11 +445,11 @@ public class UnitSelectMultiMenu : UnitListMenu
 			BaseGridItem[] items = gridListItemContainer.GetItems();
 			for (int i = 0; i < items.Length; i++)
 			{
-				UnitListGridItem obj = items[i] as UnitListGridItem;
+				UnitListGridItem gridItem = items[i] as UnitListGridItem;
 				// Grid cells with no unit have an id of 0 or less and are left out of the lookup.
-				if (obj.m_user_unit_id > 0)
+				if (gridItem.m_user_unit_id > 0)
 				{
-					m_gridIconDic[obj.m_user_unit_id] = (items[i] as UnitListGridItem);
+					m_gridIconDic[gridItem.m_user_unit_id] = (items[i] as UnitListGridItem);
 				}
 			}
 		}
@@ -589,25 +589,25 @@ public class UnitSelectMultiMenu : UnitListMenu
 		ResetSelectedIconFilter();
 		if (i == 29)
 		{
-			bool[] array = null;
+			bool[] selectedFilter = null;
 			if (m_lastUnitListData == null)
 			{
 				m_lastUnitListData = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UnitList;
 			}
-			List<UserUnitListData> list = new List<UserUnitListData>(m_lastUnitListData);
-			array = ((!(m_FilterDialog != null)) ? m_filterArraySub : m_FilterDialog.GetSelectedIndex());
-			bool[] array2 = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().FilterIndexArray.Clone() as bool[];
-			SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().FilterIndexArray = array;
+			List<UserUnitListData> previousList = new List<UserUnitListData>(m_lastUnitListData);
+			selectedFilter = ((!(m_FilterDialog != null)) ? m_filterArraySub : m_FilterDialog.GetSelectedIndex());
+			bool[] savedFilter = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().FilterIndexArray.Clone() as bool[];
+			SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().FilterIndexArray = selectedFilter;
 			m_lastUnitListData = GetUnitList(isSave);
 			if (m_lastUnitListData.Count != 0)
 			{
-				GridListItemContainer obj = m_creator.GetListItem(m_creator.GetListItems().Count - 1) as GridListItemContainer;
-				BaseGridItem[] items = obj.GetItems();
+				GridListItemContainer lastContainer = m_creator.GetListItem(m_creator.GetListItems().Count - 1) as GridListItemContainer;
+				BaseGridItem[] items = lastContainer.GetItems();
 				foreach (BaseGridItem baseGridItem in items)
 				{
 					baseGridItem.gameObject.SetActive(true);
 				}
-				m_filterArraySub = array;
+				m_filterArraySub = selectedFilter;
 				m_creator.resetEnabled = isResetPos;
 				m_creator.ResetPos();
 				ClearAll();
@@ -615,8 +615,8 @@ public class UnitSelectMultiMenu : UnitListMenu
 			}
 			else
 			{
-				m_lastUnitListData = list;
-				SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().FilterIndexArray = array2;
+				m_lastUnitListData = previousList;
+				SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().FilterIndexArray = savedFilter;
 				ResetSelectedItems(false);
 				SetEnableIcons();
 				OokamiSoundManager.PlaySeOneShot(eSeId.Common2_Pop_Up_Error, 0f, 0f);
@@ -645,16 +645,16 @@ public class UnitSelectMultiMenu : UnitListMenu
 		}
 		if (!m_isWall)
 		{
-			foreach (GameObject value in m_selectedIcon.Values)
+			foreach (GameObject icon in m_selectedIcon.Values)
 			{
-				Object.Destroy(value);
+				Object.Destroy(icon);
 			}
 		}
 		else
 		{
-			foreach (GameObject value2 in m_selectedIcon.Values)
+			foreach (GameObject icon in m_selectedIcon.Values)
 			{
-				value2.SetActive(false);
+				icon.SetActive(false);
 			}
 		}
 		if (!m_moveDetail)
