@@ -382,8 +382,7 @@ public class UnitSelectMultiMenu : UnitListMenu
 		{
 			if (!m_isWall)
 			{
-				GameObject gameObject = item.Value;
-				Object.Destroy(gameObject);
+				Object.Destroy(item.Value);
 			}
 		}
 	}
@@ -478,8 +477,7 @@ public class UnitSelectMultiMenu : UnitListMenu
 			// num follows the array index, not the count of units, so a null slot keeps later
 			// units in their own slots.
 			int num = 0;
-			UserUnitListData[] array = wallUnitArray;
-			foreach (UserUnitListData userUnitListData in array)
+			foreach (UserUnitListData userUnitListData in wallUnitArray)
 			{
 				if (userUnitListData != null)
 				{
@@ -492,33 +490,23 @@ public class UnitSelectMultiMenu : UnitListMenu
 				num++;
 			}
 			List<UserUnitListData> bulletUnitList = m_party.GetBulletUnitList();
-			using (List<UserUnitListData>.Enumerator enumerator = bulletUnitList.GetEnumerator())
+			foreach (UserUnitListData unit in bulletUnitList)
 			{
-				UserUnitListData tmp_data;
-				while (enumerator.MoveNext())
+				if (m_gridIconDic.ContainsKey(unit.UserUnitId))
 				{
-					tmp_data = enumerator.Current;
-					if (m_gridIconDic.ContainsKey(tmp_data.UserUnitId))
-					{
-						m_gridIconDic[tmp_data.UserUnitId].SetEnableIcon(false, true);
-					}
+					m_gridIconDic[unit.UserUnitId].SetEnableIcon(false, true);
 				}
 			}
 		}
 		else
 		{
 			List<UserUnitListData> bulletUnitList2 = m_party.GetBulletUnitList();
-			using (List<UserUnitListData>.Enumerator enumerator2 = bulletUnitList2.GetEnumerator())
+			foreach (UserUnitListData unit in bulletUnitList2)
 			{
-				UserUnitListData tmp_data2;
-				while (enumerator2.MoveNext())
+				SetPartyData(unit, m_emptyUnit, true);
+				if (m_gridIconDic.ContainsKey(unit.UserUnitId))
 				{
-					tmp_data2 = enumerator2.Current;
-					SetPartyData(tmp_data2, m_emptyUnit, true);
-					if (m_gridIconDic.ContainsKey(tmp_data2.UserUnitId))
-					{
-						SelectItem(m_gridIconDic[tmp_data2.UserUnitId], -2, false);
-					}
+					SelectItem(m_gridIconDic[unit.UserUnitId], -2, false);
 				}
 			}
 			if (m_party.GetLeaderUnit() != null && m_gridIconDic.ContainsKey(m_party.GetLeaderUnit().UserUnitId))
@@ -526,16 +514,11 @@ public class UnitSelectMultiMenu : UnitListMenu
 				m_gridIconDic[m_party.GetLeaderUnit().UserUnitId].SetEnableIcon(false);
 			}
 			List<UserUnitListData> wallUnitList = m_party.GetWallUnitList();
-			using (List<UserUnitListData>.Enumerator enumerator3 = wallUnitList.GetEnumerator())
+			foreach (UserUnitListData unit in wallUnitList)
 			{
-				UserUnitListData tmp_data3;
-				while (enumerator3.MoveNext())
+				if (m_gridIconDic.ContainsKey(unit.UserUnitId))
 				{
-					tmp_data3 = enumerator3.Current;
-					if (m_gridIconDic.ContainsKey(tmp_data3.UserUnitId))
-					{
-						m_gridIconDic[tmp_data3.UserUnitId].SetEnableIcon(false);
-					}
+					m_gridIconDic[unit.UserUnitId].SetEnableIcon(false);
 				}
 			}
 		}
