@@ -474,20 +474,20 @@ public class UnitSelectMultiMenu : UnitListMenu
 				}
 			}
 			UserUnitListData[] wallUnitArray = m_party.GetWallUnitArray();
-			// num follows the array index, not the count of units, so a null slot keeps later
+			// slot follows the array index, not the count of units, so a null slot keeps later
 			// units in their own slots.
-			int num = 0;
+			int slot = 0;
 			foreach (UserUnitListData userUnitListData in wallUnitArray)
 			{
 				if (userUnitListData != null)
 				{
-					SetPartyData(userUnitListData, (eNextSelect)num, true);
+					SetPartyData(userUnitListData, (eNextSelect)slot, true);
 					if (m_gridIconDic.ContainsKey(userUnitListData.UserUnitId))
 					{
-						SelectItem(m_gridIconDic[userUnitListData.UserUnitId], num, false);
+						SelectItem(m_gridIconDic[userUnitListData.UserUnitId], slot, false);
 					}
 				}
-				num++;
+				slot++;
 			}
 			List<UserUnitListData> bulletUnitList = m_party.GetBulletUnitList();
 			foreach (UserUnitListData unit in bulletUnitList)
@@ -500,8 +500,8 @@ public class UnitSelectMultiMenu : UnitListMenu
 		}
 		else
 		{
-			List<UserUnitListData> bulletUnitList2 = m_party.GetBulletUnitList();
-			foreach (UserUnitListData unit in bulletUnitList2)
+			List<UserUnitListData> bulletUnitList = m_party.GetBulletUnitList();
+			foreach (UserUnitListData unit in bulletUnitList)
 			{
 				SetPartyData(unit, m_emptyUnit, true);
 				if (m_gridIconDic.ContainsKey(unit.UserUnitId))
