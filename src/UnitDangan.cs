@@ -1804,36 +1804,36 @@ public class UnitDangan : UnitBase{
             // The next unit in the row starts scrolling once this one is 0.8 units from its spawn
             // point. The last unit waits until 1.6 units before restarting unit 0, so the rail
             // loops.
-            bool flag = false;
+            bool passedChainPoint = false;
             if(QuestMain.Instance.HandMode == 2){
                 if(this.transform.localPosition.x <= m_InitPos.x - 0.8f){
-                    flag = true;
+                    passedChainPoint = true;
                 }
             }else{
                 if(this.transform.localPosition.x > m_InitPos.x + 0.8f){
-                    flag = true;
+                    passedChainPoint = true;
                 }
             }
 
-            if(flag){
+            if(passedChainPoint){
                 // m_MyNumber is used as an index into UnitManager.Dangans.
                 if(m_MyNumber < UnitManager.Instance.Dangans.Count - 1){
                     UnitManager.Instance.StartMoveTorpedoUnits(m_MyNumber + 1);
                     m_NextMoveFlag = false;
                 }else{
 
-                    bool flag2 = false;
+                    bool passedLoopPoint = false;
                     if(QuestMain.Instance.HandMode == 2){
                         if(this.transform.localPosition.x <= m_InitPos.x - 1.6f){
-                            flag2 = true;
+                            passedLoopPoint = true;
                         }
                     }else{
                         if(this.transform.localPosition.x > m_InitPos.x + 1.6f){
-                            flag2 = true;
+                            passedLoopPoint = true;
                         }
                     }
 
-                    if(flag2){
+                    if(passedLoopPoint){
                         UnitManager.Instance.StartMoveTorpedoUnits(0);
                         m_NextMoveFlag = false;
                     }
