@@ -86,17 +86,17 @@ public class ScrollViewButton : MonoBehaviour
 		}
 		// Peak offset is 5 units: at 90 degrees |sin| is 1, so each button sits 5 past m_fDist; at
 		// 0 and 180 it rests exactly at m_fDist.
-		float num = Mathf.Abs(Mathf.Sin(this.m_fDeg * Mathf.Deg2Rad)) * 5f;
+		float bobOffset = Mathf.Abs(Mathf.Sin(this.m_fDeg * Mathf.Deg2Rad)) * 5f;
 		Vector3 buttonPos = this.GetButtonPos(ScrollViewButton.eButtonKind.Left);
-		buttonPos.x = -this.m_fDist - num;
+		buttonPos.x = -this.m_fDist - bobOffset;
 		this.SetButtonPos(ScrollViewButton.eButtonKind.Left, buttonPos);
 		buttonPos = this.GetButtonPos(ScrollViewButton.eButtonKind.Right);
-		buttonPos.x = this.m_fDist + num;
+		buttonPos.x = this.m_fDist + bobOffset;
 		this.SetButtonPos(ScrollViewButton.eButtonKind.Right, buttonPos);
 		// Scale runs from 0.85 to 1.0 in step with the bob, only along x.
-		float num2 = Mathf.Abs(Mathf.Sin(this.m_fDeg * Mathf.Deg2Rad)) * 0.15f + 0.85f;
-		this.SetButtonScale(ScrollViewButton.eButtonKind.Left, num2);
-		this.SetButtonScale(ScrollViewButton.eButtonKind.Right, num2);
+		float scale = Mathf.Abs(Mathf.Sin(this.m_fDeg * Mathf.Deg2Rad)) * 0.15f + 0.85f;
+		this.SetButtonScale(ScrollViewButton.eButtonKind.Left, scale);
+		this.SetButtonScale(ScrollViewButton.eButtonKind.Right, scale);
 	}
 
 	private enum eButtonKind
