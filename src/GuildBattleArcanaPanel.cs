@@ -303,20 +303,20 @@ public class GuildBattleArcanaPanel : MonoBehaviour
 			m_eSelectType = type;
 			m_sprArcanaType.spriteName = ((m_eSelectType == eSelectType.Regular) ? "guildbattle_other_menutext01" : "guildbattle_other_menutext02");
 			m_sprArcanaType.MakePixelPerfect();
-			int num = (int)type;
+			int shownIndex = (int)type;
 			// Works only because there are exactly two types: 0 and 1 swap.
-			int num2 = 1 - num;
-			m_ScrollViews[num2].gameObject.SetActive(false);
-			m_ScrollViews[num].gameObject.SetActive(true);
-			CenterRoot centerRoot = m_CenterRoots[num];
+			int hiddenIndex = 1 - shownIndex;
+			m_ScrollViews[hiddenIndex].gameObject.SetActive(false);
+			m_ScrollViews[shownIndex].gameObject.SetActive(true);
+			CenterRoot centerRoot = m_CenterRoots[shownIndex];
 			int childrenLength = centerRoot.GetChildrenLength();
 			// Paging buttons and scrolling need more than one page; the badge shows when there are
 			// none.
 			m_btnScrollView.SetActive(childrenLength > 1);
 			m_objIconBadge.SetActive(childrenLength <= 0);
-			OnSetupMark(childrenLength, m_CenterRoots[num].GetCenterIndex());
+			OnSetupMark(childrenLength, m_CenterRoots[shownIndex].GetCenterIndex());
 			centerRoot.callback = OnChangeSelect;
-			m_ScrollViews[num].enabled = childrenLength > 1;
+			m_ScrollViews[shownIndex].enabled = childrenLength > 1;
 		}
 	}
 
