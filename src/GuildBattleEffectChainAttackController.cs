@@ -259,16 +259,16 @@ public class GuildBattleEffectChainAttackController
 
         m_fWorkTime = 0.5f;
 
-        int num = this.m_nChainThipNos.Length;
+        int chainCount = this.m_nChainThipNos.Length;
         for (int i = 0; i < this.m_lActivityList.Count; i++)
         {
             GuildBattleActivityList act = this.m_lActivityList[i];
-            PoolObject obj2 = SingletonMonoBehaviour<GuildBattleEffectManager>.Instance.PlayTailPoolEffect(new GuildBattleManager.stMessageDamage((i==0) ? GuildBattleConst.eDamageKind.ChainAttack : GuildBattleConst.eDamageKind.ChainAttack, 0, act, num));
+            PoolObject trail = SingletonMonoBehaviour<GuildBattleEffectManager>.Instance.PlayTailPoolEffect(new GuildBattleManager.stMessageDamage((i==0) ? GuildBattleConst.eDamageKind.ChainAttack : GuildBattleConst.eDamageKind.ChainAttack, 0, act, chainCount));
             // The first trail that is returned is tracked and locked, so the pool cannot recycle
             // it while its end is being polled.
             if (this.m_effTrailPoolObj == null)
             {
-                this.m_effTrailPoolObj = obj2;
+                this.m_effTrailPoolObj = trail;
             }
         }
         // Throws if the activity list is empty or no trail was returned.
