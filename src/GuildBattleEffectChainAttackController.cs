@@ -263,7 +263,7 @@ public class GuildBattleEffectChainAttackController
         for (int i = 0; i < this.m_lActivityList.Count; i++)
         {
             GuildBattleActivityList act = this.m_lActivityList[i];
-            PoolObject trail = SingletonMonoBehaviour<GuildBattleEffectManager>.Instance.PlayTailPoolEffect(new GuildBattleManager.stMessageDamage((i==0) ? GuildBattleConst.eDamageKind.ChainAttack : GuildBattleConst.eDamageKind.ChainAttack, 0, act, chainCount));
+            PoolObject trail = SingletonMonoBehaviour<GuildBattleEffectManager>.Instance.PlayTailPoolEffect(new GuildBattleManager.stMessageDamage(GuildBattleConst.eDamageKind.ChainAttack, 0, act, chainCount));
             // The first trail that is returned is tracked and locked, so the pool cannot recycle
             // it while its end is being polled.
             if (this.m_effTrailPoolObj == null)
