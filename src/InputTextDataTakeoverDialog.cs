@@ -7,7 +7,7 @@ using System.Collections;
 /// </summary>
 public class InputTextDataTakeoverDialog : SubDialog
 {
-	public delegate bool Callback(string text1, string text2);	//!< ボタン選択時のイベントコールバック(return true でダイアログを閉じる)
+	public delegate bool Callback(string code, string password);	//!< ボタン選択時のイベントコールバック(return true でダイアログを閉じる)
 
 	[SerializeField] private UILabel m_lblTitle1;
 	[SerializeField] private UILabel m_lblTitle2;

@@ -312,13 +312,13 @@ public class TitleMainMenu : OokamiBaseMenu
 	/// <summary>
 	/// データ引き継ぎ入力コールバック
 	/// </summary>
-	/// <param name="text1">引き継ぎコード</param>
-	/// <param name="text2">パスワード</param>
-	private bool OnCallbackDataTakeover(string text1, string text2)
+	/// <param name="code">引き継ぎコード</param>
+	/// <param name="password">パスワード</param>
+	private bool OnCallbackDataTakeover(string code, string password)
 	{
 		// The code is checked before the password, so only one missing-field message appears at a
 		// time.
-		if(string.IsNullOrEmpty(text1) == true) {
+		if(string.IsNullOrEmpty(code) == true) {
 			SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane(
 				string.Empty,
 				TextGetter.Get(TextGetter.eTag.TitleInherit_TitleCode) + "を記入してください。",
@@ -329,7 +329,7 @@ public class TitleMainMenu : OokamiBaseMenu
 			);
 			return false;
 		}
-		if(string.IsNullOrEmpty(text2) == true) {
+		if(string.IsNullOrEmpty(password) == true) {
 			SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane(
 				string.Empty,
 				TextGetter.Get(TextGetter.eTag.TitleInherit_TitlePass) + "を記入してください。",
@@ -342,8 +342,8 @@ public class TitleMainMenu : OokamiBaseMenu
 		}
 
 		// Kept for SendLoginPw, which runs only if the user answers Yes to the confirmation.
-		m_InheritCode = text1;
-		m_InheritPass = text2;
+		m_InheritCode = code;
+		m_InheritPass = password;
 		string message = TextGetter.Get(TextGetter.eTag.TitleInherit_Confirm) + TextGetter.Get(TextGetter.eTag.TitleInherit_Desc);
 		SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupYesNoPlane(
 			TextGetter.Get(TextGetter.eTag.TitleInherit_Title),
