@@ -59,15 +59,15 @@ public class AnimatorController : MonoBehaviour
     }
     if (int.Parse(s1) == 2)
     {
-      eBgmId eBgmId = (eBgmId) Enum.Parse(typeof (eBgmId), str);
-      OokamiSoundManager.PlayBGM(eBgmId, 0.0f, 0.0f);
+      eBgmId bgmId = (eBgmId) Enum.Parse(typeof (eBgmId), str);
+      OokamiSoundManager.PlayBGM(bgmId, 0.0f, 0.0f);
     }
     else
     {
       if (int.Parse(s1) != 1)
         return;
-      eSeId eSeId = (eSeId) Enum.Parse(typeof (eSeId), str);
-      OokamiSoundManager.PlaySeOneShot(eSeId, 0.0f, 0.0f);
+      eSeId seId = (eSeId) Enum.Parse(typeof (eSeId), str);
+      OokamiSoundManager.PlaySeOneShot(seId, 0.0f, 0.0f);
     }
   }
 
@@ -88,15 +88,15 @@ public class AnimatorController : MonoBehaviour
     }
     if (int.Parse(s1) == 2)
     {
-      eBgmId eBgmId = (eBgmId) Enum.Parse(typeof (eBgmId), str);
-      OokamiSoundManager.PlayBGM(eBgmId, 0.0f, 0.0f);
+      eBgmId bgmId = (eBgmId) Enum.Parse(typeof (eBgmId), str);
+      OokamiSoundManager.PlayBGM(bgmId, 0.0f, 0.0f);
     }
     else
     {
       if (int.Parse(s1) != 1)
         return;
-      eSeId eSeId = (eSeId) Enum.Parse(typeof (eSeId), str);
-      OokamiSoundManager.PlaySeOneShot(eSeId, 0.0f, 0.0f);
+      eSeId seId = (eSeId) Enum.Parse(typeof (eSeId), str);
+      OokamiSoundManager.PlaySeOneShot(seId, 0.0f, 0.0f);
     }
   }
 
@@ -105,8 +105,8 @@ public class AnimatorController : MonoBehaviour
     // Only this path honours SetIsPlaySound; PlyEffectSound plays regardless.
     if (!this.m_isPlaySound)
       return;
-    eSeId eSeId = (eSeId) Enum.Parse(typeof (eSeId), strSeId);
-    OokamiSoundManager.PlaySeOneShot(eSeId, 0.0f, 0.0f);
+    eSeId seId = (eSeId) Enum.Parse(typeof (eSeId), strSeId);
+    OokamiSoundManager.PlaySeOneShot(seId, 0.0f, 0.0f);
   }
 
   public void SetIsPlaySound(bool isPlay) => this.m_isPlaySound = isPlay;
