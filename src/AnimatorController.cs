@@ -47,26 +47,26 @@ public class AnimatorController : MonoBehaviour
   /// </summary>
   public void PlyEffectSound(int typeAndSoundId)
   {
-    string s1 = string.Empty;
-    string str = string.Empty;
-    string s2 = typeAndSoundId.ToString();
-    for (int index = 0; index < s2.Length; ++index)
+    string kind = string.Empty;
+    string soundId = string.Empty;
+    string digits = typeAndSoundId.ToString();
+    for (int index = 0; index < digits.Length; ++index)
     {
       if (index == 0)
-        s1 = s2[index].ToString();
+        kind = digits[index].ToString();
       else
-        str += s2[index].ToString();
+        soundId += digits[index].ToString();
     }
-    if (int.Parse(s1) == 2)
+    if (int.Parse(kind) == 2)
     {
-      eBgmId bgmId = (eBgmId) Enum.Parse(typeof (eBgmId), str);
+      eBgmId bgmId = (eBgmId) Enum.Parse(typeof (eBgmId), soundId);
       OokamiSoundManager.PlayBGM(bgmId, 0.0f, 0.0f);
     }
     else
     {
-      if (int.Parse(s1) != 1)
+      if (int.Parse(kind) != 1)
         return;
-      eSeId seId = (eSeId) Enum.Parse(typeof (eSeId), str);
+      eSeId seId = (eSeId) Enum.Parse(typeof (eSeId), soundId);
       OokamiSoundManager.PlaySeOneShot(seId, 0.0f, 0.0f);
     }
   }
@@ -76,26 +76,26 @@ public class AnimatorController : MonoBehaviour
   /// </summary>
   public void PlyEffectSoundLoop(int typeAndSoundId)
   {
-    string s1 = string.Empty;
-    string str = string.Empty;
-    string s2 = typeAndSoundId.ToString();
-    for (int index = 0; index < s2.Length; ++index)
+    string kind = string.Empty;
+    string soundId = string.Empty;
+    string digits = typeAndSoundId.ToString();
+    for (int index = 0; index < digits.Length; ++index)
     {
       if (index == 0)
-        s1 = s2[index].ToString();
+        kind = digits[index].ToString();
       else
-        str += s2[index].ToString();
+        soundId += digits[index].ToString();
     }
-    if (int.Parse(s1) == 2)
+    if (int.Parse(kind) == 2)
     {
-      eBgmId bgmId = (eBgmId) Enum.Parse(typeof (eBgmId), str);
+      eBgmId bgmId = (eBgmId) Enum.Parse(typeof (eBgmId), soundId);
       OokamiSoundManager.PlayBGM(bgmId, 0.0f, 0.0f);
     }
     else
     {
-      if (int.Parse(s1) != 1)
+      if (int.Parse(kind) != 1)
         return;
-      eSeId seId = (eSeId) Enum.Parse(typeof (eSeId), str);
+      eSeId seId = (eSeId) Enum.Parse(typeof (eSeId), soundId);
       OokamiSoundManager.PlaySeOneShot(seId, 0.0f, 0.0f);
     }
   }
