@@ -70,9 +70,9 @@ public class ArcanaDetailDialog : SubDialog
 
         callback = p[ "callback" ] as DialogCallback;
 
-        eLayout eLayout = ( eLayout )( int )p[ "layout" ];
+        eLayout layout = ( eLayout )( int )p[ "layout" ];
 
-        switch( eLayout )
+        switch( layout )
         {
         case eLayout.Detail:
         // Unknown layout values fall through to the Detail layout.

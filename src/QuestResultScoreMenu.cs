@@ -488,10 +488,10 @@ public class QuestResultScoreMenu : OokamiBaseMenu
     {
         List<UserWantedData> list = new List<UserWantedData>();
         list.Add(m_data.m_UserWantedData);
-        WantedPopup.eLayout eLayout = WantedPopup.eLayout.InOrderResult;
+        WantedPopup.eLayout layout = WantedPopup.eLayout.InOrderResult;
 
         m_wantedPopupCode = SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupWantedPopup(
-            eLayout,
+            layout,
             list,
             () =>
             {
