@@ -318,8 +318,8 @@ public class GuildMenuProfile : OokamiBaseMenu
     {
         OokamiSoundManager.PlaySeCancel();
         // With no transferred data, Return falls back to MyPageMenu.
-        SceneManager.eScreenState eScreenState = (m_Data != null) ? m_Data.m_eScreenState : SceneManager.eScreenState.MyPageMenu;
-        OnTransitions(eScreenState);
+        SceneManager.eScreenState returnScreen = (m_Data != null) ? m_Data.m_eScreenState : SceneManager.eScreenState.MyPageMenu;
+        OnTransitions(returnScreen);
     }
 
     public void OnClickButton(string name)
