@@ -422,13 +422,13 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 			long _df_usr_user_id = activity.IsInterference() ? 0 : _GbM.GetBattleUnitIdToUsrUserId(activity.m_lTargetUnitIds[i]) ; 
 
 			// 攻撃側か防衛側か自身の陣地か
-			GuildBattleConst.eDamageKind eDamageKind = 
+			GuildBattleConst.eDamageKind damageKind = 
 					_df_usr_user_id == my_usr_id ? GuildBattleConst.eDamageKind.FromOtherOwnAttack :
 					_at_usr_user_id == my_usr_id ? GuildBattleConst.eDamageKind.FromOwnOtherAttack : GuildBattleConst.eDamageKind.FromOtherOtherAttack;
 
 			GetEffectMan().PlayTailPoolEffect(
 				new GuildBattleManager.stMessageDamage(
-					eDamageKind, i, activity) 
+					damageKind, i, activity) 
 			);
 		}
 	}
