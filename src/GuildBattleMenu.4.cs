@@ -700,7 +700,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 
 					var dic = result.responce.GetResult();
 					var list = dic["member_list"] as List<object>;
-					var list2 = new List<GuildBattleInspirationGridItem.InitData>();
+					var inspirationItems = new List<GuildBattleInspirationGridItem.InitData>();
 
 					for(int i = 0; i < list.Count; i++)
 					{
@@ -718,10 +718,10 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 						// passes true.
 						var d = new GuildBattleInspirationGridItem.InitData(false, false, unit.m_nNo, unit.m_nHp, unit.m_nMaxHp, unit.m_nAtkPlus, unit.m_nDefPlus, unit.m_uBitStatus, unit.m_eUnitType, member);
 
-						list2.Add(d);
+						inspirationItems.Add(d);
 					}
 
-					SingletonMonoBehaviour<MenuManager>.Instance.ShowGuildInspirationDialog(list2);
+					SingletonMonoBehaviour<MenuManager>.Instance.ShowGuildInspirationDialog(inspirationItems);
 
 					isLock = false;
 				});
@@ -751,7 +751,7 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 
 					var dic = result.responce.GetResult();
 					var list = dic["member_list"] as List<object>;
-					var list2 = new List<GuildBattleInspirationGridItem.InitData>();
+					var inspirationItems = new List<GuildBattleInspirationGridItem.InitData>();
 
 					for(int i = 0; i < list.Count; i++)
 					{
@@ -766,10 +766,10 @@ public partial class GuildBattleMenu : OokamiBaseMenu
 
 						var d = new GuildBattleInspirationGridItem.InitData(false, true, unit.m_nNo, unit.m_nHp, unit.m_nMaxHp, unit.m_nAtkPlus, unit.m_nDefPlus, unit.m_uBitStatus, unit.m_eUnitType, member);
 
-						list2.Add(d);
+						inspirationItems.Add(d);
 					}
 
-					SingletonMonoBehaviour<MenuManager>.Instance.ShowGuildInspirationDialog(list2);
+					SingletonMonoBehaviour<MenuManager>.Instance.ShowGuildInspirationDialog(inspirationItems);
 
 					isLock = false;
 				});
