@@ -65,11 +65,11 @@ public class QuestEnemyAbility {
 			int target_prob = UnitActionController.ToRoundUp(prob[0]);
 			if(target_prob != 0)
 			{
-				// Random.Range with ints excludes the upper bound, so num is 0..99.
-				int num = Random.Range(0, 100);
-				// Poison lands only when num is above target_prob, so target_prob acts as a resist
+				// Random.Range with ints excludes the upper bound, so roll is 0..99.
+				int roll = Random.Range(0, 100);
+				// Poison lands only when roll is above target_prob, so target_prob acts as a resist
 				// chance. At 30, rolls 31..99 apply it (69%). At 100 or more it never applies.
-				if (target_prob < num)
+				if (target_prob < roll)
 				{
 					// Poison strength is a percentage of the target's current HP. With effect 10
 					// and 500 HP, the value passed is 50.
@@ -92,10 +92,10 @@ public class QuestEnemyAbility {
 			int target_prob = UnitActionController.ToRoundUp(prob[0]);
 			if (target_prob != 0)
 			{
-				int num = Random.Range(0, 100);
+				int roll = Random.Range(0, 100);
 				// Same resist roll as poison: freeze lands only when the roll exceeds the target's
 				// resist chance.
-				if (target_prob < num)
+				if (target_prob < roll)
 				{
 					target.ChangeStatus(UnitBase.e_KindUnitStatus.Freeze, UnitBase.e_KindUnitStatusSub.None, false, ability.ability_base_time, managementNumber, ability.effect);
 				}
