@@ -267,18 +267,18 @@ public class GuildBattleArcanaPanel : MonoBehaviour
 		{
 			// Marks sit 30 apart and the row is centred: 3 pages put marks at 0, 30, 60, the
 			// background is 60 wide and the root moves to -30.
-			float num = 0f;
+			float markX = 0f;
 			for (int i = 0; i < page_num; i++)
 			{
-				UISprite uISprite2 = m_sprMarkSlotList[i];
-				uISprite2.gameObject.SetActive(true);
-				uISprite2.transform.SetPosX(num);
-				num += 30f;
+				UISprite mark = m_sprMarkSlotList[i];
+				mark.gameObject.SetActive(true);
+				mark.transform.SetPosX(markX);
+				markX += 30f;
 			}
-			num -= 30f;
+			markX -= 30f;
 			m_sprSlotBg.gameObject.SetActive(true);
-			m_sprSlotBg.width = (int)num;
-			m_rootMark.transform.SetPosX(0f - num / 2f);
+			m_sprSlotBg.width = (int)markX;
+			m_rootMark.transform.SetPosX(0f - markX / 2f);
 		}
 		for (int i = page_num; i < m_sprMarkSlotList.Count; i++)
 		{
