@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 public static class DataGetter
 {
-    public static void DataSet<T>(T member, Dictionary<string, object> data, string key)
+    public static void DataSet<T>(ref T member, Dictionary<string, object> data, string key)
     {
         if(data.ContainsKey(key))
         {

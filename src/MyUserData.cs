@@ -387,43 +387,43 @@ public class MyUserData : UserData {
 	}
 	public bool Update( Dictionary<string, object> data )
 	{
-		DataGetter.DataSet<string>(m_UserComment, data, "user_comment");
-		DataGetter.DataSet<int>(m_Level, data, "user_lv");
-		DataGetter.DataSet<int>(m_CurrentDeckNo, data, "usr_user_deck_no");
-		DataGetter.DataSet<int>(m_Exp, data, "user_exp");
-		DataGetter.DataSet<int>(m_Coin, data, "user_coin");
-		DataGetter.DataSet<int>(m_PrincessCoin, data, "user_princess_coin");
-		DataGetter.DataSet<int>(m_Orb, data, "user_moon_stone");
-		DataGetter.DataSet<int>(m_Moon, data, "user_moon");
-		DataGetter.DataSet<int>(m_Bp, data, "user_build");
-		DataGetter.DataSet<int>(m_ActionPtMax, data, "user_max_act");
-		DataGetter.DataSet<int>(m_UserMaxUnit, data, "user_max_unit");
-		DataGetter.DataSet<int>(m_UserShotMaxCost, data, "user_shot_max_cost");
-		DataGetter.DataSet<int>(m_UserWallMaxCost, data, "user_wall_max_cost");
-		DataGetter.DataSet<int>(m_UserMaxShot, data, "user_max_shot");
-		DataGetter.DataSet<int>(m_UserMaxCorps, data, "user_max_corps");
-		DataGetter.DataSet<int>(m_UserMaxCore, data, "user_max_core");
-		DataGetter.DataSet<int>(m_MstAchievementId, data, "mst_achievement_id");
-		DataGetter.DataSet<long>(m_GuildId, data, "trn_guild_id");
-		DataGetter.DataSet<int>(m_GuildMemberCd, data, "guild_member_cd");
-		DataGetter.DataSet<int>(m_CorpsMaxCostHp, data, "corps_hp_max_cost");
-		DataGetter.DataSet<int>(m_CorpsMaxCostAtk, data, "corps_atk_max_cost");
-		DataGetter.DataSet<int>(m_CorpsMaxCostDef, data, "corps_def_max_cost");
-		DataGetter.DataSet<int>(m_CorpsHp, data, "corps_hp");
-		DataGetter.DataSet<int>(m_CorpsAtk, data, "corps_atk");
-		DataGetter.DataSet<int>(m_CorpsDef, data, "corps_def");
-		DataGetter.DataSet<int>(m_CorpsCure, data, "corps_cure");
-		DataGetter.DataSet<string>(m_UserLastLoginDate, data, "user_last_login_date");
+		DataGetter.DataSet<string>(ref m_UserComment, data, "user_comment");
+		DataGetter.DataSet<int>(ref m_Level, data, "user_lv");
+		DataGetter.DataSet<int>(ref m_CurrentDeckNo, data, "usr_user_deck_no");
+		DataGetter.DataSet<int>(ref m_Exp, data, "user_exp");
+		DataGetter.DataSet<int>(ref m_Coin, data, "user_coin");
+		DataGetter.DataSet<int>(ref m_PrincessCoin, data, "user_princess_coin");
+		DataGetter.DataSet<int>(ref m_Orb, data, "user_moon_stone");
+		DataGetter.DataSet<int>(ref m_Moon, data, "user_moon");
+		DataGetter.DataSet<int>(ref m_Bp, data, "user_build");
+		DataGetter.DataSet<int>(ref m_ActionPtMax, data, "user_max_act");
+		DataGetter.DataSet<int>(ref m_UserMaxUnit, data, "user_max_unit");
+		DataGetter.DataSet<int>(ref m_UserShotMaxCost, data, "user_shot_max_cost");
+		DataGetter.DataSet<int>(ref m_UserWallMaxCost, data, "user_wall_max_cost");
+		DataGetter.DataSet<int>(ref m_UserMaxShot, data, "user_max_shot");
+		DataGetter.DataSet<int>(ref m_UserMaxCorps, data, "user_max_corps");
+		DataGetter.DataSet<int>(ref m_UserMaxCore, data, "user_max_core");
+		DataGetter.DataSet<int>(ref m_MstAchievementId, data, "mst_achievement_id");
+		DataGetter.DataSet<long>(ref m_GuildId, data, "trn_guild_id");
+		DataGetter.DataSet<int>(ref m_GuildMemberCd, data, "guild_member_cd");
+		DataGetter.DataSet<int>(ref m_CorpsMaxCostHp, data, "corps_hp_max_cost");
+		DataGetter.DataSet<int>(ref m_CorpsMaxCostAtk, data, "corps_atk_max_cost");
+		DataGetter.DataSet<int>(ref m_CorpsMaxCostDef, data, "corps_def_max_cost");
+		DataGetter.DataSet<int>(ref m_CorpsHp, data, "corps_hp");
+		DataGetter.DataSet<int>(ref m_CorpsAtk, data, "corps_atk");
+		DataGetter.DataSet<int>(ref m_CorpsDef, data, "corps_def");
+		DataGetter.DataSet<int>(ref m_CorpsCure, data, "corps_cure");
+		DataGetter.DataSet<string>(ref m_UserLastLoginDate, data, "user_last_login_date");
 		
 		if(data.ContainsKey("usr_user_raid_deck_no")) {
-			DataGetter.DataSet<int>(m_CurrentRaidDeckNo, data, "usr_user_raid_deck_no");
+			DataGetter.DataSet<int>(ref m_CurrentRaidDeckNo, data, "usr_user_raid_deck_no");
 		}
 		if(data.ContainsKey("user_max_corps_leaders")) {
-			DataGetter.DataSet<int>(m_CorpsMaxLeaders, data, "user_max_corps_leaders");
+			DataGetter.DataSet<int>(ref m_CorpsMaxLeaders, data, "user_max_corps_leaders");
 		}
 		
 		if(data.ContainsKey("user_leader_unit_id")) {
-			DataGetter.DataSet<int>(m_UserLeaderUnitId, data, "user_leader_unit_id");
+			DataGetter.DataSet<int>(ref m_UserLeaderUnitId, data, "user_leader_unit_id");
 		}
 
 		return true;

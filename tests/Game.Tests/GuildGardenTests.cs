@@ -199,6 +199,13 @@ public class GuildGardenTests
 			string screen = game.Run("show");
 			Assert.Contains("\"Farm reached Lv2.\"", screen);
 			Assert.Contains("m_LblBuild \"450\"", screen);
+
+			// the castle's answer carries the user's data, whose power (1) replaces the one held
+			game.Run("tap PlaneDialog.OnClickCenter");
+			game.Run("tap GardenPowerUpMenu.OnClickCastle");
+			game.Run("type InvestDialog.m_PowerUpSlider 0.5");
+			game.Run("tap InvestDialog.OnClicInvest");
+			Assert.Contains("m_LblBuild \"1\"", game.Run("show"));
 		}
 	}
 
