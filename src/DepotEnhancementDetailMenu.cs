@@ -104,6 +104,8 @@ public class DepotEnhancementDetailMenu : OokamiBaseMenu
     {
         NetworkAPI_EnhancementSell apiEnhanceSell = new NetworkAPI_EnhancementSell();
         System.Collections.Hashtable hashTable = new System.Collections.Hashtable();
+        hashTable["usr_user_id"] = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserId;
+        hashTable["sell_mst_enhance_ids"] = m_UserEnhancementData.MstFoodId.ToString();
         apiEnhanceSell.Run(
                            hashTable,
                            false,

@@ -146,6 +146,8 @@ public class DepotMaterialDetailMenu : OokamiBaseMenu
 	{
 		NetworkAPI_MaterialSell networkAPI_MaterialSell = new NetworkAPI_MaterialSell();
 		Hashtable parameters = new Hashtable();
+		parameters["usr_user_id"] = PlayerManager.Instance.GetMyData().UserId;
+		parameters["sell_mst_material_ids"] = m_UserMaterialData.m_Mastar.mst_id.ToString();
 		networkAPI_MaterialSell.Run(parameters, false, MaterialSellSuccess, MaterialSellFeiled);
 		return true;
 	}

@@ -121,6 +121,8 @@ public class GardenEnhancementDetailMenu : OokamiBaseMenu
 	{
 		NetworkAPI_EnhancementSell api = new NetworkAPI_EnhancementSell();
 		Hashtable argHash = new Hashtable();
+		argHash["usr_user_id"] = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserId;
+		argHash["sell_mst_enhance_ids"] = m_UserEnhancementData.MstFoodId.ToString();
 
 		api.Run(
 			argHash,

@@ -112,6 +112,8 @@ public class GardenMaterialDetailMenu : OokamiBaseMenu
 		NetworkAPI_MaterialSell materialSell = new NetworkAPI_MaterialSell();
 		
 		System.Collections.Hashtable param = new System.Collections.Hashtable();
+		param["usr_user_id"] = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserId;
+		param["sell_mst_material_ids"] = m_UserMaterialData.m_Mastar.mst_id.ToString();
 		
 		materialSell.Run( param,
 										false,	/* loadingの表示ON/OFF */

@@ -100,6 +100,8 @@ public class UnitFoodDetailMenu : OokamiBaseMenu
     private bool CallbackEnhancementSellConfirmOk()
     {
 		Hashtable param = new Hashtable();
+		param["usr_user_id"] = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserId;
+		param["sell_mst_enhance_ids"] = m_UserEnhancementData.MstFoodId.ToString();
 		NetworkAPI_EnhancementSell api = new NetworkAPI_EnhancementSell();
 		api.Run(param,false,EnhancementSellSuccess, EnhancementSellFeiled, true, string.Empty, null, null, true, false);
 		return true;

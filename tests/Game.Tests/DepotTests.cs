@@ -58,6 +58,9 @@ public class DepotTests
 			Assert.Equal(3, Regex.Matches(game.Run("show"), @"\[MaterialListGridItem").Count);
 			game.Run("tap MaterialListGridItem#2.OnTapItem");
 			Assert.Contains("m_lblName \"material name 2\"", game.Run("show"));
+			game.Run("tap MaterialDetail.OnClickSell");
+			game.Run("tap PlaneDialog.OnClickRight");	// sell it
+			Assert.Equal("2", Program.Server.GetLastRequest("material/sell")["sell_mst_material_ids"]);
 		}
 	}
 
@@ -82,6 +85,9 @@ public class DepotTests
 			Assert.Equal(2, Regex.Matches(game.Run("show"), @"\[FoodListGridItem").Count);
 			game.Run("tap FoodListGridItem#2.OnTapItem");
 			Assert.Contains("m_lblName \"enhancement name 2\"", game.Run("show"));
+			game.Run("tap EnhancementDetail.OnClickSell");
+			game.Run("tap PlaneDialog.OnClickRight");	// sell it
+			Assert.Equal("2", Program.Server.GetLastRequest("enhancement/sell")["sell_mst_enhance_ids"]);
 		}
 	}
 

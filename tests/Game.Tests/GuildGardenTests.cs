@@ -246,6 +246,15 @@ public class GuildGardenTests
 			Assert.Contains("GardenMaterialSellListMenu/m_Labels1 \"0\"", game.Run("show"));	// the selected count
 			game.Run("tap MaterialListGridItem.OnLongTapItem");
 			Assert.Contains("m_lblName \"material name 1\"", game.Run("show"));
+
+			// an enhancement's detail, opened by a long tap, sells that one
+			game.Run("tap MaterialDetail.OnClickReturn");
+			game.Run("tap GardenMaterialSellListMenu.OnClickReturn");
+			game.Run("tap GardenWarehouseMenu.OnClickGoToEnhancementSellList");
+			game.Run("tap EnhancementListGridItem#2.OnLongTapItem");
+			game.Run("tap EnhancementDetail.OnClickSell");
+			game.Run("tap PlaneDialog.OnClickRight");
+			Assert.Equal("1", Program.Server.GetLastRequest("enhancement/sell")["sell_mst_enhance_ids"]);
 		}
 	}
 

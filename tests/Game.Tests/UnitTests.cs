@@ -118,6 +118,13 @@ public class UnitTests
 
 			Assert.Equal("2,1", Program.Server.GetLastRequest("enhancement/sell")["sell_mst_enhance_ids"]);
 			Assert.Contains("UnitFoodTradeInMenu/m_lblCount \"4/100\"", game.Run("show"));
+
+			// a long tap shows a food's detail, which sells that one
+			game.Run("tap PlaneDialog.OnClickCenter");
+			game.Run("tap FoodListGridItem#2.OnLongTapItem");
+			game.Run("tap EnhancementDetail.OnClickSell");
+			game.Run("tap PlaneDialog.OnClickRight");	// sell it
+			Assert.Equal("2", Program.Server.GetLastRequest("enhancement/sell")["sell_mst_enhance_ids"]);
 		}
 	}
 
