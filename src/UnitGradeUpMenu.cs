@@ -504,9 +504,10 @@ public class UnitGradeUpMenu : OokamiBaseMenu
 	{
 		OokamiSoundManager.PlaySeOk();
 
-		// The affordability check uses base Level times sell_coin, e.g. level 20 * 100 = 2000
-		// coins.
-		if (m_baseData.Level * m_baseData.MasterData.sell_coin > SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetCoin()) {
+		// The affordability check uses the cost shown: the grade-up rate's coin for the base's
+		// rarity, from the "0" entry when the base's own entry is missing.
+		MasterSoulUpRate.MasterSoulUpRateData soulup = MasterSoulUpRate.Get(m_baseData.MasterData.soulup_cd.ToString()) ?? MasterSoulUpRate.Get(0.ToString());
+		if (soulup.GetSoulupRateParam(m_baseData.Rarity).coin > SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetCoin()) {
 			OokamiSoundManager.PlaySeOneShot(eSeId.Common2_Pop_Up_Error);
 			SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupOneBtnPlane(null, TextGetter.Get("PopupMessage_ErrorCoin"), null, TextGetter.Get(TextGetter.eTag.Common_Ok));
 			return;

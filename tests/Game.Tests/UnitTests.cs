@@ -66,7 +66,7 @@ public class UnitTests
 			game.Run("tap UnitGradeUpMenu.OnClickSelect");
 			game.Run("tap UnitListGridItem.OnTapItem");
 			Assert.Contains("UnitGradeUpMenu/m_coin \"300\"", game.Run("show"));
-			game.Run("tap UnitGradeUpMenu.OnClickRunGradeUp");
+			game.Run("tap UnitGradeUpMenu.OnClickRunGradeUp");	// 300 of the 5000 coins held (the base sells for 6000)
 
 			Dictionary<string, string> request = Program.Server.GetLastRequest("composite/soulup");
 			Assert.Equal("6", request["base_user_unit_id"]);
