@@ -256,8 +256,8 @@ public class UnitActionController : SingletonMonoBehaviour<UnitActionController>
                 {
                     yield return null;
                 }
+                CalcAndUpdate(kindAtk, me, targets);
             }
-            CalcAndUpdate(kindAtk, me, targets);
         }
 
         // 攻撃モーション再生待ち
