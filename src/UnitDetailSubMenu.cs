@@ -33,9 +33,12 @@ public class UnitDetailSubMenuArcana : ICenterItem {
 
     #endregion
 
+    private float m_lblArcanaNamePosY;
+
     void Awake()
     {
         OokamiUtil.SetLabelSS(m_lblHintArcana, TextGetter.Get("UnitDetailDesc03_Arcana"));
+        m_lblArcanaNamePosY = m_lblArcanaName.transform.GetPosY();
     }
 
     /// <summary>
@@ -61,17 +64,25 @@ public class UnitDetailSubMenuArcana : ICenterItem {
 
     public void Init(UserUnitListData unit)
     {
-        // Looks up the unit's arcana, then looks it up again by its own id. It throws if the unit
-        // has no matching arcana.
+        // Looks up the unit's arcana, then looks it up again by its own id. A unit with no
+        // matching arcana gets the not-found layout.
         var mstArcana = MasterArcana.Get(unit.MstArcanaId.ToString());
 
-        Init(MasterArcana.Get(mstArcana.mst_arcana_id.ToString()));
+        Init(mstArcana == null ? null : MasterArcana.Get(mstArcana.mst_arcana_id.ToString()));
     }
 
     public void Init(MasterArcana.Data data)
     {
         if (data != null)
         {
+            // Undoes the not-found layout that an earlier entry may have left on this panel.
+            m_lblArcanaName.transform.SetPosY(m_lblArcanaNamePosY);
+            m_arcanaIcon.gameObject.SetActive(true);
+            m_sprArcanaStatus.gameObject.SetActive(true);
+            foreach (var item in m_goStaticObjects)
+            {
+                item.SetActive(true);
+            }
             // タイトル
             OokamiUtil.SetLabelM(m_lblArcanaName, data.arcana_name, UtilColor.YellowFont);
             // 説明
