@@ -461,9 +461,9 @@ public abstract class UnitEnemy : UnitBase
         m_NotKill = info.notKill;
         m_Task = info.task;
         m_TaskBefore = e_KindTask.None;
-        // A unit saved while going down keeps m_FlagDown set, so EndDownAnim does not report it
-        // again.
-        if (m_Task == e_KindTask.Down || m_Task == e_KindTask.DownAnim)
+        // A unit saved after its down was reported (task Down) keeps m_FlagDown set, so it is not
+        // reported again. One saved in DownAnim has not reported yet, so EndDownAnim reports it.
+        if (m_Task == e_KindTask.Down)
         {
             m_FlagDown = true;
         }
@@ -1392,7 +1392,7 @@ public abstract class UnitEnemy : UnitBase
     protected IEnumerator EndDownAnim()
     {
         // This guard covers repeated starts from DownAnim and also units restored from a save in
-        // Down or DownAnim. In both cases the down is never reported twice.
+        // Down. In both cases the down is never reported twice.
         if (m_FlagDown == false)
         {
             m_FlagDown = true;
