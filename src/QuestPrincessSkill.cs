@@ -525,12 +525,18 @@ public static class QuestPrincessSkill
     }
 
     /// <summary>
+    /// The units that skill 11 gave its count to, so that its removal takes it back from them.
+    /// </summary>
+    private static List<UnitBase> s_Skill11Targets = new List<UnitBase>();
+
+    /// <summary>
     /// レアチェンジプリンセススキル効果-11
     /// 施敵レンジ内の攻撃回数を＋１
     /// </summary>
     private static void Skill11(MasterPrincessSkill.MasterPrincessSkillData master, bool removeFlag)
     {
-        List<UnitBase> targets = GetTarget(master, false, 0, false, 0);
+        List<UnitBase> targets = removeFlag ? s_Skill11Targets : GetTarget(master, false, 0, false, 0);
+        s_Skill11Targets = removeFlag ? new List<UnitBase>() : targets;
         if (!removeFlag)
         {
             var skillEffect = SingletonMonoBehaviour<UnitManager>.Instance.Princess.UnitData.SkillEffects[0];
@@ -540,8 +546,8 @@ public static class QuestPrincessSkill
         {
             if (!removeFlag)
             {
-                // The count is added directly and taken back directly on removal, so applying
-                // twice without removing stacks.
+                // The count is added directly and taken back directly on removal from the same
+                // units, so applying twice without removing stacks.
                 user.AtkCountMax += master.init_other_effect;
             }
             else
