@@ -260,8 +260,8 @@ public class MasterDownloader : MonoBehaviour {
 	};
 
 	/// <summary>
-	/// Retries use the original dictionary, run index and All status; the slot count ends
-	/// unchanged.
+	/// Retries use the original dictionary and run index, a first download with All status and
+	/// any other with the session's status; the slot count ends unchanged.
 	/// </summary>
 	private void RetryProc(NetworkAPI_Download api){
 		m_ThreadCount--;
@@ -274,7 +274,7 @@ public class MasterDownloader : MonoBehaviour {
 		} else {
 			m_ThreadCount++;
 			NetworkAPI_Download retryApi = new NetworkAPI_Download();
-			retryApi.Run( api.m_RunIndex, api.m_Dict, DataDownloadSuccess, DataDownloadInProgress, DataDownloadFailed, eDownLoadStatus.All);
+			retryApi.Run( api.m_RunIndex, api.m_Dict, DataDownloadSuccess, DataDownloadInProgress, DataDownloadFailed, (eDownLoadStatus)m_Status);
 		}
 	}
 
