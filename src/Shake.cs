@@ -12,6 +12,8 @@ public class Shake : MonoBehaviour {
 
     private float m_ShakeTime = 1f;
     public void StartShake( float shakeTime = -1f ){
+        // A shake still running keeps its origin, and this call's end replaces its end.
+        if (m_IsShake) { StopAllCoroutines(); } else { originPosition = transform.localPosition; }
         m_IsShake = true;
         // -1 keeps the previous duration, 1 second at first; any other value also stays for later
         // calls.
@@ -19,7 +21,6 @@ public class Shake : MonoBehaviour {
         {
             m_ShakeTime = shakeTime;
         }
-        originPosition = transform.localPosition;
         StartCoroutine(ShakeEnd());
     }
 
