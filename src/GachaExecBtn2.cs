@@ -171,6 +171,8 @@ public class GachaExecBtn2 : MonoBehaviour
 		{
 			label = string.Empty;
 			OokamiUtil.SetLabelS(m_BtnLbl, label, UtilColor.White);
+			// The Free case above hid the icon, which here becomes the free-draw image.
+			m_BtnSprite.gameObject.SetActive(true);
 			m_BtnSprite.pivot = UIWidget.Pivot.Center;
 			m_BtnSprite.spriteName = "gacha_other_tadagacha01";
 			ClassExtension.SetPosX(m_BtnSprite.transform, 0f);
