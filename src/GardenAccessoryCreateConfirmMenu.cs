@@ -123,8 +123,9 @@ public class GardenAccessoryCreateConfirmMenu : OokamiBaseMenu
 		m_ShortageMaterialCount = new List<int>();
 		SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().GetShortageMaterialList(m_UserCreatePlanData.m_Mastar, ref m_ShortageMaterialList, ref m_ShortageMaterialCount);
 
-		// The main icon loads only on the first enable, while the labels below refresh every time.
-		if (!isInitFinished) {
+		// The main icon loads on the first enable and with each newly transferred plan, while the
+		// labels below refresh every time.
+		if (!isInitFinished || SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo != 4211) {
 			SetMainTexture();
 		}
 		// サスペンド対応
