@@ -145,10 +145,7 @@ public class DepotMaterialDetailMenu : OokamiBaseMenu
 	private bool CallbackMaterialSellConfirmOk()
 	{
 		NetworkAPI_MaterialSell networkAPI_MaterialSell = new NetworkAPI_MaterialSell();
-		Hashtable parameters = new Hashtable();
-		parameters["usr_user_id"] = PlayerManager.Instance.GetMyData().UserId;
-		parameters["sell_mst_material_ids"] = m_UserMaterialData.m_Mastar.mst_id.ToString();
-		networkAPI_MaterialSell.Run(parameters, false, MaterialSellSuccess, MaterialSellFeiled);
+		networkAPI_MaterialSell.Run(m_UserMaterialData.m_Mastar.mst_id.ToString(), MaterialSellSuccess, MaterialSellFeiled);
 		return true;
 	}
 

@@ -111,21 +111,7 @@ public class GardenMaterialDetailMenu : OokamiBaseMenu
 		
 		NetworkAPI_MaterialSell materialSell = new NetworkAPI_MaterialSell();
 		
-		System.Collections.Hashtable param = new System.Collections.Hashtable();
-		param["usr_user_id"] = SingletonMonoBehaviour<PlayerManager>.Instance.GetMyData().UserId;
-		param["sell_mst_material_ids"] = m_UserMaterialData.m_Mastar.mst_id.ToString();
-		
-		materialSell.Run( param,
-										false,	/* loadingの表示ON/OFF */
-										this.MaterialSellSuccess,	/* 正常応答時に呼ばれるcallback */
-										this.MaterialSellFeiled,	/* API通信失敗時のcallback */
-										true,						//! アプリケーション通信エラー時にユーザーのオプション設定によるアプリケーションの再起動をしない場合 false
-										string.Empty,				//! アプリケーション通信エラー時にコールバックで関数を指定した場合はOKボタンが押されるとその関数が呼ばれます
-										null,						//! アプリケーション通信エラー時にコールバックで関数を指定した場合はCancelボタンが押されるとその関数が呼ばれます
-										null,
-										true,						//! アプリケーション通信エラー時に「キャンセル」ボタンの表示　true:表示する / false:表示しない
-										false,						//! エラーが起こった場合でも、trueでコールバックを送り続ける
-										false);						
+		materialSell.Run(m_UserMaterialData.m_Mastar.mst_id.ToString(), this.MaterialSellSuccess, this.MaterialSellFeiled);
 		
 		return true;
 	}
