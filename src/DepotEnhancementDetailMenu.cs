@@ -78,7 +78,7 @@ public class DepotEnhancementDetailMenu : OokamiBaseMenu
     // 　「売却」ボタン
     public void OnClickSell()
     {
-        string message = string.Format(TextGetter.Get("DialogMessage_AccessorySellConfirm"), m_UserEnhancementData.MasterData.atlas_name);
+        string message = string.Format(TextGetter.Get("DialogMessage_AccessorySellConfirm"), m_UserEnhancementData.MasterData.name);
         SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupTwoBtnPlane(TextGetter.Get("DialogTitle_AccessorySell"), message, CallbackEnhancementSellConfirmOk,
                                                                        TextGetter.Get("Popup_Ok"),null,TextGetter.Get("Popup_Ng") );
 
@@ -87,7 +87,7 @@ public class DepotEnhancementDetailMenu : OokamiBaseMenu
     // 売却API成功
     private void EnhancementSellSuccess(NetworkAPI_Base api)
     {
-        string message = string.Format(TextGetter.Get("DialogMessage_AccessorySellSuccess"), m_UserEnhancementData.MasterData.atlas_name);
+        string message = string.Format(TextGetter.Get("DialogMessage_AccessorySellSuccess"), m_UserEnhancementData.MasterData.name);
         SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupTwoBtnPlane(TextGetter.Get("DialogTitle_AccessorySell"), message, CallbackEnhancementSellSuccessOk,
                                                                        TextGetter.Get("Popup_Ok"), null, TextGetter.Get("Popup_Ng"));
 

@@ -128,13 +128,13 @@ public class DepotMaterialDetailMenu : OokamiBaseMenu
 
 	public void OnClickSell()
 	{
-		string message = string.Format(TextGetter.Get("DialogMessage_AccessorySellConfirm"), m_UserMaterialData.m_Mastar.atlas_name);
+		string message = string.Format(TextGetter.Get("DialogMessage_AccessorySellConfirm"), m_UserMaterialData.m_Mastar.name);
 		SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupTwoBtnPlane(TextGetter.Get("DialogTitle_AccessorySell"), message, CallbackMaterialSellConfirmOk, TextGetter.Get("Popup_Ok"), null, TextGetter.Get("Popup_Ng"));
 	}
 
 	private void MaterialSellSuccess(NetworkAPI_Base api)
 	{
-		string message = string.Format(TextGetter.Get("DialogMessage_AccessorySellSuccess"), m_UserMaterialData.m_Mastar.atlas_name);
+		string message = string.Format(TextGetter.Get("DialogMessage_AccessorySellSuccess"), m_UserMaterialData.m_Mastar.name);
 		SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupTwoBtnPlane(TextGetter.Get("DialogTitle_AccessorySell"), message, CallbackMaterialSellSuccessOk, TextGetter.Get("Popup_Ok"), null, TextGetter.Get("Popup_Ng"));
 	}
 

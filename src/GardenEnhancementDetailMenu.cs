@@ -82,7 +82,7 @@ public class GardenEnhancementDetailMenu : OokamiBaseMenu
 	public void OnClickSell()
 	{
 		string sellMessage = string.Format(TextGetter.Get("DialogMessage_AccessorySellConfirm"), 
-			m_UserEnhancementData.MasterData.atlas_name);
+			m_UserEnhancementData.MasterData.name);
 
 		SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupTwoBtnPlane(
 			TextGetter.Get("DialogTitle_AccessorySell"),
@@ -99,7 +99,7 @@ public class GardenEnhancementDetailMenu : OokamiBaseMenu
 	void EnhancementSellSuccess(NetworkAPI_Base api)
 	{
 		string sellMessage = string.Format(TextGetter.Get("DialogMessage_AccessorySellSuccess"), 
-			m_UserEnhancementData.MasterData.atlas_name);
+			m_UserEnhancementData.MasterData.name);
 
 		SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupTwoBtnPlane(
 			TextGetter.Get("DialogTitle_AccessorySell"),

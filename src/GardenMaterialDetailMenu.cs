@@ -88,7 +88,7 @@ public class GardenMaterialDetailMenu : OokamiBaseMenu
 	
 	public void OnClickSell()
 	{
-		string message = string.Format(TextGetter.Get("DialogMessage_AccessorySellConfirm"), m_UserMaterialData.m_Mastar.atlas_name);
+		string message = string.Format(TextGetter.Get("DialogMessage_AccessorySellConfirm"), m_UserMaterialData.m_Mastar.name);
 		SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupTwoBtnPlane(TextGetter.Get("DialogTitle_AccessorySell"), message, this.CallbackMaterialSellConfirmOk, TextGetter.Get("Popup_Ok"), null, TextGetter.Get("Popup_Ng"), BaseDialog.eTextAnchor.Center);
 
 	}
@@ -97,7 +97,7 @@ public class GardenMaterialDetailMenu : OokamiBaseMenu
 	/// OK on the success popup leads back to the material list.
 	/// </summary>
 	void MaterialSellSuccess(NetworkAPI_Base api){
-		string message = string.Format(TextGetter.Get("DialogMessage_AccessorySellSuccess"), m_UserMaterialData.m_Mastar.atlas_name);
+		string message = string.Format(TextGetter.Get("DialogMessage_AccessorySellSuccess"), m_UserMaterialData.m_Mastar.name);
 		
 		SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupTwoBtnPlane(TextGetter.Get("DialogTitle_AccessorySell"), message, this.CallbackMaterialSellSuccessOk, TextGetter.Get("Popup_Ok"), null, TextGetter.Get("Popup_Ng"), BaseDialog.eTextAnchor.Center);
 

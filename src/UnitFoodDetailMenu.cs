@@ -73,7 +73,7 @@ public class UnitFoodDetailMenu : OokamiBaseMenu
 	public void OnClickSell()
 	{
 
-		string msg = string.Format(TextGetter.Get("DialogMessage_AccessorySellConfirm"), m_UserEnhancementData.MasterData.atlas_name);
+		string msg = string.Format(TextGetter.Get("DialogMessage_AccessorySellConfirm"), m_UserEnhancementData.MasterData.name);
 	    SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupTwoBtnPlane(TextGetter.Get("DialogTitle_AccessorySell"),msg, CallbackEnhancementSellConfirmOk, TextGetter.Get("Popup_Ok"), null, TextGetter.Get("Popup_Ng"));
 	}
 
@@ -83,7 +83,7 @@ public class UnitFoodDetailMenu : OokamiBaseMenu
     /// </summary>
     private void EnhancementSellSuccess(NetworkAPI_Base api)
     {
-        string msg = string.Format(TextGetter.Get("DialogMessage_AccessorySellSuccess"), m_UserEnhancementData.MasterData.atlas_name);
+        string msg = string.Format(TextGetter.Get("DialogMessage_AccessorySellSuccess"), m_UserEnhancementData.MasterData.name);
         SingletonMonoBehaviour<MenuManager>.Instance.ShowPopupTwoBtnPlane(TextGetter.Get("DialogTitle_AccessorySell"), msg
 			, CallbackEnhancementSellSuccessOk, TextGetter.Get("Popup_Ok"), null, TextGetter.Get("Popup_Ng"));
 	}

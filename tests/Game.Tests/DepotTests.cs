@@ -59,6 +59,7 @@ public class DepotTests
 			game.Run("tap MaterialListGridItem#2.OnTapItem");
 			Assert.Contains("m_lblName \"material name 2\"", game.Run("show"));
 			game.Run("tap MaterialDetail.OnClickSell");
+			Assert.Contains("lbMessage \"Sell material name 2?\"", game.Run("show"));
 			game.Run("tap PlaneDialog.OnClickRight");	// sell it
 			Assert.Equal("2", Program.Server.GetLastRequest("material/sell")["sell_mst_material_ids"]);
 		}
@@ -86,6 +87,7 @@ public class DepotTests
 			game.Run("tap FoodListGridItem#2.OnTapItem");
 			Assert.Contains("m_lblName \"enhancement name 2\"", game.Run("show"));
 			game.Run("tap EnhancementDetail.OnClickSell");
+			Assert.Contains("lbMessage \"Sell enhancement name 2?\"", game.Run("show"));
 			game.Run("tap PlaneDialog.OnClickRight");	// sell it
 			Assert.Equal("2", Program.Server.GetLastRequest("enhancement/sell")["sell_mst_enhance_ids"]);
 		}

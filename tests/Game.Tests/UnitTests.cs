@@ -123,6 +123,7 @@ public class UnitTests
 			game.Run("tap PlaneDialog.OnClickCenter");
 			game.Run("tap FoodListGridItem#2.OnLongTapItem");
 			game.Run("tap EnhancementDetail.OnClickSell");
+			Assert.Contains("lbMessage \"Sell enhancement name 2?\"", game.Run("show"));
 			game.Run("tap PlaneDialog.OnClickRight");	// sell it
 			Assert.Equal("2", Program.Server.GetLastRequest("enhancement/sell")["sell_mst_enhance_ids"]);
 		}
