@@ -107,7 +107,8 @@ public class GardenAccessoryCreateConfirmMenu : OokamiBaseMenu
 
 		// When returning from screen 4211, the plan kept from the earlier visit is reused. So an
 		// earlier OnEnable must already have set it.
-		if (SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo != 4211) {
+		bool isNewPlan = SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo != 4211;
+		if (isNewPlan) {
 			m_UserCreatePlanData = (UserCreatePlanData)SingletonMonoBehaviour<SceneManager>.Instance.GetTransferData("EquipCreateConfirm") ;
 		}
 
@@ -125,7 +126,7 @@ public class GardenAccessoryCreateConfirmMenu : OokamiBaseMenu
 
 		// The main icon loads on the first enable and with each newly transferred plan, while the
 		// labels below refresh every time.
-		if (!isInitFinished || SingletonMonoBehaviour<SceneManager>.Instance.m_OldScreenNo != 4211) {
+		if (!isInitFinished || isNewPlan) {
 			SetMainTexture();
 		}
 		// サスペンド対応
